@@ -1,0 +1,17 @@
+/*
+ * Empty behaviour whose Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class CWDungeonPopup : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

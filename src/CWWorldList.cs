@@ -1,0 +1,5 @@
+using UnityEngine;
+using CyraLio;
+
+public class CWWorldList : CWBehaviour {
+}

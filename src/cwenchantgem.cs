@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class CWEnchantGem : MonoBehaviour {
+
+	void OnClick() {
+		
+	}
+	
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+
+}
