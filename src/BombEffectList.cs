@@ -95,7 +95,7 @@ public class BombEffectList : MonoBehaviour
     }
 
     //null checker
-    public static void Show(string szName, Vector3 vPos, Transform tParent)
+    public static void Show(string szName, Vector3 vPos, Transform tParent = null)
     {
         // Returns quietly when no instance has run Awake.
         if (m_kThis == null)

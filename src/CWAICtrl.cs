@@ -17,6 +17,8 @@ class CWAICtrl
 	/// </summary>
 	public static bool g_bAIStop = false;
 	public enum NOWSTATES { NORMAL=0, ATTACK, WAIT};
+	// Sent to CBAIEvent: 0 battle starts, 1 battle goes on, 2 destroyed; DAMAGE reports the HP left.
+	public enum AIEvent { ATTCK = 0, EVENT = 1, DESTORY = 2, DAMAGE = 3 };
 	public NOWSTATES m_nState = NOWSTATES.NORMAL;
 
 	public delegate bool CallBack_AttackFuc(GameObject gg);

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using CWStruct;
 using CyraLio.SceneObject;
 using CyraLio.SceneObject.Unit;
-using CyraLio.System;
 using CyraLio;
 using CyraLio.Net;
 using CyraLio.Blockman;

@@ -32,7 +32,7 @@ public class CWPopMessage : MonoBehaviour {
 		}
 	}
 
-	public void MessageText(string strmessage,Color kColor,float fTimer,Transform tParent=null)
+	public void MessageText(string strmessage,Color kColor,float fTimer=60.0f,Transform tParent=null)
 	{
 		DelPlay();
 		if(m_klistObjInfo.ContainsKey(strmessage) == true)

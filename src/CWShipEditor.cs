@@ -569,7 +569,7 @@ public class CWShipEditor : CWBehaviour
 		CWSelectBox.CheckBlock();
 	}
 
-	public static void AddBlock(int x, int y, int z, int nGItemNumber, int nColor, int nShape, bool bUndo)
+	public static void AddBlock(int x, int y, int z, int nGItemNumber, int nColor, int nShape, bool bUndo = false)
 	{
 		CWGame.m_ShipManager.AddData(x, y, z, nGItemNumber, nColor, nShape, bUndo);
 

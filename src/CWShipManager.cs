@@ -605,7 +605,7 @@ public class CWShipManager : CWObject {
         return nHP;
     }
 
-    public int Create(string szName, string szTag, bool bMain, int nRealUserflag) {
+    public int Create(string szName, string szTag, bool bMain, int nRealUserflag = 0) {
         m_bMainShip = bMain;
 
         int nMain = 0;
@@ -1213,7 +1213,7 @@ public class CWShipManager : CWObject {
         CBHitDamage(m_nShipNumber, nDamage, nRange, ref nDelete, ref nBlockArray);
 
         if(kClientUser != null && gOwner != null) {
-            if(kClientUser.m_nType == CWClientUser.USERTYPE.REALUSER) {
+            if(kClientUser.m_nType == CWClientUser.USERTYPE.ONLINEUSER) {
                 CWShipManager kOtherShip = gOwner.GetComponent<CWShipManager>();
                 if(kOtherShip == CWGame.m_ShipManager) {
                     GameValues.g_nKillUserID = kClientUser.m_nID;

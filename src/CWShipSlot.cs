@@ -160,7 +160,7 @@ public class CWShipSlot : CWBehaviour
 		if(m_StoreInven==null)	return;
         string szName = string.Empty;
 
-        if(this.m_StoreInven.m_nType == CWBaseInven.STORETYPE.STORES)
+        if(this.m_StoreInven.m_nType == CWBaseInven.STORETYPE.SHIP)
         {
             CBGetShipDataByNumber(this.m_nSlot, ref this.m_kSItem);
             szName = CWLib.GetEntityName(this.m_kSItem.m_nFilename);

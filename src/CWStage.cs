@@ -153,9 +153,9 @@ public class CWStage : CWBehaviour
         bool bflag = false;
         while (true)
         {
-            GameObject[] gg = GameObject.FindGameObjectsWithTag("Stage");
+            GameObject[] gStages = GameObject.FindGameObjectsWithTag("Stage");
             float fminDist = 250;
-            foreach (GameObject kStage in gg)
+            foreach (GameObject kStage in gStages)
             {
                 float fDis = Vector3.Distance(CWGame.m_ShipManager.transform.position, kStage.transform.position);
                 if(fminDist > fDis)

@@ -198,7 +198,7 @@ public class CWStoreInven : CWBaseInven
 
         Close();
         int nCount = 0;
-        if (m_nType == STORETYPE.STORES)
+        if (m_nType == STORETYPE.SHIP)
         {
             nCount = CBGetStoreCount();
             // With GameValues.g_bGiveAirflag set, the store lists exactly 11 ships whatever the
@@ -253,7 +253,7 @@ public class CWStoreInven : CWBaseInven
 
             // Ship types get CWShipSlot wiring and all other types get CWEquipStoreItem wiring; a
             // prefab without the expected component is left unwired.
-            if (m_nType == STORETYPE.STORES || m_nType == STORETYPE.MYSHIP||m_nType == STORETYPE.SHIPRANKING)
+            if (m_nType == STORETYPE.SHIP || m_nType == STORETYPE.MYSHIP||m_nType == STORETYPE.SHIPRANKING)
             {
                 CWShipSlot cs = go.GetComponent<CWShipSlot>();
                 if (cs != null)

@@ -189,7 +189,7 @@ public class CWWeapon : CWBehaviour {
 
 
 
-	public bool ShootFuc(bool bDetectCheck, bool bDataUpdate, GameObject gOwner, Vector3 vTargetPos, Transform tTarget, float fTargetSpeed, Vector3 vTargetDir, bool bUseDir, Vector3 vDir, BoxCollider bCollider, bool bDontAttack = false, CWBaseShooter.CallBack_Bomb pBombFuc = null, bool bYudo = false)
+	public bool ShootFuc(bool bDetectCheck, bool bDataUpdate, GameObject gOwner, Vector3 vTargetPos, Transform tTarget, float fTargetSpeed, Vector3 vTargetDir, bool bUseDir, Vector3 vDir, BoxCollider bCollider = null, bool bDontAttack = false, CWBaseShooter.CallBack_Bomb pBombFuc = null, bool bYudo = false)
 	{
 		m_vTarget = vTargetPos;
 		m_tTarget = tTarget;

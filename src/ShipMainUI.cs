@@ -24,7 +24,9 @@ public class ShipMainUI : MonoBehaviour
         GAMEOVER,
         BLOCKSTORE,
         RANKING,
-        LOADSHIP
+        LOADSHIP,
+        GAME = WAIT,
+        BATTLE = WAR
     }
     static ShipMainUI m_kThis = null;
     public GAMETYPE m_gType;
@@ -567,7 +569,7 @@ public class ShipMainUI : MonoBehaviour
             {
                 if(ntype == GAMETYPE.EDIT || ntype == GAMETYPE.LOADSHIP || ntype == GAMETYPE.STORE)
                 {
-                    CWGame.MessageBox("dontenter");
+                    CWGame.MessageBox("dontenter", Color.yellow);
                     return;
                 }
             }

@@ -1,0 +1,196 @@
+// The typed commands of the start: what a player's clicks, typing and keys would do, and the screen as text.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class Commands
+{
+    const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+    public bool Run(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, 2);
+        string rest = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0])
+        {
+            case "frames": RunFrames(int.Parse(rest)); break;
+            case "seconds": RunFrames((int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / EngineHost.FrameSeconds)); break;
+            case "click": Click(rest); break;
+            case "type": Type(rest); break;
+            case "set": Set(rest); break;
+            case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
+            case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
+            case "show": Show(rest); break;
+            case "quit": return false;
+            default: Console.WriteLine("unknown command: " + words[0]); break;
+        }
+        return true;
+    }
+
+    static void RunFrames(int n)
+    {
+        for (int i = 0; i < n && !Application.HostQuitRequested; i++)
+            EngineHost.RunFrame();
+    }
+
+    // Script.Member, the script's type found in the game's assembly; the instance is the first active
+    // one (or any one, or none for a static member).
+    static object Target(string scriptMember, out MemberInfo[] members, out Type type)
+    {
+        int dot = scriptMember.LastIndexOf('.');
+        string typeName = scriptMember.Substring(0, dot), memberName = scriptMember.Substring(dot + 1);
+        type = Scenes.FindType(typeName) ?? throw new ArgumentException("no script " + typeName);
+        members = type.GetMember(memberName, All);
+        for (Type t = type.BaseType; members.Length == 0 && t != null; t = t.BaseType)
+            members = t.GetMember(memberName, All);
+        if (members.Length == 0)
+            throw new ArgumentException("no member " + scriptMember);
+        if (!typeof(Component).IsAssignableFrom(type))
+            return null;
+        Type script = type;
+        Component[] found = EngineHost.AllGameObjects().SelectMany(g => g.GetComponents<Component>().Where(c => script.IsInstanceOfType(c))).ToArray();
+        return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
+    }
+
+    static object Parse(string text, Type type)
+    {
+        if (type == typeof(string)) return text;
+        if (type.IsEnum) return Enum.Parse(type, text, true);
+        if (type == typeof(bool)) return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase) || text == "on";
+        if (type == typeof(Vector3))
+        {
+            float[] v = text.Split(',', ' ').Where(s => s.Length > 0).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            return new Vector3(v[0], v[1], v[2]);
+        }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+            return Scenes.FindObject(text, type);
+        return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+    }
+
+    // What a button or listener calls: click Script.Method [argument]
+    static void Click(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, 2);
+        object target = Target(words[0], out MemberInfo[] members, out Type type);
+        MethodInfo method = members.OfType<MethodInfo>()
+            .OrderBy(m => Math.Abs(m.GetParameters().Length - (words.Length > 1 ? 1 : 0))).First();
+        if (!method.IsStatic && target == null)
+            throw new ArgumentException("no " + type.Name + " in the scene");
+        ParameterInfo[] ps = method.GetParameters();
+        object[] args = new object[ps.Length];
+        for (int i = 0; i < ps.Length; i++)
+        {
+            if (i == 0 && words.Length > 1)
+                args[i] = Parse(words[1], ps[i].ParameterType);
+            else if (ps[i].HasDefaultValue)
+                args[i] = ps[i].DefaultValue;
+            else if (ps[i].ParameterType == typeof(GameObject) && target is Component c)
+                args[i] = c.gameObject;
+            else
+                args[i] = ps[i].ParameterType.IsValueType ? Activator.CreateInstance(ps[i].ParameterType) : null;
+        }
+        object result = method.Invoke(method.IsStatic ? null : target, args);
+        if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb)
+            mb.StartCoroutine(routine);
+        RunFrames(1);
+    }
+
+    // Typing into an input: type Script.field text (the field a UIInput, or a string)
+    static void Type(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, 2);
+        object target = Target(words[0], out MemberInfo[] members, out Type type);
+        string text = words.Length > 1 ? words[1] : "";
+        object field = members[0] is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)members[0]).GetValue(target);
+        PropertyInfo value = field?.GetType().GetProperty("value");
+        if (value != null && value.PropertyType == typeof(string))
+            value.SetValue(field, text);
+        else
+            Assign(target, members[0], text);
+        RunFrames(1);
+    }
+
+    // An inspector value: set Script.field value (before the first frame, as the scene file would)
+    static void Set(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, 2);
+        object target = Target(words[0], out MemberInfo[] members, out Type type);
+        Assign(target, members[0], words.Length > 1 ? words[1] : "");
+    }
+
+    static void Assign(object target, MemberInfo member, string text)
+    {
+        if (member is FieldInfo f)
+        {
+            if (f.FieldType.IsArray && f.FieldType.GetElementType() != typeof(char))
+            {
+                string[] items = text.Split(',');
+                Array a = Array.CreateInstance(f.FieldType.GetElementType(), items.Length);
+                for (int i = 0; i < items.Length; i++)
+                    a.SetValue(Parse(items[i].Trim(), f.FieldType.GetElementType()), i);
+                f.SetValue(target, a);
+            }
+            else
+                f.SetValue(target, Parse(text, f.FieldType));
+        }
+        else if (member is PropertyInfo p)
+            p.SetValue(target, Parse(text, p.PropertyType));
+    }
+
+    // The screen as text: each active object that shows a text or a value, with it.
+    static void Show(string name)
+    {
+        var sb = new StringBuilder();
+        IEnumerable<GameObject> objects = EngineHost.AllGameObjects().Where(g => g != null && g.activeInHierarchy);
+        if (name.Length > 0)
+        {
+            GameObject root = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
+            if (root == null) { Console.WriteLine("no object " + name); return; }
+            objects = root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g.activeInHierarchy || g == root);
+        }
+        sb.AppendLine("--- screen ---");
+        foreach (GameObject g in objects)
+        {
+            string shown = Shown(g);
+            if (shown != null || name.Length > 0)
+                sb.AppendLine(Path(g) + (shown != null ? ": " + shown : "") +
+                    (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : ""));
+        }
+        sb.Append("--- end ---");
+        Console.WriteLine(sb.ToString());
+    }
+
+    static string Shown(GameObject g)
+    {
+        var parts = new List<string>();
+        foreach (Component c in g.GetComponents<Component>())
+        {
+            if (c == null || c is Transform) continue;
+            if (c is Behaviour b && !b.enabled) continue;
+            PropertyInfo text = c.GetType().GetProperty("text", typeof(string));
+            PropertyInfo value = c.GetType().GetProperty("value");
+            if (text != null)
+            {
+                string s = (string)text.GetValue(c);
+                if (!string.IsNullOrEmpty(s)) parts.Add("\"" + s.Replace("\n", "\\n") + "\"");
+            }
+            else if (value != null && (value.PropertyType == typeof(string) || value.PropertyType == typeof(float) || value.PropertyType == typeof(bool)))
+            {
+                parts.Add(c.GetType().Name + "=" + Convert.ToString(value.GetValue(c), CultureInfo.InvariantCulture));
+            }
+        }
+        return parts.Count > 0 ? string.Join(" ", parts) : null;
+    }
+
+    public static string Path(GameObject g)
+    {
+        string p = g.name;
+        for (Transform t = g.transform.parent; t != null; t = t.parent)
+            p = t.name + "/" + p;
+        return p;
+    }
+}

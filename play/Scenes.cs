@@ -1,0 +1,175 @@
+// The scenes, built in code as the engine would load them: each mode's root objects and scripts, the
+// inspector values that the scripts need, and a blank placeholder for every inspector reference left
+// empty (what Unity's serializer gives: "" for strings, empty arrays and lists, new serializable records).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scenes
+{
+    public static readonly string[] Modes = { "game", "title", "blockedit", "buildingedit", "mapedit", "mapview", "custommesh", "shootedit", "shipedit", "wartest" };
+    static readonly Assembly Game = Assembly.Load("Assembly-CSharp");
+    static readonly Assembly FirstPass = Assembly.Load("Assembly-CSharp-firstpass");
+    static readonly List<GameObject> Roots = new List<GameObject>();
+    static string DataDir;
+
+    public static Type FindType(string name) =>
+        Game.GetType(name) ?? FirstPass.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
+
+    public static UnityEngine.Object FindObject(string name, Type type)
+    {
+        if (name == "null") return null;
+        GameObject g = EngineHost.AllGameObjects().FirstOrDefault(o => o != null && (o.name == name || Commands.Path(o) == name));
+        if (g == null || type == typeof(GameObject) || type == typeof(UnityEngine.Object)) return g;
+        return g.GetComponent(type);
+    }
+
+    public static bool Build(string mode, string dataDir)
+    {
+        DataDir = dataDir;
+        Roots.Clear();
+        switch (mode)
+        {
+            case "game": GameScene(); break;
+            case "title": Root("Title", "NameInput"); Root("Lobby", "CWLobby"); Game_(CWGame.APPMODE.STELLERCRAFT, true); break;
+            case "blockedit": Game_(CWGame.APPMODE.BLOCKEDIT, true); Root("BEmain", "BEmain", "BEHeroMove", "PcEvent", "BEMakeBlockTexture"); Root("BEUiMain", "BEUiMain"); break;
+            case "buildingedit": Game_(CWGame.APPMODE.BUILDINGEDIT, false); Root("BuildEdit", "CWBuildEditMain", "CWBuildTest"); Root("BuildMap", "CWBuildMap", "CWAutoBuildBlock"); Root("BuildData", "BuildData"); break;
+            case "mapedit": Game_(CWGame.APPMODE.MAPVIEW, false); Root("MapSave", "CWMapSave"); Root("MapEdit", "MapEdit"); break;
+            case "mapview": Game_(CWGame.APPMODE.MAPVIEW, true); Root("MapLoad", "MapLoad"); Root("WorldTest", "WorldTest"); break;
+            case "custommesh": Game_(CWGame.APPMODE.CUSTOMMEH, false); Root("CustomMesh", "CustomMesh"); break;
+            case "shootedit": Game_(CWGame.APPMODE.SHOOTEDIT, true); Root("ShootMain", "ShootMain"); Root("Shooter", "TestStellarShooter"); Root("TurretTest", "TurretTest"); break;
+            case "shipedit": Game_(CWGame.APPMODE.SHIPEDIT, true); Root("ShipEdit", "CWShipListSave", "GameTestValue"); break;
+            case "wartest": GameScene(); Root("WarTest", "WarTest"); Root("DebugTest", "DebugTest"); break;
+            default: return false;
+        }
+        // As a scene loads: every object's serialized fields are in place before the first Awake.
+        for (int i = 0; i < Roots.Count; i++)
+            foreach (MonoBehaviour c in Roots[i].GetComponentsInChildren<MonoBehaviour>(true))
+                Fill(c, 0);
+        foreach (GameObject g in Roots)
+            g.SetActive(true);
+        return true;
+    }
+
+    // The object that holds CWGame, and the hero ship where the mode has one.
+    static GameObject Game_(CWGame.APPMODE mode, bool hero)
+    {
+        GameObject game = Root("CWGame", "CWGame");
+        CWGame cw = game.GetComponent<CWGame>();
+        cw.m_nAppMode = mode;
+        cw.ModelArray = new GameObject("ModelArray");
+        if (hero || mode == CWGame.APPMODE.BLOCKEDIT)
+        {
+            GameObject h = Root("Hero", "CWShipManager", "CWShipTrasnform");
+            h.tag = "Hero";
+            cw.m_gHero = h;
+        }
+        return game;
+    }
+
+    static void GameScene()
+    {
+        GameObject game = Game_(CWGame.APPMODE.STELLERCRAFT, true);
+        GameObject ui = Root("UI Root", "ShipMainUI");
+        var main = ui.GetComponent<ShipMainUI>();
+        string[] panels = { "CWStage", "CWWarGame", "CWShipEditor", "CWShipStore", "CWMessageBox", null, null, null, "CWStoreInven", null, "CWLoadInven" };
+        main.m_gPanelList = new GameObject[panels.Length];
+        for (int i = 0; i < panels.Length; i++)
+            main.m_gPanelList[i] = Child(ui, ((ShipMainUI.GAMETYPE)i).ToString(), false, panels[i]);
+        GameObject client = Root("ClientManager", "CWClientManager", "CWWebManager", "CWUserManager");
+        var cm = client.GetComponent<CWClientManager>();
+        cm.m_szServerIP = new[] { "127.0.0.1" };
+        cm.m_nPort = new[] { 9000 };
+        cm.m_szGameServerIP = "127.0.0.1";
+        cm.m_nGamePort = 9000;
+        cm.m_gHero = game.GetComponent<CWGame>().m_gHero;
+        cm.m_gIDPassDlg = Child(ui, "IDPassDlg", false, "CWLogindlg");
+        var web = client.GetComponent<CWWebManager>();
+        string files = new Uri(System.IO.Path.Combine(DataDir, "fileserver")).AbsoluteUri;
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DataDir, "fileserver"));
+        web.m_szHttURL = files;
+        web.m_szUploadURL = files;
+        Root("Managers", "CWPrefabList", "CWAchievement", "CWChattWindow", "CWSystem", "CWDayCount", "CWStageInfo", "CWMainCamera", "CWMainShipEditor");
+        Root("Effects", "BombEffectList", "CTBlockbomb", "CWBuildBoomManager", "CWTurretManager");
+        Root("Ads", "AdMobManager", "CWGPGBrige");
+    }
+
+    // A root object with its scripts, inactive until the whole scene is in place.
+    static GameObject Root(string name, params string[] scripts)
+    {
+        var g = new GameObject(name);
+        g.SetActive(false);
+        AddScripts(g, scripts);
+        Roots.Add(g);
+        return g;
+    }
+
+    static GameObject Child(GameObject parent, string name, bool active, params string[] scripts)
+    {
+        var g = new GameObject(name);
+        g.transform.SetParent(parent.transform, false);
+        g.SetActive(active);
+        AddScripts(g, scripts.Where(s => s != null).ToArray());
+        return g;
+    }
+
+    static void AddScripts(GameObject g, string[] scripts)
+    {
+        foreach (string s in scripts)
+        {
+            Type t = FindType(s);
+            if (t == null) { Console.WriteLine("[play] no script " + s + " in this build"); continue; }
+            if (g.GetComponent(t) == null) g.AddComponent(t);
+        }
+    }
+
+    // Unity's serializer defaults, and a blank placeholder for each empty object reference.
+    static void Fill(Component c, int depth)
+    {
+        for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.GetCustomAttributes(typeof(SerializeField), true).Length > 0;
+                if (!serialized || f.IsInitOnly || f.GetValue(c) != null && !IsDead(f.GetValue(c)))
+                    continue;
+                object v = Placeholder(c, f.FieldType, f.Name, depth);
+                if (v != null) f.SetValue(c, v);
+            }
+        }
+    }
+
+    static bool IsDead(object o) => o is UnityEngine.Object u && u == null;
+
+    static object Placeholder(Component owner, Type type, string name, int depth)
+    {
+        if (type == typeof(string)) return "";
+        if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+        if (type == typeof(GameObject)) return Child(owner.gameObject, name, true);
+        if (type == typeof(Transform)) return Child(owner.gameObject, name, true).transform;
+        if (typeof(Component).IsAssignableFrom(type))
+        {
+            if (type.IsAbstract) return null;
+            Component existing = Roots.Select(r => r.GetComponentInChildren(type, true)).FirstOrDefault(x => x != null);
+            if (existing != null || depth > 2) return existing;
+            var g = Child(owner.gameObject, name, true);
+            Component c = g.AddComponent(type);
+            Fill(c, depth + 1);
+            return c;
+        }
+        if (typeof(UnityEngine.Object).IsAssignableFrom(type))
+        {
+            if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            var o = (UnityEngine.Object)Activator.CreateInstance(type);
+            o.name = name;
+            return o;
+        }
+        if (type.IsClass && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(type))
+            return Activator.CreateInstance(type);
+        return null;
+    }
+}

@@ -1,0 +1,6 @@
+/*
+ * The PvP ranking list: the score list that CWBuyUserList shows, with its PvP flag.
+ */
+public class CWPvpList : CWBuyUserList
+{
+}
