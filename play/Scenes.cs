@@ -8,13 +8,24 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static readonly string[] Modes = { "game", "title", "blockedit", "buildingedit", "mapedit", "mapview", "custommesh", "shootedit", "shipedit", "wartest" };
     static readonly Assembly Game = Assembly.Load("Assembly-CSharp");
     static readonly Assembly FirstPass = Assembly.Load("Assembly-CSharp-firstpass");
     static readonly List<GameObject> Roots = new List<GameObject>();
     static string DataDir;
+    // The current scene's main objects, for the wiring of each part (Scenes.*.cs).
+    static GameObject GameObj, UiRoot, Client;
+    static ShipMainUI Main;
+
+    // Each part of the game scene wires what its jobs need (in play/Scenes.<Part>.cs).
+    static partial void WireStart();
+    static partial void WireFight();
+    static partial void WireEditor();
+    static partial void WireStores();
+    static partial void WireOnline();
+    static partial void WireSaves();
 
     public static Type FindType(string name) =>
         Game.GetType(name) ?? FirstPass.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name);
@@ -95,6 +106,8 @@ public static class Scenes
         Root("Managers", "CWPrefabList", "CWAchievement", "CWChattWindow", "CWSystem", "CWDayCount", "CWStageInfo", "CWMainCamera", "CWMainShipEditor");
         Root("Effects", "BombEffectList", "CTBlockbomb", "CWBuildBoomManager", "CWTurretManager");
         Root("Ads", "AdMobManager", "CWGPGBrige");
+        GameObj = game; UiRoot = ui; Client = client; Main = main;
+        WireStart(); WireFight(); WireEditor(); WireStores(); WireOnline(); WireSaves();
     }
 
     // A root object with its scripts, inactive until the whole scene is in place.
