@@ -18,7 +18,6 @@ namespace UnityEngine
         int m_InstanceID;
         string m_Name = "";
         internal bool m_Destroyed;
-        internal bool m_DestroyQueued;
 
         public Object()
         {
@@ -31,7 +30,6 @@ namespace UnityEngine
         {
             m_InstanceID = s_NextInstanceID++;
             m_Destroyed = false;
-            m_DestroyQueued = false;
             if (!(this is GameObject) && !(this is Component))
                 RegisterAsset(this);
         }
@@ -40,7 +38,7 @@ namespace UnityEngine
         {
             if (s_Assets.Count >= s_AssetsCompactAt)
             {
-                s_Assets.RemoveAll(w => !w.IsAlive || ((Object)w.Target).m_Destroyed);
+                s_Assets.RemoveAll(w => { Object o = w.Target as Object; return (object)o == null || o.m_Destroyed; });
                 s_AssetsCompactAt = Math.Max(256, s_Assets.Count * 2);
             }
             s_Assets.Add(new WeakReference(obj));

@@ -187,6 +187,8 @@ namespace UnityEngine
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
+            if (!parent)
+                parent = null; // a destroyed parent counts as none
             if (ReferenceEquals(parent, m_Parent))
                 return;
             for (Transform t = parent; (object)t != null; t = t.m_Parent)
@@ -206,7 +208,7 @@ namespace UnityEngine
             else
                 SceneState.RemoveRoot(m_GameObject);
             m_Parent = parent;
-            if (parent != null)
+            if ((object)parent != null)
             {
                 parent.m_Children.Add(this);
                 m_GameObject.SetAssetTree(parent.root.m_GameObject.m_IsAsset);
@@ -219,7 +221,7 @@ namespace UnityEngine
             {
                 position = pos;
                 rotation = rot;
-                Vector3 ps = parent != null ? parent.lossyScale : Vector3.one;
+                Vector3 ps = (object)parent != null ? parent.lossyScale : Vector3.one;
                 m_LocalScale = new Vector3(SafeDiv(scale.x, ps.x), SafeDiv(scale.y, ps.y), SafeDiv(scale.z, ps.z));
             }
             bool isActive = m_GameObject.activeInHierarchy;
@@ -237,7 +239,7 @@ namespace UnityEngine
             get
             {
                 Transform t = this;
-                while (t.(object)m_Parent != null)
+                while ((object)t.m_Parent != null)
                     t = t.m_Parent;
                 return t;
             }
