@@ -461,8 +461,10 @@ namespace UnityEngine
                     StopCoroutines(mb, null, null, null);
                 if (c.m_Awoken)
                     Call(c, GetCallbacks(c.GetType()).OnDestroy);
-                c.m_Destroyed = true;
             }
+            // every component of the object stays reachable until all their OnDestroy have run
+            foreach (Component c in go.m_Components)
+                c.m_Destroyed = true;
             foreach (Transform child in go.m_Transform.m_Children.ToArray())
                 DestroyTree(child.m_GameObject);
             go.m_Destroyed = true;
