@@ -76,6 +76,7 @@ public static partial class Scenes
         {
             GameObject h = Root("Hero", "CWShipManager", "CWShipTrasnform");
             h.tag = "Hero";
+            h.GetComponent<CWShipManager>().m_gMesh = Child(h, "Mesh", true, "MeshFilter", "MeshRenderer");
             cw.m_gHero = h;
         }
         return game;
@@ -103,12 +104,19 @@ public static partial class Scenes
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DataDir, "fileserver"));
         web.m_szHttURL = files;
         web.m_szUploadURL = files;
-        Root("Managers", "CWPrefabList", "CWAchievement", "CWChattWindow", "CWSystem", "CWDayCount", "CWStageInfo", "CWMainCamera", "CWMainShipEditor");
+        Root("Managers", "CWPrefabList", "CWAchievement", "CWChattWindow", "CWSystem", "CWDayCount", "CWStageInfo", "CWMainShipEditor");
+        GameObject cam = Root("Main Camera", "Camera", "CWMainCamera", "CWObjectCamera");
+        cam.tag = "MainCamera";
+        cam.GetComponent<CWObjectCamera>().m_gCamera = cam;
+        cam.GetComponent<CWObjectCamera>().m_gTarget = game.GetComponent<CWGame>().m_gHero;
         Root("Effects", "BombEffectList", "CTBlockbomb", "CWBuildBoomManager", "CWTurretManager");
         Root("Ads", "AdMobManager", "CWGPGBrige");
         GameObj = game; UiRoot = ui; Client = client; Main = main;
         WireStart(); WireFight(); WireEditor(); WireStores(); WireOnline(); WireSaves();
     }
+
+    // The scene's instance of a script.
+    static T Find<T>() where T : Component => Roots.Select(r => r.GetComponentInChildren<T>(true)).FirstOrDefault(c => c != null);
 
     // A root object with its scripts, inactive until the whole scene is in place.
     static GameObject Root(string name, params string[] scripts)
@@ -155,6 +163,9 @@ public static partial class Scenes
         }
     }
 
+    // A template that the code instantiates (a slot, a prefab) is an asset outside the scene, not a child.
+    static bool IsPrefab(string name) => name.EndsWith("Slot") || name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.Contains("Prb");
+
     static bool IsDead(object o) => o is UnityEngine.Object u && u == null;
 
     static object Placeholder(Component owner, Type type, string name, int depth)
@@ -162,12 +173,15 @@ public static partial class Scenes
         if (type == typeof(string)) return "";
         if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+        if (type == typeof(GameObject) && IsPrefab(name)) return EngineHost.CreateAsset(name);
         if (type == typeof(GameObject)) return Child(owner.gameObject, name, true);
         if (type == typeof(Transform)) return Child(owner.gameObject, name, true).transform;
         if (typeof(Component).IsAssignableFrom(type))
         {
             if (type.IsAbstract) return null;
-            Component existing = Roots.Select(r => r.GetComponentInChildren(type, true)).FirstOrDefault(x => x != null);
+            // A reference to one of the project's scripts points at the scene's one (a panel, a manager);
+            // an engine or NGUI widget (an input, a label) is the owner's own.
+            Component existing = type.Assembly == Game ? Roots.Select(r => r.GetComponentInChildren(type, true)).FirstOrDefault(x => x != null) : null;
             if (existing != null || depth > 2) return existing;
             var g = Child(owner.gameObject, name, true);
             Component c = g.AddComponent(type);
