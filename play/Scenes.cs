@@ -45,7 +45,7 @@ public static partial class Scenes
         switch (mode)
         {
             case "game": GameScene(); break;
-            case "title": Root("Title", "NameInput"); Root("Lobby", "CWLobby"); Game_(CWGame.APPMODE.STELLERCRAFT, true); break;
+            case "title": TitleScene(); break;
             case "blockedit": Game_(CWGame.APPMODE.BLOCKEDIT, true); Root("BEmain", "BEmain", "BEHeroMove", "PcEvent", "BEMakeBlockTexture"); Root("BEUiMain", "BEUiMain"); break;
             case "buildingedit": Game_(CWGame.APPMODE.BUILDINGEDIT, false); Root("BuildEdit", "CWBuildEditMain", "CWBuildTest"); Root("BuildMap", "CWBuildMap", "CWAutoBuildBlock"); Root("BuildData", "BuildData"); break;
             case "mapedit": Game_(CWGame.APPMODE.MAPVIEW, false); Root("MapSave", "CWMapSave"); Root("MapEdit", "MapEdit"); break;
@@ -73,13 +73,17 @@ public static partial class Scenes
         cw.m_nAppMode = mode;
         cw.ModelArray = new GameObject("ModelArray");
         if (hero || mode == CWGame.APPMODE.BLOCKEDIT)
-        {
-            GameObject h = Root("Hero", "CWShipManager", "CWShipTrasnform");
-            h.tag = "Hero";
-            h.GetComponent<CWShipManager>().m_gMesh = Child(h, "Mesh", true, "MeshFilter", "MeshRenderer");
-            cw.m_gHero = h;
-        }
+            Hero(cw, "CWShipManager", "CWShipTrasnform");
         return game;
+    }
+
+    // The hero ship: its scripts and the mesh object they upload to.
+    static void Hero(CWGame cw, params string[] scripts)
+    {
+        GameObject h = Root("Hero", scripts);
+        h.tag = "Hero";
+        h.GetComponent<CWShipManager>().m_gMesh = Child(h, "Mesh", true, "MeshFilter", "MeshRenderer");
+        cw.m_gHero = h;
     }
 
     static void GameScene()
@@ -91,19 +95,7 @@ public static partial class Scenes
         main.m_gPanelList = new GameObject[panels.Length];
         for (int i = 0; i < panels.Length; i++)
             main.m_gPanelList[i] = Child(ui, ((ShipMainUI.GAMETYPE)i).ToString(), false, panels[i]);
-        GameObject client = Root("ClientManager", "CWClientManager", "CWWebManager", "CWUserManager");
-        var cm = client.GetComponent<CWClientManager>();
-        cm.m_szServerIP = new[] { "127.0.0.1" };
-        cm.m_nPort = new[] { 9000 };
-        cm.m_szGameServerIP = "127.0.0.1";
-        cm.m_nGamePort = 9000;
-        cm.m_gHero = game.GetComponent<CWGame>().m_gHero;
-        cm.m_gIDPassDlg = Child(ui, "IDPassDlg", false, "CWLogindlg");
-        var web = client.GetComponent<CWWebManager>();
-        string files = new Uri(System.IO.Path.Combine(DataDir, "fileserver")).AbsoluteUri;
-        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DataDir, "fileserver"));
-        web.m_szHttURL = files;
-        web.m_szUploadURL = files;
+        GameObject client = ClientScene(game, ui);
         Root("Managers", "CWPrefabList", "CWAchievement", "CWChattWindow", "CWSystem", "CWDayCount", "CWStageInfo", "CWMainShipEditor");
         GameObject cam = Root("Main Camera", "Camera", "CWMainCamera", "CWObjectCamera");
         cam.tag = "MainCamera";
@@ -117,6 +109,36 @@ public static partial class Scenes
 
     // The scene's instance of a script.
     static T Find<T>() where T : Component => Roots.Select(r => r.GetComponentInChildren<T>(true)).FirstOrDefault(c => c != null);
+
+    // The game server's client and the file server, on this machine; the PC log-in dialog under the UI.
+    static GameObject ClientScene(GameObject game, GameObject ui)
+    {
+        GameObject client = Root("ClientManager", "CWClientManager", "CWWebManager", "CWUserManager");
+        var cm = client.GetComponent<CWClientManager>();
+        cm.m_szServerIP = new[] { "127.0.0.1" };
+        cm.m_nPort = new[] { 9000 };
+        cm.m_szGameServerIP = "127.0.0.1";
+        cm.m_nGamePort = 9000;
+        cm.m_gHero = game.GetComponent<CWGame>().m_gHero;
+        cm.m_gIDPassDlg = Child(ui, "IDPassDlg", false, "CWLogindlg");
+        var web = client.GetComponent<CWWebManager>();
+        string files = new Uri(System.IO.Path.Combine(DataDir, "fileserver")).AbsoluteUri;
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(DataDir, "fileserver"));
+        web.m_szHttURL = files;
+        web.m_szUploadURL = files;
+        return client;
+    }
+
+    // The title: a name field and the lobby, whose start button shows once the client is connected.
+    static void TitleScene()
+    {
+        GameObject game = Game_(CWGame.APPMODE.STELLERCRAFT, false);
+        Hero(game.GetComponent<CWGame>(), "CWShipManager");
+        GameObject ui = Root("UI Root");
+        Child(ui, "NameInput", true, "UIInput", "NameInput");
+        Child(ui, "Lobby", true, "CWLobby");
+        ClientScene(game, ui);
+    }
 
     // A root object with its scripts, inactive until the whole scene is in place.
     static GameObject Root(string name, params string[] scripts)
@@ -183,7 +205,8 @@ public static partial class Scenes
             // an engine or NGUI widget (an input, a label) is the owner's own.
             Component existing = type.Assembly == Game ? Roots.Select(r => r.GetComponentInChildren(type, true)).FirstOrDefault(x => x != null) : null;
             if (existing != null || depth > 2) return existing;
-            var g = Child(owner.gameObject, name, true);
+            // A project script that a placeholder refers to stays inactive: a blank, not a running part.
+            var g = Child(owner.gameObject, name, depth == 0 || type.Assembly != Game);
             Component c = g.AddComponent(type);
             Fill(c, depth + 1);
             return c;
