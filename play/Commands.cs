@@ -24,6 +24,7 @@ public class Commands
             case "set": Set(rest); break;
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
+            case "open": Open(rest); break;
             case "show": Show(rest); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
@@ -96,6 +97,15 @@ public class Commands
         object result = method.Invoke(method.IsStatic ? null : target, args);
         if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb)
             mb.StartCoroutine(routine);
+        RunFrames(1);
+    }
+
+    // What a button that shows a dialog does: open Object (by name or path)
+    static void Open(string name)
+    {
+        GameObject g = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
+        if (g == null) { Console.WriteLine("no object " + name); return; }
+        g.SetActive(true);
         RunFrames(1);
     }
 

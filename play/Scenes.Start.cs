@@ -22,6 +22,10 @@ public static partial class Scenes
         Main.m_gCWMoveUI = move.GetComponent<CWMoveUI>();
         Child(UiRoot, "IDChange", false, "CWIDCahnge", "CWMakeIDDlg");
         Child(UiRoot, "PassMake", false, "CWPassMake");
+        // The HUD tweens that the code plays by number (3: the gems label, when cash changes).
+        Main.m_kTween = new TweenScale[5];
+        for (int i = 0; i < Main.m_kTween.Length; i++)
+            Main.m_kTween[i] = Child(UiRoot, "Tween" + i, true, "TweenScale").GetComponent<TweenScale>();
         // The quest button that the stage plays a tween on.
         Find<CWAchievement>().m_gQuestButton = Child(UiRoot, "QuestButton", true, "TweenScale", "TweenPosition");
     }

@@ -119,6 +119,7 @@ public static partial class Scenes
         cm.m_nPort = new[] { 9000 };
         cm.m_szGameServerIP = "127.0.0.1";
         cm.m_nGamePort = 9000;
+        cm.m_nVersionAPK = 1;
         cm.m_gHero = game.GetComponent<CWGame>().m_gHero;
         cm.m_gIDPassDlg = Child(ui, "IDPassDlg", false, "CWLogindlg");
         var web = client.GetComponent<CWWebManager>();
