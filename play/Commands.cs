@@ -62,6 +62,11 @@ public class Commands
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type == typeof(bool)) return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase) || text == "on";
+        if (type == typeof(Vector2))
+        {
+            Vector3 v = (Vector3)Parse(text + ",0", typeof(Vector3));
+            return new Vector2(v.x, v.y);
+        }
         if (type == typeof(Vector3))
         {
             float[] v = text.Split(',', ' ').Where(s => s.Length > 0).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();

@@ -14,12 +14,32 @@ public static partial class Scenes
         GameObject cam = Roots.Find(r => r.GetComponent<CWMainCamera>() != null);
         if (cam != null && cam.GetComponent<Camera>() == null)
             cam.AddComponent<Camera>();
+        // the hero's camera rig: the camera trails the hero from behind and above, looking ahead of it
+        GameObject hero = GameObj.GetComponent<CWGame>().m_gHero;
+        var rig = Child(hero, "CameraRig", true, "CWShipCamera").GetComponent<CWShipCamera>();
+        rig.m_gCamera = cam;
+        rig.m_gFollowTarget = Child(hero, "CameraFollow", true);
+        rig.m_gFollowTarget.transform.localPosition = new Vector3(0, 8, -24);
+        rig.m_gLookTarget = Child(hero, "CameraLook", true);
+        rig.m_gLookTarget.transform.localPosition = new Vector3(0, 0, 12);
+        rig.m_bLink = true;
+        // (the launch's own camera path is another rig: ShipMainUI switches it off when the WAR panel shows)
+        if (Main.m_nStageCamera == null)
+            Main.m_nStageCamera = Child(UiRoot, "m_nStageCamera", true, "CWShipCamera").GetComponent<CWShipCamera>();
 
         // the aim on the WAR panel: a cursor for each weapon type (CWFocusUI.SelectCursor)
         var focus = Child(UiRoot, "FocusUI", true, "CWFocusUI").GetComponent<CWFocusUI>();
         focus.m_gCursor = Enumerable.Range(0, 4).Select(i => Child(focus.gameObject, "Cursor" + i, false)).ToArray();
         Main.m_FocusUI = focus;
-        Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR].GetComponent<CWWarGame>().m_FocusUI = focus;
+        var war = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR].GetComponent<CWWarGame>();
+        war.m_FocusUI = focus;
+        // the area a tap aims in: the whole screen (CWWarGame.OnClickFuction)
+        war.m_kTargetArea = Child(war.gameObject, "TargetArea", true, "UITexture").GetComponent<UITexture>();
+        war.m_kTargetArea.width = Screen.width;
+        war.m_kTargetArea.height = Screen.height;
+
+        // the damage figure over what a shot hits (ShipMainUI.DamageShow copies it)
+        Main.m_DamageShow = Child(UiRoot, "DamageShow", false, "UILabel", "CWDamageShow").GetComponent<CWDamageShow>();
 
         // the launch: the hero flies out along this path, then the WAR panel shows (ShipMainUI.ShowWar)
         GameObject departure = Asset("Departure", "CWMovePath");
@@ -58,8 +78,8 @@ public static partial class Scenes
         build.m_gHitDummy.transform.localPosition = new Vector3(0, 2, 0);
         build.m_gExplore = Asset("TurretExplore");
         GameObject body = Child(turret, "Body", true, "BoxCollider");
-        body.GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
-        body.transform.localPosition = new Vector3(0, 2, 0);
+        body.GetComponent<BoxCollider>().size = new Vector3(8, 8, 8);
+        body.transform.localPosition = new Vector3(0, 4, 0);
         body.layer = 13;
         Child(turret, "barpos", true).transform.localPosition = new Vector3(0, 5, 0);
         GameObject gun = Asset("TurretGun01", "CWTurret");

@@ -1,5 +1,6 @@
-// Stand-ins for the engine's physics queries: there is no physics world here, so every query hits
-// nothing (Raycast false, RaycastAll and OverlapSphere empty). RaycastHit and LayerMask are plain values.
+// Stand-ins for the engine's physics queries: there is no physics simulation here. A ray hits the
+// world box (bounds) of the enabled colliders on active objects; RaycastAll, Linecast and OverlapSphere
+// hit nothing. RaycastHit and LayerMask are plain values.
 using System;
 using System.Runtime.InteropServices;
 
@@ -27,7 +28,7 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public int triangleIndex { get { return m_FaceID; } }
         public Vector2 textureCoord { get { return m_UV; } }
-        public Collider collider { get { return m_Collider; } }
+        public Collider collider { get { return m_Collider; } internal set { m_Collider = value; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 
@@ -76,24 +77,65 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return false;
+            RaycastHit hit;
+            return Raycast(origin, direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
         }
 
+        // The nearest collider box the ray enters (or starts in) within maxDistance.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = new RaycastHit();
-            return false;
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero)
+                return false;
+            float best = maxDistance;
+            foreach (GameObject go in EngineHost.AllGameObjects())
+            {
+                if (!go.activeInHierarchy || ((1 << go.layer) & layerMask) == 0)
+                    continue;
+                foreach (Collider c in go.GetComponents<Collider>())
+                {
+                    float enter;
+                    if (c == null || !c.enabled || !Enters(c.bounds, origin, dir, out enter) || enter > best)
+                        continue;
+                    best = enter;
+                    hitInfo.collider = c;
+                    hitInfo.distance = enter;
+                    hitInfo.point = origin + dir * enter;
+                }
+            }
+            return hitInfo.collider != null;
+        }
+
+        // Slab test of a ray against a box: the distance at which it enters (0 when it starts inside).
+        static bool Enters(Bounds b, Vector3 o, Vector3 d, out float enter)
+        {
+            float near = 0f, far = float.MaxValue;
+            Vector3 min = b.min, max = b.max;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-8f)
+                {
+                    if (o[i] < min[i] || o[i] > max[i]) { enter = 0f; return false; }
+                    continue;
+                }
+                float t1 = (min[i] - o[i]) / d[i], t2 = (max[i] - o[i]) / d[i];
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            enter = near;
+            return near <= far;
         }
 
         public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return false;
+            RaycastHit hit;
+            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
