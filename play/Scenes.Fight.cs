@@ -38,6 +38,19 @@ public static partial class Scenes
         war.m_kTargetArea.width = Screen.width;
         war.m_kTargetArea.height = Screen.height;
 
+        // the HUD: energy, stars and level, HP (CWResourceUI), the energy a shot takes, the level-up line
+        // and the big message (ShipMainUI.MessageLineText, MessageShow)
+        foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.ENERGY, CWResourceUI.RESTYPE.EXP, CWResourceUI.RESTYPE.HP })
+        {
+            var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
+            hud.m_ResType = t;
+            hud.m_AniText = Child(hud.gameObject, "Value", true, "UILabel", "CWAniText").GetComponent<CWAniText>();
+            hud.m_fDelayTime = 0;
+        }
+        Main.m_gEnergyUseUI = Child(UiRoot, "EnergyUse", false, "UILabel");
+        Main.m_gMessageLineText = Asset("MessageLineText", "UILabel", "CWHideTimer");
+        Main.m_gMessageShow = Asset("MessageShow", "UILabel", "CWMessageShow");
+
         // the damage figure over what a shot hits (ShipMainUI.DamageShow copies it)
         Main.m_DamageShow = Child(UiRoot, "DamageShow", false, "UILabel", "CWDamageShow").GetComponent<CWDamageShow>();
 
