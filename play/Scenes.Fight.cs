@@ -38,9 +38,9 @@ public static partial class Scenes
         war.m_kTargetArea.width = Screen.width;
         war.m_kTargetArea.height = Screen.height;
 
-        // the HUD: energy, stars and level, HP (CWResourceUI), the energy a shot takes, the level-up line
+        // the HUD: energy, stars and level, HP, gold (CWResourceUI), the energy a shot takes, the level-up line
         // and the big message (ShipMainUI.MessageLineText, MessageShow)
-        foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.ENERGY, CWResourceUI.RESTYPE.EXP, CWResourceUI.RESTYPE.HP })
+        foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.ENERGY, CWResourceUI.RESTYPE.EXP, CWResourceUI.RESTYPE.HP, CWResourceUI.RESTYPE.GOLD })
         {
             var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
             hud.m_ResType = t;
@@ -50,6 +50,28 @@ public static partial class Scenes
         Main.m_gEnergyUseUI = Child(UiRoot, "EnergyUse", false, "UILabel");
         Main.m_gMessageLineText = Asset("MessageLineText", "UILabel", "CWHideTimer");
         Main.m_gMessageShow = Asset("MessageShow", "UILabel", "CWMessageShow");
+
+        // the picked blocks carried in flight (ShipMainUI.PickingInvenShow1): the list of slots in its
+        // window, with the sell-all and take-all buttons beside it
+        GameObject pickWindow = Child(UiRoot, "PickWindow", false);
+        Main.m_gPickInven = Child(pickWindow, "PickInven", false, "CWPickInven");
+        Child(Main.m_gPickInven.transform.parent.gameObject, "SellAll", true);
+        Child(Main.m_gPickInven.transform.parent.gameObject, "AddAll", true);
+        GameObject pickSlot = Asset("PickSlot", "UIButton", "CWPickSlot");
+        var slot = pickSlot.GetComponent<CWPickSlot>();
+        Child(pickSlot, "Texture", true, "UITexture");
+        slot.m_Text = Child(pickSlot, "Label", true, "UILabel").GetComponent<UILabel>();
+        slot.m_bkImage = Child(pickSlot, "Back1", false, "UITexture").GetComponent<UITexture>();
+        slot.m_bkImage2 = Child(pickSlot, "Back2", false, "UITexture").GetComponent<UITexture>();
+        slot.m_bkImage3 = Child(pickSlot, "Back3", false, "UITexture").GetComponent<UITexture>();
+        Main.m_gPickInven.GetComponent<CWPickInven>().m_gSlot = pickSlot;
+
+        // the items' icons (CWPrefabList loads the folder; a slot looks its item's icon up there)
+        if (Resources.LoadAll("Icons").Length == 0)
+            Resources.HostRegister("Icons/empty", new Texture2D(2, 2) { name = "empty" });
+
+        // the follow button of the WAR panel (CWUserSlot: the player followed, or none)
+        Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR], "UserSlot", true, "CWUserSlot");
 
         // the damage figure over what a shot hits (ShipMainUI.DamageShow copies it)
         Main.m_DamageShow = Child(UiRoot, "DamageShow", false, "UILabel", "CWDamageShow").GetComponent<CWDamageShow>();

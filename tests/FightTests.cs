@@ -37,4 +37,33 @@ public class FightTests
         Assert.Contains("UI Root/HUD_EXP/Value/m_kLabel: \"2/10\"", output);
         Assert.DoesNotContain("Exception", output);
     }
+
+    // The stone tower to the right of the launch point: flown to, tapped three times.
+    static readonly string MineStone = Launch + Fly("1,0", 2) + Taps("779,463,0", 3) + "seconds 2\n";
+
+    // J3: a shot at a block breaks the blocks around the hit; each gives its resource to the picked
+    // blocks (a dozen stones here: the aim spreads with the distance); the return button brings the hero back to the stage (WAIT panel).
+    [Fact]
+    public void ShotBlocksGiveTheirResourceAndTheHeroReturnsToTheStage()
+    {
+        string output = Run(MineStone + "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.PickingInvenShow1\nseconds 1\nshow\n");
+        Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"0/20\"", output);
+        Assert.Matches("UI Root/PickWindow/PickInven/PickSlot\\(Clone\\)/Label: \"[1-9][0-9]*\"", output);
+        Assert.DoesNotContain("UI Root/WAR/m_gReturnLabel", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J18: the picked blocks: one slot's click moves them into the inventory; take all moves the rest;
+    // sell all turns them into gold.
+    [Fact]
+    public void PickedBlocksMoveToTheInventoryOrSellForGold()
+    {
+        string back = MineStone + "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.PickingInvenShow1\nseconds 1\n";
+        string taken = Run(back + "click CWPickSlot.SlotClick\nseconds 1\nshow\nclick ShipMainUI.AddAllPickingBlock1\nseconds 1\nshow\n");
+        Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"1/20\"", taken);
+        Assert.DoesNotMatch("PickSlot\\(Clone\\)/Label: \"[1-9]", taken);
+        string sold = Run(back + "show HUD_GOLD\nclick ShipMainUI.SellAllPickingBlock1\nseconds 1\nshow HUD_GOLD\n");
+        Assert.Matches("HUD_GOLD/Value/m_kLabel: \"1,000\"[\\s\\S]*HUD_GOLD/Value/m_kLabel: \"1,0[1-9][0-9]\"", sold);
+        Assert.DoesNotContain("Exception", taken + sold);
+    }
 }
