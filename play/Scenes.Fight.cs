@@ -81,6 +81,13 @@ public static partial class Scenes
         departure.GetComponent<CWMovePath>().m_kMoveList = new[] { new CWMovePath.CMoveList { m_fSpeed = 20f, m_fLifetime = 1f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
         Main.m_gDeparturegActor = departure;
 
+        // a ship out of HP or energy falls (CWShipManager.DownFly), then the game is over: the GAMEOVER
+        // panel with its title
+        GameObject fall = Asset("DownFly", "CWDownShipAction", "CWMovePath");
+        fall.GetComponent<CWMovePath>().m_kMoveList = new[] { new CWMovePath.CMoveList { m_MoveType = CWMovePath.CMoveList.MOVETYPE.GRAVITY, m_fLifetime = 2f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
+        hero.GetComponent<CWShipManager>().m_gDownflyPrefab = fall;
+        Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.GAMEOVER], "Title", true, "UILabel").GetComponent<UILabel>().text = "GAME OVER";
+
         // the message line (CWGame.MessageText): a label copied for each message
         CWGame game = GameObj.GetComponent<CWGame>();
         if (game.g_PopMessage == null)

@@ -66,4 +66,23 @@ public class FightTests
         Assert.Matches("HUD_GOLD/Value/m_kLabel: \"1,000\"[\\s\\S]*HUD_GOLD/Value/m_kLabel: \"1,0[1-9][0-9]\"", sold);
         Assert.DoesNotContain("Exception", taken + sold);
     }
+
+    // J5: parked in the turret's sight, the hero is shot until its HP is gone: it falls and the
+    // GAMEOVER panel shows; a launch is refused with no HP; below level 6 the game-over button resets
+    // the ship for free at the stage.
+    [Fact]
+    public void HeroShotDownGetsGameOverAndAFreeResetBelowLevelSix()
+    {
+        string output = Run(Launch + Fly("0.38,0.93", 8) + "seconds 50\nshow\nclick ShipMainUI.ShowWar\nseconds 1\nshow\n" +
+            "click ShipMainUI.GameOver\nseconds 3\nshow\n");
+        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[1]);
+        Assert.Contains("UI Root/HUD_HP/Value/m_kLabel: \"0/", screens[1]);
+        Assert.Contains("MessageLine(Clone): \"Blocks are not enough!  war\"", screens[2]);
+        Assert.DoesNotContain("UI Root/WAR/", screens[2]);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[3]);
+        Assert.DoesNotContain("GAME OVER", screens[3]);
+        Assert.DoesNotContain("HUD_HP/Value/m_kLabel: \"0/", screens[3]);
+        Assert.DoesNotContain("Exception", output);
+    }
 }
