@@ -46,14 +46,14 @@ public static partial class Scenes
         {
             case "game": GameScene(); break;
             case "title": Root("Title", "NameInput"); Root("Lobby", "CWLobby"); Game_(CWGame.APPMODE.STELLERCRAFT, true); break;
-            case "blockedit": Game_(CWGame.APPMODE.BLOCKEDIT, true); Root("BEmain", "BEmain", "BEHeroMove", "PcEvent", "BEMakeBlockTexture"); Root("BEUiMain", "BEUiMain"); break;
-            case "buildingedit": Game_(CWGame.APPMODE.BUILDINGEDIT, false); Root("BuildEdit", "CWBuildEditMain", "CWBuildTest"); Root("BuildMap", "CWBuildMap", "CWAutoBuildBlock"); Root("BuildData", "BuildData"); break;
-            case "mapedit": Game_(CWGame.APPMODE.MAPVIEW, false); Root("MapSave", "CWMapSave"); Root("MapEdit", "MapEdit"); break;
-            case "mapview": Game_(CWGame.APPMODE.MAPVIEW, true); Root("MapLoad", "MapLoad"); Root("WorldTest", "WorldTest"); break;
-            case "custommesh": Game_(CWGame.APPMODE.CUSTOMMEH, false); Root("CustomMesh", "CustomMesh"); break;
-            case "shootedit": Game_(CWGame.APPMODE.SHOOTEDIT, true); Root("ShootMain", "ShootMain"); Root("Shooter", "TestStellarShooter"); Root("TurretTest", "TurretTest"); break;
-            case "shipedit": Game_(CWGame.APPMODE.SHIPEDIT, true); Root("ShipEdit", "CWShipListSave", "GameTestValue"); break;
-            case "wartest": GameScene(); Root("WarTest", "WarTest"); Root("DebugTest", "DebugTest"); break;
+            case "blockedit": Game_(CWGame.APPMODE.BLOCKEDIT, true); Root("BEmain", "BEmain", "BEHeroMove", "PcEvent", "BEMakeBlockTexture"); Root("BEUiMain", "BEUiMain"); WireDev(mode); break;
+            case "buildingedit": Game_(CWGame.APPMODE.BUILDINGEDIT, false); Root("BuildEdit", "CWBuildEditMain", "CWBuildTest"); Root("BuildMap", "CWBuildMap"); Root("AutoBuild", "CWAutoBuildBlock"); Root("BuildData", "BuildData"); WireDev(mode); break;
+            case "mapedit": Game_(CWGame.APPMODE.MAPVIEW, false); Root("MapSave", "CWMapSave"); Root("MapEdit", "MapEdit"); WireDev(mode); break;
+            case "mapview": Game_(CWGame.APPMODE.MAPVIEW, true); Root("MapLoad", "MapLoad"); Root("WorldTest", "WorldTest"); WireDev(mode); break;
+            case "custommesh": Game_(CWGame.APPMODE.CUSTOMMEH, false); Root("CustomMesh", "CustomMesh"); WireDev(mode); break;
+            case "shootedit": Game_(CWGame.APPMODE.SHOOTEDIT, true); Root("ShootMain", "ShootMain"); Root("Shooter", "TestStellarShooter"); Root("TurretTest", "TurretTest"); WireDev(mode); break;
+            case "shipedit": Game_(CWGame.APPMODE.SHIPEDIT, true); Root("ShipEdit", "CWShipListSave", "GameTestValue"); WireDev(mode); break;
+            case "wartest": GameScene(); Root("WarTest", "WarTest"); Root("DebugTest", "DebugTest"); WireDev(mode); break;
             default: return false;
         }
         // As a scene loads: every object's serialized fields are in place before the first Awake.

@@ -150,8 +150,8 @@ static void forget_terrain_callback(void) { s_terraincell = NULL; s_terrainMap =
 
 /* ================================================================== entity names (§5.4) */
 
-CW_EXPORT int32_t CBFindNameEx(const char* szClass, const char* szname) { return cw_entity_find(szClass, szname); }
-CW_EXPORT int32_t CBFindEntityID(const char* szClass, const char* szName) { return cw_entity_find(szClass, szName); }
+CW_EXPORT int32_t CBFindNameEx(const char* szClass, const char* szname) { return w_entity_find(szClass, szname); }
+CW_EXPORT int32_t CBFindEntityID(const char* szClass, const char* szName) { return w_entity_find(szClass, szName); }
 CW_EXPORT int32_t CBMakeEntity(const char* szClass, const char* szname) { return cw_entity_get(szClass, szname); }
 CW_EXPORT const char* CBGetEntityName(int32_t nId) { return cw_entity_name(nId); }
 

@@ -193,6 +193,19 @@ void w_blocklist_save(int32_t id)
     fclose(f);
 }
 
+/* an entity by name; a block list the editors saved (BlockList/<name>.txt) is known from then on */
+int32_t w_entity_find(const char* cls, const char* name)
+{
+    int32_t id = cw_entity_find(cls, name);
+    if (id || !cls || strcmp(cls, "CCWBlockList") != 0 || !name || !*name || strchr(name, '/')) return id;
+    char file[160];
+    snprintf(file, sizeof file, "%s.txt", name);
+    FILE* f = open_in("BlockList", file, "r");
+    if (!f) return 0;
+    fclose(f);
+    return cw_entity_get(cls, name);
+}
+
 /* ------------------------------------------------------------------ the block editor (BLOCKEDIT) */
 
 static int32_t s_mark[2][3];      /* selection corners (local to the edited place) */

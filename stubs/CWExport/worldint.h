@@ -62,5 +62,6 @@ void w_blocklist_set(int32_t id, const CWListBlock* blocks, int32_t n);
 void w_blocklist_replace(int32_t id, int32_t oldBlock, int32_t newBlock);
 void w_blocklist_save(int32_t id);
 void w_edit_reset(void);
+int32_t w_entity_find(const char* cls, const char* name);   /* also block lists saved in BlockList/ */
 
 #endif
