@@ -21,11 +21,29 @@ public static partial class Scenes
         switch (mode)
         {
             case "buildingedit": BuildingEdit(terrain); Turrets(); break;
+            case "mapedit": MapEditor(terrain); break;
+            case "mapview": Script<MapLoad>("MapLoad").szMapName = "World"; break;
         }
     }
 
+    // The map editor: the map it opens first, its cell and building prefabs, and the turret folder
+    // (the turret manager); the NPC block lists of the map the hero views.
+    static void MapEditor(GameObject terrain)
+    {
+        var save = Script<CWMapSave>("MapSave");
+        save.m_szName = "BuildEdit";
+        save.m_gTerrain = terrain;
+        save.m_gBuildSample = EngineHost.CreateAsset("BuildSample");
+        save.m_gBuildSample.AddComponent<BuildData>();
+        save.m_gTurretDir = Turrets();
+        // Its children are the map's cells only: the start and end marks are objects of their own.
+        save.m_gStart = Root("Start");
+        save.m_gEnd = Root("End");
+        Script<MapEdit>("MapEdit").m_szMapName = "World";
+    }
+
     // The turret manager with the turret prefab the maps' buildings name (CWTurretManager.CreateTurret).
-    static void Turrets()
+    static GameObject Turrets()
     {
         var manager = Root("Turrets", "CWTurretManager").GetComponent<CWTurretManager>();
         GameObject turret = EngineHost.CreateAsset("Turret01");
@@ -37,6 +55,7 @@ public static partial class Scenes
         manager.m_fMaxDist = 1000;
         // The turrets' textures by level (CWBlockBuild.SetTexture).
         Root("PrefabList", "CWPrefabList").GetComponent<CWPrefabList>().g_TerrinTex = new[] { new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2) };
+        return manager.gameObject;
     }
 
     static T Script<T>(string root) where T : Component => Roots.Find(r => r.name == root).GetComponent<T>();

@@ -48,7 +48,7 @@ public static partial class Scenes
             case "title": Root("Title", "NameInput"); Root("Lobby", "CWLobby"); Game_(CWGame.APPMODE.STELLERCRAFT, true); break;
             case "blockedit": Game_(CWGame.APPMODE.BLOCKEDIT, true); Root("BEmain", "BEmain", "BEHeroMove", "PcEvent", "BEMakeBlockTexture"); Root("BEUiMain", "BEUiMain"); WireDev(mode); break;
             case "buildingedit": Game_(CWGame.APPMODE.BUILDINGEDIT, false); Root("BuildEdit", "CWBuildEditMain", "CWBuildTest"); Root("BuildMap", "CWBuildMap"); Root("AutoBuild", "CWAutoBuildBlock"); Root("BuildData", "BuildData"); WireDev(mode); break;
-            case "mapedit": Game_(CWGame.APPMODE.MAPVIEW, false); Root("MapSave", "CWMapSave"); Root("MapEdit", "MapEdit"); WireDev(mode); break;
+            case "mapedit": Game_(CWGame.APPMODE.MAPVIEW, true); Root("MapSave", "CWMapSave"); Root("MapEdit", "MapEdit"); WireDev(mode); break;
             case "mapview": Game_(CWGame.APPMODE.MAPVIEW, true); Root("MapLoad", "MapLoad"); Root("WorldTest", "WorldTest"); WireDev(mode); break;
             case "custommesh": Game_(CWGame.APPMODE.CUSTOMMEH, false); Root("CustomMesh", "CustomMesh"); WireDev(mode); break;
             case "shootedit": Game_(CWGame.APPMODE.SHOOTEDIT, true); Root("ShootMain", "ShootMain"); Root("Shooter", "TestStellarShooter"); Root("TurretTest", "TurretTest"); WireDev(mode); break;
