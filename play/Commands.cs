@@ -170,6 +170,8 @@ public class Commands
                 sb.AppendLine(Path(g) + (shown != null ? ": " + shown : "") +
                     (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : ""));
         }
+        if (name.Length == 0 && GUI.HostDrawnTexts.Count > 0)
+            sb.AppendLine("(gui): " + string.Join(" | ", GUI.HostDrawnTexts));
         sb.Append("--- end ---");
         Console.WriteLine(sb.ToString());
     }

@@ -23,6 +23,10 @@ public static partial class Scenes
             case "buildingedit": BuildingEdit(terrain); Turrets(); break;
             case "mapedit": MapEditor(terrain); break;
             case "mapview": Script<MapLoad>("MapLoad").szMapName = "World"; break;
+            case "custommesh": CustomMeshes(); break;
+            case "shootedit": ShootEdit(); break;
+            case "shipedit": ShipEdit(); break;
+            case "wartest": WarTest(); break;
         }
     }
 
@@ -80,5 +84,57 @@ public static partial class Scenes
         var building = main.m_gBuilding.GetComponent<BuildData>();
         building.m_nSellX = 3;
         building.m_nSellZ = 3;
+    }
+
+    // The custom mesh prefabs (Resources/custommesh/<name>) the registered meshes are made from.
+    static void CustomMeshes()
+    {
+        GameObject wedge = EngineHost.CreateAsset("Wedge");
+        var mesh = new Mesh();
+        mesh.vertices = new[] { new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 0, 1), new Vector3(0, 1, 0), new Vector3(1, 1, 0), new Vector3(0, 1, 1) };
+        mesh.uv = new Vector2[6];
+        mesh.triangles = new[] { 0, 1, 2, 3, 5, 4, 0, 3, 1, 1, 3, 4, 0, 2, 3, 2, 5, 3, 1, 4, 2, 2, 4, 5 };
+        wedge.AddComponent<MeshFilter>().sharedMesh = mesh;
+        Resources.HostRegister("custommesh/Wedge", wedge);
+    }
+
+    // The shooting test: the practice map, the shooter on the hero side circling a target on the
+    // enemy side.
+    static void ShootEdit()
+    {
+        var main = Script<ShootMain>("ShootMain");
+        main.DefaultMapName = "practice";
+        main.m_HeroDir = Root("HeroDir");
+        main.m_EnumyDir = Root("EnemyDir");
+        GameObject target = Child(main.m_EnumyDir, "Target", true);
+        target.transform.position = new Vector3(128, 30, 150);
+        GameObject shooter = Roots.Find(r => r.name == "Shooter");
+        shooter.transform.SetParent(main.m_HeroDir.transform, false);
+        Roots.Remove(shooter);
+        shooter.SetActive(true);
+        shooter.GetComponent<TestStellarShooter>().g_tTarget = target.transform;
+    }
+
+    // The ship test: the hero's resource bars (gold, diamonds, stars) that GameTestValue's values show on.
+    static void ShipEdit()
+    {
+        GameObject hud = Root("HUD");
+        foreach (CWResourceUI.RESTYPE type in new[] { CWResourceUI.RESTYPE.GOLD, CWResourceUI.RESTYPE.DIAMOND, CWResourceUI.RESTYPE.EXP })
+        {
+            GameObject bar = Child(hud, type.ToString(), true, "CWResourceUI", "CWAniText", "UILabel");
+            bar.GetComponent<CWResourceUI>().m_ResType = type;
+            bar.GetComponent<CWResourceUI>().m_AniText = bar.GetComponent<CWAniText>();
+            bar.GetComponent<CWAniText>().m_kLabel = bar.GetComponent<UILabel>();
+            bar.GetComponent<CWResourceUI>().m_fDelayTime = 0;
+        }
+    }
+
+    // The war test: the game scene with the input recorder, and the debug panel's objects.
+    static void WarTest()
+    {
+        Root("RecordPlay", "CWRecordPlay");
+        var debug = Script<DebugTest>("DebugTest");
+        debug.m_UI = UiRoot;
+        debug.m_ShipHero = GameObj.GetComponent<CWGame>().m_gHero;
     }
 }

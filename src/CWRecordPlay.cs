@@ -68,6 +68,7 @@ public class CWRecordPlay : CWBehaviour
     private void RecordEnd()
     {
         m_bRecording = false;
+        StopCoroutine("SaveFuction");
         if (m_sw != null)
         {
             m_sw.Flush();

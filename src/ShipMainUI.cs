@@ -1420,6 +1420,7 @@ public class ShipMainUI : MonoBehaviour
 
     public void Shoot()
     {
+        CWRecordPlay.RecordAddData(CWRecordPlay.FUCTIONTYPE.UISHOOT, Vector3.zero);
         CWGame.m_ShipManager.Shoot();
         m_FocusUI.ResetTimer();
     }
