@@ -20,6 +20,7 @@ public static partial class Scenes
 
         switch (mode)
         {
+            case "blockedit": BlockEdit(); break;
             case "buildingedit": BuildingEdit(terrain); Turrets(); break;
             case "mapedit": MapEditor(terrain); break;
             case "mapview": Script<MapLoad>("MapLoad").szMapName = "World"; break;
@@ -60,6 +61,19 @@ public static partial class Scenes
         // The turrets' textures by level (CWBlockBuild.SetTexture).
         Root("PrefabList", "CWPrefabList").GetComponent<CWPrefabList>().g_TerrinTex = new[] { new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2) };
         return manager.gameObject;
+    }
+
+    // The block editor: its panel's object slot, which puts a model (Resources/prefab/<name>) into the
+    // edited list.
+    static void BlockEdit()
+    {
+        var ui = Script<BEUiMain>("BEUiMain");
+        ui.g_BEMain = Script<BEmain>("BEmain");
+        GameObject slot = Child(ui.gameObject, "ModelSlot", true, "CWSlot");
+        slot.AddComponent<UnityEngine.UI.Text>();
+        slot.GetComponent<CWSlot>().InvenType = CWSlot.TYPE.OBJECTINVEN;
+        slot.GetComponent<CWSlot>().m_Text = slot.GetComponent<UnityEngine.UI.Text>();
+        slot.GetComponent<CWSlot>().m_Text.text = "TurretGun01";
     }
 
     static T Script<T>(string root) where T : Component => Roots.Find(r => r.name == root).GetComponent<T>();

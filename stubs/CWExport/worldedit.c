@@ -403,7 +403,11 @@ CW_EXPORT int32_t CBLoadBlockListFuc(const char16_t* szName, int32_t nAuto)
     RList* l = list_get(s_editList, 0);
     if (!l) return 0;
     if (p) for (int32_t i = 0; i < l->n; i++) w_place_set(p, l->b[i].x, l->b[i].y, l->b[i].z, l->b[i].block);
-    for (int32_t i = 0; i < l->nm; i++) cw_call_loadprefabbypos(l->m[i].name, l->m[i].x, l->m[i].y, l->m[i].z);
+    for (int32_t i = 0; i < l->nm; i++) {   /* the models, from the prefabs the editor placed them from */
+        char path[96];
+        snprintf(path, sizeof path, "prefab/%s", l->m[i].name);
+        cw_call_loadprefabbypos(path, l->m[i].x, l->m[i].y, l->m[i].z);
+    }
     return 1;
 }
 
