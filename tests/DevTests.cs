@@ -1,5 +1,6 @@
 // The developer scenes (D1-D5), run from the start as their users run them.
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class DevTests
@@ -84,8 +85,10 @@ public class DevTests
         string dir = Play.NewDataDir();
         string output = Play.Run("buildingedit", "frames 5\nset BuildData.m_szName House1\ngui Load\nshow Turrets\n" +
             "set CWAutoBuildBlock.m_nOldData 10\nset CWAutoBuildBlock.m_nNewData GOLD\ngui ChangeBlock\n" +
-            "set CWAutoBuildBlock.m_szNewName House2\ngui Save As\ngui Save\nquit\n", dir);
+            "set CWAutoBuildBlock.m_szNewName House2\ngui Save As\ngui Save\n" +
+            "set CWBuildTest.m_szBuildName Turret01\nset CWBuildTest.startX 200\nset CWBuildTest.startZ 200\ngui click\nshow Turrets\nquit\n", dir);
         Assert.Contains("Turrets/1/TurretGun01(Clone)", output);
+        Assert.Equal(2, Regex.Matches(output.Substring(output.LastIndexOf("> show")), @"Turrets/\d+  \[Transform, CWBlockBuild\]").Count);
         Assert.StartsWith("0 0 0 59\n", Read(dir, "BlockList/House2.txt"));
         string map = Read(dir, "cwedit.txt");
         Assert.Contains("build BuildEdit name=\"Turret01\" turret=\"Turret_Normal\"", map);
@@ -95,13 +98,15 @@ public class DevTests
         Assert.Contains("blocklist=\"House2\"", Read(dir, "cwedit.txt"));
     }
 
-    // D2: a building whose block list is unknown is not placed; a one-letter name is not saved as.
+    // D2: a building whose block list is unknown is not placed; a one-letter name is not saved as; an
+    // unknown map is not opened.
     [Fact]
-    public void BuildingEditorRefusesUnknownListsAndShortNames()
+    public void BuildingEditorRefusesUnknownListsShortNamesAndUnknownMaps()
     {
         string dir = Play.NewDataDir();
         Play.Run("buildingedit", "frames 5\nset BuildData.m_szName Nothing\ngui Load\n" +
             "set CWAutoBuildBlock.m_szNewName X\ngui Save As\ngui Save\nquit\n", dir);
+        Assert.Contains("Nowhere file not found!", Play.Run("buildingedit", "set CWBuildMap.m_szName Nowhere\nframes 5\nquit\n"));
         Assert.DoesNotContain("bdata", Read(dir, "cwedit.txt"));
         Assert.Contains("build BuildEdit name=\"Turret01\"", Read(dir, "cwedit.txt"));
         Assert.False(File.Exists(Path.Combine(dir, "BlockList/X.txt")));
@@ -161,14 +166,15 @@ public class DevTests
         Assert.Contains("HUD/EXP/m_MaxLabel: \"3.Lv\"", output);
     }
 
-    // D5: the war test records the shoot button to Recordfile.txt and plays it back; the debug panel
+    // D5: the war test records the shoot button to Recordfile.txt (only between start and stop) and
+    // plays it back; the debug panel
     // hides the UI and freezes the scripts.
     [Fact]
     public void WarTestRecordsAndReplaysInputAndTogglesDebugObjects()
     {
         string dir = Play.NewDataDir();
-        string output = Play.Run("wartest", "frames 30\ngui Record Start\nseconds 0.5\nclick ShipMainUI.Shoot\nseconds 0.5\n" +
-            "gui Record Stop\ngui Record Play\nseconds 2\ngui test2\nshow\nquit\n", dir);
+        string output = Play.Run("wartest", "frames 30\nclick ShipMainUI.Shoot\ngui Record Start\nseconds 0.5\nclick ShipMainUI.Shoot\nseconds 0.5\n" +
+            "gui Record Stop\nclick ShipMainUI.Shoot\ngui Record Play\nseconds 2\ngui test2\nshow\nquit\n", dir);
         Assert.Matches(@"^0\.5\d*,2,0,0,0\r?\n$", Read(dir, "Recordfile.txt"));
         Assert.DoesNotContain("CWRecordPlay", output);
         Assert.Contains("FPS :  30 FPS", output);
