@@ -112,7 +112,8 @@ public class DevTests
         Assert.False(File.Exists(Path.Combine(dir, "BlockList/X.txt")));
     }
 
-    // D3: a map created from a loaded one and saved is loaded back with its data in the next session.
+    // D3: a map created from a loaded one and saved is loaded back with its data in the next session;
+    // All Save loads, applies and saves the dungeon maps.
     [Fact]
     public void MapEditorCreatesSavesAndLoadsAMap()
     {
@@ -124,11 +125,14 @@ public class DevTests
         Assert.Contains("mapdata Island type=1 level=1 width=256 imagemark=\"World\" tileset=\"Cave\"", Read(dir, "cwedit.txt"));
 
         output = Play.Run("mapedit", "set CWMapSave.m_szName Island\nframes 5\nshow MapSave\ngui Apply\ngui Save\n" +
-            "set CWMapSave.m_szName Nowhere\ngui Load\nquit\n", dir);
+            "set CWMapSave.m_szName Nowhere\ngui Load\ngui AllSave\nframes 130\nquit\n", dir);
         Assert.Contains("MapSave/0_0_7_7", output);
         Assert.Contains("Island Apply !!", output);
         Assert.Contains("tileset=\"Cave\"", Read(dir, "cwedit.txt"));
         Assert.Contains("Nowhere file not found!", output);
+        Assert.Contains("Level_1_1 Save !!", output);
+        Assert.Contains("End Task!!", output);
+        Assert.Contains("mapdata Level_1_1 type=7", Read(dir, "cwedit.txt"));
     }
 
     // D3: the NPC block lists of a map (MapXml/<map>.txt) come up under the map editor's build list.
