@@ -36,7 +36,8 @@ public class DevTests
     }
 
     // D1: mark with B and E, move the marks with the arrows and End, fill, move the blocks up (PgUp),
-    // turn them (R), save with the placed model, delete (Delete), then load the list back by name.
+    // turn them (R), save with the placed model, delete (Delete), then load the list back by name;
+    // move the hero (BEHeroMove).
     [Fact]
     public void BlockEditorEditsSavesAndLoadsABlockListWithItsModels()
     {
@@ -57,6 +58,11 @@ public class DevTests
         saved = Read(dir, "BlockList/pair.txt");
         Assert.Contains("128 30 129 5\n", saved);
         Assert.DoesNotContain("128 30 128 5", saved);
+
+        // The hero moves forward with the editor's arrow button, and the marks follow it.
+        Play.Run("blockedit", "frames 5\nclick BEHeroMove.UpArrowFuc 0\nclick BEHeroMove.UpArrowFuc 1\nkey B\nkey E\n" +
+            "set BEUiMain.FullBlock 5\nclick BEUiMain.PlayLoadFuc\ntype BEUiMain.m_szFilename moved\nclick BEUiMain.SaveFuc\nquit\n", dir);
+        Assert.Equal("128 30 148 5\n", Read(dir, "BlockList/moved.txt"));
     }
 
     // D1: the 60-second autosave keeps a named list; a new (unnamed) list is never saved; stop clears the edit.
