@@ -25,6 +25,7 @@ public class Commands
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
             case "show": Show(rest); break;
+            case "touch": Touch(rest); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -96,6 +97,22 @@ public class Commands
         object result = method.Invoke(method.IsStatic ? null : target, args);
         if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb)
             mb.StartCoroutine(routine);
+        RunFrames(1);
+    }
+
+    // A touch on the screen where an object is seen: touch OBJECT [TRIANGLE]. A ray from the screen
+    // hits that object's collider (the triangle of it given) while the UI's touch area gets the click.
+    static void Touch(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        var g = Scenes.FindObject(words[0], typeof(GameObject)) as GameObject;
+        Collider c = g != null ? g.GetComponentInChildren<Collider>() : null;
+        if (c == null) { Console.WriteLine("no collider at " + words[0]); return; }
+        UIEventListener area = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy)
+            .Select(o => o.GetComponent<UIEventListener>()).FirstOrDefault(l => l != null && l.onClick != null);
+        Physics.HostSetHit(c, words.Length > 1 ? int.Parse(words[1]) : 0);
+        try { if (area != null) area.OnClick(); }
+        finally { Physics.HostSetHit(null, 0); }
         RunFrames(1);
     }
 

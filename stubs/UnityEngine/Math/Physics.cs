@@ -1,5 +1,7 @@
 // Stand-ins for the engine's physics queries: there is no physics world here, so every query hits
-// nothing (Raycast false, RaycastAll and OverlapSphere empty). RaycastHit and LayerMask are plain values.
+// nothing (Raycast false, RaycastAll and OverlapSphere empty), except the one collider that the host
+// puts under the pointer (HostSetHit), which a ray query answers while it is set (a touch on it).
+// RaycastHit and LayerMask are plain values.
 using System;
 using System.Runtime.InteropServices;
 
@@ -21,6 +23,16 @@ namespace UnityEngine
         float m_Distance;
         Vector2 m_UV;
         Collider m_Collider;
+
+        internal RaycastHit(Collider collider, Vector3 point, int faceId, float distance)
+        {
+            m_Point = point;
+            m_Normal = Vector3.zero;
+            m_FaceID = faceId;
+            m_Distance = distance;
+            m_UV = Vector2.zero;
+            m_Collider = collider;
+        }
 
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
         public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
@@ -93,7 +105,21 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = new RaycastHit();
-            return false;
+            Collider c = s_HostCollider;
+            if (c == null || !c.enabled || !c.gameObject.activeInHierarchy)
+                return false;
+            hitInfo = new RaycastHit(c, c.transform.position, s_HostTriangle, Vector3.Distance(ray.origin, c.transform.position));
+            return true;
+        }
+
+        // Host side: the collider under the pointer and the triangle of it that is touched (null: none).
+        static Collider s_HostCollider;
+        static int s_HostTriangle;
+
+        public static void HostSetHit(Collider collider, int triangleIndex)
+        {
+            s_HostCollider = collider;
+            s_HostTriangle = triangleIndex;
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

@@ -1,0 +1,73 @@
+// The editor's part of the game scene: the ship editor's block shapes, colours and equipment models,
+// its selected-block box, edit inventory and enchant window, and the upgrade result box.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static partial void WireEditor()
+    {
+        var editor = Find<CWMainShipEditor>();
+        // The block shapes in CWMainShipEditor.SHAPEORDER, each a model whose "Cube" takes the touches.
+        if (editor.m_gShapePrefab == null || editor.m_gShapePrefab.Length == 0)
+            editor.m_gShapePrefab = System.Enum.GetNames(typeof(CWMainShipEditor.SHAPEORDER))
+                .Select(n => new GameData { m_gGameObject = Model("Shape" + n), m_nCount = 1 }).ToArray();
+        // The colours in CWMainShipEditor.COLORORDER.
+        if (editor.m_Color == null || editor.m_Color.Length == 0)
+            editor.m_Color = new[] { Color.white, Color.red, Color.blue, Color.green, new Color(0.7f, 0.7f, 0.7f), Color.yellow, Color.cyan, new Color(0.5f, 0.5f, 0.5f) };
+        // The models of the equipment items (weapons, boosters), named as the items are.
+        var equip = new List<GameData>(editor.m_gEquipPrefab ?? new GameData[0]);
+        var names = new List<string> { "Booster", "Turbo" };
+        foreach (string w in new[] { "Cannon", "Laser", "Missile" })
+            names.AddRange(new[] { w, w + "_D", w + "_E", w + "_R" });
+        foreach (string n in names)
+            if (!equip.Any(d => d.m_gGameObject != null && d.m_gGameObject.name == n))
+                equip.Add(new GameData { m_gGameObject = Model(n), m_nCount = 1 });
+        editor.m_gEquipPrefab = equip.ToArray();
+        // The icons of the items that the editor, the upgrade and the enchant window show.
+        names.AddRange(new[] { "ShipMain", "Stone1", "Stone2", "ColorBlock", "Engine", "EngineRed", "EngineBlue", "PickBlock", "Diamond", "Emerald", "Ruby" });
+        names.AddRange(Enumerable.Range(1, 8).Select(i => "Iron" + i));
+        foreach (string n in names)
+            Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
+
+        GameObject edit = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.EDIT];
+        // The selected block turning on its stand, with the enchant button and window of a weapon.
+        var select = Child(edit, "SelectBox", true, "CWSelectBox").GetComponent<CWSelectBox>();
+        select.m_gEnchant = Child(edit, "EnchantButton", false);
+        select.m_kEnchant = Child(UiRoot, "Enchant", false, "CWEnchant").GetComponent<CWEnchant>();
+        // The edit inventory: a slot for each item the inventory holds; a click picks it.
+        var inven = Child(edit, "EditInven", true, "CWStoreInven").GetComponent<CWStoreInven>();
+        inven.m_nType = CWBaseInven.STORETYPE.EDITINVEN;
+        inven.m_nWidth = 70;
+        GameObject slot = EngineHost.CreateAsset("EditSlot");
+        var item = slot.AddComponent<CWEquipStoreItem>();
+        item.m_kCount = Child(slot, "Count", true, "UILabel").GetComponent<UILabel>();
+        item.m_kPrice = Child(slot, "Price", true, "UILabel").GetComponent<UILabel>();
+        item.m_kTitle = Child(slot, "Title", true, "UILabel").GetComponent<UILabel>();
+        item.m_kTexture = Child(slot, "Texture", true, "UITexture").GetComponent<UITexture>();
+        item.m_kBkSprite = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
+        item.m_kCoinImage = Child(slot, "Coin", true, "UISprite").GetComponent<UISprite>();
+        inven.m_gSlot = slot;
+        // The message line (CWGame.MessageText) where the editor's results show, unless a part put it in.
+        CWGame game = GameObj.GetComponent<CWGame>();
+        if (game.g_PopMessage == null)
+            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
+        if (game.g_PopMessage.m_kPrefabInfo == null)
+        {
+            game.g_PopMessage.m_kPrefabInfo = EngineHost.CreateAsset("MessageLine");
+            game.g_PopMessage.m_kPrefabInfo.AddComponent<UILabel>();
+        }
+        // The upgrade's result box: blocks changed, and the HP before and after.
+        Main.m_gHelpBox = Child(UiRoot, "UpgradeBox", false, "CWHelpBox").GetComponent<CWHelpBox>();
+    }
+
+    // A model outside the scene (a prefab) with its "Cube", the part that the editor's touches hit.
+    static GameObject Model(string name)
+    {
+        GameObject g = EngineHost.CreateAsset(name);
+        GameObject cube = new GameObject("Cube", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+        cube.transform.SetParent(g.transform, false);
+        return g;
+    }
+}
