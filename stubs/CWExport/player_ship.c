@@ -853,8 +853,8 @@ CW_EXPORT float CBGetSpeed(int32_t nEntity)
     return v > 30.0f ? 30.0f : v;
 }
 
-/* blocks of the main ship are swapped for better ones of the same item type that the inventory holds
- * (nType 0: plain blocks, 1: equipment). Counts per GItem number go to the two 255-int arrays.
+/* blocks of the main ship (its main block excepted) are swapped for better ones of the same item type
+ * that the inventory holds (nType 0: plain blocks, 1: equipment). Counts per GItem number go to the two 255-int arrays.
  * Returns the number of blocks changed. */
 CW_EXPORT int32_t CBUpgradeShipBlock(int32_t nEnity, int32_t nType, int32_t** nOldblock, int32_t** nNewBlock)
 {
@@ -867,6 +867,7 @@ CW_EXPORT int32_t CBUpgradeShipBlock(int32_t nEnity, int32_t nType, int32_t** nO
         PBlock* b = &s->blocks.b[i];
         int32_t kind = pl_item_kind(b->gitem);
         if ((nType == 0) != (kind == PL_KIND_BLOCK)) continue;
+        if (b->gitem == data_int("mainblock", 1)) continue;   /* the main block stays */
         STRUCTCCWGItem cur;
         if (!item_get(b->gitem, &cur)) continue;
         int32_t best = 0, bestLevel = cur.m_nLevel;
