@@ -24,6 +24,7 @@ public class Commands
             case "set": Set(rest); break;
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
+            case "open": Open(rest); break;
             case "show": Show(rest); break;
             case "touch": Touch(rest); break;
             case "quit": return false;
@@ -113,6 +114,15 @@ public class Commands
         Physics.HostSetHit(c, words.Length > 1 ? int.Parse(words[1]) : 0);
         try { if (area != null) area.OnClick(); }
         finally { Physics.HostSetHit(null, 0); }
+        RunFrames(1);
+    }
+
+    // What a button that shows a dialog does: open Object (by name or path)
+    static void Open(string name)
+    {
+        GameObject g = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
+        if (g == null) { Console.WriteLine("no object " + name); return; }
+        g.SetActive(true);
         RunFrames(1);
     }
 
