@@ -63,24 +63,27 @@ seconds 1
         string dir = DataDir();
         string output = Play.Run("game", Home + Edit +
             "click CWSelectBox.SelectGItem 4\nclick ShipMainUI.ClickSHAPE_WEDGE\n" + Touch(16, 4, 16, 2) +
+            "click ShipMainUI.ClickSHAPE_WEDGE2\n" + Touch(17, 4, 16, 2) +
             "click ShipMainUI.ClickSHAPE_BOX\n" + Touch(15, 4, 16, 8) +
             "click ShipMainUI.ClickColor_Red\n" + Touch(17, 4, 16) +
             "click ShipMainUI.ClickSHAPE_DELETE\n" + Touch(16, 4, 17) +
             "click CWShipEditor.RotateSide\nclick ShipMainUI.ClickUndo\nseconds 1\n" + BlockCount +
             "click CWShipEditor.SaveOut\nshow\nquit\n", dir);
-        Assert.Contains("m_kUIBlockCountInfo: \"15/70\"", output);
+        Assert.Contains("m_kUIBlockCountInfo: \"16/70\"", output);
         Assert.Contains("\"SaveComplete\"", output);
         Assert.DoesNotContain("Exception", output);
         string ship = File.ReadAllText(Path.Combine(dir, "MySlot-0.pck"));
         Assert.Contains("16 5 16 4 0 6", ship);     // an iron wedge on top of the main block
+        Assert.Contains("17 5 16 4 0 12", ship);    // an iron wedge of the second kind on the right block
         Assert.Contains("14 4 16 4 0 1", ship);     // an iron box left of the left block
         Assert.Contains("17 4 16 2 1 1", ship);     // the right block painted red
         Assert.Contains("16 4 17 2 ", ship);        // the deleted block back by the undo
 
         output = Play.Run("game", Again + Edit + BlockCount + "show Hero/m_gChildList\nquit\n", dir);
-        Assert.Contains("m_kUIBlockCountInfo: \"15/70\"", output);
+        Assert.Contains("m_kUIBlockCountInfo: \"16/70\"", output);
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(16, 5, 16), output);
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(14, 4, 16), output);
+        Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(17, 5, 16), output);
     }
 
     [Fact]
@@ -98,14 +101,18 @@ seconds 1
     }
 
     [Fact]
-    public void WithoutSuperUserTheRulesRefuseAnEngineTooManyAndTheLastEngine()
+    public void WithoutSuperUserBlocksComeFromTheInventoryAndTheRulesRefuse()
     {
         string output = Play.Run("game", "set CWGame.m_SuperUser false\n" + Home + Edit +
-            "click CWSelectBox.SelectGItem 18\n" + Touch(16, 4, 16, 2) +
-            "click ShipMainUI.ClickSHAPE_DELETE\n" + Touch(16, 4, 14) + "show\n" +
-            "click CWShipEditor.CancelFuction\nseconds 1\n" + Edit + BlockCount + "quit\n");
-        Assert.Contains("\"EquipError_3\"", output);
-        Assert.Contains("\"DeleteError2\"", output);
+            "click CWSelectBox.SelectGItem 18\n" + Touch(16, 4, 16, 2) + "show\n" +
+            "click ShipMainUI.ClickSHAPE_DELETE\n" + Touch(16, 4, 14) + "show\n" + Touch(16, 4, 17) + "show UI Root/EDIT/EditInven\n" +
+            "click CWEquipStoreItem.SelectClick\n" + Touch(16, 4, 16, 2) + "show UI Root/EDIT/EditInven\n" +
+            Touch(15, 4, 16) + "show\nquit\n");
+        Assert.Contains("\"EquipError_3\"", output);          // a second engine where one is allowed
+        Assert.Contains("\"DeleteError2\"", output);          // the last engine stays
+        Assert.Contains("ESlot-0/Count: \"1\"", output);      // the deleted block went to the inventory
+        Assert.DoesNotContain("ESlot-0", Last(output, "SelectClick"));   // and was used up on the ship
+        Assert.Contains("\"Please select block!\"", output);
         Assert.StartsWith("\"13/70\"", Last(output, "m_kUIBlockCountInfo: "));
     }
 
