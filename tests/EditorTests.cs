@@ -87,17 +87,22 @@ seconds 1
     }
 
     [Fact]
-    public void CancelLeavesWithoutSavingAndCashSaveKeepsACopy()
+    public void CancelLeavesWithoutSavingWhileCashSaveAndSaveToTheStoreKeepIt()
     {
         string dir = DataDir();
         string output = Play.Run("game", Home + Edit + "click CWSelectBox.SelectGItem 4\n" + Touch(16, 4, 16, 2) + BlockCount +
             "click CWShipEditor.CashSave\nshow MessageLine(Clone)\n" +
-            "click CWShipEditor.CancelFuction\nclick CWPopupMenu.OnButton2\nseconds 1\n" + Edit + BlockCount + "quit\n", dir);
+            "click CWShipEditor.CancelFuction\nclick CWPopupMenu.OnButton2\nseconds 1\n" + Edit + BlockCount +
+            "click CWSelectBox.SelectGItem 4\n" + Touch(17, 4, 16, 2) + "click CWShipEditor.SaveOut_Store\nshow\nquit\n", dir);
         Assert.Contains("m_kUIBlockCountInfo: \"14/70\"", output);
         Assert.Contains("\"CashSave\"", output);
         Assert.Contains("[MessageBox] SaveTitle1: SaveTitle2 [OK] [Cancel]", output);
         Assert.StartsWith("\"13/70\"", Last(output, "m_kUIBlockCountInfo: "));
-        Assert.Equal(16, File.ReadAllLines(Path.Combine(dir, "CashShip.pck")).Length);
+        Assert.Equal(16, File.ReadAllLines(Path.Combine(dir, "CashShip.pck")).Length);   // 14 blocks
+        Assert.Contains("\"SaveComplete\"", output);
+        string ship = File.ReadAllText(Path.Combine(dir, "MySlot-0.pck"));
+        Assert.Contains("17 5 16 4 0 1", ship);
+        Assert.DoesNotContain("16 5 16", ship);     // the cancelled block
     }
 
     [Fact]
@@ -131,10 +136,11 @@ seconds 1
     public void UpgradeSwapsBlocksAndEquipmentForBetterOnesHeld()
     {
         // Two iron-8 blocks and a missile in the inventory.
+        string dir = DataDir("inv 11 2\ninv 17 1\n");
         string output = Play.Run("game", Home + Edit +
             "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton1\nseconds 1\nshow UpgradeBox\n" +
             "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton2\nseconds 1\nshow UpgradeBox\n" +
-            "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton2\nshow\nquit\n", DataDir("inv 11 2\ninv 17 1\n"));
+            "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton2\nshow\nquit\n", dir);
         Assert.Contains("[MessageBox] Upgrade_title: Upgrade_text [Upgrade_btt1] [Upgrade_btt2]", output);
         Assert.Contains("m_kRecord: \"2 change block\"", output);
         Assert.Contains("m_kHP1: \"195\"", output);
@@ -142,6 +148,10 @@ seconds 1
         Assert.Contains("m_kRecord: \"1 change block\"", output);
         Assert.Contains("m_kSubRecord: \"UpgreadRecord3\"", output);
         Assert.Contains("\"dont upgrade block\"", output);
+        string ship = File.ReadAllText(Path.Combine(dir, "MySlot-0.pck"));
+        Assert.Contains("15 4 16 11 ", ship);
+        Assert.Contains("17 4 16 11 ", ship);
+        Assert.Contains("16 5 17 17 ", ship);
     }
 
     [Fact]
