@@ -106,8 +106,8 @@ public class Commands
     static void Touch(string rest)
     {
         string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        var g = Scenes.FindObject(words[0], typeof(GameObject)) as GameObject;
-        Collider c = g != null ? g.GetComponentInChildren<Collider>() : null;
+        Collider c = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy && (o.name == words[0] || Path(o) == words[0]))
+            .SelectMany(o => o.GetComponentsInChildren<Collider>()).FirstOrDefault(x => x.enabled && x.gameObject.activeInHierarchy);
         if (c == null) { Console.WriteLine("no collider at " + words[0]); return; }
         UIEventListener area = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy)
             .Select(o => o.GetComponent<UIEventListener>()).FirstOrDefault(l => l != null && l.onClick != null);
