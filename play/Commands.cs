@@ -26,6 +26,7 @@ public class Commands
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
             case "open": Open(rest); break;
             case "show": Show(rest); break;
+            case "touch": Touch(rest); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -105,6 +106,22 @@ public class Commands
         RunFrames(1);
     }
 
+    // A touch on the screen where an object is seen: touch OBJECT [TRIANGLE]. A ray from the screen
+    // hits that object's collider (the triangle of it given) while the UI's touch area gets the click.
+    static void Touch(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        Collider c = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy && (o.name == words[0] || Path(o) == words[0]))
+            .SelectMany(o => o.GetComponentsInChildren<Collider>()).FirstOrDefault(x => x.enabled && x.gameObject.activeInHierarchy);
+        if (c == null) { Console.WriteLine("no collider at " + words[0]); return; }
+        UIEventListener area = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy)
+            .Select(o => o.GetComponent<UIEventListener>()).FirstOrDefault(l => l != null && l.onClick != null);
+        Physics.HostSetHit(c, words.Length > 1 ? int.Parse(words[1]) : 0);
+        try { if (area != null) area.OnClick(); }
+        finally { Physics.HostSetHit(null, 0); }
+        RunFrames(1);
+    }
+
     // What a button that shows a dialog does: open Object (by name or path)
     static void Open(string name)
     {
@@ -175,6 +192,8 @@ public class Commands
                 sb.AppendLine(Path(g) + (shown != null ? ": " + shown : "") +
                     (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : ""));
         }
+        if (name.Length == 0 && GUI.HostDrawnTexts.Count > 0)
+            sb.AppendLine("(gui): " + string.Join(" | ", GUI.HostDrawnTexts));
         sb.Append("--- end ---");
         Console.WriteLine(sb.ToString());
     }

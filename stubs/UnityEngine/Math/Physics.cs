@@ -1,6 +1,7 @@
-// Stand-ins for the engine's physics queries: there is no physics simulation here. A ray hits the
-// world box (bounds) of the enabled colliders on active objects; RaycastAll, Linecast and OverlapSphere
-// hit nothing. RaycastHit and LayerMask are plain values.
+// Stand-ins for the engine's physics queries: there is no physics simulation here. A ray query answers
+// the one collider that the host puts under the pointer (HostSetHit) while it is set (a touch on it);
+// otherwise a ray hits the world box (bounds) of the enabled colliders on active objects. RaycastAll,
+// Linecast and OverlapSphere hit nothing. RaycastHit and LayerMask are plain values.
 using System;
 using System.Runtime.InteropServices;
 
@@ -23,12 +24,22 @@ namespace UnityEngine
         Vector2 m_UV;
         Collider m_Collider;
 
+        internal RaycastHit(Collider collider, Vector3 point, int faceId, float distance)
+        {
+            m_Point = point;
+            m_Normal = Vector3.zero;
+            m_FaceID = faceId;
+            m_Distance = distance;
+            m_UV = Vector2.zero;
+            m_Collider = collider;
+        }
+
         public Vector3 point { get { return m_Point; } set { m_Point = value; } }
         public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public int triangleIndex { get { return m_FaceID; } }
         public Vector2 textureCoord { get { return m_UV; } }
-        public Collider collider { get { return m_Collider; } internal set { m_Collider = value; } }
+        public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 
@@ -81,10 +92,18 @@ namespace UnityEngine
             return Raycast(origin, direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
         }
 
-        // The nearest collider box the ray enters (or starts in) within maxDistance.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = new RaycastHit();
+            Collider c = s_HostCollider;
+            if (c != null)
+            {
+                if (!c.enabled || !c.gameObject.activeInHierarchy)
+                    return false;
+                hitInfo = new RaycastHit(c, c.transform.position, s_HostTriangle, Vector3.Distance(origin, c.transform.position));
+                return true;
+            }
+            // the nearest collider box the ray enters (or starts in) within maxDistance
             Vector3 dir = direction.normalized;
             if (dir == Vector3.zero)
                 return false;
@@ -93,15 +112,13 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy || ((1 << go.layer) & layerMask) == 0)
                     continue;
-                foreach (Collider c in go.GetComponents<Collider>())
+                foreach (Collider box in go.GetComponents<Collider>())
                 {
                     float enter;
-                    if (c == null || !c.enabled || !Enters(c.bounds, origin, dir, out enter) || enter > best)
+                    if (box == null || !box.enabled || !Enters(box.bounds, origin, dir, out enter) || enter > best)
                         continue;
                     best = enter;
-                    hitInfo.collider = c;
-                    hitInfo.distance = enter;
-                    hitInfo.point = origin + dir * enter;
+                    hitInfo = new RaycastHit(box, origin + dir * enter, 0, enter);
                 }
             }
             return hitInfo.collider != null;
@@ -136,6 +153,16 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        // Host side: the collider under the pointer and the triangle of it that is touched (null: none).
+        static Collider s_HostCollider;
+        static int s_HostTriangle;
+
+        public static void HostSetHit(Collider collider, int triangleIndex)
+        {
+            s_HostCollider = collider;
+            s_HostTriangle = triangleIndex;
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
