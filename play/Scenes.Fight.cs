@@ -45,6 +45,7 @@ public static partial class Scenes
             var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
             hud.m_ResType = t;
             hud.m_AniText = Child(hud.gameObject, "Value", true, "UILabel", "CWAniText").GetComponent<CWAniText>();
+            hud.m_AniText.m_kLabel = hud.m_AniText.GetComponent<UILabel>();
             hud.m_fDelayTime = 0;
         }
         Main.m_gEnergyUseUI = Child(UiRoot, "EnergyUse", false, "UILabel");
@@ -65,6 +66,11 @@ public static partial class Scenes
         slot.m_bkImage2 = Child(pickSlot, "Back2", false, "UITexture").GetComponent<UITexture>();
         slot.m_bkImage3 = Child(pickSlot, "Back3", false, "UITexture").GetComponent<UITexture>();
         Main.m_gPickInven.GetComponent<CWPickInven>().m_gSlot = pickSlot;
+
+        // the WAR panel's buttons for the flight aids and the consumables (auto move, high auto, turbo,
+        // shield, bomb, compass), each showing how many the player has
+        foreach (string aid in new[] { "CWAuto", "CWHighAuto", "CWTurbo", "CWDetecting", "CWBomb", "CWCompass" })
+            Child(war.gameObject, aid.Substring(2), true, aid);
 
         // the items' icons (CWPrefabList loads the folder; a slot looks its item's icon up there)
         if (Resources.LoadAll("Icons").Length == 0)
@@ -137,11 +143,13 @@ public static partial class Scenes
         boom.m_gBlockBoom = Asset("BlockBoom", "CCWBlockBoom");
 
         // the prefab list: the turrets' textures by level, the pools of shots (named by the weapons'
-        // models) and the flying block of a broken block
+        // models) and of the turrets' stars, and the flying block of a broken block
         var prefabs = Roots.First(r => r.GetComponent<CWPrefabList>() != null).GetComponent<CWPrefabList>();
         prefabs.g_TerrinTex = new[] { new Texture2D(2, 2), new Texture2D(2, 2), new Texture2D(2, 2) };
         string[] shots = { "Cannon", "Laser", "Missile", "Bomb", "TurretGun" };
         prefabs.m_gInstGameData = Append(prefabs.m_gInstGameData, shots.Select(s => new GameData { m_gGameObject = Shot(s), m_nCount = 10 }));
+        // the stars over a turret (CWBlockBuild.CreateStar)
+        prefabs.m_gInstGameData = Append(prefabs.m_gInstGameData, new[] { "BuildStar3D", "BuildBigStar3D" }.Select(s => new GameData { m_gGameObject = Asset(s), m_nCount = 20 }));
         prefabs.g_PrefabList = Append(prefabs.g_PrefabList, new[] { Asset("BlockBoomBox", "MeshRenderer", "CCWBlockBoom") });
 
         // the hero's weapons as the ship's blocks make them (CWMainShipEditor.CreateEquip by the

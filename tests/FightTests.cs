@@ -30,11 +30,11 @@ public class FightTests
     {
         string output = Run(Launch + "show\n" + Fly("0.38,0.93", 4) + Taps("828,450,0", 6) + "seconds 2\nshow\n");
         Assert.Contains("UI Root/WAR/m_gReturnLabel: \"return\"", output);
-        Assert.Contains("UI Root/HUD_EXP/Value/m_kLabel: \"0/10\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value: \"0/10\"", output);
         Assert.Contains("UI Root/DamageShow(Clone): \"20\"", output);
         Assert.Contains("UI Root/EnergyUse: \"-1\"", output);
         Assert.Contains("MessageLine(Clone): \"Energycharge_turret\"", output);
-        Assert.Contains("UI Root/HUD_EXP/Value/m_kLabel: \"2/10\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value: \"2/10\"", output);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -63,7 +63,7 @@ public class FightTests
         Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"1/20\"", taken);
         Assert.DoesNotMatch("PickSlot\\(Clone\\)/Label: \"[1-9]", taken);
         string sold = Run(back + "show HUD_GOLD\nclick ShipMainUI.SellAllPickingBlock1\nseconds 1\nshow HUD_GOLD\n");
-        Assert.Matches("HUD_GOLD/Value/m_kLabel: \"1,000\"[\\s\\S]*HUD_GOLD/Value/m_kLabel: \"1,0[1-9][0-9]\"", sold);
+        Assert.Matches("HUD_GOLD/Value: \"1,000\"[\\s\\S]*HUD_GOLD/Value: \"1,0[1-9][0-9]\"", sold);
         Assert.DoesNotContain("Exception", taken + sold);
     }
 
@@ -77,12 +77,30 @@ public class FightTests
             "click ShipMainUI.GameOver\nseconds 3\nshow\n");
         string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[1]);
-        Assert.Contains("UI Root/HUD_HP/Value/m_kLabel: \"0/", screens[1]);
+        Assert.Contains("UI Root/HUD_HP/Value: \"0/", screens[1]);
         Assert.Contains("MessageLine(Clone): \"Blocks are not enough!  war\"", screens[2]);
         Assert.DoesNotContain("UI Root/WAR/", screens[2]);
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[3]);
         Assert.DoesNotContain("GAME OVER", screens[3]);
-        Assert.DoesNotContain("HUD_HP/Value/m_kLabel: \"0/", screens[3]);
+        Assert.DoesNotContain("HUD_HP/Value: \"0/", screens[3]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J4: with the starter ship's booster the auto move flies the hero on by itself; the turbo, the
+    // shield and the bomb are refused while the player has none (their counts show 0).
+    [Fact]
+    public void AutoMoveFliesOnAndConsumablesAreRefusedWithoutThem()
+    {
+        string output = Run(Launch + "seconds 1\nshow\nclick CWAuto.CWClick\nseconds 3\nshow\nclick CWHighAuto.CWClick\nclick CWTurbo.Click\n" +
+            "click CWDetecting.Click\nclick CWBomb.Click\nseconds 1\nshow\n");
+        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        int before = int.Parse(Regex.Match(screens[1], "m_gStageDistLabel: \"([0-9,]+)m\"").Groups[1].Value.Replace(",", ""));
+        int after = int.Parse(Regex.Match(screens[2], "m_gStageDistLabel: \"([0-9,]+)m\"").Groups[1].Value.Replace(",", ""));
+        Assert.True(after > before + 20, before + " -> " + after);
+        Assert.Contains("UI Root/WAR/Turbo/m_kCount: \"0\"", screens[1]);
+        Assert.Contains("MessageLine(Clone): \"Turbo not found!\"", screens[3]);
+        Assert.Contains("MessageLine(Clone): \"Defence not found!\"", screens[3]);
+        Assert.Contains("MessageLine(Clone): \"Bomb not found!\"", screens[3]);
         Assert.DoesNotContain("Exception", output);
     }
 }
