@@ -103,4 +103,19 @@ public class FightTests
         Assert.Contains("MessageLine(Clone): \"Bomb not found!\"", screens[3]);
         Assert.DoesNotContain("Exception", output);
     }
+
+    // J19 (and J3): shots at the tree tower behind the launch point turn the broken trees into energy;
+    // back at the stage, the energy window's charge for cash fills the energy up.
+    [Fact]
+    public void TreesShotDownChargeEnergyAndTheCashChargeFillsItUp()
+    {
+        string output = Run(Launch + Fly("0.68,-0.73", 4) + "show HUD_ENERGY\n" + Taps("710,480,0", 3) +
+            "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.RepairEnergy\nclick ShipMainUI.AllChargecash\nseconds 1\nshow HUD_ENERGY\n");
+        Assert.Contains("MessageLine(Clone): \"Energycharge_tree\"", output);
+        MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
+        int before = int.Parse(energy[0].Groups[1].Value), charged = int.Parse(energy[energy.Count - 1].Groups[1].Value);
+        Assert.True(before < 195, "energy " + before);
+        Assert.True(charged >= 199, "energy " + charged);
+        Assert.DoesNotContain("Exception", output);
+    }
 }
