@@ -72,6 +72,30 @@ public static partial class Scenes
         foreach (string aid in new[] { "CWAuto", "CWHighAuto", "CWTurbo", "CWDetecting", "CWBomb", "CWCompass" })
             Child(war.gameObject, aid.Substring(2), true, aid);
 
+        // the stage's inventory-size store: five tiers, each bought for cash at the tier before it
+        // (CWInvenStore.OnBuy1..5)
+        var sizes = Child(UiRoot, "InvenStore", false, "CWInvenStore").GetComponent<CWInvenStore>();
+        sizes.m_kInveData = new[]
+        {
+            new CWInvenStore.INVENSTORE { m_nCount = 20, m_nDepth = 96, m_nPrice = 50 },
+            new CWInvenStore.INVENSTORE { m_nCount = 24, m_nDepth = 128, m_nPrice = 100 },
+            new CWInvenStore.INVENSTORE { m_nCount = 28, m_nDepth = 256, m_nPrice = 200 },
+            new CWInvenStore.INVENSTORE { m_nCount = 32, m_nDepth = 512, m_nPrice = 400 },
+            new CWInvenStore.INVENSTORE { m_nCount = 40, m_nDepth = 1024, m_nPrice = 800 },
+        };
+        sizes.m_kButton = new UIButton[5];
+        sizes.m_kInvenInfo = new UILabel[5];
+        sizes.m_kPrice = new UILabel[5];
+        sizes.m_kBack = new UISprite[5];
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject tier = Child(sizes.gameObject, "Tier" + (i + 1), true, "UIButton", "UISprite");
+            sizes.m_kButton[i] = tier.GetComponent<UIButton>();
+            sizes.m_kBack[i] = tier.GetComponent<UISprite>();
+            sizes.m_kInvenInfo[i] = Child(tier, "Size", true, "UILabel").GetComponent<UILabel>();
+            sizes.m_kPrice[i] = Child(tier, "Price", true, "UILabel").GetComponent<UILabel>();
+        }
+
         // the items' icons (CWPrefabList loads the folder; a slot looks its item's icon up there)
         if (Resources.LoadAll("Icons").Length == 0)
             Resources.HostRegister("Icons/empty", new Texture2D(2, 2) { name = "empty" });
