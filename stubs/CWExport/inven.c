@@ -539,7 +539,19 @@ CW_EXPORT const char* CBBuildObjectName(int32_t nSlot)
     return (s && *s) ? s : "No Slot";
 }
 
-/* ==== store catalogue: buyable items of an item type (any type when nType <= 0) ==== */
+/* ==== store catalogue: buyable items of a store category (the tab: CWStoreItemInfo.g_nType,
+ * STORETYPE WEAPONS 0, EQUIP 1, MISSION 2, EXPEND 3, PET 4), by their item type ==== */
+
+static int32_t store_category(int32_t type)
+{
+    switch (type) {
+    case 6: return 0;                                   /* weapons */
+    case 13: case 16: return 2;                         /* dungeon entries */
+    case 0: case 7: case 9: case 10: case 14: case 15: case 17: return 3;  /* used up: stop, auto, turbo,
+                                                           energy, shield, bomb, compass */
+    default: return 1;                                  /* the ship's own parts */
+    }
+}
 
 static const CWItem* store_item(int32_t nType, int32_t num)
 {
@@ -547,7 +559,7 @@ static const CWItem* store_item(int32_t nType, int32_t num)
     for (i = 0; i < cnt; i++) {
         const CWItem* it = cw_item_at(i);
         if (!it || it->g.m_nDontbuy) continue;
-        if (nType > 0 && it->g.m_nType != nType) continue;
+        if (store_category(it->g.m_nType) != nType) continue;
         if (k++ == num) return it;
     }
     return NULL;
@@ -558,7 +570,7 @@ CW_EXPORT int32_t CBGetStoreEquipCount(int32_t nType)
     int32_t i, n = 0, cnt = cw_item_count();
     for (i = 0; i < cnt; i++) {
         const CWItem* it = cw_item_at(i);
-        if (it && !it->g.m_nDontbuy && (nType <= 0 || it->g.m_nType == nType)) n++;
+        if (it && !it->g.m_nDontbuy && store_category(it->g.m_nType) == nType) n++;
     }
     return n;
 }

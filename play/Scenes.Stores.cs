@@ -1,0 +1,105 @@
+// The stores' part of the game scene: the item store (BLOCKSTORE panel: category tabs, the store's
+// list, the player's items to sell or burn for energy, the item window), the ship store and the
+// players' ship collection (STORE and RANKING panels), the registration of the player's own ship, the
+// rental timer and the list of who bought the player's ships, and the cash shop window.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static partial void WireStores()
+    {
+        // The message line (CWGame.MessageText: purchases and refusals), shared with other parts.
+        CWGame game = GameObj.GetComponent<CWGame>();
+        if (game.g_PopMessage == null)
+            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
+        if (game.g_PopMessage.m_kPrefabInfo == null)
+        {
+            game.g_PopMessage.m_kPrefabInfo = EngineHost.CreateAsset("MessageLine");
+            game.g_PopMessage.m_kPrefabInfo.AddComponent<UILabel>();
+        }
+
+        // The money on the HUD: gold and gems (cash).
+        foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.GOLD, CWResourceUI.RESTYPE.DIAMOND })
+        {
+            var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
+            hud.m_ResType = t;
+            hud.m_AniText = Child(hud.gameObject, "Value", true, "UILabel", "CWAniText").GetComponent<CWAniText>();
+            hud.m_AniText.m_kLabel = hud.m_AniText.GetComponent<UILabel>();
+            hud.m_fDelayTime = 0;
+        }
+
+        // The item store. The panel holds its windows: the store (a tab for each item category over
+        // the store's list), the player's items (sell and charge) and the item window they share.
+        GameObject block = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.BLOCKSTORE];
+        Object.DestroyImmediate(block.GetComponent<CWStoreInven>());
+        var info = Child(block, "ItemInfo", false, "CalviVoUI").GetComponent<CalviVoUI>();
+        info.m_BuyLists = new UITexture[5];
+        info.m_BuyListText = new UILabel[5];
+        for (int i = 0; i < 5; i++)
+        {
+            info.m_BuyLists[i] = Child(info.gameObject, "Bought" + i, false, "UITexture").GetComponent<UITexture>();
+            info.m_BuyListText[i] = Child(info.m_BuyLists[i].gameObject, "Count", true, "UILabel").GetComponent<UILabel>();
+        }
+        info.m_InfoUI = new GameObject[5];
+        string[] infos = { "EnergyInfo", "BlockInfo", "WeaponInfo", "EtcInfo", "DungeonInfo" };
+        for (int i = 0; i < 5; i++)
+            info.m_InfoUI[i] = Child(info.gameObject, infos[i], false);
+        // Each kind of item shows its figures in its own part of the window.
+        info.m_kGetEnergy = StoreLabel(info.m_InfoUI[0], "GetEnergy");
+        info.m_kLevel = StoreLabel(info.m_InfoUI[2], "Level");
+        info.m_kAttack = StoreLabel(info.m_InfoUI[2], "Attack");
+        info.m_kRange = StoreLabel(info.m_InfoUI[2], "Range");
+        info.m_kCooltime = StoreLabel(info.m_InfoUI[2], "Cooltime");
+        info.m_kUseEnergy = StoreLabel(info.m_InfoUI[2], "UseEnergy");
+        info.m_kEnchant = Find<CWEnchant>() ?? Child(UiRoot, "Enchant", false, "CWEnchant").GetComponent<CWEnchant>();
+        Main.m_gSelectEquipUI = info.gameObject;
+
+        var store = Child(block, "Store", true, "CWStoreItemInfo").GetComponent<CWStoreItemInfo>();
+        store.m_nType = CalviVoUI.STORETYPE.BUY;
+        store.m_gInfoUI = info.gameObject;
+        store.m_kButton = new UIButton[5];
+        for (int i = 0; i < 5; i++)
+        {
+            store.m_kButton[i] = Child(store.gameObject, "Tab" + i, true, "UIButton").GetComponent<UIButton>();
+            Child(store.m_kButton[i].gameObject, "Background1", true);
+            Child(store.m_kButton[i].gameObject, "Background2", false);
+        }
+        store.m_kInven = StoreList(store.gameObject, "StoreList", CWBaseInven.STORETYPE.STOREEQUIP);
+
+        // The pictures of the items the store sells (the icon art is not here: blank ones).
+        foreach (string n in StoreIcons.Split(' '))
+            Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
+
+        // The player's items: a window opened from the store (its button shows it); selling and
+        // charging energy work on the item chosen in it.
+        var mine = Child(block, "MyItems", false, "CWStoreItemInfo").GetComponent<CWStoreItemInfo>();
+        mine.m_nType = CalviVoUI.STORETYPE.SELL;
+        mine.m_gInfoUI = info.gameObject;
+        mine.m_kInven = StoreList(mine.gameObject, "MyItemList", CWBaseInven.STORETYPE.INVEN);
+    }
+
+    const string StoreIcons = "ShipMain Stone1 Stone2 Iron1 Iron2 Iron3 Iron4 Iron5 Iron6 Iron7 Iron8 Cannon Laser Missile " +
+        "Engine EngineRed EngineBlue PickBlock Booster Turbo Shield BombBlock Compass AutoPlay Tree Coal ColorBlock DungeonKey";
+
+    static UILabel StoreLabel(GameObject parent, string name) => Child(parent, name, true, "UILabel").GetComponent<UILabel>();
+
+    // A list of item slots (a copy of the slot template for each entry) under its window.
+    static CWStoreInven StoreList(GameObject parent, string name, CWBaseInven.STORETYPE type)
+    {
+        var list = Child(parent, name, true, "CWStoreInven").GetComponent<CWStoreInven>();
+        list.m_nType = type;
+        list.m_nWidth = 120;
+        GameObject slot = EngineHost.CreateAsset("ItemSlot");
+        var item = slot.AddComponent<CWEquipStoreItem>();
+        item.m_kCount = Child(slot, "Count", true, "UILabel").GetComponent<UILabel>();
+        item.m_kPrice = Child(slot, "Price", true, "UILabel").GetComponent<UILabel>();
+        item.m_kTitle = Child(slot, "Title", true, "UILabel").GetComponent<UILabel>();
+        item.m_kTexture = Child(slot, "Texture", true, "UITexture").GetComponent<UITexture>();
+        item.m_kBkSprite = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
+        item.m_kCoinImage = Child(slot, "Coin", true, "UISprite").GetComponent<UISprite>();
+        list.m_gSlot = slot;
+        list.m_kEmptyInven = Child(parent, "Empty", false, "UILabel").GetComponent<UILabel>();
+        list.m_kEmptyInven.text = "Empty";
+        return list;
+    }
+}
