@@ -28,11 +28,11 @@ public static partial class Scenes
             hud.m_fDelayTime = 0;
         }
 
-        // The item store. The panel holds its windows: the store (a tab for each item category over
-        // the store's list), the player's items (sell and charge) and the item window they share.
+        // The item store: a tab for each item category over the store's list, and the item window
+        // (ShipMainUI's) that the store and the player's items share.
         GameObject block = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.BLOCKSTORE];
         Object.DestroyImmediate(block.GetComponent<CWStoreInven>());
-        var info = Child(block, "ItemInfo", false, "CalviVoUI").GetComponent<CalviVoUI>();
+        var info = Child(UiRoot, "ItemInfo", false, "CalviVoUI").GetComponent<CalviVoUI>();
         info.m_BuyLists = new UITexture[5];
         info.m_BuyListText = new UILabel[5];
         for (int i = 0; i < 5; i++)
@@ -52,7 +52,8 @@ public static partial class Scenes
         info.m_kCooltime = StoreLabel(info.m_InfoUI[2], "Cooltime");
         info.m_kUseEnergy = StoreLabel(info.m_InfoUI[2], "UseEnergy");
         info.m_kEnchant = Find<CWEnchant>() ?? Child(UiRoot, "Enchant", false, "CWEnchant").GetComponent<CWEnchant>();
-        Main.m_gSelectEquipUI = info.gameObject;
+        if (Main.m_gSelectEquipUI == null)
+            Main.m_gSelectEquipUI = info.gameObject;
 
         var store = Child(block, "Store", true, "CWStoreItemInfo").GetComponent<CWStoreItemInfo>();
         store.m_nType = CalviVoUI.STORETYPE.BUY;
@@ -70,12 +71,58 @@ public static partial class Scenes
         foreach (string n in StoreIcons.Split(' '))
             Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
 
-        // The player's items: a window opened from the store (its button shows it); selling and
-        // charging energy work on the item chosen in it.
-        var mine = Child(block, "MyItems", false, "CWStoreItemInfo").GetComponent<CWStoreItemInfo>();
+        // The player's items (ShipMainUI's inventory window, opened by its button): selling, and
+        // charging energy (ShipMainUI.RepairEnergy) work on the item chosen in it.
+        var mine = Child(UiRoot, "MyInven", false, "CWStoreItemInfo").GetComponent<CWStoreItemInfo>();
         mine.m_nType = CalviVoUI.STORETYPE.SELL;
         mine.m_gInfoUI = info.gameObject;
         mine.m_kInven = StoreList(mine.gameObject, "MyItemList", CWBaseInven.STORETYPE.INVEN);
+        if (Main.m_gMyInven == null)
+        {
+            Main.m_gMyInven = mine.gameObject;
+            Main.m_gMyBaseInven = mine.m_kInven;
+        }
+
+        // The ship store (STORE: the store's ships and those players put up) and the players' ships
+        // (RANKING, the collection): a list of ships and a preview ship of the store's own.
+        GameObject capture = Child(UiRoot, "Capture", true, "SaveTexture");
+        ShipStore(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.STORE], CWShipStore.SHIPTYPE.SHIP, CWBaseInven.STORETYPE.SHIP, capture);
+        ShipStore(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.RANKING], CWShipStore.SHIPTYPE.SHIPRANKING, CWBaseInven.STORETYPE.SHIPRANKING, capture);
+        // The store ships' pictures, named as their ship files.
+        foreach (string n in new[] { "Store2.pck", "Store3.pck" })
+            Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
+
+        // Putting the player's own ship up in the store: a picture of it, then the registration.
+        var reg = Child(UiRoot, "RegStorePop", false, "CWRegStorePop").GetComponent<CWRegStorePop>();
+        reg.m_gCapture = capture;
+        Main.m_gStorePop = reg.gameObject;
+    }
+
+    // A ship store panel: its script with the type, the list of ship slots and the preview ship.
+    static void ShipStore(GameObject panel, CWShipStore.SHIPTYPE type, CWBaseInven.STORETYPE listType, GameObject capture)
+    {
+        var store = panel.GetComponent<CWShipStore>() ?? panel.AddComponent<CWShipStore>();
+        store.m_nType = type;
+        GameObject ship = Child(panel, "Preview", false, "CWShipManager");
+        ship.GetComponent<CWShipManager>().m_gMesh = Child(ship, "Mesh", true, "MeshFilter", "MeshRenderer");
+        store.m_gShipManager = ship.GetComponent<CWShipManager>();
+        var list = Child(panel, "ShipList", true, "CWStoreInven").GetComponent<CWStoreInven>();
+        list.m_nType = listType;
+        list.m_nWidth = 120;
+        list.m_kShipStore = store;
+        list.m_gCapture = capture;
+        GameObject slot = EngineHost.CreateAsset("ShipSlot");
+        var item = slot.AddComponent<CWShipSlot>();
+        item.m_kPrice = StoreLabel(slot, "Price");
+        item.m_kTitle = StoreLabel(slot, "Title");
+        item.m_kRanking = StoreLabel(slot, "Ranking");
+        item.m_kTexture = Child(slot, "Texture", true, "UITexture").GetComponent<UITexture>();
+        item.m_kBkSprite = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
+        item.m_kCoinImage = Child(slot, "Coin", true, "UISprite").GetComponent<UISprite>();
+        item.m_kRank = Child(slot, "Rank", false, "UISprite").GetComponent<UISprite>();
+        item.m_gDeletePan = Child(slot, "Deleted", false, "UILabel");
+        item.m_gDeletePan.GetComponent<UILabel>().text = "Deleted";
+        list.m_gSlot = slot;
     }
 
     const string StoreIcons = "ShipMain Stone1 Stone2 Iron1 Iron2 Iron3 Iron4 Iron5 Iron6 Iron7 Iron8 Cannon Laser Missile " +

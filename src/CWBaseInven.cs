@@ -49,7 +49,7 @@ public class CWBaseInven : CyraLio.CWBehaviour
             return;
         }
 
-        if (m_nType == STORETYPE.STOREEQUIP)
+        if (m_nType == STORETYPE.STOREEQUIP || m_nType == STORETYPE.SHIP || m_nType == STORETYPE.MYSHIP || m_nType == STORETYPE.SHIPRANKING)
         {
             return;
         }
