@@ -96,6 +96,14 @@ public static partial class Scenes
         var reg = Child(UiRoot, "RegStorePop", false, "CWRegStorePop").GetComponent<CWRegStorePop>();
         reg.m_gCapture = capture;
         Main.m_gStorePop = reg.gameObject;
+
+        // The cash shop: five gem packs with their prices (a phone's; this desktop player shows
+        // that it is not available instead of opening it).
+        var cash = Child(UiRoot, "CashMenu", false, "CWCash").GetComponent<CWCash>();
+        cash.m_kMoneyList = new UILabel[5];
+        for (int i = 0; i < 5; i++)
+            cash.m_kMoneyList[i] = StoreLabel(cash.gameObject, "Pack" + (i + 1));
+        Main.m_gCashMenu = cash.gameObject;
     }
 
     // A ship store panel: its script with the type, the list of ship slots and the preview ship.
