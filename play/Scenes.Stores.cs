@@ -89,7 +89,7 @@ public static partial class Scenes
         ShipStore(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.STORE], CWShipStore.SHIPTYPE.SHIP, CWBaseInven.STORETYPE.SHIP, capture);
         ShipStore(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.RANKING], CWShipStore.SHIPTYPE.SHIPRANKING, CWBaseInven.STORETYPE.SHIPRANKING, capture);
         // The store ships' pictures, named as their ship files.
-        foreach (string n in new[] { "Store2.pck", "Store3.pck" })
+        foreach (string n in new[] { "Store2.pck", "Store3.pck", "Store30.pck" })
             Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
 
         // Putting the player's own ship up in the store: a picture of it, then the registration.
@@ -104,6 +104,25 @@ public static partial class Scenes
         for (int i = 0; i < 5; i++)
             cash.m_kMoneyList[i] = StoreLabel(cash.gameObject, "Pack" + (i + 1));
         Main.m_gCashMenu = cash.gameObject;
+
+        // Another player's ship flown for rent: the time left on the HUD (shown while renting).
+        var client = Client.GetComponent<CWClientManager>();
+        if (client.m_gRestTime == null)
+            client.m_gRestTime = Child(UiRoot, "RestTime", false, "CWRentalTimr");
+        // Who bought or rented the player's ships (a window opened from the menu): a line for each,
+        // whose button takes the gems they paid.
+        var buyers = Child(UiRoot, "BuyUserList", false, "CWBuyUserList").GetComponent<CWBuyUserList>();
+        GameObject line = EngineHost.CreateAsset("BuyUserSlot");
+        var buyer = line.AddComponent<CWBuyUserSlot>();
+        buyer.m_kTitle = StoreLabel(line, "Name");
+        buyer.m_kPrice = StoreLabel(line, "Price");
+        buyer.m_kType = StoreLabel(line, "Type");
+        buyer.m_kAcceptText = StoreLabel(line, "Accept");
+        buyer.m_kTexture = Child(line, "Texture", true, "UITexture").GetComponent<UITexture>();
+        buyer.m_kBackground = Child(line, "Background", true, "UISprite").GetComponent<UISprite>();
+        buyer.m_kAcceptmark = Child(line, "AcceptMark", true, "UISprite").GetComponent<UISprite>();
+        buyer.m_kBSprite = Child(line, "BSprite", true, "UISprite").GetComponent<UISprite>();
+        buyers.m_gPreb = line;
     }
 
     // A ship store panel: its script with the type, the list of ship slots and the preview ship.
@@ -134,7 +153,7 @@ public static partial class Scenes
     }
 
     const string StoreIcons = "ShipMain Stone1 Stone2 Iron1 Iron2 Iron3 Iron4 Iron5 Iron6 Iron7 Iron8 Cannon Laser Missile " +
-        "Engine EngineRed EngineBlue PickBlock Booster Turbo Shield BombBlock Compass AutoPlay Tree Coal ColorBlock DungeonKey";
+        "Engine EngineRed EngineBlue PickBlock Booster Turbo Shield BombBlock Compass AutoPlay Tree Coal ColorBlock DungeonKey Crystal";
 
     static UILabel StoreLabel(GameObject parent, string name) => Child(parent, name, true, "UILabel").GetComponent<UILabel>();
 

@@ -1334,7 +1334,9 @@ CW_EXPORT void CBSaveNowShip(void)
     cw_save_all();
 }
 
-CW_EXPORT void CBSetRentalRestTime(float fTime) { if (g_renting) g_rentalTime = fTime; }
+/* the time left stops at 0: the rental has run out (CBGetRentalRestTime 0), and the scripts give the
+ * player's own ship back */
+CW_EXPORT void CBSetRentalRestTime(float fTime) { if (g_renting) g_rentalTime = fTime > 0.0f ? fTime : 0.0f; }
 CW_EXPORT float CBGetRentalRestTime(void) { return g_renting ? g_rentalTime : 0.0f; }
 
 CW_EXPORT void CBSetClearRental(void)
