@@ -109,8 +109,8 @@ public static partial class Scenes
         var client = Client.GetComponent<CWClientManager>();
         if (client.m_gRestTime == null)
             client.m_gRestTime = Child(UiRoot, "RestTime", false, "CWRentalTimr");
-        // Who bought or rented the player's ships (a window opened from the menu): a line for each,
-        // whose button takes the gems they paid.
+        // Who bought or rented the player's ships (a page of the players dialog, CWShipInfo, which
+        // shows the selected buyer's ship): a line for each, whose button takes the gems they paid.
         var buyers = Child(UiRoot, "BuyUserList", false, "CWBuyUserList").GetComponent<CWBuyUserList>();
         GameObject line = EngineHost.CreateAsset("BuyUserSlot");
         var buyer = line.AddComponent<CWBuyUserSlot>();
@@ -123,6 +123,7 @@ public static partial class Scenes
         buyer.m_kAcceptmark = Child(line, "AcceptMark", true, "UISprite").GetComponent<UISprite>();
         buyer.m_kBSprite = Child(line, "BSprite", true, "UISprite").GetComponent<UISprite>();
         buyers.m_gPreb = line;
+        buyers.m_kSelect = buyer;   // the selected line is the list's own at run time (Init clears it)
     }
 
     // A ship store panel: its script with the type, the list of ship slots and the preview ship.
