@@ -38,9 +38,9 @@ public static partial class Scenes
         war.m_kTargetArea.width = Screen.width;
         war.m_kTargetArea.height = Screen.height;
 
-        // the HUD: energy, stars and level, HP, gold (CWResourceUI), the energy a shot takes, the level-up line
+        // the HUD: energy, stars and level, HP (CWResourceUI; the money is the stores'), the energy a shot takes, the level-up line
         // and the big message (ShipMainUI.MessageLineText, MessageShow)
-        foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.ENERGY, CWResourceUI.RESTYPE.EXP, CWResourceUI.RESTYPE.HP, CWResourceUI.RESTYPE.GOLD })
+        foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.ENERGY, CWResourceUI.RESTYPE.EXP, CWResourceUI.RESTYPE.HP })
         {
             var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
             hud.m_ResType = t;
@@ -71,6 +71,8 @@ public static partial class Scenes
         // shield, bomb, compass), each showing how many the player has
         foreach (string aid in new[] { "CWAuto", "CWHighAuto", "CWTurbo", "CWDetecting", "CWBomb", "CWCompass" })
             Child(war.gameObject, aid.Substring(2), true, aid);
+        // (the bomb button fires its own weapon, the data's bomb)
+        war.GetComponentInChildren<CWBomb>(true).gameObject.AddComponent<CWWeapon>();
 
         // the stage's inventory-size store: five tiers, each bought for cash at the tier before it
         // (CWInvenStore.OnBuy1..5)

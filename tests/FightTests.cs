@@ -118,4 +118,23 @@ public class FightTests
         Assert.True(charged >= 199, "energy " + charged);
         Assert.DoesNotContain("Exception", output);
     }
+
+    // J4: a turbo, a bomb and a compass bought in the item store (its consumables tab) show on the WAR
+    // panel; each button uses its item up (the bomb with the next shot).
+    [Fact]
+    public void TurboBombAndCompassAreUsedUpFromTheInventory()
+    {
+        string buy = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n";
+        foreach (int slot in new[] { 0, 2, 3 })
+            buy += $"click StoreList/ESlot-{slot}/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\n";
+        string output = Run(buy + "click ShipMainUI.ShowWait\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\n" +
+            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n");
+        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        foreach (string aid in new[] { "Turbo", "Bomb", "Compass" })
+        {
+            Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"1\"", screens[1]);
+            Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"0\"", screens[2]);
+        }
+        Assert.DoesNotContain("Exception", output);
+    }
 }

@@ -655,6 +655,8 @@ CW_EXPORT void CBShipDeleteItem(int32_t nEntity, int32_t nGItemNuber)
         s->updated = 1;
         return;
     }
+    /* an item the ship carries in its inventory (a compass) is used up from there */
+    cw_inven_remove(nGItemNuber, 1);
 }
 
 CW_EXPORT int32_t CBShipHP(int32_t nEntity) { return cw_ship_hp(nEntity); }
