@@ -137,4 +137,23 @@ public class FightTests
         }
         Assert.DoesNotContain("Exception", output);
     }
+
+    // J19: two coal blocks bought, the energy spent on an auto flight: the energy window charges it back
+    // from the blocks, all of them at once (ShipMainUI.AllCharge) or the chosen one's (CalviVoUI.ChangeAll).
+    [Fact]
+    public void EnergyChargesBackFromEnergyBlocks()
+    {
+        const string Spend = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n" +
+            "click StoreList/ESlot-6/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\nclick CalviVoUI.BuyClick\nseconds 1\n" +
+            "click ShipMainUI.ShowWait\nseconds 1\nclick ShipMainUI.ShowWar\nseconds 4\nclick CWAuto.CWClick\nseconds 20\nshow HUD_ENERGY\n" +
+            "click ShipMainUI.RepairEnergy\nframes 2\n";
+        foreach (string charge in new[] { "click ShipMainUI.AllCharge\n", "click MyItemList/ESlot-0/CWEquipStoreItem.SelectClick\nframes 2\nclick CalviVoUI.ChangeAll\n" })
+        {
+            string output = Run(Spend + charge + "seconds 1\nshow HUD_ENERGY\n");
+            MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
+            int spent = int.Parse(energy[0].Groups[1].Value), charged = int.Parse(energy[energy.Count - 1].Groups[1].Value);
+            Assert.True(spent < 180 && charged >= 199, spent + " -> " + charged);
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
 }
