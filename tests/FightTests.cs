@@ -156,4 +156,18 @@ public class FightTests
             Assert.DoesNotContain("Exception", output);
         }
     }
+
+    // J18: the inventory-size store lists its tiers; buying the next size asks for its cash and is
+    // refused without it, the inventory staying 20 slots of 64.
+    [Fact]
+    public void InventorySizePurchaseIsRefusedWithoutCash()
+    {
+        string output = Run("open InvenStore\nshow InvenStore\nclick CWInvenStore.OnBuy1\nshow MESSAGEBOX\nclick CWMessageBox.OnOk\nseconds 1\nshow\n");
+        Assert.Contains("UI Root/InvenStore/Tier1/Size: \"20 X 96\"", output);
+        Assert.Contains("UI Root/MESSAGEBOX/m_kText: \"Inventory size : 20 X 96\"", output);
+        Assert.Contains("UI Root/MESSAGEBOX/m_kCostText: \"50\"", output);
+        Assert.Contains("MessageLine(Clone): \"Not enough cash!\"", output);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo: \"20X64\"", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
 }
