@@ -2,7 +2,6 @@
 // prefabs), the turret prefabs the world's buildings name, the hero's weapons and their shots, the
 // pools the shots and the broken blocks come from, the launch path, and the main camera the aiming
 // goes through.
-using System;
 using System.Linq;
 using UnityEngine;
 
@@ -38,8 +37,8 @@ public static partial class Scenes
         war.m_kTargetArea.width = Screen.width;
         war.m_kTargetArea.height = Screen.height;
 
-        // the HUD: energy, stars and level, HP (CWResourceUI; the money is the stores'), the energy a shot takes, the level-up line
-        // and the big message (ShipMainUI.MessageLineText, MessageShow)
+        // the HUD: energy, stars and level, HP (CWResourceUI; the money is the stores'), the energy a
+        // shot takes, the level-up line and the big message (ShipMainUI.MessageLineText, MessageShow)
         foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.ENERGY, CWResourceUI.RESTYPE.EXP, CWResourceUI.RESTYPE.HP })
         {
             var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
