@@ -41,7 +41,8 @@ public class Commands
 
     // Script.Member, the script's type found in the game's assembly; the instance is the first active
     // one (or any one, or none for a static member). Object/Script.Member: the one on that object
-    // (its name, or the end of its path), where several objects carry the script.
+    // (its name, or the end of its path), where several objects carry the script; Object#N/Script.Member:
+    // the Nth active one of several objects of that name (slots made from one prefab).
     static object Target(string scriptMember, out MemberInfo[] members, out Type type)
     {
         int dot = scriptMember.LastIndexOf('.');
@@ -49,6 +50,8 @@ public class Commands
         int slash = typeName.LastIndexOf('/');
         string on = slash < 0 ? null : typeName.Substring(0, slash);
         typeName = typeName.Substring(slash + 1);
+        int hash = on == null ? -1 : on.LastIndexOf('#'), nth = 0;
+        if (hash > 0) { nth = int.Parse(on.Substring(hash + 1)); on = on.Substring(0, hash); }
         type = Scenes.FindType(typeName) ?? throw new ArgumentException("no script " + typeName);
         members = type.GetMember(memberName, All);
         for (Type t = type.BaseType; members.Length == 0 && t != null; t = t.BaseType)
@@ -60,6 +63,8 @@ public class Commands
         Type script = type;
         Component[] found = EngineHost.AllGameObjects().Where(g => on == null || g.name == on || Path(g).EndsWith("/" + on))
             .SelectMany(g => g.GetComponents<Component>().Where(c => script.IsInstanceOfType(c))).ToArray();
+        if (nth > 0)
+            return found.Where(c => c.gameObject.activeInHierarchy).ElementAtOrDefault(nth - 1);
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
     }
 

@@ -97,6 +97,16 @@ public static partial class Scenes
             sizes.m_kPrice[i] = Child(tier, "Price", true, "UILabel").GetComponent<UILabel>();
         }
 
+        // the storage window (opened by its button): 24 slots, the first ones open, the others locked
+        // until bought for cash (CWStorageSlot), and the take-all button (CWStorageInven.OnTakeAll)
+        var storage = Child(UiRoot, "Storage", false, "CWStorageInven").GetComponent<CWStorageInven>();
+        storage.m_gInvenList = Child(storage.gameObject, "List", true);
+        GameObject storeSlot = Asset("StorageSlot", "UIButton", "CWStorageSlot");
+        Child(storeSlot, "Texture", true, "UITexture");
+        storeSlot.GetComponent<CWStorageSlot>().m_Text = Child(storeSlot, "Label", true, "UILabel").GetComponent<UILabel>();
+        storeSlot.GetComponent<CWStorageSlot>().m_gKey = Child(storeSlot, "Key", true);
+        storage.m_gSlot = storeSlot;
+
         // the items' icons (CWPrefabList loads the folder; a slot looks its item's icon up there)
         if (Resources.LoadAll("Icons").Length == 0)
             Resources.HostRegister("Icons/empty", new Texture2D(2, 2) { name = "empty" });

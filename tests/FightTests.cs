@@ -170,4 +170,20 @@ public class FightTests
         Assert.Contains("UI Root/WAIT/m_kInvenInfo: \"20X64\"", output.Substring(output.LastIndexOf("--- screen ---")));
         Assert.DoesNotContain("Exception", output);
     }
+
+    // J18: the storage window: an open slot's click does nothing, a locked one offers its unlock for
+    // 30 cash, refused without it; take all with nothing stored closes the window without an error.
+    [Fact]
+    public void StorageUnlockIsRefusedWithoutCashAndTakeAllCloses()
+    {
+        string output = Run("open Storage\nframes 2\nclick StorageSlot(Clone)#1/CWStorageSlot.OnClick\n" +
+            "click StorageSlot(Clone)#7/CWStorageSlot.OnClick\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\n" +
+            "click CWStorageInven.OnTakeAll\nshow Storage\n");
+        Assert.Single(Regex.Matches(output, "\\[MessageBox\\].*30"));
+        Assert.Contains("MessageLine(Clone): \"Not enough cash!\"", output);
+        Assert.Contains("HUD_DIAMOND/Value: \"0\"", output);
+        Assert.DoesNotContain("Inven Error", output);
+        Assert.DoesNotContain("UI Root/Storage/List", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
 }
