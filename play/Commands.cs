@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
 
@@ -25,6 +26,7 @@ public class Commands
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
             case "show": Show(rest); break;
+            case "server": Server.Run(rest); RunFrames(1); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -192,5 +194,39 @@ public class Commands
         for (Transform t = g.transform.parent; t != null; t = t.parent)
             p = t.name + "/" + p;
         return p;
+    }
+}
+
+// The game server's part that no script drives (other players, the operator): server Hook args calls the
+// native stand-in's hook CWHost_Hook; a text argument that comes last takes the rest of the line.
+static class Server
+{
+    [DllImport("CWExport")] static extern int CWHost_UserJoin(int id, string name, float x, float y, float z);
+    [DllImport("CWExport")] static extern void CWHost_UserMove(int id, int moveDir, int dir, int speed);
+    [DllImport("CWExport")] static extern void CWHost_UserStop(int id, float x, float z);
+    [DllImport("CWExport")] static extern void CWHost_UserShoot(int id, int slot, float x, float y, float z);
+    [DllImport("CWExport")] static extern void CWHost_UserHit(int hitterId, int targetId, int damage);
+    [DllImport("CWExport")] static extern void CWHost_UserDie(int id);
+    [DllImport("CWExport")] static extern void CWHost_UserLeave(int id);
+    [DllImport("CWExport")] static extern void CWHost_FriendRequest(string name);
+    [DllImport("CWExport")] static extern void CWHost_AcceptFriend(string name);
+    [DllImport("CWExport")] static extern void CWHost_PvpAsk(int id, int cash);
+    [DllImport("CWExport")] static extern void CWHost_Notice(int type, string text);
+    [DllImport("CWExport")] static extern void CWHost_MessageBox(string text);
+    [DllImport("CWExport")] static extern void CWHost_SetUserLevel(int id, int level);
+    [DllImport("CWExport")] public static extern void CWHost_DropCallbacks();
+
+    public static void Run(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, 2);
+        MethodInfo hook = typeof(Server).GetMethod("CWHost_" + words[0], BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            ?? throw new ArgumentException("no server hook " + words[0]);
+        ParameterInfo[] ps = hook.GetParameters();
+        string[] args = ps.Length == 0 ? new string[0] : (words.Length > 1 ? words[1] : "").Split(new[] { ' ' }, ps.Length);
+        if (args.Length != ps.Length)
+            throw new ArgumentException("server " + words[0] + " takes " + string.Join(" ", ps.Select(p => p.Name)));
+        object result = hook.Invoke(null, ps.Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+        if (result != null)
+            Console.WriteLine("server " + words[0] + ": " + result);
     }
 }

@@ -58,6 +58,7 @@ public static class Program
                 int n = sceneRequest.Value;
                 sceneRequest = null;
                 EngineHost.UnloadScene();
+                Server.CWHost_DropCallbacks();
                 Scenes.Build(n == 0 ? "title" : "game", dataDir);
             }
             if (Application.HostQuitRequested)

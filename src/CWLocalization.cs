@@ -1,8 +1,11 @@
 /*
- * Texts shown to the player by key. No string table ships with the game here, so a key's text is
- * the key itself (null for null). Also the player's language and country, and the country code of
- * a country number (the flag textures are named after these codes).
+ * Texts shown to the player by key, from the string table StreamingAssets/Localization.txt (one
+ * "key<TAB>text" a line); a key the table lacks is its own text (null for null). Also the player's
+ * language and country, and the country code of a country number (the flag textures are named
+ * after these codes).
  */
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 public static class CWLocalization
@@ -14,8 +17,27 @@ public static class CWLocalization
 
     public static int g_nCountry = 0;
 
+    static Dictionary<string, string> m_kTable;
+
     public static string GetString(string szKey)
     {
+        if (m_kTable == null)
+        {
+            m_kTable = new Dictionary<string, string>();
+            string szPath = Application.streamingAssetsPath + "/Localization.txt";
+            if (File.Exists(szPath))
+            {
+                foreach (string szLine in File.ReadAllLines(szPath))
+                {
+                    int nTab = szLine.IndexOf('\t');
+                    if (nTab > 0)
+                        m_kTable[szLine.Substring(0, nTab)] = szLine.Substring(nTab + 1);
+                }
+            }
+        }
+        string szText;
+        if (szKey != null && m_kTable.TryGetValue(szKey, out szText))
+            return szText;
         return szKey;
     }
 

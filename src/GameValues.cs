@@ -3,6 +3,7 @@
  * that the managers publish for each other. CWMainCamera publishes its camera here and each frame
  * stores its position in g_HeroPos; the shooters report building hits through CBDetectBuilding.
  */
+using System.Runtime.InteropServices;
 using UnityEngine;
 using CWStruct;
 
@@ -77,7 +78,10 @@ public static class GameValues
     // Cash price of a name change.
     public static int g_nNameChangeCash = 100;
     public static int g_nSellCount { get { return CWMapManager.g_nSellCount; } set { CWMapManager.g_nSellCount = value; } }
-    public static int g_nTargetPvpUserID;
+    // The player's PvP opponent as the server has it (0: no fight on).
+    public static int g_nTargetPvpUserID { get { return CBGetPVPTargetID(); } }
+    [DllImport("CWExport")]
+    static extern int CBGetPVPTargetID();
 
     public static string g_szUserName;
 
