@@ -27,6 +27,7 @@ public class Commands
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
             case "show": Show(rest); break;
             case "server": Server.Run(rest); RunFrames(1); break;
+            case "open": case "close": Open(rest, words[0] == "open"); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -98,6 +99,14 @@ public class Commands
         object result = method.Invoke(method.IsStatic ? null : target, args);
         if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb)
             mb.StartCoroutine(routine);
+        RunFrames(1);
+    }
+
+    // What a button wired to GameObject.SetActive does: open PATH shows a panel, close PATH hides it.
+    static void Open(string path, bool active)
+    {
+        GameObject g = Scenes.FindObject(path, typeof(GameObject)) as GameObject ?? throw new ArgumentException("no object " + path);
+        g.SetActive(active);
         RunFrames(1);
     }
 

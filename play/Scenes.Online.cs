@@ -8,5 +8,64 @@ public static partial class Scenes
     {
         // Chat: the input line the player sends from.
         Child(UiRoot, "Chatt", true, "CWChatt");
+
+        // The friend-request alarm (a badge on the friends button).
+        Client.GetComponent<CWClientManager>().m_gFriendRequestAlram = Badge(Client, "FriendRequestAlarm", "Friend request");
+        Find<CWClientManager>().m_gPVPAsk = Badge(Client, "PVPAsk", "PvP challenge");
+
+        // Other players' ships: the prefab CWUserManager instantiates, under its user folder.
+        var users = Client.GetComponent<CWUserManager>();
+        GameObject user = Prefab("UserObject", "CWClientUser");
+        user.GetComponent<CWClientUser>().m_ShipManager = Ship(user, "Ship");
+        user.GetComponent<CWClientUser>().m_gflag = Child(user, "Flag", true, "MeshRenderer").GetComponent<MeshRenderer>();
+        FillAsset(user);
+        users.m_gUserObject = user;
+        users.m_gUserDir = Child(Client, "UserDir", true);
+        Root("Friends", "CWFriendManager");
+
+        // The players dialog (opened from the menu): the selected player's ship and what to do with
+        // it (CWShipInfo), with the friend list; and the friend-call button of the battle screen.
+        GameObject dlg = Child(UiRoot, "UserDlg", false, "CWShipInfo");
+        var info = dlg.GetComponent<CWShipInfo>();
+        info.m_kShipManager = Ship(dlg, "ShipView");
+        info.m_kConnectList = Child(dlg, "ConnectList", true, "CWConnectUserList").GetComponent<CWConnectUserList>();
+        info.m_gRequestFriendAram = Badge(dlg, "RequestAlarm", "Friend request");
+        GameObject friends = Child(dlg, "FriendList", false, "CWFriendList");
+        GameObject slot = Prefab("FriendSlot", "CWFriendSlot");
+        slot.GetComponent<CWFriendSlot>().m_kTitle = Child(slot, "Name", true, "UILabel").GetComponent<UILabel>();
+        slot.GetComponent<CWFriendSlot>().m_kBackground = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
+        friends.GetComponent<CWFriendList>().m_gPreb = slot;
+        Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR], "FriendCall", true, "CWFriendCall");
+    }
+
+    // A template outside the scene carrying the scripts.
+    static GameObject Prefab(string name, params string[] scripts)
+    {
+        GameObject g = EngineHost.CreateAsset(name);
+        AddScripts(g, scripts);
+        return g;
+    }
+
+    // A template's serialized fields as the scene's (its own widgets).
+    static void FillAsset(GameObject g)
+    {
+        foreach (MonoBehaviour c in g.GetComponentsInChildren<MonoBehaviour>(true))
+            Fill(c, 0);
+    }
+
+    // A ship of its own (not the hero's) under the parent.
+    static CWShipManager Ship(GameObject parent, string name)
+    {
+        GameObject g = Child(parent, name, true, "CWShipManager");
+        g.GetComponent<CWShipManager>().m_gMesh = Child(g, "Mesh", true, "MeshFilter", "MeshRenderer");
+        return g.GetComponent<CWShipManager>();
+    }
+
+    // An indicator that shows its text while active.
+    static GameObject Badge(GameObject parent, string name, string text)
+    {
+        GameObject g = Child(parent, name, false, "UILabel");
+        g.GetComponent<UILabel>().text = text;
+        return g;
     }
 }
