@@ -13,12 +13,36 @@ public static partial class Scenes
         Client.GetComponent<CWClientManager>().m_gFriendRequestAlram = Badge(Client, "FriendRequestAlarm", "Friend request");
         Find<CWClientManager>().m_gPVPAsk = Badge(Client, "PVPAsk", "PvP challenge");
 
+        // Shared with other parts (kept where one of them made it): the short messages the game pops
+        // up (CWGame.MessageText), the title line of a battle start, the launch into the world.
+        CWGame game = GameObj.GetComponent<CWGame>();
+        if (game.g_PopMessage == null)
+            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
+        if (game.g_PopMessage.m_kPrefabInfo == null)
+            game.g_PopMessage.m_kPrefabInfo = Template("MessageLine", "UILabel");
+        if (Main.m_gMessageShow == null)
+            Main.m_gMessageShow = Template("MessageShow", "UILabel", "CWMessageShow");
+        if (Main.m_gMessageTitle == null)
+            Main.m_gMessageTitle = Template("MessageTitle", "UILabel");
+        if (Main.m_gDeparturegActor == null)
+        {
+            Main.m_gDeparturegActor = Template("Departure", "CWMovePath");
+            Main.m_gDeparturegActor.GetComponent<CWMovePath>().m_kMoveList = new[] { new CWMovePath.CMoveList { m_fSpeed = 20f, m_fLifetime = 1f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
+        }
+
         // Other players' ships: the prefab CWUserManager instantiates, under its user folder.
         var users = Client.GetComponent<CWUserManager>();
-        GameObject user = Prefab("UserObject", "CWClientUser");
-        user.GetComponent<CWClientUser>().m_ShipManager = Ship(user, "Ship");
+        GameObject user = Template("UserObject", "CWClientUser");
+        CWShipManager ship = ShipOf(user, "Ship");
+        user.GetComponent<CWClientUser>().m_ShipManager = ship;
+        // A shot-down ship falls for two seconds (its path starts when the action enables it).
+        GameObject fall = Template("DownFly", "CWMovePath", "CWDownShipAction");
+        var path = fall.GetComponent<CWMovePath>();
+        path.m_kMoveList = new[] { new CWMovePath.CMoveList { m_MoveType = CWMovePath.CMoveList.MOVETYPE.GRAVITY, m_fLifetime = 2f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
+        path.enabled = false;
+        ship.m_gDownflyPrefab = fall;
         user.GetComponent<CWClientUser>().m_gflag = Child(user, "Flag", true, "MeshRenderer").GetComponent<MeshRenderer>();
-        FillAsset(user);
+        FillTemplate(user);
         users.m_gUserObject = user;
         users.m_gUserDir = Child(Client, "UserDir", true);
         Root("Friends", "CWFriendManager");
@@ -27,11 +51,11 @@ public static partial class Scenes
         // it (CWShipInfo), with the friend list; and the friend-call button of the battle screen.
         GameObject dlg = Child(UiRoot, "UserDlg", false, "CWShipInfo");
         var info = dlg.GetComponent<CWShipInfo>();
-        info.m_kShipManager = Ship(dlg, "ShipView");
+        info.m_kShipManager = ShipOf(dlg, "ShipView");
         info.m_kConnectList = Child(dlg, "ConnectList", true, "CWConnectUserList").GetComponent<CWConnectUserList>();
         info.m_gRequestFriendAram = Badge(dlg, "RequestAlarm", "Friend request");
         GameObject friends = Child(dlg, "FriendList", false, "CWFriendList");
-        GameObject slot = Prefab("FriendSlot", "CWFriendSlot");
+        GameObject slot = Template("FriendSlot", "CWFriendSlot");
         slot.GetComponent<CWFriendSlot>().m_kTitle = Child(slot, "Name", true, "UILabel").GetComponent<UILabel>();
         slot.GetComponent<CWFriendSlot>().m_kBackground = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
         friends.GetComponent<CWFriendList>().m_gPreb = slot;
@@ -39,7 +63,7 @@ public static partial class Scenes
     }
 
     // A template outside the scene carrying the scripts.
-    static GameObject Prefab(string name, params string[] scripts)
+    static GameObject Template(string name, params string[] scripts)
     {
         GameObject g = EngineHost.CreateAsset(name);
         AddScripts(g, scripts);
@@ -47,14 +71,14 @@ public static partial class Scenes
     }
 
     // A template's serialized fields as the scene's (its own widgets).
-    static void FillAsset(GameObject g)
+    static void FillTemplate(GameObject g)
     {
         foreach (MonoBehaviour c in g.GetComponentsInChildren<MonoBehaviour>(true))
             Fill(c, 0);
     }
 
     // A ship of its own (not the hero's) under the parent.
-    static CWShipManager Ship(GameObject parent, string name)
+    static CWShipManager ShipOf(GameObject parent, string name)
     {
         GameObject g = Child(parent, name, true, "CWShipManager");
         g.GetComponent<CWShipManager>().m_gMesh = Child(g, "Mesh", true, "MeshFilter", "MeshRenderer");
