@@ -25,9 +25,9 @@ public class Commands
             case "set": Set(rest); break;
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
+            case "open": Open(rest); break;
             case "show": Show(rest); break;
             case "server": Server.Run(rest); RunFrames(1); break;
-            case "open": case "close": Open(rest, words[0] == "open"); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -102,11 +102,12 @@ public class Commands
         RunFrames(1);
     }
 
-    // What a button wired to GameObject.SetActive does: open PATH shows a panel, close PATH hides it.
-    static void Open(string path, bool active)
+    // What a button that shows a dialog does: open Object (by name or path)
+    static void Open(string name)
     {
-        GameObject g = Scenes.FindObject(path, typeof(GameObject)) as GameObject ?? throw new ArgumentException("no object " + path);
-        g.SetActive(active);
+        GameObject g = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
+        if (g == null) { Console.WriteLine("no object " + name); return; }
+        g.SetActive(true);
         RunFrames(1);
     }
 

@@ -54,6 +54,7 @@ public static partial class Scenes
         info.m_kShipManager = ShipOf(dlg, "ShipView");
         info.m_kConnectList = Child(dlg, "ConnectList", true, "CWConnectUserList").GetComponent<CWConnectUserList>();
         info.m_gRequestFriendAram = Badge(dlg, "RequestAlarm", "Friend request");
+        Child(dlg, "CloseButton", true, "CWActiveClose").GetComponent<CWActiveClose>().m_gTarget = dlg;
         GameObject friends = Child(dlg, "FriendList", false, "CWFriendList");
         GameObject slot = Template("FriendSlot", "CWFriendSlot");
         slot.GetComponent<CWFriendSlot>().m_kTitle = Child(slot, "Name", true, "UILabel").GetComponent<UILabel>();
