@@ -158,9 +158,10 @@ public class Commands
     {
         var sb = new StringBuilder();
         IEnumerable<GameObject> objects = EngineHost.AllGameObjects().Where(g => g != null && g.activeInHierarchy);
+        GameObject root = null;
         if (name.Length > 0)
         {
-            GameObject root = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
+            root = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
             if (root == null) { Console.WriteLine("no object " + name); return; }
             objects = root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g.activeInHierarchy || g == root);
         }
@@ -170,7 +171,9 @@ public class Commands
             string shown = Shown(g);
             if (shown != null || name.Length > 0)
                 sb.AppendLine(Path(g) + (shown != null ? ": " + shown : "") +
-                    (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : ""));
+                    (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : "") +
+                    (g == root ? string.Format(CultureInfo.InvariantCulture, " at ({0:F0}, {1:F0}, {2:F0})",
+                        g.transform.position.x, g.transform.position.y, g.transform.position.z) : ""));
         }
         sb.Append("--- end ---");
         Console.WriteLine(sb.ToString());
