@@ -64,6 +64,11 @@ public static partial class Scenes
         GameObject dlg = Child(UiRoot, "UserDlg", false, "CWShipInfo");
         var info = dlg.GetComponent<CWShipInfo>();
         info.m_kShipManager = ShipOf(dlg, "ShipView");
+        // the rental time on the HUD (shown while a rented ship flies)
+        var client = Client.GetComponent<CWClientManager>();
+        if (client.m_gRestTime == null)
+            client.m_gRestTime = Child(UiRoot, "RestTime", false, "CWRentalTimr");
+        info.m_kRentaltimer = client.m_gRestTime.GetComponent<CWRentalTimr>();
         info.m_kConnectList = Child(dlg, "ConnectList", true, "CWConnectUserList").GetComponent<CWConnectUserList>();
         info.m_gRequestFriendAram = Badge(dlg, "RequestAlarm", "Friend request");
         Child(dlg, "CloseButton", true, "CWActiveClose").GetComponent<CWActiveClose>().m_gTarget = dlg;
