@@ -78,6 +78,96 @@ public static partial class Scenes
         slot.GetComponent<CWFriendSlot>().m_kBackground = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
         friends.GetComponent<CWFriendList>().m_gPreb = slot;
         Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR], "FriendCall", true, "CWFriendCall");
+
+        WireDungeon();
+    }
+
+    // The dungeon: the item panel a dungeon key is entered from, the popup with the levels, their
+    // details and ranking, the dungeon's own screen with its score boards.
+    static void WireDungeon()
+    {
+        if (Main.m_gSelectEquipUI == null)
+        {
+            GameObject item = Child(UiRoot, "ItemInfo", false, "CalviVoUI");
+            var ui = item.GetComponent<CalviVoUI>();
+            ui.m_kEnchant = Find<CWEnchant>() ?? Child(UiRoot, "Enchant", false, "CWEnchant").GetComponent<CWEnchant>();
+            ui.m_InfoUI = new GameObject[5];
+            for (int i = 0; i < ui.m_InfoUI.Length; i++)
+                ui.m_InfoUI[i] = Child(item, "Info" + i, false);
+            ui.m_BuyLists = new UITexture[5];
+            ui.m_BuyListText = new UILabel[5];
+            for (int i = 0; i < ui.m_BuyLists.Length; i++)
+            {
+                ui.m_BuyLists[i] = Child(item, "Bought" + i, false, "UITexture").GetComponent<UITexture>();
+                ui.m_BuyListText[i] = Child(ui.m_BuyLists[i].gameObject, "Count", true, "UILabel").GetComponent<UILabel>();
+            }
+            Main.m_gSelectEquipUI = item;
+        }
+
+        // The pictures of the dungeon levels, their blocks and the key (the art is not here: blank ones).
+        foreach (string n in new[] { "Level_1_0", "Level_1_1", "Gold", "Coal", "Diamond", "Ruby", "Emerald", "DungeonKey" })
+            Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
+
+        GameObject popup = Child(UiRoot, "DungeonPopup", false);
+        Main.m_gDungeonPopup = popup;
+        var info = Child(popup, "DungeonInfo", true, "CWDungeonInfoUI").GetComponent<CWDungeonInfoUI>();
+        info.m_kRanking = Child(popup, "DungeonRanking", true, "CWDungeonRanking").GetComponent<CWDungeonRanking>();
+        info.m_kRanking.m_kTexts = Labels(info.m_kRanking.gameObject, "Rank", 3);
+        GameObject slot = Template("DungeonSlot", "CWDungeonSlot");
+        slot.GetComponent<CWDungeonSlot>().m_kBkSprite = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
+        slot.GetComponent<CWDungeonSlot>().m_kTexture = Child(slot, "Map", true, "UITexture").GetComponent<UITexture>();
+        var levels = Child(popup, "DungeonLevels", true, "CWDungeonInven").GetComponent<CWDungeonInven>();
+        levels.m_gSlot = slot;
+        levels.m_gInfoUI = info;
+        levels.m_nWidth = 100;
+
+        // The fade the dungeon starts behind.
+        var war = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR].GetComponent<CWWarGame>();
+        if (war.m_kBackImage == null)
+            war.m_kBackImage = Child(war.gameObject, "BackImage", false, "UISprite", "TweenAlpha").GetComponent<UISprite>();
+
+        // The dungeon's screen: timer, score, the turrets (under the turret manager) and the boards.
+        var dungeon = Child(UiRoot, "DungeonUI", false, "CWDungeonUI").GetComponent<CWDungeonUI>();
+        Main.m_gDungeonUI = dungeon;
+        // The turret manager's object holds the turrets alone (the dungeon counts its children): it
+        // gets a root of its own, with the turret prefabs that other parts gave it.
+        CWTurretManager turrets = Find<CWTurretManager>();
+        if (turrets.GetComponents<MonoBehaviour>().Length > 1)
+        {
+            var own = Root("Turrets", "CWTurretManager").GetComponent<CWTurretManager>();
+            own.m_gPrefab = turrets.m_gPrefab;
+            own.m_gObectPrefabs = turrets.m_gObectPrefabs;
+            own.m_fMaxDist = turrets.m_fMaxDist;
+            Object.DestroyImmediate(turrets);
+            turrets = own;
+        }
+        dungeon.m_gTurretmanaer = turrets.gameObject;
+        dungeon.m_gSuccessBoardPrb = Board("SuccessBoard", "Mission complete: every turret is down!");
+        dungeon.m_gMiddleBoardPrb = Board("MiddleBoard", "Collect blocks for more score.", "", "{0} seconds left");
+        dungeon.m_gFaileBoardPrb = Board("FailBoard", "Time is up: mission failed.");
+        dungeon.m_gMyHighBoardPrb = Board("MyHighBoard", "New personal best!", "", "Reward: {0} cash");
+        dungeon.m_gHighBoardPrb = Board("HighBoard", "Top three!", "", "Reward: {0} cash");
+        dungeon.m_gScoreBoardPrb = Board("ScoreBoard", "Score {0}", "Turrets {0} + blocks {1}", "");
+    }
+
+    // A score board: its lines as the inspector holds them (format strings the code fills in).
+    static GameObject Board(string name, params string[] lines)
+    {
+        GameObject g = Template(name, "CWScoreBoard");
+        var board = g.GetComponent<CWScoreBoard>();
+        board.m_szTextArray = lines;
+        board.m_kTextArray = Labels(g, "Line", lines.Length);
+        board.m_nStartArray = new int[0];
+        board.m_kItem = new UITexture[0];
+        return g;
+    }
+
+    static UILabel[] Labels(GameObject parent, string name, int n)
+    {
+        var labels = new UILabel[n];
+        for (int i = 0; i < n; i++)
+            labels[i] = Child(parent, name + i, true, "UILabel").GetComponent<UILabel>();
+        return labels;
     }
 
     // A template outside the scene carrying the scripts.
