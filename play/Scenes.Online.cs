@@ -80,6 +80,25 @@ public static partial class Scenes
         Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR], "FriendCall", true, "CWFriendCall");
 
         WireDungeon();
+
+        // Quests: the cash and item each of the 21 pays, the reward alarm, the quest dialog with its list.
+        var quest = Find<CWAchievement>();
+        quest.m_nCashReword = new[] { 5, 5, 10, 10, 10, 10, 10, 10, 15, 15, 15, 15, 20, 20, 20, 20, 30, 30, 30, 40, 50 };
+        quest.m_szItems = new string[quest.m_nCashReword.Length];
+        for (int i = 0; i < quest.m_szItems.Length; i++)
+            quest.m_szItems[i] = i % 5 == 4 ? "DungeonKey" : "";
+        quest.m_gAlarm = Badge(quest.gameObject, "QuestAlarm", "Quest reward");
+        quest.m_gQuestDlg = Child(UiRoot, "QuestDlg", false);
+        var list = Child(quest.m_gQuestDlg, "QuestList", true, "CWAchieveList").GetComponent<CWAchieveList>();
+        GameObject qslot = Template("QuestSlot", "CWAchieveSlot");
+        var qs = qslot.GetComponent<CWAchieveSlot>();
+        qs.m_gButtons = new[] { Badge(qslot, "Locked", "Locked"), Badge(qslot, "Now", "Now"), Badge(qslot, "Reward", "Reward"), Badge(qslot, "Done", "Done") };
+        qs.m_kTitle = Child(qslot, "Title", true, "UILabel").GetComponent<UILabel>();
+        qs.m_kSubTitle = Child(qslot, "Hint", true, "UILabel").GetComponent<UILabel>();
+        qs.m_kRewardcash = Child(qslot, "Cash", true, "UILabel").GetComponent<UILabel>();
+        qs.m_kTexture = Child(qslot, "Picture", true, "UITexture").GetComponent<UITexture>();
+        qs.m_kItemTexture = Child(qslot, "Item", true, "UITexture").GetComponent<UITexture>();
+        list.m_gPreb = qslot;
     }
 
     // The dungeon: the item panel a dungeon key is entered from, the popup with the levels, their
@@ -157,6 +176,8 @@ public static partial class Scenes
         var board = g.GetComponent<CWScoreBoard>();
         board.m_szTextArray = lines;
         board.m_kTextArray = Labels(g, "Line", lines.Length);
+        for (int i = 0; i < lines.Length; i++)
+            board.m_kTextArray[i].text = lines[i];
         board.m_nStartArray = new int[0];
         board.m_kItem = new UITexture[0];
         return g;
