@@ -30,10 +30,8 @@ public static partial class Scenes
             Main.m_gDeparturegActor.GetComponent<CWMovePath>().m_kMoveList = new[] { new CWMovePath.CMoveList { m_fSpeed = 20f, m_fLifetime = 1f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
         }
 
-        // The home stage of each player group (the beginners' is the data's HomeStage map, whose
-        // 256-wide square starts at 1024,1024; the others lie further out).
+        // The home stage of each player group past the beginners (theirs is left where the scene has it).
         var stages = Find<CWStageInfo>();
-        stages.m_vStagePosChobo = new Vector3(1152, 32, 1152);
         stages.m_vStagePosHasu = new[] { new Vector3(1152, 32, 1664) };
         stages.m_vStagePosJoongsu = new[] { new Vector3(1664, 32, 1152) };
         stages.m_vStagePosGosu = new[] { new Vector3(1664, 32, 1664) };

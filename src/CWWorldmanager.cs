@@ -31,6 +31,8 @@ public class CWWorldmanager : CWSingleton<CWWorldmanager>
     void CloseMap()
     {
         StopAllCoroutines();
+        // the turrets of the map that closes go with it (the next map's come from its buildings)
+        CWTurretManager.Clear();
         if (m_gMap == null)
             return;
         CWDungeon kDungeon = m_gMap.GetComponent<CWDungeon>();

@@ -124,10 +124,56 @@ public class OnlineTests
     {
         string output = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Hero\nshow\n" +
             "click CWGPGBrige.OnRanking\nclick CWGPGBrige.OnAchieve\nquit\n", NewPlayer());
-        Assert.Matches(@"Hero  \[Transform, CWShipManager, CWShipTrasnform\] at \(1152, \d+, 1152\)", output);
+        Assert.Matches(@"Hero  \[Transform, CWShipManager, CWShipTrasnform\] at \(0, \d+, 0\)", output);
         Assert.Contains("UI Root/WAIT/Ranking/m_MaxLabel: \"[FFAA5CFF]0/0  PvP rank [9AEE3AFF]1\"", output);
         Assert.Contains("[GPGS] not signed in: leaderboard", output);
         Assert.Contains("[GPGS] not signed in: achievements", output);
+    }
+
+    // The dungeon key (item 42) from the item panel: bought for gold, then entered with.
+    const string BuyKey = "click ShipMainUI.ShowSelectEquip 42\nclick CalviVoUI.ChangeType BUY\nclick CalviVoUI.BuyClick\nframes 2\n";
+    const string Enter = "click ShipMainUI.ShowSelectEquip 42\nclick CalviVoUI.OnInDungeon\nframes 3\nshow DungeonPopup\nclick CWDungeonInfoUI.DungeonOK\nseconds 3\n";
+    // J15: a level is picked in the popup (its entry blocks, rewards and ranking shown) and entered with
+    // its key; the timer runs against the level's turrets, and with turrets left when time runs out the
+    // run fails and ends on the home stage; the key is spent.
+    [Fact]
+    public void DungeonRunTimesOutWithTurretsLeftAndSpendsTheKey()
+    {
+        string output = Run(NewPlayer(), BuyKey + Enter + "click CWDungeonUI.OnStart\nseconds 10\nshow DungeonUI\nshow Turrets\n" +
+            "seconds 170\nshow DungeonUI\nclick CWScoreBoard.OnDelete\nseconds 3\nshow\n" + Enter);
+        Assert.Contains("DungeonInfo/m_kLevelText: \"Level - 1\"", output);
+        Assert.Contains("DungeonInfo/m_gInText: \"X1\"", output);
+        Assert.Contains("DungeonRanking/m_kReward1: \"50\"", output);
+        Assert.Contains("DungeonUI/m_kTimerText: \"2:50\"", output);
+        Assert.Contains("DungeonUI/m_kTargetText: \"0/3\"", output);
+        Assert.Equal(3, Count(output.Substring(output.IndexOf("> show Turrets"), 2000), "[Transform, CWBlockBuild]"));
+        Assert.Contains("DungeonUI/FailBoard(Clone)/Line0: \"Time is up: mission failed.\"", output);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", output.Substring(output.LastIndexOf("> show\n")));
+        Assert.Contains("[MessageBox] You lack the entry blocks for this level. [OK]", output);
+    }
+
+    // J15 refusal: without the entry blocks the level is not entered.
+    [Fact]
+    public void DungeonIsRefusedWithoutTheEntryBlocks()
+    {
+        string output = Run(NewPlayer(), Enter + "show DungeonUI\n");
+        Assert.Contains("[MessageBox] You lack the entry blocks for this level. [OK]", output);
+        Assert.Contains("UI Root/DungeonUI  [Transform, CWDungeonUI] at (0, 0, 0)\n--- end ---", output);
+    }
+
+    // J16: the quest button opens the quest list: the first quest is the current one with its cash
+    // reward, the others wait; the button closes it again.
+    [Fact]
+    public void QuestListShowsTheCurrentQuestAndItsReward()
+    {
+        string output = Run(NewPlayer(), "click CWAchievement.OnQuest\nframes 3\nshow QuestDlg\nclick CWAchievement.OnQuest\nframes 2\nshow\n");
+        Assert.Contains("QuestList/m_kCount: \"1/21\"", output);
+        Assert.Contains("QuestList/AchieveSlot-0/Now: \"Now\"", output);
+        Assert.Contains("QuestList/AchieveSlot-0/Cash: \"X5\"", output);
+        Assert.Contains("QuestList/AchieveSlot-1/Locked: \"Locked\"", output);
+        Assert.Contains("QuestList/AchieveSlot-20/Cash: \"X50\"", output);
+        Assert.DoesNotContain("QuestList", output.Substring(output.LastIndexOf("> show\n")));
+        Assert.DoesNotContain("QuestAlarm", output);
     }
 
     static int Count(string text, string part)
