@@ -1,5 +1,6 @@
 // The online part of the game scene: friends and the friend call, other players and PvP, the chat,
 // the dungeon, quests and the rankings (jobs J12 to J17).
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes
@@ -22,6 +23,8 @@ public static partial class Scenes
             game.g_PopMessage.m_kPrefabInfo = Template("MessageLine", "UILabel");
         if (Main.m_gMessageShow == null)
             Main.m_gMessageShow = Template("MessageShow", "UILabel", "CWMessageShow");
+        if (Main.m_gMessageShow2 == null)
+            Main.m_gMessageShow2 = Template("MessageCash", "UILabel", "CWMessageShow");
         if (Main.m_gMessageTitle == null)
             Main.m_gMessageTitle = Template("MessageTitle", "UILabel");
         if (Main.m_gDeparturegActor == null)
@@ -51,6 +54,10 @@ public static partial class Scenes
         path.m_kMoveList = new[] { new CWMovePath.CMoveList { m_MoveType = CWMovePath.CMoveList.MOVETYPE.GRAVITY, m_fLifetime = 2f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
         path.enabled = false;
         ship.m_gDownflyPrefab = fall;
+        // its body on the layer the aim looks for
+        GameObject body = Child(ship.gameObject, "Body", true, "BoxCollider");
+        body.GetComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+        body.layer = 13;
         user.GetComponent<CWClientUser>().m_gflag = Child(user, "Flag", true, "MeshRenderer").GetComponent<MeshRenderer>();
         FillTemplate(user);
         users.m_gUserObject = user;
@@ -78,6 +85,15 @@ public static partial class Scenes
         Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAR], "FriendCall", true, "CWFriendCall");
 
         WireDungeon();
+
+        // The cash on the HUD (what quests, fights and dungeons pay), unless another part shows it.
+        if (!UiRoot.GetComponentsInChildren<CWResourceUI>(true).Any(r => r.m_ResType == CWResourceUI.RESTYPE.DIAMOND))
+        {
+            var cash = Child(UiRoot, "HUD_DIAMOND", true, "CWResourceUI").GetComponent<CWResourceUI>();
+            cash.m_ResType = CWResourceUI.RESTYPE.DIAMOND;
+            cash.m_AniText = Child(cash.gameObject, "Value", true, "UILabel", "CWAniText").GetComponent<CWAniText>();
+            cash.m_fDelayTime = 0;
+        }
 
         // Quests: the cash and item each of the 21 pays, the reward alarm, the quest dialog with its list.
         var quest = Find<CWAchievement>();

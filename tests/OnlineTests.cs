@@ -24,6 +24,23 @@ public class OnlineTests
 
     static string Pick(int id) => string.Format(Select, id);
 
+    // The launch, down to the lowest height (the hero then hovers at 1,5,56 facing north).
+    const string Launch = LogIn + "click ShipMainUI.GameStart\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nclick CWShipTrasnform.OnHeightLow\n" +
+        "seconds 1\nclick CWShipTrasnform.OnHeightRelease\nclick CWWarGame.OnHeightSlider\nseconds 4\n";
+
+    // Players 1002.. have uploaded ships to the file server (copies of the player's own starter ship).
+    static void UploadShips(string dir, int count)
+    {
+        for (int i = 0; i < count; i++)
+            File.Copy(Path.Combine(dir, "MySlot-0.pck"), Path.Combine(dir, "fileserver", (1002 + i) + "_Shipdata.pck"), true);
+    }
+
+    // Player id joins 30 ahead of the hovering hero, is challenged, and is shot down by taps on its ship.
+    static string ShootDown(int id) => "server UserJoin 0 P" + id + " 1 8 86\nframes 10\n" + Pick(id) + Challenge +
+        string.Concat(System.Linq.Enumerable.Repeat("click CWWarGame.OnClickFuction 635,439,0\nseconds 1\n", 13)) + "seconds 3\nclick CWPopupMenu.OnButton1\n";
+
+    static int QuestCount(string dir, int type) => File.ReadAllBytes(Path.Combine(dir, "QuestCount"))[type];
+
     // J12: a friend request the player sends is accepted; the friends panel lists the friend, a request
     // to the player lights the alarm, and the friend call brings the friend's plane into a PvP fight.
     [Fact]
@@ -71,21 +88,25 @@ public class OnlineTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J13: a PvP challenge starts the fight; the opponent's death is a win and the player's own death a
-    // loss, both in the PvP record and the ranking on the home stage.
+    // J13: a PvP challenge starts the fight; the player's shots bring the opponent down (a win, a star, a
+    // cash), the next opponent's hits bring the player down (a loss): both reach the PvP record and rank.
     [Fact]
     public void PvpChallengeStartsAFightWhoseKillAndDeathReachTheRecord()
     {
         string dir = NewPlayer();
-        string output = Run(dir, "server UserJoin 0 Dave 1160 30 1160\nframes 3\n" + Pick(1002) + Challenge +
-            "show Managers\nserver UserDie 1002\nseconds 3\nshow UserDir\nserver UserJoin 0 Frank 1160 30 1160\nframes 3\n" +
-            Pick(1003) + Challenge + "server UserHit 1003 0 100000\nframes 3\nshow Managers\nopen UserDlg\nopen FriendList\nframes 3\nshow FriendList\n");
+        UploadShips(dir, 1);
+        string output = Play.Run("game", Launch + ShootDown(1002) + "show Managers\nshow HUD_EXP\nshow UserDir\n" +
+            "server UserJoin 0 Frank 1 8 86\nframes 3\n" + Pick(1003) + Challenge + "server UserHit 1003 0 100000\nframes 3\nshow Managers\n" +
+            "open UserDlg\nopen FriendList\nframes 3\nshow FriendList\nquit\n", dir);
         Assert.Contains("[MessageBox] PvP challenge: Challenge this pilot to a fight? [OK] [Cancel]", output);
-        Assert.Contains("\"PvP battle with Dave!\"", output);
+        Assert.Contains("\"PvP battle with P1002!\"", output);
+        Assert.Contains("\"You shot down P1002: +1 cash.\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value/m_kLabel: \"1/10\"", output);
         Assert.Contains("ClientManager/UserDir  [Transform] at (0, 0, 0)\n--- end ---", output);
         Assert.Contains("\"Frank shot you down.\"", output);
         Assert.Contains("FriendList/m_kCount: \"Score 5  Wins 1  Losses 1\"", output);
         Assert.Contains("FriendList/m_kRanking: \"PvP rank 2\"", output);
+        Assert.Equal(1, QuestCount(dir, 20));
     }
 
     // J13 refusals: the same player is challenged once; a player of another rank group is not.
@@ -161,19 +182,34 @@ public class OnlineTests
         Assert.Contains("UI Root/DungeonUI  [Transform, CWDungeonUI] at (0, 0, 0)\n--- end ---", output);
     }
 
-    // J16: the quest button opens the quest list: the first quest is the current one with its cash
-    // reward, the others wait; the button closes it again.
+    // J16: ten players shot down make level 2, the first quest's condition: its reward is offered, the
+    // quest list pays its cash once and moves on; the shot-down count is kept in QuestCount and read
+    // back by the next session, whose next kill adds to it.
     [Fact]
-    public void QuestListShowsTheCurrentQuestAndItsReward()
+    public void QuestRewardIsPaidOnceItsConditionIsMetAndCountersPersist()
     {
-        string output = Run(NewPlayer(), "click CWAchievement.OnQuest\nframes 3\nshow QuestDlg\nclick CWAchievement.OnQuest\nframes 2\nshow\n");
-        Assert.Contains("QuestList/m_kCount: \"1/21\"", output);
+        string dir = NewPlayer();
+        UploadShips(dir, 11);
+        string fights = "";
+        for (int i = 0; i < 10; i++) fights += ShootDown(1002 + i);
+        string output = Play.Run("game", Launch + "click CWAchievement.OnQuest\nframes 3\nshow QuestDlg\nclick CWAchievement.OnQuest\n" + fights +
+            "seconds 2\nshow\nclick CWAchievement.OnQuest\nframes 3\nshow QuestDlg\nclick CWAchieveSlot.OnReward\nframes 3\nshow\n" +
+            "seconds 6\nshow HUD_DIAMOND\nclick CWAchievement.OnQuest\nframes 3\nshow QuestDlg\nquit\n", dir);
         Assert.Contains("QuestList/AchieveSlot-0/Now: \"Now\"", output);
-        Assert.Contains("QuestList/AchieveSlot-0/Cash: \"X5\"", output);
-        Assert.Contains("QuestList/AchieveSlot-1/Locked: \"Locked\"", output);
-        Assert.Contains("QuestList/AchieveSlot-20/Cash: \"X50\"", output);
-        Assert.DoesNotContain("QuestList", output.Substring(output.LastIndexOf("> show\n")));
-        Assert.DoesNotContain("QuestAlarm", output);
+        Assert.Contains("UI Root/HUD_EXP/Value/m_kLabel: \"10/30\"", output);
+        Assert.Contains("Managers/QuestAlarm: \"Quest reward\"", output);
+        Assert.Contains("\"Quest complete: take your reward.\"", output);
+        Assert.Contains("QuestList/AchieveSlot-0/Reward: \"Reward\"", output);
+        Assert.Contains("UI Root/m_kGemsText: \"10 + 5\"", output);
+        Assert.Contains("UI Root/HUD_DIAMOND/Value/m_kLabel: \"15\"", output);
+        string after = output.Substring(output.LastIndexOf("> show QuestDlg"));
+        Assert.Contains("QuestList/m_kCount: \"2/21\"", after);
+        Assert.Contains("QuestList/AchieveSlot-0/Done: \"Done\"", after);
+        Assert.Contains("QuestList/AchieveSlot-1/Now: \"Now\"", after);
+        Assert.Equal(10, QuestCount(dir, 20));
+
+        Play.Run("game", Launch + ShootDown(1012) + "quit\n", dir);
+        Assert.Equal(11, QuestCount(dir, 20));
     }
 
     static int Count(string text, string part)
