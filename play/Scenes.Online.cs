@@ -10,9 +10,10 @@ public static partial class Scenes
         // Chat: the input line the player sends from.
         Child(UiRoot, "Chatt", true, "CWChatt");
 
-        // The friend-request alarm (a badge on the friends button).
-        Client.GetComponent<CWClientManager>().m_gFriendRequestAlram = Badge(Client, "FriendRequestAlarm", "Friend request");
-        Find<CWClientManager>().m_gPVPAsk = Badge(Client, "PVPAsk", "PvP challenge");
+        // The badges of a friend request and of a PvP challenge to the player.
+        var client = Client.GetComponent<CWClientManager>();
+        client.m_gFriendRequestAlram = Badge(Client, "FriendRequestAlarm", "Friend request");
+        client.m_gPVPAsk = Badge(Client, "PVPAsk", "PvP challenge");
 
         // Shared with other parts (kept where one of them made it): the short messages the game pops
         // up (CWGame.MessageText), the title line of a battle start, the launch into the world.
@@ -70,7 +71,6 @@ public static partial class Scenes
         var info = dlg.GetComponent<CWShipInfo>();
         info.m_kShipManager = ShipOf(dlg, "ShipView");
         // the rental time on the HUD (shown while a rented ship flies)
-        var client = Client.GetComponent<CWClientManager>();
         if (client.m_gRestTime == null)
             client.m_gRestTime = Child(UiRoot, "RestTime", false, "CWRentalTimr");
         info.m_kRentaltimer = client.m_gRestTime.GetComponent<CWRentalTimr>();

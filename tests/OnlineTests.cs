@@ -72,18 +72,20 @@ public class OnlineTests
         Assert.Equal(1, Count(output, "[MessageBox] Friend request:"));
     }
 
-    // J13: another player joins, flies, stops, shoots, hits and leaves; its ship does so in the scene.
+    // J13: another player joins, flies, stops, shoots, hits, challenges the player and leaves; its ship
+    // does so in the scene.
     [Fact]
     public void AnotherPlayersShipAppearsMovesAndLeaves()
     {
         string output = Run(NewPlayer(), "server UserJoin 0 Dave 1100 30 1100\nframes 3\nshow UserObject(Clone)\n" +
             "server UserMove 1002 90 90 10\nseconds 2\nshow UserObject(Clone)\nserver UserStop 1002 1140 1100\nseconds 3\n" +
             "show UserObject(Clone)\nserver UserShoot 1002 0 1152 30 1152\nserver UserHit 1002 0 50\nframes 3\n" +
-            "server UserLeave 1002\nframes 2\nshow UserDir\n");
+            "server PvpAsk 1002 0\nframes 2\nshow ClientManager\nserver UserLeave 1002\nframes 2\nshow UserDir\n");
         Assert.Contains("server UserJoin: 1002", output);
         Assert.Contains("UserObject(Clone)  [Transform, CWClientUser] at (1100, 30, 1100)", output);
         Assert.Contains("UserObject(Clone)  [Transform, CWClientUser] at (1120, 30, 1100)", output);
         Assert.Contains("UserObject(Clone)  [Transform, CWClientUser] at (1139, 30, 1100)", output);
+        Assert.Contains("ClientManager/PVPAsk: \"PvP challenge\"", output);
         Assert.Contains("ClientManager/UserDir  [Transform] at (0, 0, 0)\n--- end ---", output);
         Assert.DoesNotContain("Exception", output);
     }
