@@ -138,12 +138,15 @@ public static partial class Scenes
         }
 
         // The pictures of the dungeon levels, their blocks and the key (the art is not here: blank ones).
-        foreach (string n in new[] { "Level_1_0", "Level_1_1", "Gold", "Coal", "Diamond", "Ruby", "Emerald", "DungeonKey" })
+        foreach (string n in new[] { "Level_1_0", "Level_1_1", "Level_1_2", "Gold", "Coal", "Diamond", "Ruby", "Emerald", "DungeonKey" })
             Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
 
         GameObject popup = Child(UiRoot, "DungeonPopup", false);
         Main.m_gDungeonPopup = popup;
         var info = Child(popup, "DungeonInfo", true, "CWDungeonInfoUI").GetComponent<CWDungeonInfoUI>();
+        // the enter button (switched off for a level past the cleared one + 1)
+        info.m_gOKButton = Child(info.gameObject, "OKButton", true, "UIButton").GetComponent<UIButton>();
+        info.m_gOKButton.onClick.Add(new EventDelegate(info, "DungeonOK"));
         info.m_kRanking = Child(popup, "DungeonRanking", true, "CWDungeonRanking").GetComponent<CWDungeonRanking>();
         info.m_kRanking.m_kTexts = Labels(info.m_kRanking.gameObject, "Rank", 3);
         GameObject slot = Template("DungeonSlot", "CWDungeonSlot");

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // J12 friends, J13 other players and PvP, J14 chat and notices, J15 dungeon, J16 quests, J17 ranking.
@@ -182,6 +183,54 @@ public class OnlineTests
         string output = Run(NewPlayer(), Enter + "show DungeonUI\n");
         Assert.Contains("[MessageBox] You lack the entry blocks for this level. [OK]", output);
         Assert.Contains("UI Root/DungeonUI  [Transform, CWDungeonUI] at (0, 0, 0)\n--- end ---", output);
+    }
+
+    // The flight through level 1 (the hero enters at its far end): back over the three turrets, each
+    // shot down with three taps on it; then a tap on the engine blocks ahead.
+    static string Taps(string at) => string.Concat(System.Linq.Enumerable.Repeat("click CWWarGame.OnClickFuction " + at + "\nseconds 1.5\n", 3));
+    static string Back(int seconds) => "click CWUIJoystick.OnDragFuction 0,-1\nseconds " + seconds + "\nclick CWUIJoystick.OnPress false\nseconds 1\n";
+    const string Ok = "click OKButton/UIButton.OnClick\nseconds 3\n";
+    static readonly string Level1 = BuyKey + "click CalviVoUI.BuyClick\nframes 2\nclick CalviVoUI.BuyClick\nframes 2\n" +
+        "click ShipMainUI.ShowSelectEquip 42\nclick CalviVoUI.OnInDungeon\nframes 3\n" + Ok + "click CWDungeonUI.OnStart\n" +
+        "click CWShipTrasnform.OnHeightLow\nseconds 1\nclick CWShipTrasnform.OnHeightRelease\nclick CWWarGame.OnHeightSlider\n" +
+        Back(2) + Taps("640,315,0") + Back(5) + Taps("1008,377,0") + Back(3) + Taps("272,308,0") + "seconds 3\nshow DungeonUI\n" +
+        "click CWScoreBoard.OnDelete\nframes 3\nclick CWScoreBoard.OnDelete\nseconds 1\nclick CWWarGame.OnClickFuction 640,365,0\nseconds 2\n";
+
+    // J15: level 1 won: its turrets down (100 each), then, with the resources back on, engine blocks (100
+    // each by CWDungeonUI's table); on leaving, the score reaches the server, a new personal best pays 5
+    // cash and second place 30; level 2 unlocks (entered), level 3 stays shut; the level's ranking lists
+    // the scores the server holds.
+    [Fact]
+    public void DungeonRunWonRegistersTheScorePaysTheRewardsAndUnlocksTheNextLevel()
+    {
+        string dir = NewPlayer();
+        File.AppendAllText(Path.Combine(dir, "cwserver.dat"), "acct 1002 0 0 1 sbob1 sx sBob s\nacct 1003 0 0 1 scarol1 sx sCarol s\n" +
+            "dscore 1 1 1002 250\ndscore 1 1 1003 1400\n");
+        string boards = "click CWDungeonUI.OnExitDungeon\nseconds 3\nshow DungeonUI\nclick CWScoreBoard.OnDelete\nseconds 3\nshow DungeonUI\n" +
+            "click CWScoreBoard.OnDelete\nseconds 3\nshow DungeonUI\nclick CWScoreBoard.OnDelete\nseconds 3\nshow HUD_DIAMOND\n";
+        string levels = "click ShipMainUI.ShowSelectEquip 42\nclick CalviVoUI.OnInDungeon\nseconds 1\nclick ESlot-0/CWDungeonSlot.SelectClick\n" +
+            "seconds 1\nshow DungeonPopup\nclick ESlot-2/CWDungeonSlot.SelectClick\n" + Ok + "show DungeonPopup\n" +
+            "click ESlot-1/CWDungeonSlot.SelectClick\n" + Ok + "click CWDungeonUI.OnStart\nseconds 1\nshow DungeonUI\n";
+        string output = Run(dir, Level1 + boards + levels);
+        Assert.Contains("DungeonUI/SuccessBoard(Clone)/Line0: \"Mission complete: every turret is down!\"", output);
+        Assert.Contains("DungeonUI/MyHighBoard(Clone)/Line2: \"Reward: 5 cash\"", output);
+        Assert.Contains("DungeonUI/HighBoard(Clone)/Line1: \"Second place!\"", output);
+        Assert.Contains("DungeonUI/HighBoard(Clone)/Line2: \"Reward: 30 cash\"", output);
+        // (the shot's spread breaks some of the engine blocks)
+        int blocks = int.Parse(Regex.Match(output, "ScoreBoard\\(Clone\\)/Line1: \"Turrets 300 \\+ blocks ([1-9][0-9]*00)\"").Groups[1].Value);
+        Assert.Contains("DungeonUI/ScoreBoard(Clone)/Line0: \"Score " + (300 + blocks) + "\"", output);
+        Assert.Contains("DungeonUI/ScoreBoard(Clone)/Line2: \"Rk. 2\"", output);
+        Assert.Contains("UI Root/HUD_DIAMOND/Value: \"35\"", output);
+        Assert.Contains("DungeonRanking/Rank0: \"1. [ffffff]Carol  [ffff00]1400\"", output);
+        Assert.Contains("DungeonRanking/Rank1: \"2. [ffffff]Alice  [ffff00]" + (300 + blocks) + "\"", output);
+        Assert.Contains("DungeonRanking/Rank2: \"3. [ffffff]Bob  [ffff00]250\"", output);
+        string shut = output.Substring(output.LastIndexOf("> show DungeonPopup"));
+        Assert.Contains("DungeonInfo/m_kLevelText: \"Level - 3\"", shut);
+        Assert.Contains("DungeonUI/m_kTimerText: \"3:59\"", shut);
+        Assert.Contains("DungeonUI/m_kTargetText: \"0/3\"", shut);
+        string server = File.ReadAllText(Path.Combine(dir, "cwserver.dat"));
+        Assert.Contains("dscore 1 1 1001 " + (300 + blocks), server);
+        Assert.Contains("dlevel 1 1", server);
     }
 
     // J16: ten players shot down make level 2, the first quest's condition: its reward is offered, the
