@@ -154,6 +154,31 @@ public class OnlineTests
         Assert.Contains("[GPGS] not signed in: achievements", output);
     }
 
+    // J17: past level 5 a player's group follows its ranking score that the server holds (the stage's
+    // status bar shows it against the next group's mark, with the PvP rank among the players): levels 6
+    // to 10 are unranked, then bronze, silver (over 1000) and gold (over 3000); each starts at its
+    // group's stage.
+    [Fact]
+    public void PlayersPastLevelFiveStartAtTheirGroupsStage()
+    {
+        string dir = NewPlayer(), player = Path.Combine(dir, "player.txt"), server = Path.Combine(dir, "cwserver.dat");
+        File.AppendAllText(server, "acct 1002 300 0 1 sbob1 sx sBob s\n");
+        string Start(int stars, int wins)
+        {
+            File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^stars [0-9]+", "stars " + stars));
+            File.WriteAllText(server, Regex.Replace(File.ReadAllText(server), "(?m)^acct 1001 [0-9]+", "acct 1001 " + wins));
+            return Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Hero\nshow Ranking\nquit\n", dir);
+        }
+        Assert.Matches(@"Hero  \[[^]]*\] at \(1152, \d+, 1664\)", Start(150, 0));
+        string bronze = Start(600, 0), silver = Start(600, 150), gold = Start(600, 400);
+        Assert.Matches(@"Hero  \[[^]]*\] at \(1664, \d+, 1152\)", bronze);
+        Assert.Contains("Ranking/m_MaxLabel: \"[FFAA5CFF]0/1000  PvP rank [9AEE3AFF]2\"", bronze);
+        Assert.Matches(@"Hero  \[[^]]*\] at \(1664, \d+, 1664\)", silver);
+        Assert.Contains("Ranking/m_MaxLabel: \"[FFAA5CFF]1500/3000  PvP rank [9AEE3AFF]2\"", silver);
+        Assert.Matches(@"Hero  \[[^]]*\] at \(2176, \d+, 2176\)", gold);
+        Assert.Contains("Ranking/m_MaxLabel: \"[FFAA5CFF]4000/0  PvP rank [9AEE3AFF]1\"", gold);
+    }
+
     // The dungeon key (item 42) from the item panel: bought for gold, then entered with.
     const string BuyKey = "click ShipMainUI.ShowSelectEquip 42\nclick CalviVoUI.ChangeType BUY\nclick CalviVoUI.BuyClick\nframes 2\n";
     const string Enter = "click ShipMainUI.ShowSelectEquip 42\nclick CalviVoUI.OnInDungeon\nframes 3\nshow DungeonPopup\nclick CWDungeonInfoUI.DungeonOK\nseconds 3\n";
