@@ -288,6 +288,28 @@ public class OnlineTests
         Assert.Equal(11, QuestCount(dir, 20));
     }
 
+    // J16: blue, red and gold stones mined (the block ids the quests count) add to their counters, kept
+    // in QuestCount; at the gold quest (the third, the step the server keeps) the next session reads the
+    // count back: the condition is met, the reward offered, its cash paid and the quest done.
+    [Fact]
+    public void MinedQuestBlocksAreCountedAndReadBackForTheGoldQuest()
+    {
+        string dir = NewPlayer(), taps = "";
+        foreach (int y in new[] { 300, 380, 460, 540 })
+            taps += "click CWWarGame.OnClickFuction 640," + y + ",0\nseconds 2\n";
+        Play.Run("game", Launch + taps + "quit\n", dir);
+        Assert.True(QuestCount(dir, 12) > 0 && QuestCount(dir, 10) > 0 && QuestCount(dir, 2) >= 5);
+        string server = Path.Combine(dir, "cwserver.dat");
+        File.WriteAllText(server, File.ReadAllText(server).Replace("quest 0 0 0", "quest 2 0 0"));
+        string output = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 3\nshow Managers\nclick CWAchievement.OnQuest\nframes 3\n" +
+            "click AchieveSlot-2/CWAchieveSlot.OnReward\nseconds 6\nshow HUD_DIAMOND\nclick CWAchievement.OnQuest\nframes 3\nshow QuestDlg\nquit\n", dir);
+        Assert.Contains("Managers/m_kSubLabel: \"5/5\"", output);
+        Assert.Contains("Managers/QuestAlarm: \"Quest reward\"", output);
+        Assert.Contains("UI Root/HUD_DIAMOND/Value: \"10\"", output);
+        Assert.Contains("QuestList/AchieveSlot-2/Done: \"Done\"", output);
+        Assert.Contains("QuestList/AchieveSlot-3/Now: \"Now\"", output);
+    }
+
     static int Count(string text, string part)
     {
         int n = 0;
