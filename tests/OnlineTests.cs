@@ -288,8 +288,8 @@ public class OnlineTests
         Assert.Equal(11, QuestCount(dir, 20));
     }
 
-    // J16: blue, red and gold stones mined (the block ids the quests count) add to their counters, kept
-    // in QuestCount; at the gold quest (the third, the step the server keeps) the next session reads the
+    // J16: blue, red and gold stones mined (the block ids the quests count) and the tree turret shot down
+    // (its block list's id 8827) add to their counters, kept in QuestCount; at the gold quest (the third, the step the server keeps) the next session reads the
     // count back: the condition is met, the reward offered, its cash paid and the quest done.
     [Fact]
     public void MinedQuestBlocksAreCountedAndReadBackForTheGoldQuest()
@@ -297,8 +297,11 @@ public class OnlineTests
         string dir = NewPlayer(), taps = "";
         foreach (int y in new[] { 300, 380, 460, 540 })
             taps += "click CWWarGame.OnClickFuction 640," + y + ",0\nseconds 2\n";
-        Play.Run("game", Launch + taps + "quit\n", dir);
+        taps += "click CWUIJoystick.OnDragFuction 0.38,0.93\nseconds 4\nclick CWUIJoystick.OnPress false\nseconds 1\n" +
+            string.Concat(System.Linq.Enumerable.Repeat("click CWWarGame.OnClickFuction 828,450,0\nseconds 1\n", 6));
+        Play.Run("game", Launch + taps + "seconds 2\nquit\n", dir);
         Assert.True(QuestCount(dir, 12) > 0 && QuestCount(dir, 10) > 0 && QuestCount(dir, 2) >= 5);
+        Assert.Equal(1, QuestCount(dir, 8));
         string server = Path.Combine(dir, "cwserver.dat");
         File.WriteAllText(server, File.ReadAllText(server).Replace("quest 0 0 0", "quest 2 0 0"));
         string output = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 3\nshow Managers\nclick CWAchievement.OnQuest\nframes 3\n" +

@@ -3,7 +3,8 @@
  * the tables the scripts ask for (items, weapons, turrets, store ships, maps, dungeons, buildings and
  * blocks placed on maps, ship files, block lists). One record a line:
  *     kind name key=value key=value ...      (values with spaces in "double quotes"; # starts a comment)
- * "shipfile <name>" and "blocklist <name>" are followed by lines of numbers up to a line "end". */
+ * "shipfile <name>" and "blocklist <name> [id]" are followed by lines of numbers up to a line "end"
+ * (a block list's id, where the data gives one, holds when the list comes before the names of it). */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -48,12 +49,9 @@ int32_t cw_entity_find(const char* cls, const char* name)
     return 0;
 }
 
-int32_t cw_entity_get(const char* cls, const char* name)
+/* a new entity with the next id; a nameless one (an id the data skips) stays out of the names */
+static int32_t ent_add(const char* cls, const char* name)
 {
-    if (!name || !*name) return 0;
-    if (!cls) cls = "";
-    int32_t id = cw_entity_find(cls, name);
-    if (id) return id;
     if (g_entCount == g_entCap) {
         int32_t cap = g_entCap ? g_entCap * 2 : 256;
         Entity** n = realloc(g_ents, sizeof(Entity*) * cap);
@@ -64,10 +62,28 @@ int32_t cw_entity_get(const char* cls, const char* name)
     if (!e) return 0;
     e->cls = dupstr(cls); e->name = dupstr(name);
     unsigned h = ent_hash(cls, name);
-    e->next = g_entHash[h]; g_entHash[h] = e;
+    if (*name) { e->next = g_entHash[h]; g_entHash[h] = e; }
     g_ents[g_entCount++] = e;
     e->id = g_entCount;
     return e->id;
+}
+
+int32_t cw_entity_get(const char* cls, const char* name)
+{
+    if (!name || !*name) return 0;
+    if (!cls) cls = "";
+    int32_t id = cw_entity_find(cls, name);
+    return id ? id : ent_add(cls, name);
+}
+
+/* a name whose id the data gives ("blocklist <name> <id>"): the free ids below it stay nameless; a
+ * name that has an id already, or an id already passed, keeps or gets the next one */
+static int32_t entity_numbered(const char* cls, const char* name, int32_t id)
+{
+    if (!cw_entity_find(cls, name))
+        while (g_entCount < id - 1)
+            if (!ent_add("", "")) break;
+    return cw_entity_get(cls, name);
 }
 
 const char* cw_entity_name(int32_t id)
@@ -468,7 +484,7 @@ void cw_data_load(const unsigned char* bytes, int32_t len)
             bl = ADD(g_blocklists);
             if (bl) {
                 copyname(bl->name, sizeof bl->name, words[1]);
-                bl->id = cw_entity_get("CCWBlockList", words[1]);
+                bl->id = entity_numbered("CCWBlockList", words[1], nw > 2 ? (int32_t)strtol(words[2], NULL, 10) : 0);
             }
             blCap = 0;
             continue;
