@@ -139,6 +139,8 @@ public static partial class Scenes
         list.m_nWidth = 120;
         list.m_kShipStore = store;
         list.m_gCapture = capture;
+        list.m_kEmptyInven = Child(panel, "Empty", false, "UILabel").GetComponent<UILabel>();
+        list.m_kEmptyInven.text = "Empty";
         GameObject slot = EngineHost.CreateAsset("ShipSlot");
         var item = slot.AddComponent<CWShipSlot>();
         item.m_kPrice = StoreLabel(slot, "Price");

@@ -108,6 +108,27 @@ public class StoresTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // J10 collection: another pilot's ship (a second account on this machine, its ship on the file
+    // server) is listed with its owner, previewed and bought for gold; it becomes the player's ship.
+    [Fact]
+    public void CollectionListsAnotherPilotsShipAndBuysItForGold()
+    {
+        string dir = NewPlayer("alice1", "Alice");
+        Run(dir, "click ShipMainUI.ShowStore\nframes 2\nclick CWShipStore.OutStore\nframes 2\n", "alice1");
+        File.Copy(Path.Combine(dir, "1001_Shipdata.pck"), Path.Combine(dir, "fileserver", "1001_Shipdata.pck"), true);
+        string output = Play.Run("game", string.Format(LogIn, "bobby1") + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Bobby\n" +
+            "click CWGameNameInput.OnSendName\nseconds 3\nclick ShipMainUI.ShowCollection\nseconds 1\nshow RANKING\n" +
+            "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\nquit\n", dir);
+        Assert.Contains("WWWW Success 1001_Shipdata.pck", output);
+        Assert.Contains("RANKING/ShipList/ESlot-0/Title: \"Lv.1 [00ffff]Alice\"", output);
+        Assert.Contains("RANKING/m_kUIBlockCountInfo: \"13/70\"", output);
+        Assert.Contains("RANKING/m_kUIPrice: \"2\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"998\"", output);
+        Assert.Contains("MessageLine(Clone): \"InsertMyshp\"", output);
+        Assert.Contains("slot 1 dead 0", File.ReadAllText(Path.Combine(dir, "ships.txt")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // J10 refusals: a ship above the player's level, one that costs more gems than the player has left,
     // and putting a ship up without the gems for it.
     [Fact]
