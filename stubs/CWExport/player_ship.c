@@ -1287,7 +1287,8 @@ CW_EXPORT int32_t CBSetSelectShip(int32_t nShipNumber)
     return n;
 }
 
-/* a bought ship becomes a new slot and is selected: nFiletype 0 = a downloaded file in the data
+/* a bought ship becomes a new slot, is selected and flown (the main ship loads it: CWShipInfo saves
+ * the main ship into the selected slot right after): nFiletype 0 = a downloaded file in the data
  * folder (<name>.pck), 1 = a game ship file. Returns the slot, -1 on failure */
 CW_EXPORT int32_t CBAddShipFile(int32_t nFiletype, const char* szFilename, const char* szjpg)
 {
@@ -1305,6 +1306,7 @@ CW_EXPORT int32_t CBAddShipFile(int32_t nFiletype, const char* szFilename, const
     g_renting = 0;
     g_rentalTime = 0.0f;
     slot_write(n);
+    hero_load_selected();
     return n;
 }
 
