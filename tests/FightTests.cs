@@ -1,0 +1,189 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class FightTests
+{
+    // A new player: logs in, names the character, skips the tutorial (the starter ship: a cannon, a
+    // picking block, a booster) and is at the home stage.
+    const string NewPlayer = "frames 30\ntype CWLogindlg.m_kInput pilot1\ntype CWLogindlg.m_kInput2 secret1\n" +
+        "click CWLogindlg.SubmitText\nframes 60\nclick ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Captain\n" +
+        "click CWGameNameInput.OnSendName\nseconds 3\nclick CWTutorial.SkipFuction\nseconds 2\n";
+    // Launch, and come down to the lowest flying height with the height buttons and the slider.
+    const string Launch = "click ShipMainUI.ShowWar\nseconds 4\nclick CWShipTrasnform.OnHeightLow\nseconds 1\n" +
+        "click CWShipTrasnform.OnHeightRelease\nclick CWWarGame.OnHeightSlider\n";
+    // Fly with the joystick (a drag towards x,y) for some seconds, then let it go.
+    static string Fly(string dir, int seconds) => $"click CWUIJoystick.OnDragFuction {dir}\nseconds {seconds}\nclick CWUIJoystick.OnPress false\nseconds 1\n";
+    // Taps on the screen where the target shows: each aims there and shoots (the screen is shown between).
+    static string Taps(string at, int n)
+    {
+        string s = "";
+        for (int i = 0; i < n; i++) s += $"click CWWarGame.OnClickFuction {at}\nseconds 0.5\nshow\nseconds 0.5\n";
+        return s;
+    }
+
+    static string Run(string commands, string dir = null) => Play.Run("game", NewPlayer + commands + "quit\n", dir);
+
+    // J3: the launch shows the WAR panel; flown near the turret in front, the player's taps on it
+    // hit it (20 a cannon shot, 1 energy each) until it breaks: its stars and its energy come in.
+    [Fact]
+    public void LaunchedHeroShootsATurretDownForStarsAndEnergy()
+    {
+        string output = Run(Launch + "show\n" + Fly("0.38,0.93", 4) + Taps("828,450,0", 6) + "seconds 2\nshow\n");
+        Assert.Contains("UI Root/WAR/m_gReturnLabel: \"return\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value: \"0/10\"", output);
+        Assert.Contains("UI Root/DamageShow(Clone): \"20\"", output);
+        Assert.Contains("UI Root/EnergyUse: \"-1\"", output);
+        Assert.Contains("MessageLine(Clone): \"Energycharge_turret\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value: \"2/10\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // The stone tower to the right of the launch point: flown to, tapped three times.
+    static readonly string MineStone = Launch + Fly("1,0", 2) + Taps("779,463,0", 3) + "seconds 2\n";
+
+    // J3: a shot at a block breaks the blocks around the hit; each gives its resource to the picked
+    // blocks (a dozen stones here: the aim spreads with the distance); the return button brings the hero back to the stage (WAIT panel).
+    [Fact]
+    public void ShotBlocksGiveTheirResourceAndTheHeroReturnsToTheStage()
+    {
+        string output = Run(MineStone + "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.PickingInvenShow1\nseconds 1\nshow\n");
+        Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"0/20\"", output);
+        Assert.Matches("UI Root/PickWindow/PickInven/PickSlot\\(Clone\\)/Label: \"[1-9][0-9]*\"", output);
+        Assert.DoesNotContain("UI Root/WAR/m_gReturnLabel", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J18: the picked blocks: one slot's click moves them into the inventory; take all moves the rest;
+    // sell all turns them into gold.
+    [Fact]
+    public void PickedBlocksMoveToTheInventoryOrSellForGold()
+    {
+        string back = MineStone + "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.PickingInvenShow1\nseconds 1\n";
+        string taken = Run(back + "click CWPickSlot.SlotClick\nseconds 1\nshow\nclick ShipMainUI.AddAllPickingBlock1\nseconds 1\nshow\n");
+        Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"1/20\"", taken);
+        Assert.DoesNotMatch("PickSlot\\(Clone\\)/Label: \"[1-9]", taken);
+        string sold = Run(back + "show HUD_GOLD\nclick ShipMainUI.SellAllPickingBlock1\nseconds 1\nshow HUD_GOLD\n");
+        Assert.Matches("HUD_GOLD/Value: \"1,000\"[\\s\\S]*HUD_GOLD/Value: \"1,0[1-9][0-9]\"", sold);
+        Assert.DoesNotContain("Exception", taken + sold);
+    }
+
+    // J5: parked in the turret's sight, the hero is shot until its HP is gone: it falls and the
+    // GAMEOVER panel shows; a launch is refused with no HP; below level 6 the game-over button resets
+    // the ship for free at the stage.
+    [Fact]
+    public void HeroShotDownGetsGameOverAndAFreeResetBelowLevelSix()
+    {
+        string output = Run(Launch + Fly("0.38,0.93", 8) + "seconds 50\nshow\nclick ShipMainUI.ShowWar\nseconds 1\nshow\n" +
+            "click ShipMainUI.GameOver\nseconds 3\nshow\n");
+        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[1]);
+        Assert.Contains("UI Root/HUD_HP/Value: \"0/", screens[1]);
+        Assert.Contains("MessageLine(Clone): \"Blocks are not enough!  war\"", screens[2]);
+        Assert.DoesNotContain("UI Root/WAR/", screens[2]);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[3]);
+        Assert.DoesNotContain("GAME OVER", screens[3]);
+        Assert.DoesNotContain("HUD_HP/Value: \"0/", screens[3]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J4: with the starter ship's booster the auto move flies the hero on by itself; the turbo, the
+    // shield and the bomb are refused while the player has none (their counts show 0).
+    [Fact]
+    public void AutoMoveFliesOnAndConsumablesAreRefusedWithoutThem()
+    {
+        string output = Run(Launch + "seconds 1\nshow\nclick CWAuto.CWClick\nseconds 3\nshow\nclick CWHighAuto.CWClick\nclick CWTurbo.Click\n" +
+            "click CWDetecting.Click\nclick CWBomb.Click\nseconds 1\nshow\n");
+        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        int before = int.Parse(Regex.Match(screens[1], "m_gStageDistLabel: \"([0-9,]+)m\"").Groups[1].Value.Replace(",", ""));
+        int after = int.Parse(Regex.Match(screens[2], "m_gStageDistLabel: \"([0-9,]+)m\"").Groups[1].Value.Replace(",", ""));
+        Assert.True(after > before + 20, before + " -> " + after);
+        Assert.Contains("UI Root/WAR/Turbo/m_kCount: \"0\"", screens[1]);
+        Assert.Contains("MessageLine(Clone): \"Turbo not found!\"", screens[3]);
+        Assert.Contains("MessageLine(Clone): \"Defence not found!\"", screens[3]);
+        Assert.Contains("MessageLine(Clone): \"Bomb not found!\"", screens[3]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J19 (and J3): shots at the tree tower behind the launch point turn the broken trees into energy;
+    // back at the stage, the energy window's charge for cash fills the energy up.
+    [Fact]
+    public void TreesShotDownChargeEnergyAndTheCashChargeFillsItUp()
+    {
+        string output = Run(Launch + Fly("0.68,-0.73", 4) + "show HUD_ENERGY\n" + Taps("710,480,0", 3) +
+            "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.RepairEnergy\nclick ShipMainUI.AllChargecash\nseconds 1\nshow HUD_ENERGY\n");
+        Assert.Contains("MessageLine(Clone): \"Energycharge_tree\"", output);
+        MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
+        int before = int.Parse(energy[0].Groups[1].Value), charged = int.Parse(energy[energy.Count - 1].Groups[1].Value);
+        Assert.True(before < 195, "energy " + before);
+        Assert.True(charged >= 199, "energy " + charged);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J4: a turbo, a bomb and a compass bought in the item store (its consumables tab) show on the WAR
+    // panel; each button uses its item up (the bomb with the next shot).
+    [Fact]
+    public void TurboBombAndCompassAreUsedUpFromTheInventory()
+    {
+        string buy = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n";
+        foreach (int slot in new[] { 0, 2, 3 })
+            buy += $"click StoreList/ESlot-{slot}/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\n";
+        string output = Run(buy + "click ShipMainUI.ShowWait\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\n" +
+            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n");
+        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        foreach (string aid in new[] { "Turbo", "Bomb", "Compass" })
+        {
+            Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"1\"", screens[1]);
+            Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"0\"", screens[2]);
+        }
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J19: two coal blocks bought, the energy spent on an auto flight: the energy window charges it back
+    // from the blocks, all of them at once (ShipMainUI.AllCharge) or the chosen one's (CalviVoUI.ChangeAll).
+    [Fact]
+    public void EnergyChargesBackFromEnergyBlocks()
+    {
+        const string Spend = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n" +
+            "click StoreList/ESlot-6/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\nclick CalviVoUI.BuyClick\nseconds 1\n" +
+            "click ShipMainUI.ShowWait\nseconds 1\nclick ShipMainUI.ShowWar\nseconds 4\nclick CWAuto.CWClick\nseconds 20\nshow HUD_ENERGY\n" +
+            "click ShipMainUI.RepairEnergy\nframes 2\n";
+        foreach (string charge in new[] { "click ShipMainUI.AllCharge\n", "click MyItemList/ESlot-0/CWEquipStoreItem.SelectClick\nframes 2\nclick CalviVoUI.ChangeAll\n" })
+        {
+            string output = Run(Spend + charge + "seconds 1\nshow HUD_ENERGY\n");
+            MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
+            int spent = int.Parse(energy[0].Groups[1].Value), charged = int.Parse(energy[energy.Count - 1].Groups[1].Value);
+            Assert.True(spent < 180 && charged >= 199, spent + " -> " + charged);
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+
+    // J18: the inventory-size store lists its tiers; buying the next size asks for its cash and is
+    // refused without it, the inventory staying 20 slots of 64.
+    [Fact]
+    public void InventorySizePurchaseIsRefusedWithoutCash()
+    {
+        string output = Run("open InvenStore\nshow InvenStore\nclick CWInvenStore.OnBuy1\nshow MESSAGEBOX\nclick CWMessageBox.OnOk\nseconds 1\nshow\n");
+        Assert.Contains("UI Root/InvenStore/Tier1/Size: \"20 X 96\"", output);
+        Assert.Contains("UI Root/MESSAGEBOX/m_kText: \"Inventory size : 20 X 96\"", output);
+        Assert.Contains("UI Root/MESSAGEBOX/m_kCostText: \"50\"", output);
+        Assert.Contains("MessageLine(Clone): \"Not enough cash!\"", output);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo: \"20X64\"", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J18: the storage window: an open slot's click does nothing, a locked one offers its unlock for
+    // 30 cash, refused without it; take all with nothing stored closes the window without an error.
+    [Fact]
+    public void StorageUnlockIsRefusedWithoutCashAndTakeAllCloses()
+    {
+        string output = Run("open Storage\nframes 2\nclick StorageSlot(Clone)#1/CWStorageSlot.OnClick\n" +
+            "click StorageSlot(Clone)#7/CWStorageSlot.OnClick\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\n" +
+            "click CWStorageInven.OnTakeAll\nshow Storage\n");
+        Assert.Single(Regex.Matches(output, "\\[MessageBox\\].*30"));
+        Assert.Contains("MessageLine(Clone): \"Not enough cash!\"", output);
+        Assert.Contains("HUD_DIAMOND/Value: \"0\"", output);
+        Assert.DoesNotContain("Inven Error", output);
+        Assert.DoesNotContain("UI Root/Storage/List", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
+}
