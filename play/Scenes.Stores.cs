@@ -24,6 +24,7 @@ public static partial class Scenes
             var hud = Child(UiRoot, "HUD_" + t, true, "CWResourceUI").GetComponent<CWResourceUI>();
             hud.m_ResType = t;
             hud.m_AniText = Child(hud.gameObject, "Value", true, "UILabel", "CWAniText").GetComponent<CWAniText>();
+            hud.m_AniText.m_kLabel = hud.m_AniText.GetComponent<UILabel>();
             hud.m_fDelayTime = 0;
         }
 

@@ -49,13 +49,13 @@ public class StoresTests
             "click MyItemList/ESlot-0/CWEquipStoreItem.SelectClick\nclick ShipMainUI.RepairEnergy\nframes 2\nshow ItemInfo\n" +
             "click CalviVoUI.ChgPlus_Down\nframes 1\nclick CalviVoUI.ChgPlus_UP\nclick CalviVoUI.ChargeClick\nframes 2\nshow ItemInfo\n");
         Assert.Contains("MessageLine(Clone): \"Stone block/BuyItem\"", output);
-        Assert.Contains("HUD_GOLD/Value/m_kLabel: \"960\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"960\"", output);
         Assert.Contains("[CWExport] cash log: item", output);
         Assert.Contains("m_kGemsText: \"5 - 2\"", output);
         Assert.Contains("MyItemList/ESlot-0/Count: \"2\"", output);
         Assert.Contains("MyItemList/ESlot-1/Count: \"1\"", output);
-        Assert.Contains("HUD_GOLD/Value/m_kLabel: \"960\"", output.Substring(output.IndexOf("> click CalviVoUI.SellClick")));
-        Assert.Contains("HUD_GOLD/Value/m_kLabel: \"970\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"960\"", output.Substring(output.IndexOf("> click CalviVoUI.SellClick")));
+        Assert.Contains("HUD_GOLD/Value: \"970\"", output);
         Assert.Contains("ItemInfo/m_kTitle: \"Coal\"", output);
         Assert.Contains("ItemInfo/EnergyInfo/GetEnergy: \"25\"", output);
         Assert.Contains("ItemInfo/m_kCount: \"0\"", output.Substring(output.IndexOf("> click CalviVoUI.ChargeClick")));
@@ -75,7 +75,7 @@ public class StoresTests
             "open MyInven\nframes 3\nshow MyItemList\n");
         Assert.Contains("MESSAGEBOX/m_kText: \"level is not enough!\"", output);
         Assert.Equal(2, Regex.Matches(output, "MESSAGEBOX/m_kText: \"Money is not enough!\"").Count);
-        Assert.Contains("HUD_GOLD/Value/m_kLabel: \"30\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"30\"", output);
         Assert.DoesNotContain("cash log", output);
         Assert.DoesNotContain("MyItemList/ESlot-0/Count: \"", output);
     }
@@ -100,7 +100,7 @@ public class StoresTests
         Assert.Contains("MessageLine(Clone): \"InsertMyshp\"", output);
         Assert.Contains("slot 1 dead 0", File.ReadAllText(Path.Combine(dir, "ships.txt")));
         Assert.Contains("MESSAGEBOX/m_kText: \"Would you like to register?\"", output);
-        Assert.Contains("HUD_DIAMOND/Value/m_kLabel: \"170\"", output);
+        Assert.Contains("HUD_DIAMOND/Value: \"170\"", output);
         Assert.Contains("ShipList/ESlot-3/Title: \"Lv.1\"", output);
         Assert.Single(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*.png"));
         Assert.Contains("ShipList/ESlot-3/Deleted: \"Deleted\"", output);
@@ -123,7 +123,7 @@ public class StoresTests
         Assert.Contains("RANKING/ShipList/ESlot-0/Title: \"Lv.1 [00ffff]Alice\"", output);
         Assert.Contains("RANKING/m_kUIBlockCountInfo: \"13/70\"", output);
         Assert.Contains("RANKING/m_kUIPrice: \"2\"", output);
-        Assert.Contains("HUD_GOLD/Value/m_kLabel: \"998\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"998\"", output);
         Assert.Contains("MessageLine(Clone): \"InsertMyshp\"", output);
         Assert.Contains("slot 1 dead 0", File.ReadAllText(Path.Combine(dir, "ships.txt")));
         Assert.DoesNotContain("Exception", output);
@@ -161,7 +161,7 @@ public class StoresTests
         Assert.DoesNotContain("UI Root/CashMenu", output);
         Assert.Contains("[CashManager] purchase of 1100 gems: not paid", output);
         Assert.Contains("[CashManager] purchase of 55000 gems: not paid", output);
-        Assert.Contains("HUD_DIAMOND/Value/m_kLabel: \"0\"", output);
+        Assert.Contains("HUD_DIAMOND/Value: \"0\"", output);
         Assert.DoesNotContain("cash log", output);
     }
 }
