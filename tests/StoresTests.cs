@@ -2,6 +2,7 @@
 // them: log in, name, skip the tutorial; later sessions log in and press start. Money that a player has
 // earned elsewhere is put into the save (player.txt) between sessions.
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -148,6 +149,90 @@ public class StoresTests
         Assert.Contains("MessageLine(Clone): \"Not enough cash!\"", output);
         Assert.DoesNotContain("Would you like to register?", output);
         Assert.Empty(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*"));
+    }
+
+    // J11 runs in the players dialog (CWShipInfo) and with a pilot the server puts in the world (the
+    // typed "server" command): both are the online part's (job-online); until it is in, these wait.
+    const string OnlineDialog = "needs the players dialog and the server command of the online part";
+
+    // Another pilot's ship on the file server: the store's crystal ship (HP 595).
+    static void PilotShip(string dir, int id)
+    {
+        string[] blocks = { "16 4 16 1 4 1", "15 4 16 50 4 1", "17 4 16 50 4 1", "16 4 15 50 4 1", "16 4 17 50 4 1", "15 4 15 50 4 1",
+            "17 4 15 50 4 1", "15 4 17 50 4 1", "17 4 17 50 4 1", "16 4 14 18 0 1", "16 5 17 13 0 1", "15 4 14 22 0 1", "16 3 16 21 0 1" };
+        File.WriteAllText(Path.Combine(dir, "fileserver", id + "_Shipdata.pck"), "CWSHIP 1\nhp 1.0000\n" + string.Join("\n", blocks) + "\n");
+    }
+
+    // J11: a pilot in the world (the server's) shows the price of a copy of the ship (161 gems) and of a
+    // rental (2 %, 3 gems); the rented ship flies until its minute runs out in the world, then the player's
+    // own ship is back; a copy is bought then and becomes the player's ship.
+    [Fact(Skip = OnlineDialog)]
+    public void AnotherPilotsShipIsRentedForAMinuteThenBought()
+    {
+        string dir = NewPlayer("alice1", "Alice");
+        Save(dir, "cash", "200");
+        PilotShip(dir, 1002);
+        string output = Run(dir, "show HUD_HP\nserver UserJoin 0 Dave 1160 30 1160\nframes 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1002\nframes 3\n" +
+            "show UserDlg\nclick CWShipInfo.OnRental\nclick CWPopupMenu.OnButton1\nseconds 1\nshow HUD_HP\nshow m_kGemsText\n" +
+            "click CWShipInfo.OnPrice\nclick ShipMainUI.ShowWar\nseconds 30\nshow RestTime\nseconds 32\nshow HUD_HP\n" +
+            "click ShipMainUI.ShowWait\nopen UserDlg\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\nshow m_kGemsText\nshow HUD_HP\n", "alice1");
+        Assert.Contains("UserDlg/m_kPrice: \"161\"", output);
+        Assert.Contains("UserDlg/m_kPriceRental: \"3\"", output);
+        Assert.Contains("[CWExport] cash log: item 7 price -3", output);
+        Assert.Contains("m_kGemsText: \"200 - 3\"", output);
+        Assert.Contains("[MessageBox] You can not purchase during rental", output);
+        Assert.Matches("RestTime/m_kText: \"2[89] sec\"", output);
+        Assert.Contains("[MessageBox] Rental time has ended.", output);
+        Assert.Contains("[CWExport] cash log: item 8 price -161", output);
+        Assert.Contains("m_kGemsText: \"197 - 161\"", output);
+        // the hero's HP: its own ship, the rented one, its own again, the bought copy
+        string[] hp = Regex.Matches(output, "HUD_HP/Value: \"([0-9/]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(new[] { hp[0], "595/595", hp[0], "595/595" }, hp);
+        Assert.Contains("15 4 16 50 4 1", File.ReadAllText(Path.Combine(dir, "MySlot-1.pck")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J11 who bought my ship: a second pilot on this machine buys a copy of the player's ship (161 gems);
+    // the player's list of buyers shows it, and taking the gems gives a tenth of the price, once.
+    [Fact(Skip = OnlineDialog)]
+    public void WhoBoughtMyShipListsTheBuyerAndPaysItsShareOnce()
+    {
+        string dir = NewPlayer("alice1", "Alice");
+        Save(dir, "cash", "500");
+        Run(dir, "click ShipMainUI.ShowStore\nframes 3\nclick ShipList/ESlot-2/CWShipSlot.SelectClick\nframes 2\n" +
+            "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\n", "alice1");
+        File.Copy(Path.Combine(dir, "1001_Shipdata.pck"), Path.Combine(dir, "fileserver", "1001_Shipdata.pck"), true);
+        Play.Run("game", string.Format(LogIn, "bobby1") + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Bobby\n" +
+            "click CWGameNameInput.OnSendName\nseconds 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1001\nframes 3\n" +
+            "click CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\nquit\n", dir);
+        Save(dir, "cash", "10");
+        string output = Run(dir, "open UserDlg\nopen BuyUserList\nframes 3\nshow BuyUserList\nclick CWBuyUserSlot.OnAccept\n" +
+            "click CWBuyUserSlot.OnAccept\nframes 2\nshow\n", "alice1");
+        Assert.Contains("BuyUserList/AchieveSlot-0/Name: \"Bobby\"", output);
+        Assert.Contains("BuyUserList/AchieveSlot-0/Price: \"16\"", output);
+        Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Receive Gem\"", output);
+        Assert.Contains("m_kGemsText: \"10 + 16\"", output);
+        Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Confirm\"", output);
+        Assert.Single(Regex.Matches(output, "\\[MessageBox\\] TakeGems"));
+        Assert.DoesNotContain("AchieveSlot-1", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J11 refusals: a rental or a copy that costs more gems than the player has offers the cash shop,
+    // which this desktop player doesn't have.
+    [Fact(Skip = OnlineDialog)]
+    public void RentalAndCopyWithoutTheGemsAreRefused()
+    {
+        string dir = NewPlayer("alice1", "Alice");
+        Save(dir, "cash", "2");
+        PilotShip(dir, 1002);
+        string output = Run(dir, "server UserJoin 0 Dave 1160 30 1160\nframes 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1002\nframes 3\n" +
+            "click CWShipInfo.OnRental\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton1\nshow MESSAGEBOX\nclick CWMessageBox.OnOk\n" +
+            "click CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton2\nseconds 1\nshow\n", "alice1");
+        Assert.Equal(2, Regex.Matches(output, Regex.Escape("[MessageBox] Cash is not enough!: BuyGems? [BuyGems] [Cancel]")).Count);
+        Assert.Contains("MESSAGEBOX/m_kText: \"Pcnotuse\"", output);
+        Assert.DoesNotContain("cash log", output);
+        Assert.DoesNotContain("UI Root/RestTime", output);
     }
 
     // J22: the cash menu on this desktop player says it is not available; a pack bought anyway goes to
