@@ -151,10 +151,6 @@ public class StoresTests
         Assert.Empty(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*"));
     }
 
-    // J11 runs in the players dialog (CWShipInfo) and with a pilot the server puts in the world (the
-    // typed "server" command): both are the online part's (job-online); until it is in, these wait.
-    const string OnlineDialog = "needs the players dialog and the server command of the online part";
-
     // Another pilot's ship on the file server: the store's crystal ship (HP 595).
     static void PilotShip(string dir, int id)
     {
@@ -166,7 +162,7 @@ public class StoresTests
     // J11: a pilot in the world (the server's) shows the price of a copy of the ship (161 gems) and of a
     // rental (2 %, 3 gems); the rented ship flies until its minute runs out in the world, then the player's
     // own ship is back; a copy is bought then and becomes the player's ship.
-    [Fact(Skip = OnlineDialog)]
+    [Fact]
     public void AnotherPilotsShipIsRentedForAMinuteThenBought()
     {
         string dir = NewPlayer("alice1", "Alice");
@@ -194,7 +190,7 @@ public class StoresTests
 
     // J11 who bought my ship: a second pilot on this machine buys a copy of the player's ship (161 gems);
     // the player's list of buyers shows it, and taking the gems gives a tenth of the price, once.
-    [Fact(Skip = OnlineDialog)]
+    [Fact]
     public void WhoBoughtMyShipListsTheBuyerAndPaysItsShareOnce()
     {
         string dir = NewPlayer("alice1", "Alice");
@@ -220,7 +216,7 @@ public class StoresTests
 
     // J11 refusals: a rental or a copy that costs more gems than the player has offers the cash shop,
     // which this desktop player doesn't have.
-    [Fact(Skip = OnlineDialog)]
+    [Fact]
     public void RentalAndCopyWithoutTheGemsAreRefused()
     {
         string dir = NewPlayer("alice1", "Alice");
