@@ -124,6 +124,7 @@ public class StoresTests
         Assert.Contains("RANKING/ShipList/ESlot-0/Title: \"Lv.1 [00ffff]Alice\"", output);
         Assert.Contains("RANKING/m_kUIBlockCountInfo: \"13/70\"", output);
         Assert.Contains("RANKING/m_kUIPrice: \"2\"", output);
+        Assert.Contains("RANKING/m_kRankInfo: \"Rank 1: score", output);
         Assert.Contains("HUD_GOLD/Value: \"998\"", output);
         Assert.Contains("MessageLine(Clone): \"InsertMyshp\"", output);
         Assert.Contains("slot 1 dead 0", File.ReadAllText(Path.Combine(dir, "ships.txt")));
@@ -209,7 +210,7 @@ public class StoresTests
         Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Receive Gem\"", output);
         Assert.Contains("m_kGemsText: \"10 + 16\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Confirm\"", output);
-        Assert.Single(Regex.Matches(output, "\\[MessageBox\\] TakeGems"));
+        Assert.Single(Regex.Matches(output, Regex.Escape("[MessageBox] You received 16 gems for your ship.")));
         Assert.DoesNotContain("AchieveSlot-1", output);
         Assert.DoesNotContain("Exception", output);
     }
