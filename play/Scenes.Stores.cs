@@ -31,7 +31,6 @@ public static partial class Scenes
         // The item store: a tab for each item category over the store's list, and the item window
         // (ShipMainUI's) that the store and the player's items share.
         GameObject block = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.BLOCKSTORE];
-        Object.DestroyImmediate(block.GetComponent<CWStoreInven>());
         var info = Child(UiRoot, "ItemInfo", false, "CalviVoUI").GetComponent<CalviVoUI>();
         info.m_BuyLists = new UITexture[5];
         info.m_BuyListText = new UILabel[5];

@@ -91,7 +91,7 @@ public static partial class Scenes
         GameObject game = Game_(CWGame.APPMODE.STELLERCRAFT, true);
         GameObject ui = Root("UI Root", "ShipMainUI");
         var main = ui.GetComponent<ShipMainUI>();
-        string[] panels = { "CWStage", "CWWarGame", "CWShipEditor", "CWShipStore", "CWMessageBox", null, null, null, "CWStoreInven", null, "CWLoadInven" };
+        string[] panels = { "CWStage", "CWWarGame", "CWShipEditor", "CWShipStore", "CWMessageBox", null, null, null, null, null, "CWLoadInven" };
         main.m_gPanelList = new GameObject[panels.Length];
         for (int i = 0; i < panels.Length; i++)
             main.m_gPanelList[i] = Child(ui, ((ShipMainUI.GAMETYPE)i).ToString(), false, panels[i]);
