@@ -90,7 +90,7 @@ public class Commands
         return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
-    // What a button or listener calls: click Script.Method [argument]
+    // What a button or listener calls: click Script.Method [argument ...]
     static void Click(string rest)
     {
         string[] words = rest.Split(new[] { ' ' }, 2);
@@ -101,10 +101,12 @@ public class Commands
             throw new ArgumentException("no " + type.Name + " in the scene");
         ParameterInfo[] ps = method.GetParameters();
         object[] args = new object[ps.Length];
+        // a handler of several parameters takes as many words (the last one takes the rest)
+        string[] given = words.Length < 2 ? new string[0] : ps.Length > 1 ? words[1].Split(new[] { ' ' }, ps.Length) : new[] { words[1] };
         for (int i = 0; i < ps.Length; i++)
         {
-            if (i == 0 && words.Length > 1)
-                args[i] = Parse(words[1], ps[i].ParameterType);
+            if (i < given.Length)
+                args[i] = Parse(given[i], ps[i].ParameterType);
             else if (ps[i].HasDefaultValue)
                 args[i] = ps[i].DefaultValue;
             else if (ps[i].ParameterType == typeof(GameObject) && target is Component c)

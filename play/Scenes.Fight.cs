@@ -50,6 +50,8 @@ public static partial class Scenes
         Main.m_gEnergyUseUI = Child(UiRoot, "EnergyUse", false, "UILabel");
         Main.m_gMessageLineText = Asset("MessageLineText", "UILabel", "CWHideTimer");
         Main.m_gMessageShow = Asset("MessageShow", "UILabel", "CWMessageShow");
+        // (and the warning over an area above or below the player's level: CWWarGame.CheckArea)
+        Main.m_gWarningMessageShow = Asset("WarningMessageShow", "UILabel", "CWMessageShow");
 
         // the picked blocks carried in flight (ShipMainUI.PickingInvenShow1): the list of slots in its
         // window, with the sell-all and take-all buttons beside it
@@ -70,7 +72,9 @@ public static partial class Scenes
         // shield, bomb, compass), each showing how many the player has
         foreach (string aid in new[] { "CWAuto", "CWHighAuto", "CWTurbo", "CWDetecting", "CWBomb", "CWCompass" })
             Child(war.gameObject, aid.Substring(2), true, aid);
-        // (the bomb button fires its own weapon, the data's bomb)
+        // (the shield button shows the energy it takes; the bomb button fires its own weapon, the data's bomb)
+        var shield = war.GetComponentInChildren<CWDetecting>(true);
+        shield.m_gEnergy = Child(shield.gameObject, "EnergyUse", false, "UILabel");
         war.GetComponentInChildren<CWBomb>(true).gameObject.AddComponent<CWWeapon>();
 
         // the stage's inventory-size store: five tiers, each bought for cash at the tier before it

@@ -76,7 +76,7 @@ public class CWUserSlot : CWBehaviour {
 		m_gRankObject.SetActive(false);
 
 		CWWarGame.m_nMoveType = 0;
-
+		StartCoroutine("RunFuction");
 	}
 
 	public static void StopFollow() {

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -23,18 +25,47 @@ public class FightTests
 
     static string Run(string commands, string dir = null) => Play.Run("game", NewPlayer + commands + "quit\n", dir);
 
-    // J3: the launch shows the WAR panel; flown near the turret in front, the player's taps on it
-    // hit it (20 a cannon shot, 1 energy each) until it breaks: its stars and its energy come in.
-    [Fact]
-    public void LaunchedHeroShootsATurretDownForStarsAndEnergy()
+    // The saved game of an earlier session (the native core's player.txt: "stars 9", "cash 100"...).
+    static string Saved(string player)
     {
-        string output = Run(Launch + "show\n" + Fly("0.38,0.93", 4) + Taps("828,450,0", 6) + "seconds 2\nshow\n");
+        string dir = Play.NewDataDir();
+        File.WriteAllText(Path.Combine(dir, "player.txt"), player);
+        return dir;
+    }
+
+    static string[] Screens(string output) => output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+
+    // J3: the launch shows the WAR panel; flown near the turret in front, the player's taps on it
+    // hit it (20 a cannon shot, 1 energy each) until it breaks: its stars and its energy come in,
+    // and with 9 stars saved its 2 stars reach level 2 (10 stars): the level-up line shows.
+    [Fact]
+    public void LaunchedHeroShootsATurretDownForStarsEnergyAndALevel()
+    {
+        string output = Run(Launch + "show\n" + Fly("0.38,0.93", 4) + Taps("828,450,0", 6) + "seconds 2\nshow\n", Saved("stars 9\n"));
         Assert.Contains("UI Root/WAR/m_gReturnLabel: \"return\"", output);
-        Assert.Contains("UI Root/HUD_EXP/Value: \"0/10\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value: \"9/10\"", output);
         Assert.Contains("UI Root/DamageShow(Clone): \"20\"", output);
         Assert.Contains("UI Root/EnergyUse: \"-1\"", output);
         Assert.Contains("MessageLine(Clone): \"Energycharge_turret\"", output);
-        Assert.Contains("UI Root/HUD_EXP/Value: \"2/10\"", output);
+        Assert.Contains("UI Root/MessageLineText(Clone): \"Levelup\"", output);
+        Assert.Contains("UI Root/HUD_EXP/Value: \"11/30\"", output);
+        Assert.Contains("UI Root/HUD_EXP/m_MaxLabel: \"2.Lv\"", output);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J3: a saved game with no energy left: the launch is refused and the hero stays at the stage.
+    [Fact]
+    public void LaunchIsRefusedWithNoEnergyLeft()
+    {
+        string dir = Play.NewDataDir();
+        Run("", dir);
+        string saved = Path.Combine(dir, "player.txt");
+        File.WriteAllText(saved, Regex.Replace(File.ReadAllText(saved), "(?m)^energy .*$", "energy 0 1"));
+        string output = Play.Run("game", NewPlayer.Substring(0, NewPlayer.IndexOf("type CWGameNameInput")) +
+            "seconds 2\nclick ShipMainUI.ShowWar\nseconds 1\nshow\nquit\n", dir);
+        Assert.Contains("UI Root/HUD_ENERGY/Value: \"0/1,200\"", output);
+        Assert.Contains("MessageLine(Clone): \"Energy is not enough! war\"", output);
+        Assert.DoesNotContain("UI Root/WAR/", output);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -75,7 +106,7 @@ public class FightTests
     {
         string output = Run(Launch + Fly("0.38,0.93", 8) + "seconds 50\nshow\nclick ShipMainUI.ShowWar\nseconds 1\nshow\n" +
             "click ShipMainUI.GameOver\nseconds 3\nshow\n");
-        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        string[] screens = Screens(output);
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[1]);
         Assert.Contains("UI Root/HUD_HP/Value: \"0/", screens[1]);
         Assert.Contains("MessageLine(Clone): \"Blocks are not enough!  war\"", screens[2]);
@@ -86,6 +117,58 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // J5: at level 6 (150 stars saved; the beginners' area warns of it) the game over leads to the
+    // LOADSHIP panel, to pick or restore a saved ship, instead of the free reset.
+    [Fact]
+    public void GameOverFromLevelSixShowsTheShipSlots()
+    {
+        string output = Run(Launch + "show\n" + Fly("0.38,0.93", 8) + "seconds 50\nshow\nclick ShipMainUI.GameOver\nseconds 3\nshow LOADSHIP\nshow\n", Saved("stars 150\n"));
+        string[] screens = Screens(output);
+        Assert.Contains("\"Warning area2\"", screens[1]);
+        Assert.Contains("UI Root/HUD_EXP/m_MaxLabel: \"6.Lv\"", screens[2]);
+        Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[2]);
+        Assert.Contains("UI Root/LOADSHIP/m_kLoadInfo ", screens[3]);
+        Assert.DoesNotContain("GAME OVER", screens[4]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J4: another player in the world is picked from the follow button's list (its slot, missing from
+    // the tree, calls CWUserSlot.SelectFollow): the button shows the name and the distance, which
+    // shrinks as the hero flies towards them; the button again ends the follow.
+    [Fact]
+    public void FollowedPlayerShowsWithItsDistanceUntilTheFollowEnds()
+    {
+        string output = Run("click ShipMainUI.ShowWar\nseconds 4\nserver UserJoin 0 Roberta 60 8 120\nframes 3\nclick CWUserSlot.CWClick\n" +
+            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\n" + Fly("0.67,0.74", 3) + "show WAR\nclick CWUserSlot.CWClick\nshow WAR\n");
+        string[] screens = Screens(output);
+        Assert.Contains("UI Root/WAR/UserSlot/m_kUserName: \"Rober\"", screens[1]);
+        Assert.Contains("UI Root/WAR/UserSlot/m_kDist: \"87\"", screens[1]);
+        int near = int.Parse(Regex.Match(screens[2], "m_kDist: \"([0-9]+)\"").Groups[1].Value);
+        Assert.True(near < 75, "distance " + near);
+        Assert.DoesNotContain("UserSlot/m_kUserName", screens[3]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J4: the high auto keeps the hero above the ground under it: flown at the lowest height into the
+    // tree tower it climbs its side (without it the hero only comes down); a shield bought for 2 cash
+    // takes 10 energy and is used up.
+    [Fact]
+    public void HighAutoClimbsOverTheTowerAndTheShieldBoughtWithCashIsUsed()
+    {
+        string output = Run("click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n" +
+            "click StoreList/ESlot-1/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyCashClick\nseconds 1\nclick ShipMainUI.ShowWait\nseconds 2\n" +
+            Launch + "click CWHighAuto.CWClick\nclick CWUIJoystick.OnDragFuction 0.95,-0.32\n" +
+            string.Concat(Enumerable.Repeat("seconds 0.5\nshow Hero/Mesh\n", 6)) + "show WAR\nclick CWDetecting.Click\nshow WAR\nshow HUD_DIAMOND\n", Saved("cash 10\n"));
+        int[] y = Regex.Matches(output, "Hero/Mesh .* at \\([0-9-]+, ([0-9-]+),").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        Assert.True(Enumerable.Range(1, y.Length - 1).Any(i => y[i] >= y[i - 1] + 3), string.Join(",", y));
+        string[] screens = Screens(output);
+        Assert.Contains("UI Root/WAR/Detecting/m_kCount: \"1\"", screens[screens.Length - 3]);
+        Assert.Contains("UI Root/WAR/Detecting/m_kCount: \"0\"", screens[screens.Length - 2]);
+        Assert.Contains("UI Root/WAR/Detecting/EnergyUse: \"-10\"", screens[screens.Length - 2]);
+        Assert.Contains("HUD_DIAMOND/Value: \"8\"", screens[screens.Length - 1]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
     // J4: with the starter ship's booster the auto move flies the hero on by itself; the turbo, the
     // shield and the bomb are refused while the player has none (their counts show 0).
     [Fact]
@@ -93,7 +176,7 @@ public class FightTests
     {
         string output = Run(Launch + "seconds 1\nshow\nclick CWAuto.CWClick\nseconds 3\nshow\nclick CWHighAuto.CWClick\nclick CWTurbo.Click\n" +
             "click CWDetecting.Click\nclick CWBomb.Click\nseconds 1\nshow\n");
-        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        string[] screens = Screens(output);
         int before = int.Parse(Regex.Match(screens[1], "m_gStageDistLabel: \"([0-9,]+)m\"").Groups[1].Value.Replace(",", ""));
         int after = int.Parse(Regex.Match(screens[2], "m_gStageDistLabel: \"([0-9,]+)m\"").Groups[1].Value.Replace(",", ""));
         Assert.True(after > before + 20, before + " -> " + after);
@@ -129,7 +212,7 @@ public class FightTests
             buy += $"click StoreList/ESlot-{slot}/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\n";
         string output = Run(buy + "click ShipMainUI.ShowWait\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\n" +
             "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n");
-        string[] screens = output.Split(new[] { "--- screen ---" }, System.StringSplitOptions.None);
+        string[] screens = Screens(output);
         foreach (string aid in new[] { "Turbo", "Bomb", "Compass" })
         {
             Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"1\"", screens[1]);
@@ -168,6 +251,20 @@ public class FightTests
         Assert.Contains("UI Root/MESSAGEBOX/m_kCostText: \"50\"", output);
         Assert.Contains("MessageLine(Clone): \"Not enough cash!\"", output);
         Assert.Contains("UI Root/WAIT/m_kInvenInfo: \"20X64\"", output.Substring(output.LastIndexOf("--- screen ---")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J18: with 100 cash saved the next inventory size (20 X 96, 50 cash) and a locked storage slot
+    // (30 cash) are bought: 20 cash is left, and one key less shows in the storage.
+    [Fact]
+    public void InventorySizeAndAStorageSlotAreBoughtWithCash()
+    {
+        string output = Run("open InvenStore\nclick CWInvenStore.OnBuy1\nclick CWMessageBox.OnOk\nopen Storage\nframes 2\n" +
+            "click StorageSlot(Clone)#7/CWStorageSlot.OnClick\nclick CWPopupMenu.OnButton1\nseconds 6\nshow\nshow Storage\n", Saved("cash 100\n"));
+        string[] screens = Screens(output);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo: \"20X96\"", screens[1]);
+        Assert.Contains("HUD_DIAMOND/Value: \"20\"", screens[1]);
+        Assert.Equal(17, Regex.Matches(screens[2], "StorageSlot\\(Clone\\)/Key ").Count);
         Assert.DoesNotContain("Exception", output);
     }
 
