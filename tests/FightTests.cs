@@ -53,16 +53,21 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The same player's next session, from its saved game changed in one file (pattern -> replacement).
+    static string Again(string file, string pattern, string replacement, string commands)
+    {
+        string dir = Play.NewDataDir();
+        Run("", dir);
+        string saved = Path.Combine(dir, file);
+        File.WriteAllText(saved, Regex.Replace(File.ReadAllText(saved), pattern, replacement));
+        return Play.Run("game", NewPlayer.Substring(0, NewPlayer.IndexOf("type CWGameNameInput")) + "seconds 2\n" + commands + "quit\n", dir);
+    }
+
     // J3: a saved game with no energy left: the launch is refused and the hero stays at the stage.
     [Fact]
     public void LaunchIsRefusedWithNoEnergyLeft()
     {
-        string dir = Play.NewDataDir();
-        Run("", dir);
-        string saved = Path.Combine(dir, "player.txt");
-        File.WriteAllText(saved, Regex.Replace(File.ReadAllText(saved), "(?m)^energy .*$", "energy 0 1"));
-        string output = Play.Run("game", NewPlayer.Substring(0, NewPlayer.IndexOf("type CWGameNameInput")) +
-            "seconds 2\nclick ShipMainUI.ShowWar\nseconds 1\nshow\nquit\n", dir);
+        string output = Again("player.txt", "(?m)^energy .*$", "energy 0 1", "click ShipMainUI.ShowWar\nseconds 1\nshow\n");
         Assert.Contains("UI Root/HUD_ENERGY/Value: \"0/1,200\"", output);
         Assert.Contains("MessageLine(Clone): \"Energy is not enough! war\"", output);
         Assert.DoesNotContain("UI Root/WAR/", output);
@@ -129,6 +134,18 @@ public class FightTests
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[2]);
         Assert.Contains("UI Root/LOADSHIP/m_kLoadInfo ", screens[3]);
         Assert.DoesNotContain("GAME OVER", screens[4]);
+        Assert.DoesNotContain("Exception", output);
+    }
+
+    // J4: a ship saved without its booster: the auto move is refused and the hero stays where it is.
+    [Fact]
+    public void AutoMoveIsRefusedWithoutABooster()
+    {
+        string output = Again("MySlot-0.pck", "(?m)^[0-9]+ [0-9]+ [0-9]+ 22 .*\n", "",
+            "click ShipMainUI.ShowWar\nseconds 4\nshow WAR\nclick CWAuto.CWClick\nseconds 2\nshow\n");
+        Assert.Contains("MessageLine(Clone): \"cannot find the booster.\"", output);
+        MatchCollection dist = Regex.Matches(output, "m_gStageDistLabel: \"([0-9]+)m\"");
+        Assert.Equal(dist[0].Groups[1].Value, dist[dist.Count - 1].Groups[1].Value);
         Assert.DoesNotContain("Exception", output);
     }
 
