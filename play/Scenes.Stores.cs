@@ -31,7 +31,6 @@ public static partial class Scenes
         // The item store: a tab for each item category over the store's list, and the item window
         // (ShipMainUI's) that the store and the player's items share.
         GameObject block = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.BLOCKSTORE];
-        Object.DestroyImmediate(block.GetComponent<CWStoreInven>());
         var info = Child(UiRoot, "ItemInfo", false, "CalviVoUI").GetComponent<CalviVoUI>();
         info.m_BuyLists = new UITexture[5];
         info.m_BuyListText = new UILabel[5];
@@ -139,6 +138,8 @@ public static partial class Scenes
         list.m_nWidth = 120;
         list.m_kShipStore = store;
         list.m_gCapture = capture;
+        list.m_kEmptyInven = Child(panel, "Empty", false, "UILabel").GetComponent<UILabel>();
+        list.m_kEmptyInven.text = "Empty";
         GameObject slot = EngineHost.CreateAsset("ShipSlot");
         var item = slot.AddComponent<CWShipSlot>();
         item.m_kPrice = StoreLabel(slot, "Price");
