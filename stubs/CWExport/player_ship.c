@@ -29,6 +29,7 @@
 #pragma weak cw_server_kill
 #pragma weak cw_inven_count
 #pragma weak cw_server_client_id
+#pragma weak cw_server_upload
 
 static int32_t data_int(const char* key, int32_t def)
 {
@@ -470,8 +471,31 @@ void pl_ships_load(void)
     }
 }
 
+/* the files the game server keeps for the player (downloaded at log-in) go up through the upload
+ * callback (CWWebManager.UpLoadFuc) each time they are written */
+static void sync_upload(const char* file)
+{
+    if (cw_server_upload) cw_server_upload(file, strstr(file, ".jpg") ? "image/jpeg" : "application/octet-stream");
+}
+
+/* persistentDataPath/<from> copied to the path <to>; 1 = done */
+static int32_t copy_file(const char* from, const char* to)
+{
+    char buf[4096];
+    size_t n;
+    FILE* in = cw_state_fopen(from, "rb");
+    if (!in) return 0;
+    FILE* out = fopen(to, "wb");
+    if (!out) { fclose(in); return 0; }
+    while ((n = fread(buf, 1, sizeof(buf), in)) > 0) fwrite(buf, 1, n, out);
+    fclose(in);
+    fclose(out);
+    return 1;
+}
+
 /* the main ship into the selected slot (a first slot is made when there is none); also the player's
- * ship file that others download (<client id>_Shipdata.pck). Not while a rented ship is flown. */
+ * ship file that others download (<client id>_Shipdata.pck) and the files kept on the file server
+ * (MyShipData-<id>.pck, <id>_UserInven.pck), uploaded. Not while a rented ship is flown. */
 static void hero_save(void)
 {
     PShip* h = ship_get(g_hero);
@@ -492,6 +516,12 @@ static void hero_save(void)
         char file[64], path[1200];
         snprintf(file, sizeof(file), "%d_Shipdata.pck", id);
         if (pl_path(path, sizeof(path), file)) file_write(path, &h->blocks, h->hp);
+        sync_upload(file);
+        snprintf(file, sizeof(file), "MyShipData-%d.pck", id);
+        if (pl_path(path, sizeof(path), file)) file_write(path, &h->blocks, h->hp);
+        sync_upload(file);
+        snprintf(file, sizeof(file), "%d_UserInven.pck", id);
+        if (pl_path(path, sizeof(path), file) && copy_file("cwinven.dat", path)) sync_upload(file);
     }
 }
 
@@ -1457,4 +1487,12 @@ CW_EXPORT void CBDeleteMyShipStore(int32_t nFilename)
 
 CW_EXPORT void CBExportImage(int32_t nslot) { (void)nslot; /* no renderer: the scripts fall back to a placeholder */ }
 
-CW_EXPORT void CBImportImage(int32_t nSlot, const char* szName) { (void)nSlot; (void)szName; }
+/* the editor wrote the ship's picture (<id>_Img.jpg, copied to szName for the slot): it goes up too */
+CW_EXPORT void CBImportImage(int32_t nSlot, const char* szName)
+{
+    char file[64];
+    (void)nSlot; (void)szName;
+    if (client_id() == 0) return;
+    snprintf(file, sizeof(file), "%d_Img.jpg", client_id());
+    sync_upload(file);
+}

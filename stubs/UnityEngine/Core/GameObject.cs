@@ -68,7 +68,7 @@ namespace UnityEngine
                 {
                     if (!t.m_GameObject.m_ActiveSelf)
                         return false;
-                    if (t.(object)m_Parent == null)
+                    if ((object)t.m_Parent == null)
                         return !t.m_GameObject.m_IsAsset;
                 }
             }
@@ -213,7 +213,7 @@ namespace UnityEngine
                 string[] parts = name.Trim('/').Split('/');
                 foreach (GameObject go in SceneState.AllGameObjects())
                 {
-                    if (go.name != parts[0] || (fromRoot && go.m_Transform.(object)m_Parent != null))
+                    if (go.name != parts[0] || (fromRoot && (object)go.m_Transform.m_Parent != null))
                         continue;
                     Transform t = go.m_Transform;
                     for (int i = 1; i < parts.Length && (object)t != null; i++)

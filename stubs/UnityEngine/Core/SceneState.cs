@@ -217,7 +217,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
-            if (owner.m_Destroyed || owner.(object)m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
+            if (owner.m_Destroyed || (object)owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
             {
                 LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
@@ -442,7 +442,7 @@ namespace UnityEngine
                 Deactivate(go);
             DestroyTree(go);
             Transform t = go.m_Transform;
-            if (t.(object)m_Parent != null)
+            if ((object)t.m_Parent != null)
                 t.m_Parent.m_Children.Remove(t);
             else
                 RemoveRoot(go);

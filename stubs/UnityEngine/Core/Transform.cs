@@ -237,7 +237,7 @@ namespace UnityEngine
             get
             {
                 Transform t = this;
-                while (t.(object)m_Parent != null)
+                while ((object)t.m_Parent != null)
                     t = t.m_Parent;
                 return t;
             }
