@@ -219,7 +219,7 @@ namespace UnityEngine
         {
             if (owner.m_Destroyed || (object)owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy)
             {
-                LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Coroutine co = new Coroutine();
