@@ -38,11 +38,15 @@ public class Commands
     }
 
     // Script.Member, the script's type found in the game's assembly; the instance is the first active
-    // one (or any one, or none for a static member).
+    // one (or any one, or none for a static member). Object/Script.Member: the one on that object
+    // (its name, or the end of its path), where several objects carry the script.
     static object Target(string scriptMember, out MemberInfo[] members, out Type type)
     {
         int dot = scriptMember.LastIndexOf('.');
         string typeName = scriptMember.Substring(0, dot), memberName = scriptMember.Substring(dot + 1);
+        int slash = typeName.LastIndexOf('/');
+        string on = slash < 0 ? null : typeName.Substring(0, slash);
+        typeName = typeName.Substring(slash + 1);
         type = Scenes.FindType(typeName) ?? throw new ArgumentException("no script " + typeName);
         members = type.GetMember(memberName, All);
         for (Type t = type.BaseType; members.Length == 0 && t != null; t = t.BaseType)
@@ -52,7 +56,8 @@ public class Commands
         if (!typeof(Component).IsAssignableFrom(type))
             return null;
         Type script = type;
-        Component[] found = EngineHost.AllGameObjects().SelectMany(g => g.GetComponents<Component>().Where(c => script.IsInstanceOfType(c))).ToArray();
+        Component[] found = EngineHost.AllGameObjects().Where(g => on == null || g.name == on || Path(g).EndsWith("/" + on))
+            .SelectMany(g => g.GetComponents<Component>().Where(c => script.IsInstanceOfType(c))).ToArray();
         return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
     }
 

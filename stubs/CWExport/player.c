@@ -171,6 +171,9 @@ static void player_write(void)
             g_pl.globalOption);
     fprintf(f, "tempprice %d\ngiftcash %d\n", g_pl.tempPrice, g_pl.giftCash);
     fprintf(f, "world %s\n", g_worldName);
+    fprintf(f, "report %d %d\n", g_pl.deaths, g_pl.kills);   /* waits for the next CBGetReport */
+    for (int i = 0; i < 256; i++)
+        if (g_pl.mined[i]) fprintf(f, "mined %d %d\n", i, g_pl.mined[i]);
     fclose(f);
 }
 
@@ -193,6 +196,11 @@ static void player_read(void)
         else if (!strcmp(key, "globaloption")) sscanf(v, "%d", &g_pl.globalOption);
         else if (!strcmp(key, "tempprice")) sscanf(v, "%d", &g_pl.tempPrice);
         else if (!strcmp(key, "giftcash")) sscanf(v, "%d", &g_pl.giftCash);
+        else if (!strcmp(key, "report")) sscanf(v, "%d %d", &g_pl.deaths, &g_pl.kills);
+        else if (!strcmp(key, "mined")) {
+            int b, n;
+            if (sscanf(v, "%d %d", &b, &n) == 2 && b >= 0 && b < 256) g_pl.mined[b] = n;
+        }
         else if (!strcmp(key, "world")) {
             char w[256];
             if (sscanf(v, "%255s", w) == 1) copy_str(g_worldName, sizeof(g_worldName), w);
@@ -399,6 +407,7 @@ CW_EXPORT int32_t CBSetAutoAttack(int32_t nmode)
 {
     int32_t old = g_pl.autoAttack;
     g_pl.autoAttack = nmode;
+    cw_save_all();      /* the server keeps it at once: it is set just before the game quits */
     return old;
 }
 

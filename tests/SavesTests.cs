@@ -1,0 +1,140 @@
+// The saves part: repair and the saved ship slots (J20), rewarded ads (J21), saves, the file server and
+// the offline report (J23), the tutorial and the practice range (J24), the rate and quit dialogs (J25).
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class SavesTests
+{
+    const string LogIn = "frames 30\ntype CWLogindlg.m_kInput tester\ntype CWLogindlg.m_kInput2 secret1\nclick CWLogindlg.SubmitText\nseconds 3\n";
+    const string NewPilot = LogIn + "click ShipMainUI.GameStart\nseconds 1\ntype CWGameNameInput.m_kInput Pilot\nclick CWGameNameInput.OnSendName\nseconds 3\n";
+    const string Skip = NewPilot + "click CWTutorial.SkipFuction\nseconds 3\n";
+    // the ship flies into a block (50 damage) and the repair popup is opened
+    const string Hit = "click CWShipManager.BlockDetect\n";
+    const string Damage = Hit + "click ShipMainUI.RepairBlock\n";
+
+    static int Number(string output, string pattern) =>
+        int.Parse(Regex.Matches(output, pattern)[Regex.Matches(output, pattern).Count - 1].Groups[1].Value.Replace(",", ""));
+
+    [Fact]
+    public void RepairPaysTheComputedPriceInGoldOrCashAndIsRefusedWithoutMoney()
+    {
+        string output = Play.Run("game", Skip + Hit + Hit + Damage + "show RestoreUI\n" +
+            "click CWRepairShipUI.Restore\nclick CWRepairShipUI.CashRestore\nshow\n" +
+            "click AdGems/CWAdmob.ShowRewardedAd_Unity\nclick CWRepairShipUI.CashRestore\nshow\n" +
+            Damage + "show RestoreUI\nclick CWRepairShipUI.Restore\nclick ShipMainUI.ShowLoadShip\nseconds 1\nshow LoadInfo\nquit\n");
+        // three hits cost more gold than the 1000 a new player has, and there is no cash yet
+        string refused = output.Substring(0, output.IndexOf("> click AdGems"));
+        Assert.True(Number(refused, "m_RepairCost: \"([0-9,]+)\"") > 1000);
+        Assert.Contains("\"Not enough money!\"", refused);
+        Assert.Contains("\"Not enough cash!\"", refused);
+        // with an ad's gems the cash repair goes through: 1 gem for up to 1799 gold (900 a gem)
+        Assert.Contains("cash log: item 4 price -1", output);
+        Assert.Matches("m_kGemsText: \"[4-6] - 1\"", output);
+        // one hit: twice 80 % of the price the damage took, paid in gold
+        int cost = Number(output, "m_RepairCost: \"([0-9,]+)\"");
+        Assert.Equal(476, cost);
+        Assert.Contains("m_kGold: \"" + (1000 - cost) + "\"", output);
+    }
+
+    [Fact]
+    public void SavedShipSlotsAreShownSelectedAndDeleted()
+    {
+        string output = Play.Run("game", Skip + "click ShipMainUI.ShowLoadShip\nseconds 1\nshow LOADSHIP\n" +
+            "click LoadSlot(Clone)/CWLoadSlot.OnClick\nclick CWLoadInfo.OnSelect\nseconds 1\nshow\n" +
+            "click ShipMainUI.ShowLoadShip\nseconds 1\nclick CWLoadInfo.OnDeleteFile\nseconds 1\nshow LOADSHIP\nquit\n");
+        Assert.Contains("LoadSlot(Clone)/m_kTitle: \"Slot-0\"", output);
+        Assert.Contains("LoadInfo/m_kTitle: \"Slot -0\"", output);
+        // the slot's price, and its restore at 80 % of it
+        int price = Number(output, "m_kPrice: \"([0-9,]+)\"");
+        Assert.Contains("m_kRepairPrice: \"" + ((int)(price * 0.8f)).ToString("#,#") + "\"", output);
+        // chosen: back at the stage; deleted: no slot left
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", output);
+        string afterDelete = output.Substring(output.LastIndexOf("> show LOADSHIP"));
+        Assert.DoesNotContain("LoadSlot(Clone)", afterDelete);
+    }
+
+    [Fact]
+    public void RewardedAdsPayGemsFuelRepairAndRestore()
+    {
+        string dir = Play.NewDataDir();
+        string output = Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\nshow\n" +
+            "click AdFuel/CWAdmob.ShowRewardedAd_Unity\n" +
+            Damage + "click AdRestore/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.RepairBlock\nshow RestoreUI\n" +
+            "click ShipMainUI.ShowLoadShip\nseconds 1\nclick AdRepair/CWAdmob.ShowRewardedAd_Unity\nshow LoadInfo\nquit\n", dir);
+        Assert.Contains("[Ads] shown rewardedVideo", output);
+        // gems: 4 to 6, logged as 200000 + the ad type
+        int gems = Number(output, "cash log: item 200000 price ([0-9]+)");
+        Assert.InRange(gems, 4, 6);
+        Assert.Contains("m_kGemsText: \"0 + " + gems + "\"", output);
+        Assert.Contains("cash log: item 200001 price 0", output);
+        // restore: the ship is whole again, nothing left to repair
+        Assert.Contains("cash log: item 200003 price 0", output);
+        Assert.Matches("RestoreUI/m_kAddCount: \"0/0\"", output);
+        // repair: the slot's repair coin
+        Assert.Contains("cash log: item 200002 price 0", output);
+        Assert.Contains("AdRepair/m_kResult: \"Admobrepair\"", output);
+        // the counters are kept in gameinfo, the day's repair ads in dddd2
+        Assert.Equal(new[] { "google", "dontstar", "0", "0" }, File.ReadAllLines(Path.Combine(dir, "gameinfo")));
+        Assert.Equal("1", File.ReadAllLines(Path.Combine(dir, "dddd2"))[1]);
+    }
+
+    [Fact]
+    public void SavesGoUpToTheFileServerAndComeBackAtTheNextStart()
+    {
+        string dir = Play.NewDataDir();
+        string first = Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.ShowLoadShip\nseconds 1\n" +
+            "click AdRepair/CWAdmob.ShowRewardedAd_Unity\nclick CWLoadInfo.OnOut\nseconds 1\n" +
+            Damage + "click CWRepairShipUI.Restore\nseconds 1\nkey Escape\nclick CWStage.OnAutoHunterOK\n", dir);
+        Assert.Contains("upload done", first);
+        Assert.Contains("[Application.Quit]", first);
+        foreach (string file in new[] { "1001_Shipdata.pck", "MyShipData-1001.pck", "1001_UserInven.pck" })
+            Assert.Equal(File.ReadAllText(Path.Combine(dir, file)), File.ReadAllText(Path.Combine(dir, "fileserver", file)));
+        File.WriteAllText(Path.Combine(dir, "fileserver", "1001_Img.jpg"), "picture");
+        File.Delete(Path.Combine(dir, "1001_Shipdata.pck"));
+
+        string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nclick CWGameReport.OnClose\n" +
+            "click ShipMainUI.ShowLoadShip\nseconds 1\nshow LoadInfo\nquit\n", dir);
+        Assert.DoesNotContain("NameInput", next);
+        Assert.Contains("GameReadInfo False", next);
+        foreach (string file in new[] { "MyShipData-1001.pck", "1001_Shipdata.pck", "1001_Img.jpg", "1001_UserInven.pck" })
+            Assert.Contains("WWWW Success " + file, next);
+        Assert.Equal("picture", File.ReadAllText(Path.Combine(dir, "1001_Img.jpg")));
+        Assert.True(File.Exists(Path.Combine(dir, "1001_Shipdata.pck")));
+        // what was paid and earned is there again
+        Assert.Contains("m_kGold: \"524\"", next);
+        Assert.Matches("m_kCash: \"[4-6]\"", next);
+        // the day's repair ad count is read back and written again
+        Assert.Equal("1", File.ReadAllLines(Path.Combine(dir, "dddd2"))[1]);
+    }
+
+    [Fact]
+    public void PracticeRangeRunsSixtySecondsRestartsAndGivesTheShipBack()
+    {
+        string output = Play.Run("game", Skip + Damage + "click CWRepairShipUI.Restore\n" +
+            "click CWTutoMap.OnBttClick\nclick CWPopupMenu.OnButton1\nseconds 2\nshow TutoMap\nseconds 60\n" +
+            "click CWPopupMenu.OnButton1\nseconds 30\nshow TutoMap\nseconds 31\nclick CWPopupMenu.OnButton2\nseconds 2\nshow\nquit\n");
+        Assert.Contains("[MessageBox] popupTutoMessage: popupTutoMessage2 [OK] [Cancel]", output);
+        Assert.Contains("TutoMap/m_kTimelabel: \"57\"", output);
+        Assert.Contains("[MessageBox] EndTutoMessageTimeout: EndTutoMessageTimeout2 [ExpRestart] [Expclose]", output);
+        // restarted: the clock runs from 60 again
+        Assert.Matches("TutoMap/m_kTimelabel: \"(29|30)\"", output);
+        // the end: the player's own ship file is loaded back (no fallback ship) and the stage shows
+        Assert.DoesNotContain("Error: ??", output);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", output.Substring(output.LastIndexOf("> show")));
+    }
+
+    [Fact]
+    public void QuitSavesThenOffersAutoHuntAndQuits()
+    {
+        string dir = Play.NewDataDir();
+        string output = Play.Run("game", Skip + "key Escape\nshow AutoHunterDlg\nset m_kAutoAttack/UIToggle.value true\n" +
+            "click CWReportStartDlg.OnToggleAttack\nclick CWReportStartDlg.OnStartReport\nshow\n", dir);
+        Assert.Contains("CWStage.QuitGame()", output);
+        Assert.Contains("AutoHunterDlg/m_kAutoAttack: UIToggle=False", output);
+        Assert.Contains("[Application.Quit]", output);
+        Assert.DoesNotContain("> show\n", output);
+        Assert.Contains("autoattack 1", File.ReadAllText(Path.Combine(dir, "player.txt")));
+        Assert.True(File.Exists(Path.Combine(dir, "MySlot-0.pck")));
+    }
+}
