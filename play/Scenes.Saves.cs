@@ -20,14 +20,6 @@ public static partial class Scenes
         if (Main.m_gHelpBox == null)
             Main.m_gHelpBox = Child(UiRoot, "HelpBox", false, "CWHelpBox").GetComponent<CWHelpBox>();
 
-        // The five tweens the UI plays on a change (energy, repair, ..., the gems label at 3).
-        if (Main.m_kTween == null || Main.m_kTween.Length == 0)
-        {
-            Main.m_kTween = new TweenScale[5];
-            for (int i = 0; i < Main.m_kTween.Length; i++)
-                Main.m_kTween[i] = Child(UiRoot, "Tween" + i, true, "TweenScale").GetComponent<TweenScale>();
-        }
-
         // Repair (ShipMainUI.RepairBlock opens it) and the LOADSHIP panel: its slot prefab and info panel.
         Main.m_gRestoreUI = Child(UiRoot, "RestoreUI", false, "CWRepairShipUI");
         GameObject load = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.LOADSHIP];
