@@ -44,7 +44,9 @@ public static partial class Scenes
         // The quit dialog (CWStage.QuitGame opens it): the auto-hunt toggle, then quit.
         var stage = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAIT].GetComponent<CWStage>();
         stage.m_gAutoHunterdlg = Child(UiRoot, "AutoHunterDlg", false, "CWReportStartDlg");
+        // The rate-the-app dialog (its OK button calls CWClientManager.OpenMarketUrl), with its text.
         stage.m_gStarEventdlg = Child(UiRoot, "StarEventDlg", false);
+        Child(stage.m_gStarEventdlg, "Text", true, "UILabel").GetComponent<UILabel>().text = "StarEvent";
 
         // The practice range's button (shown up to level 5) and its two side buttons.
         Main.m_gTutomap = Child(UiRoot, "TutoMap", false, "CWTutoMap");

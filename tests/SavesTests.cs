@@ -137,4 +137,23 @@ public class SavesTests
         Assert.Contains("autoattack 1", File.ReadAllText(Path.Combine(dir, "player.txt")));
         Assert.True(File.Exists(Path.Combine(dir, "MySlot-0.pck")));
     }
+
+    [Fact]
+    public void RateDialogOpensTheStorePageOnceAPlayerIsPastLevelTen()
+    {
+        string dir = Play.NewDataDir();
+        string start = LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow\n";
+        string first = Play.Run("game", Skip + "show\nquit\n", dir);
+        Assert.DoesNotContain("StarEvent", first);
+        // the saved game of a player who has come to level 11 (550 stars)
+        string player = Path.Combine(dir, "player.txt");
+        File.WriteAllText(player, File.ReadAllText(player).Replace("stars 0", "stars 600"));
+
+        string rated = Play.Run("game", start + "click CWClientManager.OpenMarketUrl\nquit\n", dir);
+        Assert.Contains("StarEventDlg/Text: \"StarEvent\"", rated);
+        Assert.Contains("[Application.OpenURL] market://details?id=", rated);
+        Assert.Equal("Star", File.ReadAllLines(Path.Combine(dir, "gameinfo"))[1]);
+        // read back at the next start: not asked again
+        Assert.DoesNotContain("StarEvent", Play.Run("game", start + "quit\n", dir));
+    }
 }
