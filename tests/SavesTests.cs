@@ -85,7 +85,8 @@ public class SavesTests
         string dir = Play.NewDataDir();
         string first = Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.ShowLoadShip\nseconds 1\n" +
             "click AdRepair/CWAdmob.ShowRewardedAd_Unity\nclick CWLoadInfo.OnOut\nseconds 1\n" +
-            Damage + "click CWRepairShipUI.Restore\nseconds 1\nkey Escape\nclick CWStage.OnAutoHunterOK\n", dir);
+            Damage + "click CWRepairShipUI.Restore\nseconds 1\nclick ShipMainUI.ShowLoadShip\nseconds 1\nshow LoadInfo\n" +
+            "click CWLoadInfo.OnOut\nseconds 1\nkey Escape\nclick CWStage.OnAutoHunterOK\n", dir);
         Assert.Contains("upload done", first);
         Assert.Contains("[Application.Quit]", first);
         foreach (string file in new[] { "1001_Shipdata.pck", "MyShipData-1001.pck", "1001_UserInven.pck" })
@@ -101,7 +102,13 @@ public class SavesTests
             Assert.Contains("WWWW Success " + file, next);
         Assert.Equal("picture", File.ReadAllText(Path.Combine(dir, "1001_Img.jpg")));
         Assert.True(File.Exists(Path.Combine(dir, "1001_Shipdata.pck")));
-        // what was paid and earned is there again
+        // the ship, what was paid and what was earned are there again
+        foreach (string label in new[] { "m_kBlockCount", "m_kPrice", "m_kHP" })
+        {
+            string shown = Regex.Match(first, "LoadInfo/" + label + ": \"[^\"]+\"").Value;
+            Assert.NotEmpty(shown);
+            Assert.Contains(shown, next);
+        }
         Assert.Contains("m_kGold: \"524\"", next);
         Assert.Matches("m_kCash: \"[4-6]\"", next);
         // the day's repair ad count is read back and written again
