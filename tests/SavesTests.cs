@@ -59,7 +59,9 @@ public class SavesTests
     {
         string dir = Play.NewDataDir();
         string output = Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\nshow\n" +
-            "click AdFuel/CWAdmob.ShowRewardedAd_Unity\n" +
+            "click ShipMainUI.ShowShipEdit\nseconds 1\nshow EDIT\nclick ShipMainUI.ShowWait\nseconds 2\n" +
+            "click ShipMainUI.RepairEnergy\nclick AdFuel/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.ShowShipEdit\nseconds 1\nshow EDIT\n" +
+            "click ShipMainUI.ShowWait\nseconds 2\n" +
             Damage + "click AdRestore/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.RepairBlock\nshow RestoreUI\n" +
             "click ShipMainUI.ShowLoadShip\nseconds 1\nclick AdRepair/CWAdmob.ShowRewardedAd_Unity\nshow LoadInfo\nquit\n", dir);
         Assert.Contains("[Ads] shown rewardedVideo", output);
@@ -67,6 +69,10 @@ public class SavesTests
         int gems = Number(output, "cash log: item 200000 price ([0-9]+)");
         Assert.InRange(gems, 4, 6);
         Assert.Contains("m_kGemsText: \"0 + " + gems + "\"", output);
+        // fuel: the energy the flight used is back to full
+        var energy = Regex.Matches(output, "m_kUIEnergy: \"([0-9]+)/([0-9]+)\"");
+        Assert.NotEqual(energy[0].Groups[2].Value, energy[0].Groups[1].Value);
+        Assert.Equal(energy[1].Groups[2].Value, energy[1].Groups[1].Value);
         Assert.Contains("cash log: item 200001 price 0", output);
         // restore: the ship is whole again, nothing left to repair
         Assert.Contains("cash log: item 200003 price 0", output);
