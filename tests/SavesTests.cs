@@ -99,13 +99,17 @@ public class SavesTests
             Assert.Equal(File.ReadAllText(Path.Combine(dir, file)), File.ReadAllText(Path.Combine(dir, "fileserver", file)));
         File.WriteAllText(Path.Combine(dir, "fileserver", "1001_Img.jpg"), "picture");
         File.Delete(Path.Combine(dir, "1001_Shipdata.pck"));
+        File.Delete(Path.Combine(dir, "fileserver", "1001_UserInven.pck"));
 
         string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nclick CWGameReport.OnClose\n" +
             "click ShipMainUI.ShowLoadShip\nseconds 1\nshow LoadInfo\nquit\n", dir);
         Assert.DoesNotContain("NameInput", next);
         Assert.Contains("GameReadInfo False", next);
-        foreach (string file in new[] { "MyShipData-1001.pck", "1001_Shipdata.pck", "1001_Img.jpg", "1001_UserInven.pck" })
+        foreach (string file in new[] { "MyShipData-1001.pck", "1001_Shipdata.pck", "1001_Img.jpg" })
             Assert.Contains("WWWW Success " + file, next);
+        // a file the server does not have: the error, and the local one stays
+        Assert.Contains("WWWW error!! Couldn't open file", next);
+        Assert.True(File.Exists(Path.Combine(dir, "1001_UserInven.pck")));
         Assert.Equal("picture", File.ReadAllText(Path.Combine(dir, "1001_Img.jpg")));
         Assert.True(File.Exists(Path.Combine(dir, "1001_Shipdata.pck")));
         // the ship, what was paid and what was earned are there again
@@ -156,14 +160,17 @@ public class SavesTests
     {
         string dir = Play.NewDataDir();
         string start = LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow\n";
-        string first = Play.Run("game", Skip + "show\nquit\n", dir);
+        string first = Play.Run("game", Skip + "show\nshow TutoMap\nquit\n", dir);
         Assert.DoesNotContain("StarEvent", first);
         // the saved game of a player who has come to level 11 (550 stars)
         string player = Path.Combine(dir, "player.txt");
         File.WriteAllText(player, File.ReadAllText(player).Replace("stars 0", "stars 600"));
 
-        string rated = Play.Run("game", start + "click CWClientManager.OpenMarketUrl\nquit\n", dir);
+        string rated = Play.Run("game", start + "show TutoMap\nclick CWClientManager.OpenMarketUrl\nquit\n", dir);
         Assert.Contains("StarEventDlg/Text: \"StarEvent\"", rated);
+        // past level 5 the practice range is gone
+        Assert.Contains("UI Root/TutoMap/m_gWorldbtt", first);
+        Assert.Contains("no object TutoMap", rated);
         Assert.Contains("[Application.OpenURL] market://details?id=", rated);
         Assert.Equal("Star", File.ReadAllLines(Path.Combine(dir, "gameinfo"))[1]);
         // read back at the next start: not asked again
