@@ -26,6 +26,7 @@ public class Commands
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
             case "open": Open(rest); break;
             case "show": Show(rest); break;
+            case "touch": Touch(rest); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -102,6 +103,22 @@ public class Commands
         object result = method.Invoke(method.IsStatic ? null : target, args);
         if (result is System.Collections.IEnumerator routine && target is MonoBehaviour mb)
             mb.StartCoroutine(routine);
+        RunFrames(1);
+    }
+
+    // A touch on the screen where an object is seen: touch OBJECT [TRIANGLE]. A ray from the screen
+    // hits that object's collider (the triangle of it given) while the UI's touch area gets the click.
+    static void Touch(string rest)
+    {
+        string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        Collider c = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy && (o.name == words[0] || Path(o) == words[0]))
+            .SelectMany(o => o.GetComponentsInChildren<Collider>()).FirstOrDefault(x => x.enabled && x.gameObject.activeInHierarchy);
+        if (c == null) { Console.WriteLine("no collider at " + words[0]); return; }
+        UIEventListener area = EngineHost.AllGameObjects().Where(o => o.activeInHierarchy)
+            .Select(o => o.GetComponent<UIEventListener>()).FirstOrDefault(l => l != null && l.onClick != null);
+        Physics.HostSetHit(c, words.Length > 1 ? int.Parse(words[1]) : 0);
+        try { if (area != null) area.OnClick(); }
+        finally { Physics.HostSetHit(null, 0); }
         RunFrames(1);
     }
 
