@@ -1,6 +1,7 @@
 // The saves part: repair and the saved ship slots (J20), rewarded ads (J21), saves, the file server and
 // the offline report (J23), the tutorial and the practice range (J24), the rate and quit dialogs (J25).
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -175,5 +176,35 @@ public class SavesTests
         Assert.Equal("Star", File.ReadAllLines(Path.Combine(dir, "gameinfo"))[1]);
         // read back at the next start: not asked again
         Assert.DoesNotContain("StarEvent", Play.Run("game", start + "quit\n", dir));
+    }
+
+    // A touch on the ship's block at x,y,z, on the face of that triangle (2: the top).
+    static string Touch(int x, int y, int z, int triangle = 2) =>
+        $"touch {CyraLio.CWLib.GetNumber(x, y, z)} {triangle}\nseconds 3\n";
+    const string Page = "click CWTutoPage.OnClick\nseconds 3\n";
+
+    [Fact]
+    public void TutorialRunsToTheEndOnBlocksFittedInTheEditorOrIsSkipped()
+    {
+        string dir = Play.NewDataDir();
+        // pages 1 to 7 by clicks (page 5 opens the editor on the tutorial ship, page 7 picks the engine);
+        // then each condition page waits for a block fitted: engine, cannon, picking block, booster, 6 blocks (a colour block)
+        string output = Play.Run("game", NewPilot + Page + Page + Page + Page + Page + Page + Page +
+            "click CWShipManager.SetEditMode\nseconds 1\nshow Tutorial\n" + Touch(16, 4, 16) + "show Tutorial\n" +
+            Page + Touch(15, 4, 16) + "show Tutorial\n" +
+            Page + "click CWSelectBox.SelectGItem 21\n" + Touch(17, 4, 16) + "show Tutorial\n" +
+            Page + "click CWSelectBox.SelectGItem 22\n" + Touch(16, 4, 17) + "show Tutorial\n" +
+            Page + Touch(15, 4, 16, 8) + "show Tutorial\n" +
+            Page + Page + "show\nquit\n", dir);
+        string[] pages = Regex.Matches(output, "UI Root/Tutorial/Page([0-9]+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        Assert.Equal(new[] { "8", "9", "11", "13", "15", "17" }, pages);
+        Assert.DoesNotContain("Exception", output);
+        Assert.Contains("tutorial 2", File.ReadAllText(Path.Combine(dir, "player.txt")));
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", output.Substring(output.LastIndexOf("> show")));
+        Assert.True(File.Exists(Path.Combine(dir, "MySlot-0.pck")));
+        // the editor's save took the ship's picture: it went up to the file server too
+        Assert.True(File.Exists(Path.Combine(dir, "fileserver", "1001_Img.jpg")));
+        // the next start goes past the tutorial; skipping it does too
+        Assert.DoesNotContain("Tutorial/Page1", Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Tutorial\nquit\n", dir));
     }
 }

@@ -622,7 +622,21 @@ CW_EXPORT int32_t CBGetSelectQuickInvenBlock(void)
 
 /* ==== picking box ==== */
 
-CW_EXPORT int32_t CBPickInvenCount(int32_t nEntity) { (void)nEntity; return pick_rows(); }
+/* the picking box rows a ship gets from its picking blocks: none on a ship without one */
+static int32_t ship_has_pick(int32_t nEntity)
+{
+    int32_t i, n = cw_item_count();
+    STRUCTCCWGItem g;
+    for (i = 0; i < n; i++)
+        if (cw_item_by_index(i, &g) && g.m_nType == type_of("picktype", 3) && cw_ship_block_count(nEntity, g.m_nNumber) > 0)
+            return 1;
+    return 0;
+}
+
+CW_EXPORT int32_t CBPickInvenCount(int32_t nEntity)
+{
+    return (!cw_ship_exists(nEntity) || ship_has_pick(nEntity)) ? pick_rows() : 0;
+}
 CW_EXPORT int32_t CBGetInvenSlotMaxCount(int32_t nSlot) { (void)nSlot; return pick_depth(); }
 CW_EXPORT int32_t CBGetMaxPickBlock(void) { return pick_slots() * pick_depth(); }
 CW_EXPORT int32_t CBGetPickMaxCount(int32_t nEntity) { (void)nEntity; return pick_slots() * pick_depth(); }
