@@ -146,14 +146,20 @@ public class SavesTests
     public void QuitSavesThenOffersAutoHuntAndQuits()
     {
         string dir = Play.NewDataDir();
-        string output = Play.Run("game", Skip + "key Escape\nshow AutoHunterDlg\nset m_kAutoAttack/UIToggle.value true\n" +
+        // a block fitted in the editor and not saved there, then the back key
+        string output = Play.Run("game", Skip + "click ShipMainUI.ShowShipEdit\nclick CWShipManager.SetEditMode\nseconds 1\n" +
+            "click CWSelectBox.SelectGItem 4\n" + Touch(16, 4, 16) + "show UI Root/EDIT/m_nInfoText/m_kUIBlockCountInfo\n" +
+            "key Escape\nshow AutoHunterDlg\nset m_kAutoAttack/UIToggle.value true\n" +
             "click CWReportStartDlg.OnToggleAttack\nclick CWReportStartDlg.OnStartReport\nshow\n", dir);
+        Assert.Contains("m_kUIBlockCountInfo: \"14/70\"", output);
         Assert.Contains("CWStage.QuitGame()", output);
         Assert.Contains("AutoHunterDlg/m_kAutoAttack: UIToggle=False", output);
         Assert.Contains("[Application.Quit]", output);
         Assert.DoesNotContain("> show\n", output);
+        // saved on the way out (14 blocks after the file's two header lines), and sent to the file server
+        Assert.Equal(16, File.ReadAllLines(Path.Combine(dir, "MySlot-0.pck")).Length);
+        Assert.Equal(File.ReadAllText(Path.Combine(dir, "1001_Shipdata.pck")), File.ReadAllText(Path.Combine(dir, "fileserver", "1001_Shipdata.pck")));
         Assert.Contains("autoattack 1", File.ReadAllText(Path.Combine(dir, "player.txt")));
-        Assert.True(File.Exists(Path.Combine(dir, "MySlot-0.pck")));
     }
 
     [Fact]
