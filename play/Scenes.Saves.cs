@@ -48,6 +48,13 @@ public static partial class Scenes
         stage.m_gStarEventdlg = Child(UiRoot, "StarEventDlg", false);
         Child(stage.m_gStarEventdlg, "Text", true, "UILabel").GetComponent<UILabel>().text = "StarEvent";
 
+        // The offline report (shown at the start): a slot for each kind of block mined, with its count.
+        var report = Main.m_gReport.GetComponent<CWGameReport>();
+        report.m_gInven = Child(Main.m_gReport, "Mined", true);
+        report.m_gSlot = Child(report.m_gInven, "Slot", true);
+        Child(report.m_gSlot, "Texture", true, "UITexture");
+        Child(report.m_gSlot, "Count", true, "UILabel");
+
         // The practice range's button (shown up to level 5) and its two side buttons.
         Main.m_gTutomap = Child(UiRoot, "TutoMap", false, "CWTutoMap");
         Main.m_gTutomap.GetComponent<CWTutoMap>().m_gBtt = new[] { Child(UiRoot, "TutoBtt1", false), Child(UiRoot, "TutoBtt2", false) };
