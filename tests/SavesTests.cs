@@ -198,12 +198,12 @@ public class SavesTests
         string output = Play.Run("game", NewPilot + Page + Page + Page + Page + Page + Page + Page +
             "click CWShipManager.SetEditMode\nseconds 1\nshow Tutorial\n" + Touch(16, 4, 16) + "show Tutorial\n" +
             Page + Touch(15, 4, 16) + "show Tutorial\n" +
-            Page + "click CWSelectBox.SelectGItem 21\n" + Touch(17, 4, 16) + "show Tutorial\n" +
+            Page + "show Tutorial\nclick CWSelectBox.SelectGItem 21\n" + Touch(17, 4, 16) + "show Tutorial\n" +
             Page + "click CWSelectBox.SelectGItem 22\n" + Touch(16, 4, 17) + "show Tutorial\n" +
             Page + Touch(15, 4, 16, 8) + "show Tutorial\n" +
             Page + Page + "show\nquit\n", dir);
         string[] pages = Regex.Matches(output, "UI Root/Tutorial/Page([0-9]+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-        Assert.Equal(new[] { "8", "9", "11", "13", "15", "17" }, pages);
+        Assert.Equal(new[] { "8", "9", "11", "12", "13", "15", "17" }, pages);
         Assert.DoesNotContain("Exception", output);
         Assert.Contains("tutorial 2", File.ReadAllText(Path.Combine(dir, "player.txt")));
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", output.Substring(output.LastIndexOf("> show")));
