@@ -190,7 +190,7 @@ public class SavesTests
     const string Page = "click CWTutoPage.OnClick\nseconds 3\n";
 
     [Fact]
-    public void TutorialRunsToTheEndOnBlocksFittedInTheEditorOrIsSkipped()
+    public void TutorialRunsToTheEndOnBlocksFittedInTheEditor()
     {
         string dir = Play.NewDataDir();
         // pages 1 to 7 by clicks (page 5 opens the editor on the tutorial ship, page 7 picks the engine);
@@ -210,7 +210,7 @@ public class SavesTests
         Assert.True(File.Exists(Path.Combine(dir, "MySlot-0.pck")));
         // the editor's save took the ship's picture: it went up to the file server too
         Assert.True(File.Exists(Path.Combine(dir, "fileserver", "1001_Img.jpg")));
-        // the next start goes past the tutorial; skipping it does too
+        // the next start goes past the tutorial
         Assert.DoesNotContain("Tutorial/Page1", Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Tutorial\nquit\n", dir));
     }
 }
