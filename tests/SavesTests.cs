@@ -213,4 +213,49 @@ public class SavesTests
         // the next start goes past the tutorial
         Assert.DoesNotContain("Tutorial/Page1", Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Tutorial\nquit\n", dir));
     }
+
+    // The launch, a flight right to the stone tower and three shots at it (blocks mined), then a
+    // flight into the turret's sight and a wait there until the ship is shot down (GAME OVER).
+    const string MineThenShotDown = "click ShipMainUI.ShowWar\nseconds 4\nclick CWShipTrasnform.OnHeightLow\nseconds 1\n" +
+        "click CWShipTrasnform.OnHeightRelease\nclick CWWarGame.OnHeightSlider\n" +
+        "click CWUIJoystick.OnDragFuction 1,0\nseconds 2\nclick CWUIJoystick.OnPress false\nseconds 1\n" +
+        "click CWWarGame.OnClickFuction 779,463,0\nseconds 1\nclick CWWarGame.OnClickFuction 779,463,0\nseconds 1\n" +
+        "click CWWarGame.OnClickFuction 779,463,0\nseconds 3\n" +
+        "click CWUIJoystick.OnDragFuction 0.38,0.93\nseconds 8\nclick CWUIJoystick.OnPress false\nseconds 50\n";
+
+    [Fact]
+    public void OfflineReportPaysAtTheNextStartAndADeadShipIsRestoredForGoldOrCash()
+    {
+        string dir = Play.NewDataDir();
+        string first = Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\n" + MineThenShotDown + "show\n" +
+            "key Escape\nset m_kAutoAttack/UIToggle.value true\nclick CWReportStartDlg.OnToggleAttack\nclick CWReportStartDlg.OnStartReport\n", dir);
+        Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", first);
+        Assert.Contains("[Application.Quit]", first);
+        int gems = Number(first, "cash log: item 200000 price ([0-9]+)");
+
+        string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Report\nclick CWGameReport.OnClose\nseconds 1\nshow\n" +
+            "click CWLoadInfo.OnSelect\nclick CWPopupMenu.OnButton1\nclick CWLoadInfo.OnRestore\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton1\n" +
+            "click CWLoadInfo.OnRestoreCash\nclick CWPopupMenu.OnButton1\nshow LoadInfo\nclick CWLoadInfo.OnSelect\nseconds 1\nshow\nquit\n", dir);
+        // the report of the last session: one death, no kill, the stones mined; 2 x kills - deaths gems
+        Assert.Contains("Report/m_kDieText: \"1 X 1 = -1\"", next);
+        Assert.Contains("Report/m_kKillText: \"2 X 0 = +0\"", next);
+        Assert.Contains("Report/m_kGemText: \"-1\"", next);
+        Assert.Matches("Report/Mined/Slot/Count: \"[1-9][0-9]*\"", next);
+        Assert.Contains("m_kGemsText: \"" + gems + " - 1\"", next);
+        // the ship died: the slots come up; the dead ship can't fly, gold is short for its restore
+        Assert.Contains("LoadInfo/m_kHP: \"0/", next);
+        Assert.Contains("[MessageBox] DeadMyshipMessage [OK]", next);
+        int price = Number(next, "LoadInfo/m_kRepairPrice: \"([0-9,]+)\"");
+        Assert.True(price > 1000);
+        Assert.Contains("[MessageBox] Not enough money! [OK]", next);
+        // in cash (1 gem a 900 gold of the restore) it is whole again, and flies from the stage
+        Assert.Contains("cash log: item 5 price -1", next);
+        string restored = next.Substring(next.LastIndexOf("> show LoadInfo"));
+        Assert.Contains("LoadInfo/m_kSelect", restored);
+        Assert.DoesNotContain("LoadInfo/m_gDead", restored);
+        Assert.Single(Regex.Matches(next, "DeadMyshipMessage \\[OK\\]"));
+        string stage = next.Substring(next.LastIndexOf("> show"));
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", stage);
+        Assert.Matches("HUD_HP/Value: \"([0-9]+)/\\1\"", stage);
+    }
 }

@@ -685,6 +685,8 @@ CW_EXPORT void CBShipDeleteItem(int32_t nEntity, int32_t nGItemNuber)
         s->updated = 1;
         return;
     }
+    /* an item the ship carries in its inventory (a compass) is used up from there */
+    cw_inven_remove(nGItemNuber, 1);
 }
 
 CW_EXPORT int32_t CBShipHP(int32_t nEntity) { return cw_ship_hp(nEntity); }
@@ -1364,7 +1366,9 @@ CW_EXPORT void CBSaveNowShip(void)
     cw_save_all();
 }
 
-CW_EXPORT void CBSetRentalRestTime(float fTime) { if (g_renting) g_rentalTime = fTime; }
+/* the time left stops at 0: the rental has run out (CBGetRentalRestTime 0), and the scripts give the
+ * player's own ship back */
+CW_EXPORT void CBSetRentalRestTime(float fTime) { if (g_renting) g_rentalTime = fTime > 0.0f ? fTime : 0.0f; }
 CW_EXPORT float CBGetRentalRestTime(void) { return g_renting ? g_rentalTime : 0.0f; }
 
 CW_EXPORT void CBSetClearRental(void)
