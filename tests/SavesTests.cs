@@ -129,8 +129,9 @@ public class SavesTests
     [Fact]
     public void PracticeRangeRunsSixtySecondsRestartsAndGivesTheShipBack()
     {
-        string output = Play.Run("game", Skip + Damage + "click CWRepairShipUI.Restore\n" +
-            "click CWTutoMap.OnBttClick\nclick CWPopupMenu.OnButton1\nseconds 2\nshow TutoMap\nseconds 60\n" +
+        // the HP on the HUD tells which ship flies: the player's, a practice ship, another one, the player's
+        string output = Play.Run("game", Skip + Damage + "click CWRepairShipUI.Restore\nshow HUD_HP\n" +
+            "click CWTutoMap.OnBttClick\nclick CWPopupMenu.OnButton1\nseconds 2\nshow TutoMap\nshow HUD_HP\nseconds 60\n" +
             "click CWPopupMenu.OnButton1\nseconds 30\nshow TutoMap\nseconds 31\nclick CWPopupMenu.OnButton2\nseconds 2\nshow\nquit\n");
         Assert.Contains("[MessageBox] popupTutoMessage: popupTutoMessage2 [OK] [Cancel]", output);
         Assert.Contains("TutoMap/m_kTimelabel: \"57\"", output);
@@ -140,6 +141,9 @@ public class SavesTests
         // the end: the player's own ship file is loaded back (no fallback ship) and the stage shows
         Assert.DoesNotContain("Error: ??", output);
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", output.Substring(output.LastIndexOf("> show")));
+        string[] hp = Regex.Matches(output, "HUD_HP/Value: \"([0-9/]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+        Assert.NotEqual(hp[0], hp[1]);
+        Assert.Equal(hp[0], hp[hp.Length - 1]);
     }
 
     [Fact]
