@@ -129,10 +129,11 @@ public class SavesTests
     [Fact]
     public void PracticeRangeRunsSixtySecondsRestartsAndGivesTheShipBack()
     {
-        // the HP on the HUD tells which ship flies: the player's, a practice ship, another one, the player's
+        // the HP on the HUD tells which ship flies: the player's, a practice ship, a bigger one at the
+        // restart, the player's again
         string output = Play.Run("game", Skip + Damage + "click CWRepairShipUI.Restore\nshow HUD_HP\n" +
             "click CWTutoMap.OnBttClick\nclick CWPopupMenu.OnButton1\nseconds 2\nshow TutoMap\nshow HUD_HP\nseconds 60\n" +
-            "click CWPopupMenu.OnButton1\nseconds 30\nshow TutoMap\nseconds 31\nclick CWPopupMenu.OnButton2\nseconds 2\nshow\nquit\n");
+            "click CWPopupMenu.OnButton1\nseconds 30\nshow TutoMap\nshow HUD_HP\nseconds 31\nclick CWPopupMenu.OnButton2\nseconds 2\nshow\nquit\n");
         Assert.Contains("[MessageBox] popupTutoMessage: popupTutoMessage2 [OK] [Cancel]", output);
         Assert.Contains("TutoMap/m_kTimelabel: \"57\"", output);
         Assert.Contains("[MessageBox] EndTutoMessageTimeout: EndTutoMessageTimeout2 [ExpRestart] [Expclose]", output);
@@ -142,8 +143,9 @@ public class SavesTests
         Assert.DoesNotContain("Error: ??", output);
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", output.Substring(output.LastIndexOf("> show")));
         string[] hp = Regex.Matches(output, "HUD_HP/Value: \"([0-9/]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-        Assert.NotEqual(hp[0], hp[1]);
-        Assert.Equal(hp[0], hp[hp.Length - 1]);
+        Assert.Equal(4, hp.Length);
+        Assert.NotEqual(hp[0], hp[2]);
+        Assert.Equal(hp[0], hp[3]);
     }
 
     [Fact]
