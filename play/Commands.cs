@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
 
@@ -27,6 +28,7 @@ public class Commands
             case "open": Open(rest); break;
             case "show": Show(rest); break;
             case "touch": Touch(rest); break;
+            case "server": Server.Run(rest); RunFrames(1); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + words[0]); break;
         }
@@ -188,9 +190,10 @@ public class Commands
     {
         var sb = new StringBuilder();
         IEnumerable<GameObject> objects = EngineHost.AllGameObjects().Where(g => g != null && g.activeInHierarchy);
+        GameObject root = null;
         if (name.Length > 0)
         {
-            GameObject root = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
+            root = Scenes.FindObject(name, typeof(GameObject)) as GameObject;
             if (root == null) { Console.WriteLine("no object " + name); return; }
             objects = root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).Where(g => g.activeInHierarchy || g == root);
         }
@@ -200,7 +203,9 @@ public class Commands
             string shown = Shown(g);
             if (shown != null || name.Length > 0)
                 sb.AppendLine(Path(g) + (shown != null ? ": " + shown : "") +
-                    (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : ""));
+                    (name.Length > 0 ? "  [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]" : "") +
+                    (g == root ? string.Format(CultureInfo.InvariantCulture, " at ({0:F0}, {1:F0}, {2:F0})",
+                        g.transform.position.x, g.transform.position.y, g.transform.position.z) : ""));
         }
         if (name.Length == 0 && GUI.HostDrawnTexts.Count > 0)
             sb.AppendLine("(gui): " + string.Join(" | ", GUI.HostDrawnTexts));
@@ -236,5 +241,39 @@ public class Commands
         for (Transform t = g.transform.parent; t != null; t = t.parent)
             p = t.name + "/" + p;
         return p;
+    }
+}
+
+// The game server's part that no script drives (other players, the operator): server Hook args calls the
+// native stand-in's hook CWHost_Hook; a text argument that comes last takes the rest of the line.
+static class Server
+{
+    [DllImport("CWExport")] static extern int CWHost_UserJoin(int id, string name, float x, float y, float z);
+    [DllImport("CWExport")] static extern void CWHost_UserMove(int id, int moveDir, int dir, int speed);
+    [DllImport("CWExport")] static extern void CWHost_UserStop(int id, float x, float z);
+    [DllImport("CWExport")] static extern void CWHost_UserShoot(int id, int slot, float x, float y, float z);
+    [DllImport("CWExport")] static extern void CWHost_UserHit(int hitterId, int targetId, int damage);
+    [DllImport("CWExport")] static extern void CWHost_UserDie(int id);
+    [DllImport("CWExport")] static extern void CWHost_UserLeave(int id);
+    [DllImport("CWExport")] static extern void CWHost_FriendRequest(string name);
+    [DllImport("CWExport")] static extern void CWHost_AcceptFriend(string name);
+    [DllImport("CWExport")] static extern void CWHost_PvpAsk(int id, int cash);
+    [DllImport("CWExport")] static extern void CWHost_Notice(int type, string text);
+    [DllImport("CWExport")] static extern void CWHost_MessageBox(string text);
+    [DllImport("CWExport")] static extern void CWHost_SetUserLevel(int id, int level);
+    [DllImport("CWExport")] public static extern void CWHost_DropCallbacks();
+
+    public static void Run(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, 2);
+        MethodInfo hook = typeof(Server).GetMethod("CWHost_" + words[0], BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)
+            ?? throw new ArgumentException("no server hook " + words[0]);
+        ParameterInfo[] ps = hook.GetParameters();
+        string[] args = ps.Length == 0 ? new string[0] : (words.Length > 1 ? words[1] : "").Split(new[] { ' ' }, ps.Length);
+        if (args.Length != ps.Length)
+            throw new ArgumentException("server " + words[0] + " takes " + string.Join(" ", ps.Select(p => p.Name)));
+        object result = hook.Invoke(null, ps.Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray());
+        if (result != null)
+            Console.WriteLine("server " + words[0] + ": " + result);
     }
 }
