@@ -132,7 +132,7 @@ public class FightTests
         Assert.Contains("\"Warning area2\"", screens[1]);
         Assert.Contains("UI Root/HUD_EXP/m_MaxLabel: \"6.Lv\"", screens[2]);
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[2]);
-        Assert.Contains("UI Root/LOADSHIP/m_kLoadInfo ", screens[3]);
+        Assert.Contains("UI Root/LOADSHIP/LoadInfo ", screens[3]);
         Assert.DoesNotContain("GAME OVER", screens[4]);
         Assert.DoesNotContain("Exception", output);
     }
