@@ -37,18 +37,8 @@ public static partial class Scenes
         select.m_gEnchant = Child(edit, "EnchantButton", false);
         select.m_kEnchant = Child(UiRoot, "Enchant", false, "CWEnchant").GetComponent<CWEnchant>();
         // The edit inventory: a slot for each item the inventory holds; a click picks it.
-        var inven = Child(edit, "EditInven", true, "CWStoreInven").GetComponent<CWStoreInven>();
-        inven.m_nType = CWBaseInven.STORETYPE.EDITINVEN;
+        var inven = StoreList(edit, "EditInven", CWBaseInven.STORETYPE.EDITINVEN);
         inven.m_nWidth = 70;
-        GameObject slot = EngineHost.CreateAsset("EditSlot");
-        var item = slot.AddComponent<CWEquipStoreItem>();
-        item.m_kCount = Child(slot, "Count", true, "UILabel").GetComponent<UILabel>();
-        item.m_kPrice = Child(slot, "Price", true, "UILabel").GetComponent<UILabel>();
-        item.m_kTitle = Child(slot, "Title", true, "UILabel").GetComponent<UILabel>();
-        item.m_kTexture = Child(slot, "Texture", true, "UITexture").GetComponent<UITexture>();
-        item.m_kBkSprite = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
-        item.m_kCoinImage = Child(slot, "Coin", true, "UISprite").GetComponent<UISprite>();
-        inven.m_gSlot = slot;
         // The message line (CWGame.MessageText) where the editor's results show, unless a part put it in.
         CWGame game = GameObj.GetComponent<CWGame>();
         if (game.g_PopMessage == null)
