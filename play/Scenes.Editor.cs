@@ -39,15 +39,6 @@ public static partial class Scenes
         // The edit inventory: a slot for each item the inventory holds; a click picks it.
         var inven = StoreList(edit, "EditInven", CWBaseInven.STORETYPE.EDITINVEN);
         inven.m_nWidth = 70;
-        // The message line (CWGame.MessageText) where the editor's results show, unless a part put it in.
-        CWGame game = GameObj.GetComponent<CWGame>();
-        if (game.g_PopMessage == null)
-            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
-        if (game.g_PopMessage.m_kPrefabInfo == null)
-        {
-            game.g_PopMessage.m_kPrefabInfo = EngineHost.CreateAsset("MessageLine");
-            game.g_PopMessage.m_kPrefabInfo.AddComponent<UILabel>();
-        }
         // The upgrade's result box: blocks changed, and the HP before and after.
         Main.m_gHelpBox = Child(UiRoot, "UpgradeBox", false, "CWHelpBox").GetComponent<CWHelpBox>();
     }

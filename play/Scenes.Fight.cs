@@ -133,13 +133,6 @@ public static partial class Scenes
         hero.GetComponent<CWShipManager>().m_gDownflyPrefab = fall;
         Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.GAMEOVER], "Title", true, "UILabel").GetComponent<UILabel>().text = "GAME OVER";
 
-        // the message line (CWGame.MessageText): a label copied for each message
-        CWGame game = GameObj.GetComponent<CWGame>();
-        if (game.g_PopMessage == null)
-            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
-        if (game.g_PopMessage.m_kPrefabInfo == null)
-            game.g_PopMessage.m_kPrefabInfo = Asset("MessageLine", "UILabel");
-
         // the world: the map manager streams 256x256 maps around the hero, each in 32x32 cells whose
         // CWBlockMesh hands the cell's buildings over (CBBuildBuilding -> the building callback)
         GameObject world = Roots.FirstOrDefault(r => r.GetComponent<CWMapManager>() != null) ?? Root("World", "CWMapManager");
@@ -201,13 +194,6 @@ public static partial class Scenes
     }
 
     // A prefab asset (outside the scene) with its scripts.
-    static GameObject Asset(string name, params string[] scripts)
-    {
-        GameObject g = EngineHost.CreateAsset(name);
-        AddScripts(g, scripts);
-        return g;
-    }
-
     static T[] Append<T>(T[] list, System.Collections.Generic.IEnumerable<T> more) => (list ?? new T[0]).Concat(more).ToArray();
 
     // A shot: flies to its target in one straight move and bursts there.

@@ -15,22 +15,17 @@ public static partial class Scenes
         client.m_gFriendRequestAlram = Badge(Client, "FriendRequestAlarm", "Friend request");
         client.m_gPVPAsk = Badge(Client, "PVPAsk", "PvP challenge");
 
-        // Shared with other parts (kept where one of them made it): the short messages the game pops
-        // up (CWGame.MessageText), the title line of a battle start, the launch into the world.
-        CWGame game = GameObj.GetComponent<CWGame>();
-        if (game.g_PopMessage == null)
-            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
-        if (game.g_PopMessage.m_kPrefabInfo == null)
-            game.g_PopMessage.m_kPrefabInfo = Template("MessageLine", "UILabel");
+        // Shared with other parts (kept where one of them made it): the title line of a battle start,
+        // the launch into the world.
         if (Main.m_gMessageShow == null)
-            Main.m_gMessageShow = Template("MessageShow", "UILabel", "CWMessageShow");
+            Main.m_gMessageShow = Asset("MessageShow", "UILabel", "CWMessageShow");
         if (Main.m_gMessageShow2 == null)
-            Main.m_gMessageShow2 = Template("MessageCash", "UILabel", "CWMessageShow");
+            Main.m_gMessageShow2 = Asset("MessageCash", "UILabel", "CWMessageShow");
         if (Main.m_gMessageTitle == null)
-            Main.m_gMessageTitle = Template("MessageTitle", "UILabel");
+            Main.m_gMessageTitle = Asset("MessageTitle", "UILabel");
         if (Main.m_gDeparturegActor == null)
         {
-            Main.m_gDeparturegActor = Template("Departure", "CWMovePath");
+            Main.m_gDeparturegActor = Asset("Departure", "CWMovePath");
             Main.m_gDeparturegActor.GetComponent<CWMovePath>().m_kMoveList = new[] { new CWMovePath.CMoveList { m_fSpeed = 20f, m_fLifetime = 1f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
         }
 
@@ -46,11 +41,11 @@ public static partial class Scenes
 
         // Other players' ships: the prefab CWUserManager instantiates, under its user folder.
         var users = Client.GetComponent<CWUserManager>();
-        GameObject user = Template("UserObject", "CWClientUser");
+        GameObject user = Asset("UserObject", "CWClientUser");
         CWShipManager ship = ShipOf(user, "Ship");
         user.GetComponent<CWClientUser>().m_ShipManager = ship;
         // A shot-down ship falls for two seconds (its path starts when the action enables it).
-        GameObject fall = Template("DownFly", "CWMovePath", "CWDownShipAction");
+        GameObject fall = Asset("DownFly", "CWMovePath", "CWDownShipAction");
         var path = fall.GetComponent<CWMovePath>();
         path.m_kMoveList = new[] { new CWMovePath.CMoveList { m_MoveType = CWMovePath.CMoveList.MOVETYPE.GRAVITY, m_fLifetime = 2f, m_Curve = new CWMovePath.CMoveList.CurveData() } };
         path.enabled = false;
@@ -78,7 +73,7 @@ public static partial class Scenes
         info.m_gRequestFriendAram = Badge(dlg, "RequestAlarm", "Friend request");
         Child(dlg, "CloseButton", true, "CWActiveClose").GetComponent<CWActiveClose>().m_gTarget = dlg;
         GameObject friends = Child(dlg, "FriendList", false, "CWFriendList");
-        GameObject slot = Template("FriendSlot", "CWFriendSlot");
+        GameObject slot = Asset("FriendSlot", "CWFriendSlot");
         slot.GetComponent<CWFriendSlot>().m_kTitle = Child(slot, "Name", true, "UILabel").GetComponent<UILabel>();
         slot.GetComponent<CWFriendSlot>().m_kBackground = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
         friends.GetComponent<CWFriendList>().m_gPreb = slot;
@@ -104,7 +99,7 @@ public static partial class Scenes
         quest.m_gAlarm = Badge(quest.gameObject, "QuestAlarm", "Quest reward");
         quest.m_gQuestDlg = Child(UiRoot, "QuestDlg", false);
         var list = Child(quest.m_gQuestDlg, "QuestList", true, "CWAchieveList").GetComponent<CWAchieveList>();
-        GameObject qslot = Template("QuestSlot", "CWAchieveSlot");
+        GameObject qslot = Asset("QuestSlot", "CWAchieveSlot");
         var qs = qslot.GetComponent<CWAchieveSlot>();
         qs.m_gButtons = new[] { Badge(qslot, "Locked", "Locked"), Badge(qslot, "Now", "Now"), Badge(qslot, "Reward", "Reward"), Badge(qslot, "Done", "Done") };
         qs.m_kTitle = Child(qslot, "Title", true, "UILabel").GetComponent<UILabel>();
@@ -149,7 +144,7 @@ public static partial class Scenes
         info.m_gOKButton.onClick.Add(new EventDelegate(info, "DungeonOK"));
         info.m_kRanking = Child(popup, "DungeonRanking", true, "CWDungeonRanking").GetComponent<CWDungeonRanking>();
         info.m_kRanking.m_kTexts = Labels(info.m_kRanking.gameObject, "Rank", 3);
-        GameObject slot = Template("DungeonSlot", "CWDungeonSlot");
+        GameObject slot = Asset("DungeonSlot", "CWDungeonSlot");
         slot.GetComponent<CWDungeonSlot>().m_kBkSprite = Child(slot, "Background", true, "UISprite").GetComponent<UISprite>();
         slot.GetComponent<CWDungeonSlot>().m_kTexture = Child(slot, "Map", true, "UITexture").GetComponent<UITexture>();
         var levels = Child(popup, "DungeonLevels", true, "CWDungeonInven").GetComponent<CWDungeonInven>();
@@ -189,7 +184,7 @@ public static partial class Scenes
     // A score board: its lines as the inspector holds them (format strings the code fills in).
     static GameObject Board(string name, params string[] lines)
     {
-        GameObject g = Template(name, "CWScoreBoard");
+        GameObject g = Asset(name, "CWScoreBoard");
         var board = g.GetComponent<CWScoreBoard>();
         board.m_szTextArray = lines;
         board.m_kTextArray = Labels(g, "Line", lines.Length);
@@ -209,13 +204,6 @@ public static partial class Scenes
     }
 
     // A template outside the scene carrying the scripts.
-    static GameObject Template(string name, params string[] scripts)
-    {
-        GameObject g = EngineHost.CreateAsset(name);
-        AddScripts(g, scripts);
-        return g;
-    }
-
     // A template's serialized fields as the scene's (its own widgets).
     static void FillTemplate(GameObject g)
     {

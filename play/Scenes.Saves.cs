@@ -6,16 +6,6 @@ public static partial class Scenes
 {
     static partial void WireSaves()
     {
-        // The message line (CWGame.MessageText, the refusals): a label copied for each message.
-        CWGame game = GameObj.GetComponent<CWGame>();
-        if (game.g_PopMessage == null)
-            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
-        if (game.g_PopMessage.m_kPrefabInfo == null)
-        {
-            game.g_PopMessage.m_kPrefabInfo = EngineHost.CreateAsset("MessageLine");
-            game.g_PopMessage.m_kPrefabInfo.AddComponent<UILabel>();
-        }
-
         // The upgrade help box is a popup (back closes it first): hidden until shown.
         if (Main.m_gHelpBox == null)
             Main.m_gHelpBox = Child(UiRoot, "HelpBox", false, "CWHelpBox").GetComponent<CWHelpBox>();

@@ -8,16 +8,6 @@ public static partial class Scenes
 {
     static partial void WireStores()
     {
-        // The message line (CWGame.MessageText: purchases and refusals), shared with other parts.
-        CWGame game = GameObj.GetComponent<CWGame>();
-        if (game.g_PopMessage == null)
-            game.g_PopMessage = Child(UiRoot, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
-        if (game.g_PopMessage.m_kPrefabInfo == null)
-        {
-            game.g_PopMessage.m_kPrefabInfo = EngineHost.CreateAsset("MessageLine");
-            game.g_PopMessage.m_kPrefabInfo.AddComponent<UILabel>();
-        }
-
         // The money on the HUD: gold and gems (cash).
         foreach (CWResourceUI.RESTYPE t in new[] { CWResourceUI.RESTYPE.GOLD, CWResourceUI.RESTYPE.DIAMOND })
         {

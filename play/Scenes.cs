@@ -104,6 +104,10 @@ public static partial class Scenes
         Root("Effects", "BombEffectList", "CTBlockbomb", "CWBuildBoomManager", "CWTurretManager");
         Root("Ads", "AdMobManager", "CWGPGBrige");
         GameObj = game; UiRoot = ui; Client = client; Main = main;
+        // The message line (CWGame.MessageText: results and refusals): a label copied for each message.
+        var message = Child(ui, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
+        message.m_kPrefabInfo = Asset("MessageLine", "UILabel");
+        game.GetComponent<CWGame>().g_PopMessage = message;
         WireStart(); WireFight(); WireEditor(); WireStores(); WireOnline(); WireSaves();
     }
 
@@ -139,6 +143,14 @@ public static partial class Scenes
         Child(ui, "NameInput", true, "UIInput", "NameInput");
         Child(ui, "Lobby", true, "CWLobby");
         ClientScene(game, ui);
+    }
+
+    // A template outside the scene (a prefab) with its scripts.
+    static GameObject Asset(string name, params string[] scripts)
+    {
+        GameObject g = EngineHost.CreateAsset(name);
+        AddScripts(g, scripts);
+        return g;
     }
 
     // A root object with its scripts, inactive until the whole scene is in place.
