@@ -36,6 +36,22 @@ CW_EXPORT void CWHost_UserShoot(int32_t id, int32_t slot, float x, float y, floa
 CW_EXPORT void CWHost_UserHit(int32_t hitterId, int32_t targetId, int32_t damage);
 CW_EXPORT void CWHost_UserDie(int32_t id);
 CW_EXPORT void CWHost_UserLeave(int32_t id);
+/* the rest that the server relays of another player (a known one), a drone (its id, the id of its
+ * drone record) or a turret's AI (its number) */
+CW_EXPORT void CWHost_DroneUserClose(int32_t id);
+CW_EXPORT void CWHost_UserHeight(int32_t id, float height);
+CW_EXPORT void CWHost_UserDetecting(int32_t id, float seconds);
+CW_EXPORT void CWHost_UserDir(int32_t id, int32_t type, float dir);
+CW_EXPORT void CWHost_UserTargetShoot(int32_t id, int32_t slot, int32_t targetId, int32_t guided);
+CW_EXPORT void CWHost_UserHitBlock(int32_t id, int32_t range);
+CW_EXPORT void CWHost_UserHitTurret(int32_t id, int32_t turretId, int32_t damage);
+CW_EXPORT void CWHost_GameOver(int32_t id);
+CW_EXPORT void CWHost_AIEvent(int32_t aiNumber, int32_t type, int32_t enemyId, int32_t hp);
+CW_EXPORT void CWHost_DroneAdd(int32_t id, int32_t entityId, float x, float y, float z);
+CW_EXPORT void CWHost_DroneMove(int32_t id, float x, float y, float z);
+CW_EXPORT void CWHost_DroneAttack(int32_t id, float x, float y, float z);
+CW_EXPORT void CWHost_DroneDie(int32_t id);
+CW_EXPORT void CWHost_ChangeOwner(int32_t id, int32_t userId);
 /* the player with that name (an account is made for it if none) sends me a friend request */
 CW_EXPORT void CWHost_FriendRequest(const char* name);
 /* the player with that name accepts my request to it, or I accept its request to me: friends */

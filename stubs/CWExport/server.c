@@ -329,9 +329,11 @@ __attribute__((constructor)) static void server_register(void)
 
 /* ---- event queue: delivered from CBClientRun ---- */
 enum { EV_USERADD = 1, EV_USERMOVE, EV_USERSTOP, EV_USERSHOOT, EV_USERHIT, EV_USERDIE, EV_USERDEL,
+       EV_DRONEADD, EV_DRONEMOVE, EV_DRONEATTACK, EV_DRONEDIE, EV_CHANGEOWNER, EV_DRONEUSERCLOSE, EV_USERHEIGHT,
+       EV_USERDETECTING, EV_USERDIR, EV_USERTARGETSHOOT, EV_USERHITBLOCK, EV_USERHITTURRET, EV_GAMEOVER, EV_AIEVENT,
        EV_CHAT, EV_MSGBOX, EV_UPLOAD };
 typedef struct {
-    int32_t kind, a, b, c;
+    int32_t kind, a, b, c, d;
     float x, y, z;
     char s[256], s2[64];
 } Event;
@@ -348,6 +350,12 @@ static Event* ev_push(int32_t kind)
     memset(e, 0, sizeof(*e));
     e->kind = kind;
     return e;
+}
+
+static void ev_relay(int32_t kind, int32_t a, int32_t b, int32_t c, int32_t d, float x, float y, float z)
+{
+    Event* e = ev_push(kind);
+    e->a = a; e->b = b; e->c = c; e->d = d; e->x = x; e->y = y; e->z = z;
 }
 
 static User* user_get(int32_t id)
@@ -376,7 +384,7 @@ static void announce_all(void)
     for (i = 0; i < g_userN; i++) if (g_user[i].alive) announce_user(&g_user[i]);
 }
 
-static int is_user_event(int32_t kind) { return kind >= EV_USERADD && kind <= EV_USERDEL; }
+static int is_user_event(int32_t kind) { return kind >= EV_USERADD && kind <= EV_AIEVENT; }
 
 static void deliver(const Event* e)
 {
@@ -395,6 +403,20 @@ static void deliver(const Event* e)
     case EV_USERHIT: if (cb_userHit) cb_userHit(e->a, e->b, e->c); break;
     case EV_USERDIE: if (cb_userDie) cb_userDie(e->a); break;
     case EV_USERDEL: if (cb_userDel) cb_userDel(e->a); break;
+    case EV_DRONEADD: if (cb_droneAdd) cb_droneAdd(e->a, e->b, e->x, e->y, e->z); break;
+    case EV_DRONEMOVE: if (cb_droneMove) cb_droneMove(e->a, e->x, e->y, e->z); break;
+    case EV_DRONEATTACK: if (cb_droneAttack) cb_droneAttack(e->a, e->x, e->y, e->z); break;
+    case EV_DRONEDIE: if (cb_droneDie) cb_droneDie(e->a); break;
+    case EV_CHANGEOWNER: if (cb_changeOwner) cb_changeOwner(e->a, e->b); break;
+    case EV_DRONEUSERCLOSE: if (cb_droneUserClose) cb_droneUserClose(e->a); break;
+    case EV_USERHEIGHT: if (cb_userHeight) cb_userHeight(e->a, e->y); break;
+    case EV_USERDETECTING: if (cb_userDetecting) cb_userDetecting(e->a, e->x); break;
+    case EV_USERDIR: if (cb_userDir) cb_userDir(e->a, e->b, e->x); break;
+    case EV_USERTARGETSHOOT: if (cb_userTargetShoot) cb_userTargetShoot(e->a, e->b, e->c, e->d); break;
+    case EV_USERHITBLOCK: if (cb_userHitBlock) cb_userHitBlock(e->a, e->b); break;
+    case EV_USERHITTURRET: if (cb_userHitTurret) cb_userHitTurret(e->a, e->b, e->c); break;
+    case EV_GAMEOVER: if (cb_gameOver) cb_gameOver(e->a); break;
+    case EV_AIEVENT: if (cb_aiEvent) cb_aiEvent(e->a, e->b, e->c, e->d); break;
     case EV_CHAT: if (cb_chatt) cb_chatt(e->a, e->s); break;
     case EV_MSGBOX: if (cb_chattBox) cb_chattBox(e->s); break;
     case EV_UPLOAD: if (cb_upload) cb_upload(e->s, e->s2); break;
@@ -1054,16 +1076,72 @@ CW_EXPORT void CWHost_UserDie(int32_t id)
     e->a = id;
 }
 
-CW_EXPORT void CWHost_UserLeave(int32_t id)
+static void user_leave(int32_t id, int32_t kind)
 {
-    Event* e;
     if (!user_get(id)) return;
     user_remove(id);
     if (g_pvpTarget == id) g_pvpTarget = 0;
     if (g_pvpAskFrom == id) g_pvpAskFrom = 0;
-    e = ev_push(EV_USERDEL);
-    e->a = id;
+    ev_relay(kind, id, 0, 0, 0, 0, 0, 0);
 }
+
+CW_EXPORT void CWHost_UserLeave(int32_t id) { user_leave(id, EV_USERDEL); }
+CW_EXPORT void CWHost_DroneUserClose(int32_t id) { user_leave(id, EV_DRONEUSERCLOSE); }
+
+CW_EXPORT void CWHost_UserHeight(int32_t id, float height)
+{
+    User* u = user_get(id);
+    if (!u) return;
+    u->y = height;
+    ev_relay(EV_USERHEIGHT, id, 0, 0, 0, 0, height, 0);
+}
+
+CW_EXPORT void CWHost_UserDetecting(int32_t id, float seconds)
+{
+    if (user_get(id)) ev_relay(EV_USERDETECTING, id, 0, 0, 0, seconds, 0, 0);
+}
+
+CW_EXPORT void CWHost_UserDir(int32_t id, int32_t type, float dir)
+{
+    if (user_get(id)) ev_relay(EV_USERDIR, id, type, 0, 0, dir, 0, 0);
+}
+
+CW_EXPORT void CWHost_UserTargetShoot(int32_t id, int32_t slot, int32_t targetId, int32_t guided)
+{
+    if (user_get(id)) ev_relay(EV_USERTARGETSHOOT, id, slot, who(targetId), guided, 0, 0, 0);
+}
+
+CW_EXPORT void CWHost_UserHitBlock(int32_t id, int32_t range)
+{
+    if (user_get(id)) ev_relay(EV_USERHITBLOCK, id, range, 0, 0, 0, 0, 0);
+}
+
+CW_EXPORT void CWHost_UserHitTurret(int32_t id, int32_t turretId, int32_t damage)
+{
+    if (user_get(id)) ev_relay(EV_USERHITTURRET, id, turretId, damage, 0, 0, 0, 0);
+}
+
+CW_EXPORT void CWHost_GameOver(int32_t id)
+{
+    if (user_get(id)) ev_relay(EV_GAMEOVER, id, 0, 0, 0, 0, 0, 0);
+}
+
+CW_EXPORT void CWHost_AIEvent(int32_t aiNumber, int32_t type, int32_t enemyId, int32_t hp)
+{
+    ev_relay(EV_AIEVENT, aiNumber, type, who(enemyId), hp, 0, 0, 0);
+}
+
+/* ---- host hooks: other clients' drones ---- */
+
+CW_EXPORT void CWHost_DroneAdd(int32_t id, int32_t entityId, float x, float y, float z)
+{
+    ev_relay(EV_DRONEADD, id, entityId, 0, 0, x, y, z);
+}
+
+CW_EXPORT void CWHost_DroneMove(int32_t id, float x, float y, float z) { ev_relay(EV_DRONEMOVE, id, 0, 0, 0, x, y, z); }
+CW_EXPORT void CWHost_DroneAttack(int32_t id, float x, float y, float z) { ev_relay(EV_DRONEATTACK, id, 0, 0, 0, x, y, z); }
+CW_EXPORT void CWHost_DroneDie(int32_t id) { ev_relay(EV_DRONEDIE, id, 0, 0, 0, 0, 0, 0); }
+CW_EXPORT void CWHost_ChangeOwner(int32_t id, int32_t userId) { ev_relay(EV_CHANGEOWNER, id, who(userId), 0, 0, 0, 0, 0); }
 
 CW_EXPORT void CWHost_FriendRequest(const char* name)
 {
