@@ -980,7 +980,7 @@ public class CWGame : MonoBehaviour {
 
 
 
-		// From here IsLoadEnd reports true, and a later Start skips creating the engine again.
+		// From here IsLoadEnd reports true, until this scene's CWGame goes.
 		g_bGameStart = true;
 		Debug.Log ("CBCreateUnity End!");
 
@@ -1131,8 +1131,9 @@ public class CWGame : MonoBehaviour {
 
 	/// <summary>
 	/// The shared parent objects, the delegate registration and the sound state are set on every
-	/// Start. Native creation runs only while g_bGameStart is false; that flag is static, so it
-	/// stays set across scene loads.
+	/// Start. Native creation and the scene's hero run only while g_bGameStart is false; that flag
+	/// is static, and OnDestroy clears it, so a scene loaded later (the game after the title) starts
+	/// its own hero again.
 	/// </summary>
 	void Start () {
 		systemUI = new DisableSystemUI();
@@ -1158,6 +1159,11 @@ public class CWGame : MonoBehaviour {
 		if (g_bGameStart)
 			return;
 		StartCoroutine ("Start_IEnumerator");
+	}
+
+	void OnDestroy()
+	{
+		g_bGameStart = false;
 	}
 	
 	

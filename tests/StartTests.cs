@@ -135,16 +135,20 @@ public class StartTests
         Assert.Contains("m_kszUserName: \"Captain\"", Play.Run("game", LogIn("pilot1", "newpass1") + "seconds 1\nshow ClientManager\nquit\n", dir));
     }
 
-    // J26: the title takes a name, the lobby's start button shows once connected, and it goes on to the game.
+    // J26: the title takes a name, the lobby's start button shows once connected, and it goes on to the
+    // game, where the player logs in, starts and launches.
     [Fact]
     public void TitleTakesANameShowsTheLobbyButtonAndLoadsTheGame()
     {
         string output = Play.Run("title", "frames 10\ntype NameInput.m_kInput Ace\nclick NameInput.InputString\nshow Lobby\n" +
-            LogIn("pilot1", "secret1") + "show Lobby\nclick NameInput.GameStart\nframes 30\nshow IDPassDlg\nquit\n");
+            LogIn("pilot1", "secret1") + "show Lobby\nclick NameInput.GameStart\nframes 30\nshow IDPassDlg\n" + LogIn("pilot1", "secret1") +
+            "click ShipMainUI.GameStart\n" + Named("Ace") + "click CWTutorial.SkipFuction\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\nquit\n");
         int button = output.IndexOf("UI Root/Lobby/m_gButtern", StringComparison.Ordinal);
         int login = output.IndexOf("> type CWLogindlg", StringComparison.Ordinal);
         Assert.True(button > login && login > 0, output);
         Assert.Contains("UI Root/IDPassDlg/m_kInput2", output.Substring(output.IndexOf("> click NameInput.GameStart", StringComparison.Ordinal)));
+        Assert.Contains("UI Root/WAR/m_gReturnLabel: \"return\"", output);
+        Assert.DoesNotContain("is null", output);
         Assert.DoesNotContain("Exception", output);
     }
 }
