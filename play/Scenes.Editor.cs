@@ -1,5 +1,5 @@
 // The editor's part of the game scene: the ship editor's block shapes, colours and equipment models,
-// its selected-block box, edit inventory and enchant window, and the upgrade result box.
+// its selected-block box, edit inventory, equipment lists and enchant window, and the upgrade result box.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -39,8 +39,37 @@ public static partial class Scenes
         // The edit inventory: a slot for each item the inventory holds; a click picks it.
         var inven = StoreList(edit, "EditInven", CWBaseInven.STORETYPE.EDITINVEN);
         inven.m_nWidth = 70;
-        // The upgrade's result box: blocks changed, and the HP before and after.
+        // The equipment held, a list for each type (opened beside the blocks): weapons, boosters, turbos.
+        EquipList(edit, "Weapons", 6);
+        EquipList(edit, "Boosters", 8);
+        EquipList(edit, "Turbos", 9);
+        // The upgrade's result box: blocks changed, and the HP before and after (a block upgrade's only).
         Main.m_gHelpBox = Child(UiRoot, "UpgradeBox", false, "CWHelpBox").GetComponent<CWHelpBox>();
+        Main.m_gHelpBox.m_gHPObject = Child(Main.m_gHelpBox.gameObject, "HP", true);
+        Main.m_gHelpBox.m_kHP1 = StoreLabel(Main.m_gHelpBox.m_gHPObject, "m_kHP1");
+        Main.m_gHelpBox.m_kHP2 = StoreLabel(Main.m_gHelpBox.m_gHPObject, "m_kHP2");
+    }
+
+    // A list of the items of one type held (CWEquipInven): a slot for each (a click picks it); the energy
+    // blocks' list is open in its window, and each slot's add button burns the block for energy.
+    static void EquipList(GameObject parent, string name, int type)
+    {
+        bool energy = type == (int)CWEnum.EMITEMEQUIPTYPE.ENERGYBLOCK;
+        var list = Child(parent, name, energy, "CWEquipInven").GetComponent<CWEquipInven>();
+        list.m_nBlockType = (CWEnum.EMITEMEQUIPTYPE)type;
+        list.m_nType = energy ? CWBaseInven.STORETYPE.ENERGYINVEN : CWBaseInven.STORETYPE.EDITINVEN;
+        GameObject slot = Asset("EquipSlot", "UIButton", "CWEquipSlot");
+        var s = slot.GetComponent<CWEquipSlot>();
+        Child(slot, "Texture", true, "UITexture");
+        Child(slot, "Background", true, "UISprite");
+        s.m_Text = Child(slot, "Count", true, "UILabel").GetComponent<UILabel>();
+        s.m_gStar = Child(slot, "Star", false);
+        if (energy)
+        {
+            s.m_gAddButton = Child(slot, "AddButton", false, "CWADDButton");
+            s.m_gAddButton.GetComponent<CWADDButton>().m_Equipslot = s;
+        }
+        list.m_gSlot = slot;
     }
 
     // A model outside the scene (a prefab) with its "Cube", the part that the editor's touches hit.

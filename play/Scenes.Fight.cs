@@ -76,6 +76,15 @@ public static partial class Scenes
         var shield = war.GetComponentInChildren<CWDetecting>(true);
         shield.m_gEnergy = Child(shield.gameObject, "EnergyUse", false, "UILabel");
         war.GetComponentInChildren<CWBomb>(true).gameObject.AddComponent<CWWeapon>();
+        // (a compass used shows the world from high above the hero for ten seconds, then its view closes)
+        var compass = war.GetComponentInChildren<CWCompass>(true);
+        compass.m_gCompassObject = Child(compass.gameObject, "CompassView", false, "Camera", "CWCompassPlay", "TweenScale");
+        compass.m_gCompassObject.GetComponent<CWCompassPlay>().m_fHeight = 300;
+        var timer = compass.m_gCompassObject.GetComponent<TweenScale>();
+        timer.duration = 10;
+        timer.onFinished.Add(new EventDelegate(compass, "CloseCompass"));
+        timer.onFinished.Add(new EventDelegate(timer, "ResetToBeginning"));
+        timer.onFinished.Add(new EventDelegate(timer, "PlayForward"));
 
         // the stage's inventory-size store: five tiers, each bought for cash at the tier before it
         // (CWInvenStore.OnBuy1..5)

@@ -35,6 +35,14 @@ public static partial class Scenes
         stages.m_vStagePosJoongsu = new[] { new Vector3(1664, 32, 1152) };
         stages.m_vStagePosGosu = new[] { new Vector3(1664, 32, 1664) };
         stages.m_vStagePosChogosu = new[] { new Vector3(2176, 32, 2176) };
+        // and at each group's position its stage, what the landing there looks for (CWStage.MoveStage)
+        foreach (Vector3 p in stages.m_vStagePosHasu.Concat(stages.m_vStagePosJoongsu).Concat(stages.m_vStagePosGosu)
+            .Concat(stages.m_vStagePosChogosu).Concat(new[] { stages.m_vStagePosChobo }))
+        {
+            GameObject stage = Root("Stage");
+            stage.tag = "Stage";
+            stage.transform.position = p;
+        }
         // The PvP ranking on the home stage's status bar.
         var ranking = Child(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAIT], "Ranking", true, "CWResourceUI").GetComponent<CWResourceUI>();
         ranking.m_ResType = CWResourceUI.RESTYPE.RANKING;

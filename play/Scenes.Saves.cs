@@ -34,9 +34,10 @@ public static partial class Scenes
         // The quit dialog (CWStage.QuitGame opens it): the auto-hunt toggle, then quit.
         var stage = Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.WAIT].GetComponent<CWStage>();
         stage.m_gAutoHunterdlg = Child(UiRoot, "AutoHunterDlg", false, "CWReportStartDlg");
-        // The rate-the-app dialog (its OK button calls CWClientManager.OpenMarketUrl), with its text.
+        // The rate-the-app dialog (its OK button calls CWClientManager.OpenMarketUrl), with its text and close button.
         stage.m_gStarEventdlg = Child(UiRoot, "StarEventDlg", false);
         Child(stage.m_gStarEventdlg, "Text", true, "UILabel").GetComponent<UILabel>().text = "StarEvent";
+        Child(stage.m_gStarEventdlg, "CloseButton", true, "CWActiveClose").GetComponent<CWActiveClose>().m_gTarget = stage.m_gStarEventdlg;
 
         // The offline report (shown at the start): a slot for each kind of block mined, with its count.
         var report = Main.m_gReport.GetComponent<CWGameReport>();

@@ -71,6 +71,9 @@ public static partial class Scenes
             Main.m_gMyInven = mine.gameObject;
             Main.m_gMyBaseInven = mine.m_kInven;
         }
+        // The energy window that charging opens: the energy blocks held.
+        Main.m_gEnergeMenu = Child(UiRoot, "EnergeMenu", false);
+        EquipList(Main.m_gEnergeMenu, "EnergyList", (int)CWEnum.EMITEMEQUIPTYPE.ENERGYBLOCK);
 
         // The ship store (STORE: the store's ships and those players put up) and the players' ships
         // (RANKING, the collection): a list of ships and a preview ship of the store's own.

@@ -77,12 +77,16 @@ public static partial class Scenes
         return game;
     }
 
-    // The hero ship: its scripts and the mesh object they upload to.
+    // The hero ship: its scripts, and its body (turned and centred by the editor) holding the mesh object
+    // they upload to and the list of the ship's blocks.
     static void Hero(CWGame cw, params string[] scripts)
     {
         GameObject h = Root("Hero", scripts);
         h.tag = "Hero";
-        h.GetComponent<CWShipManager>().m_gMesh = Child(h, "Mesh", true, "MeshFilter", "MeshRenderer");
+        var ship = h.GetComponent<CWShipManager>();
+        ship.m_gBody = Child(h, "Body", true);
+        ship.m_gMesh = Child(ship.m_gBody, "Mesh", true, "MeshFilter", "MeshRenderer");
+        ship.m_gChildList = Child(ship.m_gBody, "m_gChildList", true);
         cw.m_gHero = h;
     }
 

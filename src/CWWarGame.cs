@@ -223,6 +223,12 @@ public class CWWarGame : CWBehaviour
 	void ArrowMove(bool bflag)
 	{
 		m_bToggleStage = bflag;
+		// the auto move button is told, or it takes the change for a stop
+		CWAuto kAuto = GetComponentInChildren<CWAuto>();
+		if (kAuto != null)
+		{
+			if (bflag) kAuto.ActiveAuto(); else kAuto.ActiveAutoStop();
+		}
 		GameValues.g_bAutoMove = bflag;
 		m_gArrow.SetActive(bflag);
 		if(bflag)

@@ -1,6 +1,7 @@
 // The ship editor (J6), block and equipment upgrades (J7) and weapon enchants (J8), run from the start
 // as a player runs them: log in, name, skip the tutorial, then the editor's buttons and touches on blocks.
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class EditorTests
@@ -60,15 +61,18 @@ seconds 1
     [Fact]
     public void EditedShipIsSavedAndComesBackAfterARestart()
     {
-        string dir = DataDir();
+        string dir = DataDir(), block = "show " + CyraLio.CWLib.GetNumber(14, 4, 16) + "\n";
         string output = Play.Run("game", Home + Edit +
             "click CWSelectBox.SelectGItem 4\nclick ShipMainUI.ClickSHAPE_WEDGE\n" + Touch(16, 4, 16, 2) +
             "click ShipMainUI.ClickSHAPE_WEDGE2\n" + Touch(17, 4, 16, 2) +
             "click ShipMainUI.ClickSHAPE_BOX\n" + Touch(15, 4, 16, 8) +
             "click ShipMainUI.ClickColor_Red\n" + Touch(17, 4, 16) +
             "click ShipMainUI.ClickSHAPE_DELETE\n" + Touch(16, 4, 17) +
-            "click CWShipEditor.RotateSide\nclick ShipMainUI.ClickUndo\nseconds 1\n" + BlockCount +
+            block + "click CWShipEditor.RotateSide\n" + block + "click ShipMainUI.ClickUndo\nseconds 1\n" + BlockCount +
             "click CWShipEditor.SaveOut\nshow\nquit\n", dir);
+        // the turn moves the blocks with the ship's body
+        MatchCollection at = Regex.Matches(output, "m_gChildList/[0-9]+ .* at (.*)");
+        Assert.NotEqual(at[0].Groups[1].Value, at[1].Groups[1].Value);
         Assert.Contains("m_kUIBlockCountInfo: \"16/70\"", output);
         Assert.Contains("\"SaveComplete\"", output);
         Assert.DoesNotContain("Exception", output);
@@ -79,7 +83,7 @@ seconds 1
         Assert.Contains("17 4 16 2 1 1", ship);     // the right block painted red
         Assert.Contains("16 4 17 2 ", ship);        // the deleted block back by the undo
 
-        output = Play.Run("game", Again + Edit + BlockCount + "show Hero/m_gChildList\nquit\n", dir);
+        output = Play.Run("game", Again + Edit + BlockCount + "show Hero/Body/m_gChildList\nquit\n", dir);
         Assert.Contains("m_kUIBlockCountInfo: \"16/70\"", output);
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(16, 5, 16), output);
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(14, 4, 16), output);
@@ -121,6 +125,20 @@ seconds 1
         Assert.StartsWith("\"13/70\"", Last(output, "m_kUIBlockCountInfo: "));
     }
 
+    // The equipment held is listed by type beside the blocks (a laser under the weapons): picked and
+    // tapped onto the ship, it is fitted there and leaves the list.
+    [Fact]
+    public void EquipmentHeldIsListedByTypeAndFitted()
+    {
+        string dir = DataDir("inv 15 1\n");
+        string output = Play.Run("game", "set CWGame.m_SuperUser false\n" + Home + Edit + "open Weapons\nframes 2\nshow Weapons\n" +
+            "click Weapons/EquipSlot-1/CWEquipSlot.SlotClick\n" + Touch(16, 4, 16, 2) + "show Weapons\nclick CWShipEditor.SaveOut\nquit\n", dir);
+        Assert.Contains("Weapons/EquipSlot-1/Texture", output);
+        Assert.DoesNotContain("EquipSlot-1/Texture", Last(output, "show Weapons"));
+        Assert.Contains("16 5 16 15 ", File.ReadAllText(Path.Combine(dir, "MySlot-0.pck")));
+        Assert.DoesNotContain("Exception", output);
+    }
+
     [Fact]
     public void EditorIsRefusedUntilTheShipIsRestored()
     {
@@ -147,6 +165,7 @@ seconds 1
         Assert.Contains("m_kHP2: \"285\"", output);
         Assert.Contains("m_kRecord: \"1 change block\"", output);
         Assert.Contains("m_kSubRecord: \"UpgreadRecord3\"", output);
+        Assert.DoesNotContain("m_kHP1", output.Substring(output.IndexOf("OnButton2")));
         Assert.Contains("\"dont upgrade block\"", output);
         string ship = File.ReadAllText(Path.Combine(dir, "MySlot-0.pck"));
         Assert.Contains("15 4 16 11 ", ship);

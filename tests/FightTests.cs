@@ -149,20 +149,25 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J4: another player in the world is picked from the follow button's list (its slot, missing from
-    // the tree, calls CWUserSlot.SelectFollow): the button shows the name and the distance, which
-    // shrinks as the hero flies towards them; the button again ends the follow.
+    // J4: another player in the world, 87 m away, is picked from the follow button's list (its slot,
+    // missing from the tree, calls CWUserSlot.SelectFollow): the button shows the name and the distance,
+    // which shrinks as the hero flies towards them by itself; the button again ends the follow. Followed
+    // again, the hero flies to within 10 m of them; then the return button flies it to its stage.
     [Fact]
-    public void FollowedPlayerShowsWithItsDistanceUntilTheFollowEnds()
+    public void FollowAndReturnFlyTheHero()
     {
         string output = Run("click ShipMainUI.ShowWar\nseconds 4\nserver UserJoin 0 Roberta 60 8 120\nframes 3\nclick CWUserSlot.CWClick\n" +
-            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\n" + Fly("0.67,0.74", 3) + "show WAR\nclick CWUserSlot.CWClick\nshow WAR\n");
+            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\nclick CWUserSlot.CWClick\nshow WAR\n" +
+            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 8\nshow Hero\nclick CWWarGame.OnStageClick\nseconds 20\nshow\n");
         string[] screens = Screens(output);
         Assert.Contains("UI Root/WAR/UserSlot/m_kUserName: \"Rober\"", screens[1]);
-        Assert.Contains("UI Root/WAR/UserSlot/m_kDist: \"87\"", screens[1]);
-        int near = int.Parse(Regex.Match(screens[2], "m_kDist: \"([0-9]+)\"").Groups[1].Value);
+        int near = int.Parse(Regex.Match(screens[1], "m_kDist: \"([0-9]+)\"").Groups[1].Value);
         Assert.True(near < 75, "distance " + near);
-        Assert.DoesNotContain("UserSlot/m_kUserName", screens[3]);
+        Assert.DoesNotContain("UserSlot/m_kUserName", screens[2]);
+        Match at = Regex.Match(screens[3], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
+        int dx = int.Parse(at.Groups[1].Value) - 60, dz = int.Parse(at.Groups[2].Value) - 120;
+        Assert.True(dx * dx + dz * dz <= 100, at.Value);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[4]);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -175,8 +180,8 @@ public class FightTests
         string output = Run("click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n" +
             "click StoreList/ESlot-1/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyCashClick\nseconds 1\nclick ShipMainUI.ShowWait\nseconds 2\n" +
             Launch + "click CWHighAuto.CWClick\nclick CWUIJoystick.OnDragFuction 0.95,-0.32\n" +
-            string.Concat(Enumerable.Repeat("seconds 0.5\nshow Hero/Mesh\n", 6)) + "show WAR\nclick CWDetecting.Click\nshow WAR\nshow HUD_DIAMOND\n", Saved("cash 10\n"));
-        int[] y = Regex.Matches(output, "Hero/Mesh .* at \\([0-9-]+, ([0-9-]+),").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+            string.Concat(Enumerable.Repeat("seconds 0.5\nshow Hero/Body/Mesh\n", 6)) + "show WAR\nclick CWDetecting.Click\nshow WAR\nshow HUD_DIAMOND\n", Saved("cash 10\n"));
+        int[] y = Regex.Matches(output, "Hero/Body/Mesh .* at \\([0-9-]+, ([0-9-]+),").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
         Assert.True(Enumerable.Range(1, y.Length - 1).Any(i => y[i] >= y[i - 1] + 3), string.Join(",", y));
         string[] screens = Screens(output);
         Assert.Contains("UI Root/WAR/Detecting/m_kCount: \"1\"", screens[screens.Length - 3]);
@@ -220,7 +225,8 @@ public class FightTests
     }
 
     // J4: a turbo, a bomb and a compass bought in the item store (its consumables tab) show on the WAR
-    // panel; each button uses its item up (the bomb with the next shot).
+    // panel; each button uses its item up (the bomb with the next shot); the compass shows its view for
+    // ten seconds.
     [Fact]
     public void TurboBombAndCompassAreUsedUpFromTheInventory()
     {
@@ -228,8 +234,11 @@ public class FightTests
         foreach (int slot in new[] { 0, 2, 3 })
             buy += $"click StoreList/ESlot-{slot}/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\n";
         string output = Run(buy + "click ShipMainUI.ShowWait\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\n" +
-            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n");
+            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n" +
+            "show UI Root/WAR/Compass\nseconds 9\nshow UI Root/WAR/Compass\n");
         string[] screens = Screens(output);
+        Assert.Contains("Compass/CompassView  [Transform, Camera, CWCompassPlay", screens[3]);
+        Assert.DoesNotContain("CompassView", screens[4]);
         foreach (string aid in new[] { "Turbo", "Bomb", "Compass" })
         {
             Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"1\"", screens[1]);
@@ -238,18 +247,22 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J19: two coal blocks bought, the energy spent on an auto flight: the energy window charges it back
-    // from the blocks, all of them at once (ShipMainUI.AllCharge) or the chosen one's (CalviVoUI.ChangeAll).
+    // J19: two coal blocks bought, the energy spent on an auto flight: back at the stage the energy window
+    // lists the coal and charges it back from the blocks, all of them at once (ShipMainUI.AllCharge), the
+    // chosen one's (CalviVoUI.ChangeAll) or a block a press of its add button.
     [Fact]
     public void EnergyChargesBackFromEnergyBlocks()
     {
         const string Spend = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n" +
             "click StoreList/ESlot-6/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\nclick CalviVoUI.BuyClick\nseconds 1\n" +
             "click ShipMainUI.ShowWait\nseconds 1\nclick ShipMainUI.ShowWar\nseconds 4\nclick CWAuto.CWClick\nseconds 20\nshow HUD_ENERGY\n" +
-            "click ShipMainUI.RepairEnergy\nframes 2\n";
-        foreach (string charge in new[] { "click ShipMainUI.AllCharge\n", "click MyItemList/ESlot-0/CWEquipStoreItem.SelectClick\nframes 2\nclick CalviVoUI.ChangeAll\n" })
+            "click ShipMainUI.ShowWait\nseconds 1\nclick ShipMainUI.RepairEnergy\nframes 2\nshow EnergyList\n";
+        const string Add = "click EquipSlot-1/AddButton/CWADDButton.ButtonClick\n";
+        foreach (string charge in new[] { "click ShipMainUI.AllCharge\n", "click EquipSlot-1/CWEquipSlot.SlotClick\nclick CalviVoUI.ChangeAll\n", Add + Add })
         {
-            string output = Run(Spend + charge + "seconds 1\nshow HUD_ENERGY\n");
+            string output = Run(Spend + charge + "seconds 1\nshow HUD_ENERGY\nshow EnergyList\n");
+            Assert.Contains("EnergyList/EquipSlot-1/Texture", output);
+            Assert.DoesNotContain("Count: \"", output.Substring(output.LastIndexOf("> show EnergyList")));
             MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
             int spent = int.Parse(energy[0].Groups[1].Value), charged = int.Parse(energy[energy.Count - 1].Groups[1].Value);
             Assert.True(spent < 180 && charged >= 199, spent + " -> " + charged);

@@ -170,6 +170,7 @@ public class OnlineTests
             return Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Hero\nshow Ranking\nquit\n", dir);
         }
         Assert.Matches(@"Hero  \[[^]]*\] at \(1152, \d+, 1664\)", Start(150, 0));
+        Assert.Contains("savepos 1152 1664", File.ReadAllText(player));    // landed on the group's stage
         string bronze = Start(600, 0), silver = Start(600, 150), gold = Start(600, 400);
         Assert.Matches(@"Hero  \[[^]]*\] at \(1664, \d+, 1152\)", bronze);
         Assert.Contains("Ranking/m_MaxLabel: \"[FFAA5CFF]0/1000  PvP rank [9AEE3AFF]2\"", bronze);

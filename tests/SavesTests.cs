@@ -179,8 +179,10 @@ public class SavesTests
         string player = Path.Combine(dir, "player.txt");
         File.WriteAllText(player, File.ReadAllText(player).Replace("stars 0", "stars 600"));
 
-        string rated = Play.Run("game", start + "show TutoMap\nclick CWClientManager.OpenMarketUrl\nquit\n", dir);
+        string rated = Play.Run("game", start + "show TutoMap\nclick CWClientManager.OpenMarketUrl\n" +
+            "click StarEventDlg/CloseButton/CWActiveClose.OnClick\nshow\nquit\n", dir);
         Assert.Contains("StarEventDlg/Text: \"StarEvent\"", rated);
+        Assert.DoesNotContain("StarEvent", rated.Substring(rated.LastIndexOf("> show")));
         // past level 5 the practice range is gone
         Assert.Contains("UI Root/TutoMap/m_gWorldbtt", first);
         Assert.Contains("no object TutoMap", rated);
