@@ -25,6 +25,7 @@ public class Commands
             case "set": Set(rest); break;
             case "key": Input.HostPressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); RunFrames(2); break;
             case "gui": GUI.HostPressButton(rest); RunFrames(1); break;
+            case "mouse": Mouse(rest); break;
             case "open": Open(rest); break;
             case "show": Show(rest); break;
             case "touch": Touch(rest); break;
@@ -133,6 +134,18 @@ public class Commands
         Physics.HostSetHit(c, words.Length > 1 ? int.Parse(words[1]) : 0);
         try { if (area != null) area.OnClick(); }
         finally { Physics.HostSetHit(null, 0); }
+        RunFrames(1);
+    }
+
+    // A mouse button (0 left, 1 right, 2 middle) pressed and released at a screen point: mouse X Y [BUTTON]
+    static void Mouse(string rest)
+    {
+        string[] w = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        var pos = new Vector3(float.Parse(w[0], CultureInfo.InvariantCulture), float.Parse(w[1], CultureInfo.InvariantCulture), 0);
+        int button = w.Length > 2 ? int.Parse(w[2]) : 0;
+        Input.HostSetMouse(pos, button, true);
+        RunFrames(1);
+        Input.HostSetMouse(pos, button, false);
         RunFrames(1);
     }
 

@@ -1,7 +1,7 @@
 // The start: does the engine's part. It builds the scene of a mode in code, as the engine would load
 // it, then reads typed commands, one a line, from standard input or a file:
 //   frames N | seconds S | click Script.Method [arg] | type Script.field text | set Script.field value
-//   key KeyCode | gui Label | open object | touch OBJECT [TRIANGLE] | show [object] | quit
+//   key KeyCode | gui Label | mouse X Y [BUTTON] | open object | touch OBJECT [TRIANGLE] | show [object] | quit
 //   (a line starting with # is a comment)
 using System;
 using System.Globalization;

@@ -63,17 +63,38 @@ public static partial class Scenes
         return manager.gameObject;
     }
 
-    // The block editor: its panel's object slot, which puts a model (Resources/prefab/<name>) into the
-    // edited list.
+    // The block editor: the camera over the edited place that the mouse picks blocks through,
+    // PcEvent's mouse buttons (left builds, right deletes, middle turns the camera), the mesh that
+    // BEMakeBlockTexture shows the selected block on, and the slot bars as CWMakeInven lays them out
+    // from a template slot: the quick slots, the tool slots (blocks) and the object slots (models).
     static void BlockEdit()
     {
         var ui = Script<BEUiMain>("BEUiMain");
         ui.g_BEMain = Script<BEmain>("BEmain");
-        GameObject slot = Child(ui.gameObject, "ModelSlot", true, "CWSlot");
-        slot.AddComponent<UnityEngine.UI.Text>();
-        slot.GetComponent<CWSlot>().InvenType = CWSlot.TYPE.OBJECTINVEN;
-        slot.GetComponent<CWSlot>().m_Text = slot.GetComponent<UnityEngine.UI.Text>();
-        slot.GetComponent<CWSlot>().m_Text.text = "TurretGun01";
+        GameObject cam = Root("Main Camera", "Camera", "CWMainCamera");
+        cam.tag = "MainCamera";
+        cam.transform.position = new Vector3(128, 100, 128);
+        cam.transform.eulerAngles = new Vector3(90, 0, 0);
+        var mouse = ui.g_BEMain.GetComponent<PcEvent>();
+        mouse.DELETEKEY = PcEvent.KEYENUM.RIGHT;
+        mouse.ROTATEKEY = PcEvent.KEYENUM.MIDDLE;
+        ui.g_BEMain.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new Vector3[24], uv = new Vector2[24] };
+        CWMakeInven quick = SlotBar(ui.gameObject, "Quick", CWSlot.TYPE.QUICKINVEN);
+        quick.gameObject.AddComponent<CWQuickInven>();
+        quick.maxRows = 1;
+        quick.maxColumns = 5;
+        SlotBar(ui.gameObject, "Tool", CWSlot.TYPE.TOOLINVEN);
+        SlotBar(ui.gameObject, "Object", CWSlot.TYPE.OBJECTINVEN);
+    }
+
+    static CWMakeInven SlotBar(GameObject ui, string name, CWSlot.TYPE type)
+    {
+        var bar = Child(ui, name + "Inven", true, "CWMakeInven").GetComponent<CWMakeInven>();
+        bar.template = Child(bar.gameObject, name + "Slot", true, "CWSlot", "UI.RawImage", "UI.Text");
+        var slot = bar.template.GetComponent<CWSlot>();
+        slot.InvenType = type;
+        slot.m_Text = slot.GetComponent<UnityEngine.UI.Text>();
+        return bar;
     }
 
     static T Script<T>(string root) where T : Component => Roots.Find(r => r.name == root).GetComponent<T>();

@@ -42,7 +42,7 @@ public class DevTests
     public void BlockEditorEditsSavesAndLoadsABlockListWithItsModels()
     {
         string dir = Play.NewDataDir();
-        string output = Play.Run("blockedit", "frames 5\nclick BEUiMain.NewFuc\nclick CWSlot.OnClick\n" +
+        string output = Play.Run("blockedit", "frames 5\nclick BEUiMain.NewFuc\nclick ObjectSlot/CWSlot.OnClick\n" +
             "key B\nkey RightArrow\nkey E\nkey End\nset BEUiMain.FullBlock 5\nclick BEUiMain.PlayLoadFuc\nkey PageUp\nkey R\n" +
             "type BEUiMain.m_szFilename pair\nclick BEUiMain.SaveFuc\nquit\n", dir);
         Assert.Contains("New File!", output);
@@ -63,6 +63,24 @@ public class DevTests
         Play.Run("blockedit", "frames 5\nclick BEHeroMove.UpArrowFuc 0\nclick BEHeroMove.UpArrowFuc 1\nkey B\nkey E\n" +
             "set BEUiMain.FullBlock 5\nclick BEUiMain.PlayLoadFuc\ntype BEUiMain.m_szFilename moved\nclick BEUiMain.SaveFuc\nquit\n", dir);
         Assert.Equal("128 30 148 5\n", Read(dir, "BlockList/moved.txt"));
+    }
+
+    // D1: the mouse builds (left button) in the cell it points at, at the hero's height, and deletes
+    // (right button) the block it points at; a tool slot puts its block into the selected quick slot,
+    // and the mouse builds with that block.
+    [Fact]
+    public void BlockEditorBuildsAndDeletesWithTheMouseAndTheSlotBar()
+    {
+        string dir = Play.NewDataDir();
+        string output = Play.Run("blockedit", "frames 5\ntype BEUiMain.m_szFilename mouse\nmouse 640 360\nmouse 700 300\n" +
+            "click QuickSlot(Clone)#2/CWSlot.OnClick\nclick ToolSlot(Clone)#11/CWSlot.OnClick\nmouse 640 200\nmouse 640 360 1\n" +
+            "click BEUiMain.SaveFuc\nshow\nquit\n", dir);
+        Assert.Contains("ToolInven/ToolSlot(Clone): \"Iron1\"", output);
+        Assert.DoesNotContain("Exception", output);
+        string saved = Read(dir, "BlockList/mouse.txt");
+        Assert.Contains("135 30 121 2\n", saved);
+        Assert.Contains("128 30 110 12\n", saved);
+        Assert.DoesNotContain("128 30 128", saved);
     }
 
     // D1: the 60-second autosave keeps a named list; a new (unnamed) list is never saved; stop clears the edit.

@@ -24,6 +24,12 @@ namespace CyraLio
         [DllImport("CWExport")]
         static extern int CBGetBlock(int x, int y, int z);
 
+        [DllImport("CWExport")]
+        static extern void CBGetHeroPos(ref Vector3 vPos);
+
+        [DllImport("CWExport")]
+        static extern void CBSetBoxLine(int x, int y, int z);
+
         // Block world: heights scanned by GetHeight, steps of the picking ray.
         const int MAXHEIGHT = 128;
         const float PICKDIST = 128f;
@@ -370,12 +376,33 @@ namespace CyraLio
             return hit.collider.gameObject;
         }
 
-        // Block editor: the block under the mouse becomes the box-line cursor position.
+        // Block editor: the block under the mouse (over empty space, the cell there at the hero's
+        // height) becomes the box-line cursor position, here and in the native editor.
         public static void PickingBlock()
         {
             Vector3 vBlock = Vector3.zero;
-            if (SelectBlockFromPos(Input.mousePosition, ref vBlock))
-                BoxLine.g_pos = vBlock;
+            if (!SelectBlockFromPos(Input.mousePosition, ref vBlock) && !SelectHeightFromPos(Input.mousePosition, ref vBlock))
+                return;
+            BoxLine.g_pos = vBlock;
+            CBSetBoxLine((int)vBlock.x, (int)vBlock.y, (int)vBlock.z);
+        }
+
+        // The cell where the main camera's ray through screen point vScreen crosses the hero's height.
+        static bool SelectHeightFromPos(Vector3 vScreen, ref Vector3 vBlock)
+        {
+            Camera kCamera = CWMainCamera.g_Main;
+            if (kCamera == null)
+                return false;
+            Vector3 vHero = Vector3.zero;
+            CBGetHeroPos(ref vHero);
+            Ray ray = kCamera.ScreenPointToRay(vScreen);
+            float y = Mathf.FloorToInt(vHero.y + 0.5f);
+            float f = ray.direction.y == 0f ? -1f : (y - ray.origin.y) / ray.direction.y;
+            if (f < 0f)
+                return false;
+            Vector3 v = ray.origin + ray.direction * f;
+            vBlock = new Vector3(Mathf.FloorToInt(v.x + 0.5f), y, Mathf.FloorToInt(v.z + 0.5f));
+            return true;
         }
     }
 }

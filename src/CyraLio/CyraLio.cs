@@ -41,6 +41,7 @@ namespace CyraLio
         /// runs before the first OnceRun has finished.
         /// </summary>
         protected bool g_bOnce;
+        private bool m_bHeroOnce;
 
         //-------------------------------------------
         // 초기화처리
@@ -118,6 +119,9 @@ namespace CyraLio
             // Until an OnceRun override returns true, it is called again on every frame.
             if (!g_bOnce)
                 g_bOnce = OnceRun();
+            // Likewise HeroOnceRun, until it returns true.
+            if (!m_bHeroOnce)
+                m_bHeroOnce = HeroOnceRun();
 
             // This runs even on frames where OnceRun returned false, so a Run override must cope
             // with setup that isn't finished.

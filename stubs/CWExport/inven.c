@@ -533,10 +533,12 @@ CW_EXPORT const char* CBBuildShapeName(int32_t nId)
     return it ? it->name : "";
 }
 
+/* the block editor's models (prefab names), the data's "value buildobject<slot> <name>" */
 CW_EXPORT const char* CBBuildObjectName(int32_t nSlot)
 {
-    const char* s = (nSlot >= 0 && nSlot < cw_shipfile_count()) ? cw_shipfile_name(nSlot) : NULL;
-    return (s && *s) ? s : "No Slot";
+    char key[32];
+    snprintf(key, sizeof key, "buildobject%d", nSlot);
+    return cw_data_str(key, "No Slot");
 }
 
 /* ==== store catalogue: buyable items of a store category (the tab: CWStoreItemInfo.g_nType,

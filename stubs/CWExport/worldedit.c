@@ -226,6 +226,17 @@ static void hero_local(Place* p, int32_t* v)
     v[2] = (int32_t)h.z - (p ? p->sz : 0);
 }
 
+/* the box-line cursor: the block under the mouse (world), set by CWLib.PickingBlock */
+static int32_t s_box[3], s_boxSet;
+CW_EXPORT void CBSetBoxLine(int32_t x, int32_t y, int32_t z) { s_box[0] = x; s_box[1] = y; s_box[2] = z; s_boxSet = 1; }
+
+/* where a mouse edit acts with nothing marked: the box line, else the hero */
+static void cursor_local(Place* p, int32_t* v)
+{
+    if (!s_boxSet) { hero_local(p, v); return; }
+    v[0] = s_box[0] - p->sx; v[1] = s_box[1]; v[2] = s_box[2] - p->sz;
+}
+
 static int sel_box(int32_t* lo, int32_t* hi)
 {
     if (s_marked != 3) return 0;
@@ -283,7 +294,7 @@ static int32_t edit_block(void)
     return b > 0 ? b : cw_data_int("editblock", 2);
 }
 
-/* puts the selected block into the selection (or at the hero when nothing is selected) */
+/* puts the selected block into the selection (or at the box line when nothing is selected) */
 CW_EXPORT void CBAction(void)
 {
     Place* p = edit_place();
@@ -291,7 +302,7 @@ CW_EXPORT void CBAction(void)
     int32_t lo[3], hi[3], b = edit_block();
     if (!sel_box(lo, hi)) {
         int32_t v[3];
-        hero_local(p, v);
+        cursor_local(p, v);
         w_place_set(p, v[0], v[1], v[2], b);
         return;
     }
@@ -299,11 +310,16 @@ CW_EXPORT void CBAction(void)
         w_place_set(p, x, y, z, b);
 }
 
+/* deletes the selected blocks (or the block at the box line when nothing is selected) */
 CW_EXPORT void CBBlockSelectDelete(void)
 {
     Place* p = edit_place();
     int32_t lo[3], hi[3];
-    if (!p || !sel_box(lo, hi)) return;
+    if (!p) return;
+    if (!sel_box(lo, hi)) {
+        cursor_local(p, lo);
+        memcpy(hi, lo, sizeof hi);
+    }
     for (int32_t x = lo[0]; x <= hi[0]; x++) for (int32_t y = lo[1]; y <= hi[1]; y++) for (int32_t z = lo[2]; z <= hi[2]; z++)
         if (w_place_get(p, x, y, z)) w_place_set(p, x, y, z, 0);
 }
