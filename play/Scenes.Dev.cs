@@ -23,7 +23,7 @@ public static partial class Scenes
             case "blockedit": BlockEdit(); break;
             case "buildingedit": BuildingEdit(terrain); Turrets(); break;
             case "mapedit": MapEditor(terrain); break;
-            case "mapview": Script<MapLoad>("MapLoad").szMapName = "World"; break;
+            case "mapview": Script<MapLoad>("MapLoad").szMapName = "World"; Turrets(); break;
             case "custommesh": CustomMeshes(); break;
             case "shootedit": ShootEdit(); break;
             case "shipedit": ShipEdit(); break;

@@ -24,7 +24,7 @@ public class DevTests
     }
 
     [Fact]
-    public void MapViewShowsItsMapAndShootEditLoadsItsMap()
+    public void MapViewShowsItsMapAndItsTurretsAndShootEditLoadsItsMap()
     {
         string view = Play.Run("mapview", "frames 30\nshow World\nquit\n");
         Assert.Contains("World  [Transform, CWBlockManager]", view);
@@ -33,6 +33,12 @@ public class DevTests
         Assert.Contains("HeroDir/Shooter  [Transform, TestStellarShooter]", shoot);
         Assert.DoesNotContain("not found", shoot);
         Assert.Contains("map Nowhere not found", Play.Run("shootedit", "set ShootMain.DefaultMapName Nowhere\nframes 5\nquit\n"));
+        // A map with a turret near the hero shows the turret.
+        string dir = Play.NewDataDir();
+        File.WriteAllText(Path.Combine(dir, "cwedit.txt"), "build BuildEdit name=\"Turret01\" turret=\"Turret_Normal\" model=\"TurretGun01\" x=64 y=0 z=64\n");
+        view = Play.Run("mapview", "set MapLoad.szMapName BuildEdit\nseconds 5\nshow Turrets\nquit\n", dir);
+        Assert.Contains("Turrets/1/TurretGun01(Clone)", view);
+        Assert.DoesNotContain("Exception", view);
     }
 
     // D1: mark with B and E, move the marks with the arrows and End, fill, move the blocks up (PgUp),
