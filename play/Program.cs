@@ -1,5 +1,5 @@
 // The start: does the engine's part. It builds the scene of a mode in code, as the engine would load
-// it, then reads typed commands, one a line, from standard input or a file:
+// it, then reads typed commands, one a line, from standard input or a file (UTF-8):
 //   frames N | seconds S | click Script.Method [arg] | type Script.field text | set Script.field value
 //   key KeyCode | gui Label | mouse X Y [BUTTON] | open object | touch OBJECT [TRIANGLE] | show [object] | quit
 //   (a line starting with # is a comment)
@@ -35,7 +35,7 @@ public static class Program
             Console.Error.WriteLine("unknown mode: " + mode);
             return 2;
         }
-        TextReader input = args.Length > 2 ? new StreamReader(args[2]) : Console.In;
+        TextReader input = new StreamReader(args.Length > 2 ? File.OpenRead(args[2]) : Console.OpenStandardInput());
         var commands = new Commands();
         string line;
         while ((line = input.ReadLine()) != null)

@@ -143,14 +143,17 @@ public class DevTests
     }
 
     // D3: a map created from a loaded one and saved is loaded back with its data in the next session;
-    // All Save loads, applies and saves the dungeon maps.
+    // All Save loads, applies and saves the dungeon maps; the turret-adjust button (its label ends in
+    // a space) sets the turrets' levels by the map type.
     [Fact]
     public void MapEditorCreatesSavesAndLoadsAMap()
     {
         string dir = Play.NewDataDir();
         string output = Play.Run("mapedit", "set CWMapSave.m_szName World\nframes 5\nshow Turrets\n" +
+            "set 1/CWBlockBuild.m_szName Pb_batower_part3\ngui 터렛 조정 \ngui Apply\n" +
             "set CWMapSave.TilesetName Cave\nset CWMapSave.m_szName Island\ngui CreateMap\ngui Save\nquit\n", dir);
         Assert.Contains("Turrets/2/TurretGun01(Clone)", output);
+        Assert.Contains("build World name=\"Pb_batower_part3\" turret=\"Turret_AIR\" model=\"TurretGun01\" x=200 y=0 z=60 modelpos=0,0,0 angle=0 speed=30 level=1 ", Read(dir, "cwedit.txt"));
         Assert.Contains("Island Save !!", output);
         Assert.Contains("mapdata Island type=1 level=1 width=256 imagemark=\"World\" tileset=\"Cave\"", Read(dir, "cwedit.txt"));
 

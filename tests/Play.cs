@@ -28,7 +28,8 @@ public static class Play
         {
             var err = p.StandardError.ReadToEndAsync();
             var output = p.StandardOutput.ReadToEndAsync();
-            p.StandardInput.Write(commands.Replace("\r", ""));
+            byte[] input = System.Text.Encoding.UTF8.GetBytes(commands.Replace("\r", ""));
+            p.StandardInput.BaseStream.Write(input, 0, input.Length);
             p.StandardInput.Close();
             if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(output.Result); }
             return output.Result + err.Result;

@@ -57,10 +57,11 @@ namespace UnityEngine
 
         internal static void Shown(string text) { s_Drawing.Add(text ?? ""); }
 
+        // The host types a label without its outer spaces.
         internal static bool Pressed(string text)
         {
             Shown(text);
-            return s_Armed.Remove(text ?? "");
+            return s_Armed.Remove((text ?? "").Trim());
         }
 
         public static bool Button(Rect position, string text) { return Pressed(text); }
