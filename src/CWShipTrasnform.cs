@@ -194,6 +194,7 @@ public class CWShipTrasnform : CyraLio.CWBehaviour
 
     public void RotateVector(float fAnlge)
     {
+        CWRecordPlay.RecordAddData(CWRecordPlay.FUCTIONTYPE.KEYROTATE, new Vector3(fAnlge, 0, 0));
         if (fAnlge > 90) fAnlge = 90;
         if (fAnlge < -90) fAnlge = -90;
         Vector3 vEular = m_ShipManager.gameObject.transform.localEulerAngles;
@@ -210,6 +211,7 @@ public class CWShipTrasnform : CyraLio.CWBehaviour
     Vector3 m_vJoy = new Vector3();
     public void MoveVector(float x, float z)
     {
+        CWRecordPlay.RecordAddData(CWRecordPlay.FUCTIONTYPE.KEYMOVE, new Vector3(x, z, 0));
        
         m_vJoy.x = x;
         m_vJoy.z = z;

@@ -42,6 +42,7 @@ public class CWUIJoystick : CWBehaviour {
 		m_bPressed = pressed;
 		m_fDist = 0;		
 		if(pressed) {	
+			CWRecordPlay.RecordAddData(CWRecordPlay.FUCTIONTYPE.JOYONPRESS, Vector3.zero);
 			m_bStartMove = true;
 			m_gJoyBar.transform.localPosition = Vector3.zero;
 			m_v2Center = UICamera.currentCamera.WorldToScreenPoint(m_gJoyBar.transform.position);	
@@ -65,6 +66,7 @@ public class CWUIJoystick : CWBehaviour {
 		if(CWAboid.g_bAvoidflag) {
 			return;
 		}
+		CWRecordPlay.RecordAddData(CWRecordPlay.FUCTIONTYPE.JOYONDRAG, vPos);
 		Vector2 d = vPos - m_v2Center;
 			float fdist = Vector3.Distance(d, Vector2.zero);
 			if(fdist > m_fRadius) {

@@ -876,6 +876,7 @@ public class CWWarGame : CWBehaviour
 
 	public void OnClickFuction(Vector3 vPos)
 	{
+		CWRecordPlay.RecordAddData(CWRecordPlay.FUCTIONTYPE.WAR_ONCLIC, vPos);
 		int nWidth = (int)m_kTargetArea.localSize.x;
 		int nHeight = (int)m_kTargetArea.localSize.y;
 

@@ -203,16 +203,21 @@ public class DevTests
         Assert.Contains("HUD/EXP/m_MaxLabel: \"3.Lv\"", output);
     }
 
-    // D5: the war test records the shoot button to Recordfile.txt (only between start and stop) and
-    // plays it back; the debug panel
-    // hides the UI and freezes the scripts.
+    // D5: the war test records the shoot button, a war click, the joystick's press and drag, a key move
+    // and a key turn to Recordfile.txt (only between start and stop) and plays them back (the hero flies
+    // again); the debug panel hides the UI and freezes the scripts.
     [Fact]
     public void WarTestRecordsAndReplaysInputAndTogglesDebugObjects()
     {
         string dir = Play.NewDataDir();
-        string output = Play.Run("wartest", "frames 30\nclick ShipMainUI.Shoot\ngui Record Start\nseconds 0.5\nclick ShipMainUI.Shoot\nseconds 0.5\n" +
-            "gui Record Stop\nclick ShipMainUI.Shoot\ngui Record Play\nseconds 2\ngui test2\nshow\nquit\n", dir);
-        Assert.Matches(@"^0\.5\d*,2,0,0,0\r?\n$", Read(dir, "Recordfile.txt"));
+        string output = Play.Run("wartest", "frames 30\nclick ShipMainUI.Shoot\ngui Record Start\nseconds 0.5\nclick ShipMainUI.Shoot\n" +
+            "click CWWarGame.OnClickFuction 600,300,0\nclick CWUIJoystick.OnPress true\nclick CWUIJoystick.OnDragFuction 0,1\n" +
+            "click CWShipTrasnform.MoveVector 1 0\nclick CWShipTrasnform.RotateVector 30\nseconds 0.5\ngui Record Stop\n" +
+            "click CWUIJoystick.OnPress false\nclick ShipMainUI.Shoot\nseconds 1\nshow Hero\ngui Record Play\nseconds 2\nshow Hero\ngui test2\nshow\nquit\n", dir);
+        Assert.Matches(@"^0\.5\d*,2,0,0,0\n[\d.]+,0,600,300,0\n[\d.]+,4,0,0,0\n[\d.]+,3,0,1,0\n[\d.]+,5,1,0,0\n[\d.]+,6,30,0,0\n$",
+            Read(dir, "Recordfile.txt").Replace("\r", ""));
+        MatchCollection hero = Regex.Matches(output, @"\nHero  \[.*\] at (.*)");
+        Assert.NotEqual(hero[0].Groups[1].Value, hero[1].Groups[1].Value);
         Assert.DoesNotContain("CWRecordPlay", output);
         Assert.Contains("FPS :  30 FPS", output);
         Assert.DoesNotContain("UI Root/", output.Substring(output.LastIndexOf("> show")));
