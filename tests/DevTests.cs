@@ -24,7 +24,7 @@ public class DevTests
     }
 
     [Fact]
-    public void MapViewShowsItsMapAndShootEditLoadsItsMap()
+    public void MapViewShowsItsMapAndItsTurretsAndShootEditLoadsItsMap()
     {
         string view = Play.Run("mapview", "frames 30\nshow World\nquit\n");
         Assert.Contains("World  [Transform, CWBlockManager]", view);
@@ -33,6 +33,12 @@ public class DevTests
         Assert.Contains("HeroDir/Shooter  [Transform, TestStellarShooter]", shoot);
         Assert.DoesNotContain("not found", shoot);
         Assert.Contains("map Nowhere not found", Play.Run("shootedit", "set ShootMain.DefaultMapName Nowhere\nframes 5\nquit\n"));
+        // A map with a turret near the hero shows the turret.
+        string dir = Play.NewDataDir();
+        File.WriteAllText(Path.Combine(dir, "cwedit.txt"), "build BuildEdit name=\"Turret01\" turret=\"Turret_Normal\" model=\"TurretGun01\" x=64 y=0 z=64\n");
+        view = Play.Run("mapview", "set MapLoad.szMapName BuildEdit\nseconds 5\nshow Turrets\nquit\n", dir);
+        Assert.Contains("Turrets/1/TurretGun01(Clone)", view);
+        Assert.DoesNotContain("Exception", view);
     }
 
     // D1: mark with B and E, move the marks with the arrows and End, fill, move the blocks up (PgUp),
@@ -42,7 +48,7 @@ public class DevTests
     public void BlockEditorEditsSavesAndLoadsABlockListWithItsModels()
     {
         string dir = Play.NewDataDir();
-        string output = Play.Run("blockedit", "frames 5\nclick BEUiMain.NewFuc\nclick CWSlot.OnClick\n" +
+        string output = Play.Run("blockedit", "frames 5\nclick BEUiMain.NewFuc\nclick ObjectSlot/CWSlot.OnClick\n" +
             "key B\nkey RightArrow\nkey E\nkey End\nset BEUiMain.FullBlock 5\nclick BEUiMain.PlayLoadFuc\nkey PageUp\nkey R\n" +
             "type BEUiMain.m_szFilename pair\nclick BEUiMain.SaveFuc\nquit\n", dir);
         Assert.Contains("New File!", output);
@@ -63,6 +69,24 @@ public class DevTests
         Play.Run("blockedit", "frames 5\nclick BEHeroMove.UpArrowFuc 0\nclick BEHeroMove.UpArrowFuc 1\nkey B\nkey E\n" +
             "set BEUiMain.FullBlock 5\nclick BEUiMain.PlayLoadFuc\ntype BEUiMain.m_szFilename moved\nclick BEUiMain.SaveFuc\nquit\n", dir);
         Assert.Equal("128 30 148 5\n", Read(dir, "BlockList/moved.txt"));
+    }
+
+    // D1: the mouse builds (left button) in the cell it points at, at the hero's height, and deletes
+    // (right button) the block it points at; a tool slot puts its block into the selected quick slot,
+    // and the mouse builds with that block.
+    [Fact]
+    public void BlockEditorBuildsAndDeletesWithTheMouseAndTheSlotBar()
+    {
+        string dir = Play.NewDataDir();
+        string output = Play.Run("blockedit", "frames 5\ntype BEUiMain.m_szFilename mouse\nmouse 640 360\nmouse 700 300\n" +
+            "click QuickSlot(Clone)#2/CWSlot.OnClick\nclick ToolSlot(Clone)#11/CWSlot.OnClick\nmouse 640 200\nmouse 640 360 1\n" +
+            "click BEUiMain.SaveFuc\nshow\nquit\n", dir);
+        Assert.Contains("ToolInven/ToolSlot(Clone): \"Iron1\"", output);
+        Assert.DoesNotContain("Exception", output);
+        string saved = Read(dir, "BlockList/mouse.txt");
+        Assert.Contains("135 30 121 2\n", saved);
+        Assert.Contains("128 30 110 12\n", saved);
+        Assert.DoesNotContain("128 30 128", saved);
     }
 
     // D1: the 60-second autosave keeps a named list; a new (unnamed) list is never saved; stop clears the edit.
@@ -119,14 +143,17 @@ public class DevTests
     }
 
     // D3: a map created from a loaded one and saved is loaded back with its data in the next session;
-    // All Save loads, applies and saves the dungeon maps.
+    // All Save loads, applies and saves the dungeon maps; the turret-adjust button (its label ends in
+    // a space) sets the turrets' levels by the map type.
     [Fact]
     public void MapEditorCreatesSavesAndLoadsAMap()
     {
         string dir = Play.NewDataDir();
         string output = Play.Run("mapedit", "set CWMapSave.m_szName World\nframes 5\nshow Turrets\n" +
+            "set 1/CWBlockBuild.m_szName Pb_batower_part3\ngui 터렛 조정 \ngui Apply\n" +
             "set CWMapSave.TilesetName Cave\nset CWMapSave.m_szName Island\ngui CreateMap\ngui Save\nquit\n", dir);
         Assert.Contains("Turrets/2/TurretGun01(Clone)", output);
+        Assert.Contains("build World name=\"Pb_batower_part3\" turret=\"Turret_AIR\" model=\"TurretGun01\" x=200 y=0 z=60 modelpos=0,0,0 angle=0 speed=30 level=1 ", Read(dir, "cwedit.txt"));
         Assert.Contains("Island Save !!", output);
         Assert.Contains("mapdata Island type=1 level=1 width=256 imagemark=\"World\" tileset=\"Cave\"", Read(dir, "cwedit.txt"));
 
@@ -176,16 +203,21 @@ public class DevTests
         Assert.Contains("HUD/EXP/m_MaxLabel: \"3.Lv\"", output);
     }
 
-    // D5: the war test records the shoot button to Recordfile.txt (only between start and stop) and
-    // plays it back; the debug panel
-    // hides the UI and freezes the scripts.
+    // D5: the war test records the shoot button, a war click, the joystick's press and drag, a key move
+    // and a key turn to Recordfile.txt (only between start and stop) and plays them back (the hero flies
+    // again); the debug panel hides the UI and freezes the scripts.
     [Fact]
     public void WarTestRecordsAndReplaysInputAndTogglesDebugObjects()
     {
         string dir = Play.NewDataDir();
-        string output = Play.Run("wartest", "frames 30\nclick ShipMainUI.Shoot\ngui Record Start\nseconds 0.5\nclick ShipMainUI.Shoot\nseconds 0.5\n" +
-            "gui Record Stop\nclick ShipMainUI.Shoot\ngui Record Play\nseconds 2\ngui test2\nshow\nquit\n", dir);
-        Assert.Matches(@"^0\.5\d*,2,0,0,0\r?\n$", Read(dir, "Recordfile.txt"));
+        string output = Play.Run("wartest", "frames 30\nclick ShipMainUI.Shoot\ngui Record Start\nseconds 0.5\nclick ShipMainUI.Shoot\n" +
+            "click CWWarGame.OnClickFuction 600,300,0\nclick CWUIJoystick.OnPress true\nclick CWUIJoystick.OnDragFuction 0,1\n" +
+            "click CWShipTrasnform.MoveVector 1 0\nclick CWShipTrasnform.RotateVector 30\nseconds 0.5\ngui Record Stop\n" +
+            "click CWUIJoystick.OnPress false\nclick ShipMainUI.Shoot\nseconds 1\nshow Hero\ngui Record Play\nseconds 2\nshow Hero\ngui test2\nshow\nquit\n", dir);
+        Assert.Matches(@"^0\.5\d*,2,0,0,0\n[\d.]+,0,600,300,0\n[\d.]+,4,0,0,0\n[\d.]+,3,0,1,0\n[\d.]+,5,1,0,0\n[\d.]+,6,30,0,0\n$",
+            Read(dir, "Recordfile.txt").Replace("\r", ""));
+        MatchCollection hero = Regex.Matches(output, @"\nHero  \[.*\] at (.*)");
+        Assert.NotEqual(hero[0].Groups[1].Value, hero[1].Groups[1].Value);
         Assert.DoesNotContain("CWRecordPlay", output);
         Assert.Contains("FPS :  30 FPS", output);
         Assert.DoesNotContain("UI Root/", output.Substring(output.LastIndexOf("> show")));
