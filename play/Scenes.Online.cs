@@ -61,7 +61,8 @@ public static partial class Scenes
         Root("Friends", "CWFriendManager");
 
         // The players dialog (opened from the menu): the selected player's ship and what to do with
-        // it (CWShipInfo), with the friend list; and the friend-call button of the battle screen.
+        // it (CWShipInfo), with the players around and the friend list; and the friend-call button of
+        // the battle screen.
         GameObject dlg = Child(UiRoot, "UserDlg", false, "CWShipInfo");
         var info = dlg.GetComponent<CWShipInfo>();
         info.m_kShipManager = ShipOf(dlg, "ShipView");
@@ -70,6 +71,10 @@ public static partial class Scenes
             client.m_gRestTime = Child(UiRoot, "RestTime", false, "CWRentalTimr");
         info.m_kRentaltimer = client.m_gRestTime.GetComponent<CWRentalTimr>();
         info.m_kConnectList = Child(dlg, "ConnectList", true, "CWConnectUserList").GetComponent<CWConnectUserList>();
+        GameObject around = Asset("ConnectUserSlot", "CWConnectUserSlot");
+        around.GetComponent<CWConnectUserSlot>().m_kTitle = Child(around, "Name", true, "UILabel").GetComponent<UILabel>();
+        around.GetComponent<CWConnectUserSlot>().m_kBackground = Child(around, "Background", true, "UISprite").GetComponent<UISprite>();
+        info.m_kConnectList.m_gPreb = around;
         info.m_gRequestFriendAram = Badge(dlg, "RequestAlarm", "Friend request");
         Child(dlg, "CloseButton", true, "CWActiveClose").GetComponent<CWActiveClose>().m_gTarget = dlg;
         GameObject friends = Child(dlg, "FriendList", false, "CWFriendList");

@@ -125,6 +125,26 @@ public class OnlineTests
         Assert.Contains("[MessageBox] The rank level is not the same.", output);
     }
 
+    // J11, J17: the players dialog lists the players around; one picked there (after the friends page)
+    // shows with the PvP button: a silver player (1100) challenges a silver one (level 12, 2000), not
+    // a bronze one (level 12, 0), their groups from the levels and scores the server holds.
+    [Fact]
+    public void PlayersAroundAreListedAndChallengedWithinTheirRankGroup()
+    {
+        string dir = NewPlayer(), player = Path.Combine(dir, "player.txt"), server = Path.Combine(dir, "cwserver.dat");
+        File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^stars [0-9]+", "stars 600"));
+        File.WriteAllText(server, Regex.Replace(File.ReadAllText(server), "(?m)^acct 1001 [0-9]+", "acct 1001 110") +
+            "acct 1002 200 0 12 sbob1 sx sBob s\nacct 1003 0 0 12 scarol1 sx sCarol s\n");
+        string output = Run(dir, "server UserJoin 1002 Bob 1160 30 1160\nserver UserJoin 1003 Carol 1170 30 1170\nframes 3\n" +
+            "open UserDlg\nopen FriendList\nframes 3\nclick UserSlot-0/CWConnectUserSlot.OnClick\nframes 2\nshow UserDlg\n" +
+            "click CWShipInfo.OnPvpAsk\nclick CWPopupMenu.OnButton2\nclick UserSlot-1/CWConnectUserSlot.OnClick\nframes 2\nclick CWShipInfo.OnPvpAsk\n");
+        Assert.Contains("UserDlg/ConnectList/UserSlot-0/Name: \"Bob\"", output);
+        Assert.Contains("UserDlg/ConnectList/UserSlot-1/Name: \"Carol\"", output);
+        Assert.Contains("UserDlg/m_gPvpbtt", output);
+        Assert.Contains("[MessageBox] PvP challenge:", output);
+        Assert.Contains("[MessageBox] The rank level is not the same.", output);
+    }
+
     // J14: a chat line goes out and comes back in the chat window; an admin notice of keys shows
     // translated; a duplicate-login notice shows its message and quits.
     [Fact]
