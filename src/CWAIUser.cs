@@ -2,7 +2,8 @@
  * The AI of another player's ship that this client may run (collecting users, called friends):
  * a CWAICtrl on the user's object that hunts the "Hero"-tagged ship with the user's ship and
  * speed. While SetAI(true) holds it runs here (m_bAIStop false); otherwise the moves and shots the
- * server relays (AIMove, AIAttack) drive the ship.
+ * server relays (AIMove, AIAttack) drive the ship. A called friend (SetEnemy) runs here against the
+ * opponent it was called against, wherever it is, and its shots hit it (FriendShoot).
  */
 using UnityEngine;
 
@@ -15,10 +16,12 @@ class CWAIUser : CWAICtrl
     public bool m_bAIStop = true;
 
     CWShipManager m_kShip;
+    CWClientUser m_kUser;
 
     public void Create(int nID, CWClientUser kUser, CWShipManager kShip, float fSpeed)
     {
         m_kShip = kShip;
+        m_kUser = kUser;
         if (kUser.m_nType == CWClientUser.USERTYPE.FRIENDUSER)
             m_nAIType = AITYPE.FRIENDUSER;
         else
@@ -30,6 +33,14 @@ class CWAIUser : CWAICtrl
     public void SetAI(bool bflag)
     {
         m_bAIStop = !bflag;
+    }
+
+    // The opponent a called friend is sent against: its AI runs here from now on.
+    public new void SetEnemy(GameObject gEnemy)
+    {
+        base.SetEnemy(gEnemy);
+        SetAutoAttack();
+        SetAI(true);
     }
 
     // Shoots whatever it holds without the range and sight checks.
@@ -53,7 +64,10 @@ class CWAIUser : CWAICtrl
     {
         if (gEnemy == null || m_kShip == null)
             return false;
-        m_kShip.UserShoot(0, gEnemy.transform.position);
+        if (m_kUser.m_bCallFriend)
+            m_kShip.FriendShoot(gEnemy, m_kUser.m_nEnemyID);
+        else
+            m_kShip.UserShoot(0, gEnemy.transform.position);
         return true;
     }
 

@@ -43,21 +43,27 @@ public class OnlineTests
     static int QuestCount(string dir, int type) => File.ReadAllBytes(Path.Combine(dir, "QuestCount"))[type];
 
     // J12: a friend request the player sends is accepted; the friends panel lists the friend, a request
-    // to the player lights the alarm, and the friend call brings the friend's plane into a PvP fight.
+    // to the player lights the alarm, and the friend call brings the friend's plane, its own ship from
+    // the file server, into a PvP fight: it shoots the opponent down.
     [Fact]
     public void FriendsPanelListsTheAcceptedFriendAndTheFriendCallJoinsTheFight()
     {
-        string output = Run(NewPlayer(), "server UserJoin 0 Bob 1160 30 1160\nframes 3\n" + Pick(1002) +
+        string dir = NewPlayer();
+        UploadShips(dir, 3);
+        string output = Play.Run("game", Launch + "server UserJoin 0 Bob 1160 30 1160\nframes 3\n" + Pick(1002) +
             "click CWShipInfo.OnFrienAsk\nclick CWPopupMenu.OnButton1\nserver AcceptFriend Bob\nserver FriendRequest Carol\nframes 3\n" +
             "open FriendList\nframes 3\nshow FriendList\nshow ClientManager\nclick CWActiveClose.OnClick\nserver UserLeave 1002\n" +
-            "server UserJoin 0 Dave 1170 30 1170\nframes 3\n" + Pick(1004) + Challenge + "seconds 11\n" +
-            "click CWFriendCall.OnClick\nframes 2\nshow\nshow UserDir\n");
+            "server UserJoin 0 Dave 1 8 86\nframes 10\n" + Pick(1004) + Challenge + "seconds 11\n" +
+            "click CWFriendCall.OnClick\nframes 2\nshow\nshow UserDir\nseconds 20\nshow UserDir\nquit\n", dir);
         Assert.Contains("[MessageBox] Friend request: Would you like to request a friend? [Request] [Cancel]", output);
         Assert.Contains("FriendList/AchieveSlot-0/Name: \"Bob\"", output);
         Assert.DoesNotContain("AchieveSlot-1", output);
         Assert.Contains("ClientManager/FriendRequestAlarm: \"Friend request\"", output);
         Assert.Contains("\"A friend's plane joined.\"", output);
-        Assert.Equal(2, Count(output.Substring(output.LastIndexOf("> show UserDir")), "UserDir/UserObject(Clone)  [Transform, CWClientUser]"));
+        string[] dirs = output.Split(new[] { "> show UserDir" }, System.StringSplitOptions.None);
+        Assert.Equal(2, Count(dirs[1], "UserDir/UserObject(Clone)  [Transform, CWClientUser]"));
+        Assert.Equal(1, Count(dirs[2], "UserDir/UserObject(Clone)  [Transform, CWClientUser]"));
+        Assert.Contains("[Transform, CWWeapon]", dirs[2]);
         Assert.DoesNotContain("Exception", output);
     }
 

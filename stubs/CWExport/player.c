@@ -457,16 +457,19 @@ CW_EXPORT void CBInputDataClear(CWKEYDATA* kData)
 
 CW_EXPORT void CBInputData(CWKEYDATA kData) { g_pl.keys = kData; }
 
-/* downloads done in this run: the first ask answers 0 (download it) and marks the name done */
+/* downloads done in this run: the first ask answers 0 (download it) and marks the name done; a done
+ * file that is no longer in persistentDataPath (deleted to be fetched anew) is downloaded again */
 #define MAX_FTP 256
 static char g_ftpDone[MAX_FTP][128];
 static int g_ftpCount = 0;
 
 CW_EXPORT int32_t CBFtpEndtaskFileload(const char* szstr)
 {
+    char path[1024];
+    struct stat st;
     if (!szstr) return 0;
     for (int i = 0; i < g_ftpCount; i++)
-        if (!strcmp(g_ftpDone[i], szstr)) return 1;
+        if (!strcmp(g_ftpDone[i], szstr)) return pl_path(path, sizeof(path), szstr) && stat(path, &st) == 0;
     if (g_ftpCount < MAX_FTP) copy_str(g_ftpDone[g_ftpCount++], sizeof(g_ftpDone[0]), szstr);
     return 0;
 }
