@@ -88,6 +88,8 @@ public class CWWorldmanager : CWSingleton<CWWorldmanager>
     {
         if (fWait > 0f)
             yield return new WaitForSeconds(fWait);
+        // the map's turrets are counted anew as they are made (CWBlockBuild), as the world's are
+        GameValues.g_nEnemyCount = 0;
 
         GameObject gMap;
         if (m_gDungeonPrefab != null)

@@ -126,16 +126,26 @@ public class SavesTests
         Assert.Equal("1", File.ReadAllLines(Path.Combine(dir, "dddd2"))[1]);
     }
 
+    // The practice range won: down low, back over the middle turret, then on between the side ones,
+    // each shot at with six taps.
+    static string Taps(string at) => string.Concat(Enumerable.Repeat("click CWWarGame.OnClickFuction " + at + "\nseconds 1\n", 6));
+    static string Back(int seconds) => "click CWUIJoystick.OnDragFuction 0,-1\nseconds " + seconds + "\nclick CWUIJoystick.OnPress false\nseconds 1\n";
+    static readonly string Win = "click CWShipTrasnform.OnHeightLow\nseconds 1\nclick CWShipTrasnform.OnHeightRelease\nclick CWWarGame.OnHeightSlider\n" +
+        Back(6) + Taps("640,368,0") + Back(5) + Taps("187,419,0") + Taps("1092,419,0") + "seconds 2\n";
+
     [Fact]
     public void PracticeRangeRunsSixtySecondsRestartsAndGivesTheShipBack()
     {
-        // the HP on the HUD tells which ship flies: the player's, a practice ship, a bigger one at the
-        // restart, the player's again
+        // won, restarted, timed out, closed; the HP on the HUD tells which ship flies: the player's, a
+        // practice ship, a bigger one at the restart, the player's again
         string output = Play.Run("game", Skip + Damage + "click CWRepairShipUI.Restore\nshow HUD_HP\n" +
-            "click CWTutoMap.OnBttClick\nclick CWPopupMenu.OnButton1\nseconds 2\nshow TutoMap\nshow HUD_HP\nseconds 60\n" +
+            "click CWTutoMap.OnBttClick\nclick CWPopupMenu.OnButton1\nseconds 2\nshow TutoMap\nshow HUD_HP\n" + Win +
             "click CWPopupMenu.OnButton1\nseconds 30\nshow TutoMap\nshow HUD_HP\nseconds 31\nclick CWPopupMenu.OnButton2\nseconds 2\nshow\nquit\n");
         Assert.Contains("[MessageBox] popupTutoMessage: popupTutoMessage2 [OK] [Cancel]", output);
         Assert.Contains("TutoMap/m_kTimelabel: \"57\"", output);
+        // the counter counts the practice map's three turrets; all three down win
+        Assert.Contains("TutoMap/m_kKillinfo: \"0/3\"", output);
+        Assert.Contains("[MessageBox] EndTutoSuccess: EndTutoMessageTimeout2 [ExpRestart] [Expclose]", output);
         Assert.Contains("[MessageBox] EndTutoMessageTimeout: EndTutoMessageTimeout2 [ExpRestart] [Expclose]", output);
         // restarted: the clock runs from 60 again
         Assert.Matches("TutoMap/m_kTimelabel: \"(29|30)\"", output);
