@@ -142,10 +142,10 @@ seconds 1
             "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton2\nseconds 1\nshow UpgradeBox\n" +
             "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton2\nshow\nquit\n", dir);
         Assert.Contains("[MessageBox] Upgrade_title: Upgrade_text [Upgrade_btt1] [Upgrade_btt2]", output);
-        Assert.Contains("m_kRecord: \"2 change block\"", output);
+        Assert.Contains("m_kRecord: \"Blocks upgraded: 2\"", output);
         Assert.Contains("m_kHP1: \"195\"", output);
         Assert.Contains("m_kHP2: \"285\"", output);
-        Assert.Contains("m_kRecord: \"1 change block\"", output);
+        Assert.Contains("m_kRecord: \"Blocks upgraded: 1\"", output);
         Assert.Contains("m_kSubRecord: \"UpgreadRecord3\"", output);
         Assert.Contains("\"dont upgrade block\"", output);
         string ship = File.ReadAllText(Path.Combine(dir, "MySlot-0.pck"));
@@ -166,7 +166,7 @@ seconds 1
         Assert.Contains("\"Unable to find Gem\"", output);
         Assert.Contains("m_kAttack: \"20\"", output);
         Assert.Contains("m_kAttack2: \"26\"", output);
-        Assert.Contains("m_kRecord: \"1 change block\"", output);
+        Assert.Contains("m_kRecord: \"Blocks upgraded: 1\"", output);
         Assert.Contains("[MessageBox] GemNotFoundError [OK]", output);
     }
 }

@@ -46,7 +46,7 @@ public class FightTests
         Assert.Contains("UI Root/HUD_EXP/Value: \"9/10\"", output);
         Assert.Contains("UI Root/DamageShow(Clone): \"20\"", output);
         Assert.Contains("UI Root/EnergyUse: \"-1\"", output);
-        Assert.Contains("MessageLine(Clone): \"Energycharge_turret\"", output);
+        Assert.Contains("MessageLine(Clone): \"Turret down: +10 energy.\"", output);
         Assert.Contains("UI Root/MessageLineText(Clone): \"Levelup\"", output);
         Assert.Contains("UI Root/HUD_EXP/Value: \"11/30\"", output);
         Assert.Contains("UI Root/HUD_EXP/m_MaxLabel: \"2.Lv\"", output);
@@ -129,7 +129,7 @@ public class FightTests
     {
         string output = Run(Launch + "show\n" + Fly("0.38,0.93", 8) + "seconds 50\nshow\nclick ShipMainUI.GameOver\nseconds 3\nshow LOADSHIP\nshow\n", Saved("stars 150\n"));
         string[] screens = Screens(output);
-        Assert.Contains("\"Warning area2\"", screens[1]);
+        Assert.Contains("\"You are entering Beginner_Area, below your rank.\"", screens[1]);
         Assert.Contains("UI Root/HUD_EXP/m_MaxLabel: \"6.Lv\"", screens[2]);
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[2]);
         Assert.Contains("UI Root/LOADSHIP/LoadInfo ", screens[3]);
@@ -211,7 +211,7 @@ public class FightTests
     {
         string output = Run(Launch + Fly("0.68,-0.73", 4) + "show HUD_ENERGY\n" + Taps("710,480,0", 3) +
             "click CWWarGame.OnStageClick\nseconds 2\nclick ShipMainUI.RepairEnergy\nclick ShipMainUI.AllChargecash\nseconds 1\nshow HUD_ENERGY\n");
-        Assert.Contains("MessageLine(Clone): \"Energycharge_tree\"", output);
+        Assert.Matches("MessageLine\\(Clone\\): \"Energy charged from [1-9][0-9]* tree blocks.\"", output);
         MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
         int before = int.Parse(energy[0].Groups[1].Value), charged = int.Parse(energy[energy.Count - 1].Groups[1].Value);
         Assert.True(before < 195, "energy " + before);

@@ -48,7 +48,9 @@ public class SavesTests
         Assert.Contains("LoadInfo/m_kTitle: \"Slot -0\"", output);
         // the slot's price, and its restore at 80 % of it
         int price = Number(output, "m_kPrice: \"([0-9,]+)\"");
-        Assert.Contains("m_kRepairPrice: \"" + ((int)(price * 0.8f)).ToString("#,#") + "\"", output);
+        string restore = ((int)(price * 0.8f)).ToString("#,#");
+        Assert.Contains("m_kRepairPrice: \"" + restore + "\"", output);
+        Assert.Contains("m_kGoldBtText: \"Restore for " + restore + "\"", output);
         // chosen: back at the stage; deleted: no slot left
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", output);
         string afterDelete = output.Substring(output.LastIndexOf("> show LOADSHIP"));
@@ -70,6 +72,7 @@ public class SavesTests
         int gems = Number(output, "cash log: item 200000 price ([0-9]+)");
         Assert.InRange(gems, 4, 6);
         Assert.Contains("m_kGemsText: \"0 + " + gems + "\"", output);
+        Assert.Contains("AdGems/m_kResult: \"You received " + gems + " gems!\"", output);
         // fuel: the energy the flight used is back to full
         var energy = Regex.Matches(output, "m_kUIEnergy: \"([0-9]+)/([0-9]+)\"");
         Assert.NotEqual(energy[0].Groups[2].Value, energy[0].Groups[1].Value);
