@@ -164,16 +164,10 @@ public static partial class Scenes
         }
     }
 
-    // The war test: the game scene with the input recorder, the debug panel's objects, and the UI's
-    // camera that a joystick press measures from (the joystick at the screen's bottom-left corner).
+    // The war test: the game scene with the input recorder and the debug panel's objects.
     static void WarTest()
     {
         Root("RecordPlay", "CWRecordPlay");
-        var ui = Child(UiRoot, "UICamera", true, "Camera").GetComponent<Camera>();
-        ui.orthographic = true;
-        ui.orthographicSize = Screen.height / 2;
-        ui.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, -10);
-        UICamera.currentCamera = ui;
         var debug = Script<DebugTest>("DebugTest");
         debug.m_UI = UiRoot;
         debug.m_ShipHero = GameObj.GetComponent<CWGame>().m_gHero;

@@ -108,6 +108,12 @@ public static partial class Scenes
         Root("Effects", "BombEffectList", "CTBlockbomb", "CWBuildBoomManager", "CWTurretManager");
         Root("Ads", "AdMobManager", "CWGPGBrige");
         GameObj = game; UiRoot = ui; Client = client; Main = main;
+        // The UI's camera, that a joystick press measures from (the joystick at the screen's bottom-left corner).
+        var uiCamera = Child(ui, "UICamera", true, "Camera").GetComponent<Camera>();
+        uiCamera.orthographic = true;
+        uiCamera.orthographicSize = Screen.height / 2;
+        uiCamera.transform.position = new Vector3(Screen.width / 2, Screen.height / 2, -10);
+        UICamera.currentCamera = uiCamera;
         // The message line (CWGame.MessageText: results and refusals): a label copied for each message.
         var message = Child(ui, "PopMessage", true, "CWPopMessage").GetComponent<CWPopMessage>();
         message.m_kPrefabInfo = Asset("MessageLine", "UILabel");
