@@ -1,6 +1,6 @@
 /* Stand-in for the game's native core library (CWExport): the entity-name table, the game data
  * (the plain text form of cwgame.data that CBCreateUnity receives) and the scene callbacks.
- * Module N2 (data*.c, world*.c). Other modules call only what is declared here.
+ * data.c, world.c and worldedit.c. Other modules call only what is declared here.
  *
  * Every pointer returned here stays valid until the next cw_data_load (records) or for the life
  * of the library (entity names). Lookups answer NULL when nothing matches. */

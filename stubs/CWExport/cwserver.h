@@ -1,22 +1,22 @@
 /* Stand-in for the game's native core library (CWExport): the game-server client and, in place of
  * the game server, its part kept here: accounts (login ID, password, character name), friends and
  * requests, chat, other players, PvP records, rankings, dungeon scores and levels, quests
- * (server*.c, helper N3). No sockets: no address is dialled. Functions other modules may call. */
+ * (server*.c). No sockets: no address is dialled. Functions other modules may call. */
 #ifndef CWSERVER_H
 #define CWSERVER_H
 #include "cwexport.h"
 
-/* uses from N1 (cwstate.h): cw_state_fopen, cw_register_save_hook, cw_tutorial_get/set, cw_level_get,
- *   cw_hero_ship;  from N2 (cwdata.h): cw_dungeon_*, cw_item_*, cw_entity_get, cw_data_int.
- * N3 defines the entry points CBGetTutorial / CBSetTutorial (on N1's cw_tutorial_get/set).
+/* uses from player*.c (cwstate.h): cw_state_fopen, cw_register_save_hook, cw_tutorial_get/set, cw_level_get,
+ *   cw_hero_ship;  from data.c (cwdata.h): cw_dungeon_*, cw_item_*, cw_entity_get, cw_data_int.
+ * server_rank.c defines the entry points CBGetTutorial / CBSetTutorial (on player.c's cw_tutorial_get/set).
  * Settings: environment variable CW_SERVER_VERSION = the lowest client version (CBCreateClient's
  *   nAPKVer) the server accepts; unset: every client version passes. */
 
 int32_t cw_server_client_id(void);          /* my client id (the logged-in account's id), 0 = not logged in */
 const char* cw_server_char_name(void);      /* my character name, "" if none (never NULL) */
-/* for N1's CBShipKill(killer, victim): a kill between players reaches the PvP records and ranking */
+/* for player_ship.c's CBShipKill(killer, victim): a kill between players reaches the PvP records and ranking */
 void cw_server_kill(int32_t nKillerID, int32_t nDieID);
-/* for N1's CBSendShipPriceToOwner(price, owner, rental): the owner's "who bought my ship" list */
+/* for player.c's CBSendShipPriceToOwner(price, owner, rental): the owner's "who bought my ship" list */
 void cw_server_ship_sold(int32_t nPrice, int32_t nOwnerID, int32_t nRental);
 /* queue an upload of persistentDataPath/<file> through the CBUploadPtr callback (next CBClientRun) */
 void cw_server_upload(const char* file, const char* mimeType);
@@ -45,7 +45,7 @@ CW_EXPORT void CWHost_PvpAsk(int32_t id, int32_t cash);
 /* chat callback: type 0 "user:text", 1 admin notice, 2 PvP start, 3 "key|a|b", 4 duplicate login */
 CW_EXPORT void CWHost_Notice(int32_t type, const char* text);
 CW_EXPORT void CWHost_MessageBox(const char* text);
-/* forget every callback registered through N3's exports (call when the scene that owns them goes) */
+/* forget every callback registered through server.c's exports (call when the scene that owns them goes) */
 CW_EXPORT void CWHost_DropCallbacks(void);
 /* the level of a player's account (shown in lists; decides its rank group with its PvP score) */
 CW_EXPORT void CWHost_SetUserLevel(int32_t id, int32_t level);

@@ -1,4 +1,4 @@
-/* Stand-in for the game's native core library (CWExport): the player's state (N1, player*.c).
+/* Stand-in for the game's native core library (CWExport): the player's state (player*.c).
  * Economy (gold, cash, energy, stars, level), paths, ship block lists, my-ship slots, rental, save
  * position, and the persistence of all of it under persistentDataPath.
  * Functions other modules of the stand-in may call. */
@@ -8,9 +8,9 @@
 #include <stdio.h>
 #include "cwexport.h"
 
-/* uses from N2 (cwdata.h): cw_data_load, cw_data_int/float/str, cw_item_get/count/by_index/by_block,
+/* uses from data.c (cwdata.h): cw_data_load, cw_data_int/float/str, cw_item_get/count/by_index/by_block,
  *   cw_weapon_get/find, cw_storeship_count/get, cw_shipfile_blocks, cw_entity_get/name.
- * uses from N3 (cwinven.h, cwserver.h): cw_inven_add/remove/count/buy/sell, cw_pick_add_block,
+ * uses from inven.c and server*.c (cwinven.h, cwserver.h): cw_inven_add/remove/count/buy/sell, cw_pick_add_block,
  *   cw_server_client_id, cw_server_kill, cw_server_ship_sold. (All bound weakly: a missing one is skipped.) */
 
 /* CWInput.CWKEYDATA (CWInput.cs), 48 bytes: passed by ref to CBInputDataClear, by value to CBInputData */
@@ -29,14 +29,14 @@ FILE* cw_state_fopen(const char* file, const char* mode);
 
 /* ---- save / load hooks ----
  * save: called each time a save entry point runs (CBSaveShip, CBSaveMainData, CBSaveEntity, CBSaveNowShip,
- *       CBWorldampSave, CBBlockMapSave, ...), after N1 wrote its own files; write your own file with
+ *       CBWorldampSave, CBBlockMapSave, ...), after player*.c wrote their own files; write your own file with
  *       cw_state_fopen.
- * load: called at CBCreateUnity after N1 read its files back (the first time for a given path);
+ * load: called at CBCreateUnity after player*.c read theirs back (the first time for a given path);
  *       reset your state and read your file.
  * Register from a constructor (__attribute__((constructor))) or before CBCreateUnity. Up to 16 hooks. */
 typedef void (*cw_hook_fn)(void);
 void cw_register_save_hook(cw_hook_fn save, cw_hook_fn load);
-void cw_save_all(void);           /* N1's files + every save hook */
+void cw_save_all(void);           /* player*.c's files + every save hook */
 
 /* ---- economy ---- */
 int32_t cw_gold_get(void);
@@ -61,7 +61,7 @@ int32_t cw_level_get(void);                    /* 1-based, from the stars and th
 int32_t cw_level_stars(int32_t level);         /* stars needed to reach that level */
 
 /* ---- misc player state ---- */
-int32_t cw_tutorial_get(void);                 /* tutorial state (N3's CBGetTutorial/CBSetTutorial), 0 = pending */
+int32_t cw_tutorial_get(void);                 /* tutorial state (server_rank.c's CBGetTutorial/CBSetTutorial), 0 = pending */
 void    cw_tutorial_set(int32_t n);            /* kept in player.txt with the rest */
 int32_t cw_single_mode(void);                  /* CBSetSingleMode's value */
 void    cw_ship_price_income(int32_t n);       /* money others paid for my ship (CBGetTempPrice) */
@@ -81,7 +81,7 @@ int32_t cw_ship_remove_gitem(int32_t nShip, int32_t nGItem, int32_t nCount);
 int32_t cw_ship_hp(int32_t nShip);
 int32_t cw_ship_max_hp(int32_t nShip);
 
-/* ---- N1-internal (shared by player*.c only) ---- */
+/* ---- internal (shared by player*.c only) ---- */
 enum { PL_KIND_BLOCK = 0, PL_KIND_ENGINE, PL_KIND_BUSTER, PL_KIND_WEAPON, PL_KIND_PICK };
 int32_t pl_item_kind(int32_t nGItem);                       /* PL_KIND_* from the item's m_nType */
 int32_t pl_ship_kind_count(int32_t nShip, int32_t nKind);

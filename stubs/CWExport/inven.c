@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): inventory, item table reads, store
- * catalogue, quick slots, picking box (mined blocks), storage and consumables (helper N3).
+ * catalogue, quick slots, picking box (mined blocks), storage and consumables.
  * The real library is not here; this keeps the player's items in plain arrays, persisted in
  * persistentDataPath/cwinven.dat. Item numbers are GItem numbers (STRUCTCCWGItem.m_nNumber). */
 #include <stdio.h>

@@ -1,4 +1,4 @@
-/* Stand-in for the game's native core library (CWExport): the player's side, part 1 (helper N1).
+/* Stand-in for the game's native core library (CWExport): the player's side, part 1.
  * Boot (CBCreateUnity), paths, save triggers and the player's state file, settings and input,
  * the economy (gold, cash, energy, stars and level), weapons and the war-game notifications.
  * Ship data and my ships are in player_ship.c. The state is kept in plain text files under

@@ -1,4 +1,4 @@
-/* Stand-in for the game's native core library (CWExport): the player's side, part 2 (helper N1).
+/* Stand-in for the game's native core library (CWExport): the player's side, part 2.
  * Ship entities and their block lists (§5.6), my ships, the ship store, repair, rental and death (§5.7).
  * No meshes: vertex counts are 0. Ship files (*.pck) are this stand-in's own plain text:
  *     CWSHIP 1

@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): the game-server client and the server's
- * part (helper N3). No sockets, no address is dialled: "connecting" always succeeds and the server
+ * part. No sockets, no address is dialled: "connecting" always succeeds and the server
  * is the state kept here, persisted in persistentDataPath/cwserver.dat: accounts (login ID,
  * password, character name, PvP record), friends and friend requests, ship sales, plus (in
  * server_rank.c) dungeon scores and levels and quests. Other players are driven by the start

@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): what server.c and server_rank.c share
- * (helper N3; not for other modules). */
+ * (not for other modules). */
 #ifndef SERVER_INT_H
 #define SERVER_INT_H
 #include <stdio.h>

@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): dungeons (entry blocks, unlocked levels,
- * scores and their ranking), quests, tutorial state and the achievement checks (helper N3).
+ * scores and their ranking), quests, tutorial state and the achievement checks.
  * Kept with the server's state (server.c writes and reads these lines in cwserver.dat). */
 #include <stdio.h>
 #include <stdlib.h>
@@ -258,12 +258,12 @@ CW_EXPORT void CBQuestSetEnd(int32_t num)
     srv_changed();
 }
 
-/* ---- tutorial (N1 keeps the flag) ---- */
+/* ---- tutorial (player.c keeps the flag) ---- */
 
 CW_EXPORT int32_t CBGetTutorial(void) { return cw_tutorial_get(); }
 CW_EXPORT void CBSetTutorial(int32_t nState) { cw_tutorial_set(nState); }
 
-/* ---- achievement checks on the hero ship (N1's block counts) ---- */
+/* ---- achievement checks on the hero ship (player_ship.c's block counts) ---- */
 
 extern int32_t CBGetEngineNowCount(int32_t nEntity);
 extern int32_t CBGetEngineMaxCount(int32_t nEntity);

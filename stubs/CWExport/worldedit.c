@@ -719,7 +719,7 @@ static void load_blocks(void)
 }
 
 /* the saved changes are read once after each data load, as soon as persistentDataPath is known
- * (N1's load hook runs at CBCreateUnity and again at CBReStoreData: the second time changes nothing) */
+ * (the load hooks run at CBCreateUnity and again at CBReStoreData: the second time changes nothing) */
 static int32_t s_stateLoaded;
 static void load_all(void)
 {

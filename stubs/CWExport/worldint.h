@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): what world.c and worldedit.c share
- * (module N2, internal; other modules use cwdata.h). */
+ * (internal; other modules use cwdata.h). */
 #ifndef WORLDINT_H
 #define WORLDINT_H
 #include "cwdata.h"
