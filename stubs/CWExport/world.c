@@ -158,7 +158,7 @@ CW_EXPORT const char* CBGetEntityName(int32_t nId) { return cw_entity_name(nId);
 /* ================================================================== maps at run time */
 
 int32_t w_last_sx, w_last_sz, w_last_map;
-static int32_t s_mainMap, s_worldActive, s_mapEditMode, s_dontAddTurret, s_dungeonMaker;
+static int32_t s_mainMap, s_worldActive, s_mapEditMode, s_dungeonMaker;
 static char s_activeNames[64][32];
 
 static MapRT** s_maps;
@@ -485,7 +485,7 @@ void cw_world_reset(void)
     for (int32_t i = 0; i < s_mapN; i++) { free(s_maps[i]->builds); free(s_maps[i]->bdata); free(s_maps[i]); }
     s_mapN = 0;
     s_aiN = 0; s_placedN = 0;
-    s_mainMap = s_worldActive = s_mapEditMode = s_dontAddTurret = s_dungeonMaker = 0;
+    s_mainMap = s_worldActive = s_mapEditMode = s_dungeonMaker = 0;
     w_last_sx = w_last_sz = w_last_map = 0;
     forget_terrain_callback();
     w_edit_reset();
@@ -507,7 +507,6 @@ static void build_cell(Place* p, int32_t cx, int32_t cz)
         RBuild* b = &m->builds[i];
         if (!b->name[0]) continue;
         if ((int32_t)(b->pos.x / 32) != cx || (int32_t)(b->pos.z / 32) != cz) continue;
-        if (s_dontAddTurret && b->turret[0]) continue;
         Vector3 pos = { p->sx + b->pos.x, b->pos.y, p->sz + b->pos.z };
         AIRec* a = ai_at((int32_t)pos.x, (int32_t)pos.z, 1);
         if (a && a->hp == 0) continue;          /* destroyed here */
@@ -831,7 +830,9 @@ CW_EXPORT void CBBuildBuilding_DungeonMaker(int32_t nStartX, int32_t nStartZ, in
     CBBuildBuilding(nStartX, nStartZ, mx, mz);
 }
 
-CW_EXPORT void CBBlockDontAddTurret(int32_t nApply) { s_dontAddTurret = nApply; }
+/* an Apply of the map editor (1) has put the turrets back into the map (CBTurretClear, CBAddTurret) before
+ * its buildings are handed out: they come back as after a load */
+CW_EXPORT void CBBlockDontAddTurret(int32_t nApply) { (void)nApply; }
 
 /* spiral of cell offsets around the centre: 0 -> (0,0), then ring after ring */
 CW_EXPORT void CBGetRoundNumber(int32_t nIndex, int32_t* x, int32_t* z)
