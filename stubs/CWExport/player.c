@@ -457,19 +457,9 @@ CW_EXPORT void CBInputDataClear(CWKEYDATA* kData)
 
 CW_EXPORT void CBInputData(CWKEYDATA kData) { g_pl.keys = kData; }
 
-/* downloads done in this run: the first ask answers 0 (download it) and marks the name done */
-#define MAX_FTP 256
-static char g_ftpDone[MAX_FTP][128];
-static int g_ftpCount = 0;
-
-CW_EXPORT int32_t CBFtpEndtaskFileload(const char* szstr)
-{
-    if (!szstr) return 0;
-    for (int i = 0; i < g_ftpCount; i++)
-        if (!strcmp(g_ftpDone[i], szstr)) return 1;
-    if (g_ftpCount < MAX_FTP) copy_str(g_ftpDone[g_ftpCount++], sizeof(g_ftpDone[0]), szstr);
-    return 0;
-}
+/* 0: a file asked for is downloaded, each time it is asked for (the scripts delete a ship file before
+ * they ask for it again) */
+CW_EXPORT int32_t CBFtpEndtaskFileload(const char* szstr) { (void)szstr; return 0; }
 
 /* ================================================================== 5.9 economy */
 CW_EXPORT int32_t CBGetGold(void) { return cw_gold_get(); }
