@@ -200,9 +200,10 @@ public class CWShipSlot : CWBehaviour
 		{
 			m_kTitle.text = String.Format("Lv.{0}", this.m_kSItem.m_nLevel);
             m_kCoinImage.spriteName="cash1";
-			// Only plain store ships get their thumbnail here; saved and ranking slots get theirs
-			// from CWStoreInven's capture or download coroutines.
-			m_kTexture.mainTexture = CWPrefabList.GetPrefabTexture(szName);
+			// Only plain store ships get their thumbnail here (a ship players put up: its picture in
+			// Store/, which the store loads); saved and ranking slots get theirs from CWStoreInven's
+			// capture or download coroutines.
+			m_kTexture.mainTexture = CWPrefabList.GetPrefabTexture(szName) ?? m_StoreInven.m_kShipStore.GetTexture(szName?.Replace(".pck", ""));
 		}
 		m_szName=m_kTitle.text;
 

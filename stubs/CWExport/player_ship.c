@@ -1407,7 +1407,8 @@ CW_EXPORT void CBGetShipDataByNumber(int32_t num, STRUCTCCWShipItem* nData)
     nData->m_nUser = 1;
 }
 
-/* the cash price of a store ship (the scripts take the cash); -1 = no such ship */
+/* the cash price of a store ship (the scripts take the cash); a ship players put up costs its gold
+ * price, taken here (0 cash); -1 = no such ship, or not the gold for it */
 CW_EXPORT int32_t CBBuyShip(int32_t nID)
 {
     int32_t n = cw_storeship_count ? cw_storeship_count() : 0;
@@ -1416,6 +1417,9 @@ CW_EXPORT int32_t CBBuyShip(int32_t nID)
         memset(&it, 0, sizeof(it));
         if (cw_storeship_get && cw_storeship_get(i, &it) && it.m_dwId == nID) return it.m_nPrice;
     }
+    for (int32_t i = 0; i < g_regCount; i++)
+        if (cw_entity_get && cw_entity_get("CCWShipItem", g_reg[i].name) == nID)
+            return cw_gold_use(g_reg[i].price) ? 0 : -1;
     return -1;
 }
 
