@@ -19,6 +19,8 @@ int32_t cw_inven_count(int32_t nGItem);                   /* how many the invent
 int32_t cw_inven_count_type(int32_t nType);               /* how many items of item type m_nType */
 int32_t cw_inven_remove_type(int32_t nType, int32_t nCount);
 int32_t cw_inven_room(int32_t nGItem);                    /* how many more of it would fit */
+void    cw_inven_snapshot(void);                          /* the ship editor opens: remember the inventory */
+void    cw_inven_restore(void);                           /* its cancel: back to the remembered inventory */
 /* buying / selling one item (the economy is player.c's): for CBBuyGItem, CBBuyGItem_Cash, CBGoldAddBlockbySell */
 int32_t cw_inven_buy(int32_t nGItem, int32_t bWithCash);  /* 1 = added; with gold, m_nPrice gold paid here; with
                                                              cash, the script has paid already (CalviVoUI calls

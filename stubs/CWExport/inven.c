@@ -17,8 +17,8 @@
 
 typedef struct { int32_t gitem, count; } Slot;
 
-static Slot g_inv[INV_MAX];
-static int32_t g_invN;
+static Slot g_inv[INV_MAX], g_invSave[INV_MAX];
+static int32_t g_invN, g_invSaveN;
 static int32_t g_invMax = -1, g_invDepth = -1;       /* -1 = not set: data constant or default */
 static Slot g_pick[PICK_MAX + 1];                    /* slots 1..PICK_MAX */
 static Slot g_pickSave[PICK_MAX + 1];
@@ -146,6 +146,15 @@ int32_t cw_inven_remove(int32_t nGItem, int32_t nCount)
     }
     if (removed) { inv_compact(); g_quickChanged = 1; changed(); }
     return removed;
+}
+
+void cw_inven_snapshot(void) { memcpy(g_invSave, g_inv, sizeof(g_inv)); g_invSaveN = g_invN; }
+void cw_inven_restore(void)
+{
+    memcpy(g_inv, g_invSave, sizeof(g_inv));
+    g_invN = g_invSaveN;
+    g_quickChanged = 1;
+    changed();
 }
 
 int32_t cw_inven_count(int32_t nGItem)

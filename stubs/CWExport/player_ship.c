@@ -28,6 +28,8 @@
 #pragma weak cw_inven_remove
 #pragma weak cw_server_kill
 #pragma weak cw_inven_count
+#pragma weak cw_inven_snapshot
+#pragma weak cw_inven_restore
 #pragma weak cw_server_client_id
 #pragma weak cw_server_upload
 
@@ -1012,13 +1014,14 @@ CW_EXPORT void CBShipSaveData(void) { CBSaveShip(); }
 
 CW_EXPORT void CBShipLoadData(void) { hero_load_selected(); }
 
-/* the editor keeps the ship it started from */
+/* the editor keeps the ship it started from, and the inventory its blocks come from and go back to */
 CW_EXPORT void CBSaveTempShip(void)
 {
     PShip* h = ship_get(g_hero);
     if (!h) return;
     list_copy(&g_temp, &h->blocks);
     g_haveTemp = 1;
+    if (cw_inven_snapshot) cw_inven_snapshot();
 }
 
 CW_EXPORT void CBRestoreTempShip(void)
@@ -1027,6 +1030,7 @@ CW_EXPORT void CBRestoreTempShip(void)
     if (!h || !g_haveTemp) return;
     list_copy(&h->blocks, &g_temp);
     h->updated = 1;
+    if (cw_inven_restore) cw_inven_restore();
 }
 
 CW_EXPORT void CBSaveCashShip(void)
