@@ -353,6 +353,7 @@ static PSlot g_slots[MAX_SLOTS];
 static int32_t g_slotCount = 0, g_select = 0;
 static PList g_temp, g_cash;
 static int32_t g_haveTemp = 0, g_haveCash = 0;
+static int32_t g_slotWaits = 0;    /* CBCreateShipSlot: the next game ship loaded into the main ship is saved */
 static float g_rentalTime = 0.0f;
 static int32_t g_renting = 0;
 
@@ -954,6 +955,11 @@ CW_EXPORT int32_t CBShipLoadGamefile(int32_t nEntity, const char* szName)
     list_free(&l);
     s->hp = 1.0f;
     s->updated = 1;
+    if (nEntity == g_hero && g_slotWaits) {
+        g_slotWaits = 0;
+        hero_save();
+        cw_save_all();
+    }
     return 1;
 }
 
@@ -1135,10 +1141,12 @@ CW_EXPORT int32_t CBDeleteMyShip(int32_t nSlot)
     return 1;
 }
 
-/* the first slot, holding the main ship (tutorial) */
+/* the first slot, holding the main ship (end of the tutorial); the ship the player is given then (a game
+ * ship loaded into the main ship) is the one the slot keeps */
 CW_EXPORT void CBCreateShipSlot(void)
 {
     PShip* h = ship_get(g_hero);
+    g_slotWaits = 1;
     if (g_slotCount > 0) return;
     g_select = slot_new(h ? &h->blocks : NULL);
     slot_write(g_select);
@@ -1180,7 +1188,7 @@ CW_EXPORT void CBRestoreMyShip(int32_t nSlot)
     g_slots[nSlot].hp = 1.0f;
     PShip* h = ship_get(g_hero);
     if (nSlot == g_select && h) h->hp = 1.0f;
-    slot_write(nSlot);
+    cw_save_all();      /* restored for the next start too (ships.txt keeps the dead flag) */
 }
 
 CW_EXPORT void CBMainShipDie(void);
