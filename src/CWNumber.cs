@@ -8,7 +8,7 @@ public static class CWNumber
     public enum GITEMNUMBER
     {
         ENGINE_YELLOW = 18,
-        ENGINE_RED = 19,
+        ENGINE_RED = 22,
         ENGINE_BLUE = 20,
     }
 

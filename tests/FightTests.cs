@@ -141,7 +141,7 @@ public class FightTests
     [Fact]
     public void AutoMoveIsRefusedWithoutABooster()
     {
-        string output = Again("MySlot-0.pck", "(?m)^[0-9]+ [0-9]+ [0-9]+ 22 .*\n", "",
+        string output = Again("MySlot-0.pck", "(?m)^[0-9]+ [0-9]+ [0-9]+ 21 .*\n", "",
             "click ShipMainUI.ShowWar\nseconds 4\nshow WAR\nclick CWAuto.CWClick\nseconds 2\nshow\n");
         Assert.Contains("MessageLine(Clone): \"cannot find the booster.\"", output);
         MatchCollection dist = Regex.Matches(output, "m_gStageDistLabel: \"([0-9]+)m\"");

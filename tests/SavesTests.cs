@@ -200,12 +200,13 @@ public class SavesTests
     {
         string dir = Play.NewDataDir();
         // pages 1 to 7 by clicks (page 5 opens the editor on the tutorial ship, page 7 picks the engine);
-        // then each condition page waits for a block fitted: engine, cannon, picking block, booster, 6 blocks (a colour block)
+        // then each condition page waits for a block fitted: engine, cannon, picking block, booster (the items its pages
+        // pick), 6 blocks (a colour block)
         string output = Play.Run("game", NewPilot + Page + Page + Page + Page + Page + Page + Page +
             "click CWShipManager.SetEditMode\nseconds 1\nshow Tutorial\n" + Touch(16, 4, 16) + "show Tutorial\n" +
             Page + Touch(15, 4, 16) + "show Tutorial\n" +
-            Page + "show Tutorial\nclick CWSelectBox.SelectGItem 21\n" + Touch(17, 4, 16) + "show Tutorial\n" +
-            Page + "click CWSelectBox.SelectGItem 22\n" + Touch(16, 4, 17) + "show Tutorial\n" +
+            Page + "show Tutorial\n" + Touch(17, 4, 16) + "show Tutorial\n" +
+            Page + Touch(16, 4, 17) + "show Tutorial\n" +
             Page + Touch(15, 4, 16, 8) + "show Tutorial\n" +
             Page + Page + "show\nquit\n", dir);
         string[] pages = Regex.Matches(output, "UI Root/Tutorial/Page([0-9]+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();

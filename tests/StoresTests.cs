@@ -156,7 +156,7 @@ public class StoresTests
     static void PilotShip(string dir, int id)
     {
         string[] blocks = { "16 4 16 1 4 1", "15 4 16 50 4 1", "17 4 16 50 4 1", "16 4 15 50 4 1", "16 4 17 50 4 1", "15 4 15 50 4 1",
-            "17 4 15 50 4 1", "15 4 17 50 4 1", "17 4 17 50 4 1", "16 4 14 18 0 1", "16 5 17 13 0 1", "15 4 14 22 0 1", "16 3 16 21 0 1" };
+            "17 4 15 50 4 1", "15 4 17 50 4 1", "17 4 17 50 4 1", "16 4 14 18 0 1", "16 5 17 13 0 1", "15 4 14 21 0 1", "16 3 16 19 0 1" };
         File.WriteAllText(Path.Combine(dir, "fileserver", id + "_Shipdata.pck"), "CWSHIP 1\nhp 1.0000\n" + string.Join("\n", blocks) + "\n");
     }
 
