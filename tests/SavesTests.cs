@@ -126,6 +126,33 @@ public class SavesTests
         Assert.Equal("1", File.ReadAllLines(Path.Combine(dir, "dddd2"))[1]);
     }
 
+    // Gems an ad paid and gold spent on a dungeon key just before a quit (the back key, the quit dialog) are
+    // there at the next start. Progress is the account's: a second ID here starts as a new player, and the
+    // first one on a fresh data folder holding only the server's files gets its own back, its files downloaded.
+    [Fact]
+    public void MoneyIsKeptAtOnceAndProgressBelongsToTheAccount()
+    {
+        string dir = Play.NewDataDir(), fresh = Play.NewDataDir(), start = "click ShipMainUI.GameStart\nseconds 2\nshow\nquit\n";
+        Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.ShowSelectEquip 42\n" +
+            "click CalviVoUI.ChangeType BUY\nclick CalviVoUI.BuyClick\nframes 2\nkey Escape\nclick CWStage.OnAutoHunterOK\n", dir);
+        string next = Play.Run("game", LogIn + start, dir);
+        string other = Play.Run("game", LogIn.Replace("tester", "rookie") + start, dir);
+        Directory.CreateDirectory(Path.Combine(fresh, "fileserver"));
+        foreach (string file in Directory.GetFiles(Path.Combine(dir, "fileserver")).Append(Path.Combine(dir, "cwserver.dat")))
+            File.Copy(file, file.Replace(dir, fresh));
+        string back = Play.Run("game", LogIn + start, fresh);
+        foreach (string output in new[] { next, back })
+        {
+            Assert.Contains("HUD_GOLD/Value: \"800\"", output);
+            Assert.Matches("HUD_DIAMOND/Value: \"[4-6]\"", output);
+            Assert.Contains(Regex.Match(next, "HUD_HP/Value: \"[^\"]+\"").Value, output);
+        }
+        Assert.Contains("WWWW Success MyShipData-1001.pck", back);
+        Assert.Contains("HUD_GOLD/Value: \"1,000\"", other);
+        Assert.Contains("HUD_DIAMOND/Value: \"0\"", other);
+        Assert.Contains("acct 1002 0 0 1 ", File.ReadAllText(Path.Combine(dir, "cwserver.dat")));
+    }
+
     [Fact]
     public void PracticeRangeRunsSixtySecondsRestartsAndGivesTheShipBack()
     {

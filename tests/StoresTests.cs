@@ -14,9 +14,9 @@ public class StoresTests
     const string Pick = "click CWStoreItemInfo.SelectType{0}\nframes 3\nclick StoreList/ESlot-{1}/CWEquipStoreItem.SelectClick\n";
 
     // A first session: the ID registers, the character is named, the tutorial is skipped.
-    static string NewPlayer(string id = "pilot1", string name = "Captain")
+    static string NewPlayer(string id = "pilot1", string name = "Captain", string dir = null)
     {
-        string dir = Play.NewDataDir();
+        dir = dir ?? Play.NewDataDir();
         Play.Run("game", string.Format(LogIn, id) + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput " + name +
             "\nclick CWGameNameInput.OnSendName\nseconds 3\nclick CWTutorial.SkipFuction\nseconds 2\nquit\n", dir);
         return dir;
@@ -118,7 +118,8 @@ public class StoresTests
         Run(dir, "click ShipMainUI.ShowStore\nframes 2\nclick CWShipStore.OutStore\nframes 2\n", "alice1");
         File.Copy(Path.Combine(dir, "1001_Shipdata.pck"), Path.Combine(dir, "fileserver", "1001_Shipdata.pck"), true);
         string output = Play.Run("game", string.Format(LogIn, "bobby1") + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Bobby\n" +
-            "click CWGameNameInput.OnSendName\nseconds 3\nclick ShipMainUI.ShowCollection\nseconds 1\nshow RANKING\n" +
+            "click CWGameNameInput.OnSendName\nseconds 3\nclick CWTutorial.SkipFuction\nseconds 2\n" +
+            "click ShipMainUI.ShowCollection\nseconds 1\nshow RANKING\n" +
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\nquit\n", dir);
         Assert.Contains("WWWW Success 1001_Shipdata.pck", output);
         Assert.Contains("RANKING/ShipList/ESlot-0/Title: \"Lv.1 [00ffff]Alice\"", output);
@@ -199,16 +200,14 @@ public class StoresTests
         Run(dir, "click ShipMainUI.ShowStore\nframes 3\nclick ShipList/ESlot-2/CWShipSlot.SelectClick\nframes 2\n" +
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\n", "alice1");
         File.Copy(Path.Combine(dir, "1001_Shipdata.pck"), Path.Combine(dir, "fileserver", "1001_Shipdata.pck"), true);
-        Play.Run("game", string.Format(LogIn, "bobby1") + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Bobby\n" +
-            "click CWGameNameInput.OnSendName\nseconds 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1001\nframes 3\n" +
-            "click CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\nquit\n", dir);
-        Save(dir, "cash", "10");
+        Save(NewPlayer("bobby1", "Bobby", dir), "cash", "200");
+        Run(dir, "open UserDlg\nclick CWShipInfo.SelectShip 1001\nframes 3\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\n", "bobby1");
         string output = Run(dir, "open UserDlg\nopen BuyUserList\nframes 3\nshow BuyUserList\nclick CWBuyUserSlot.OnAccept\n" +
             "click CWBuyUserSlot.OnAccept\nframes 2\nshow\n", "alice1");
         Assert.Contains("BuyUserList/AchieveSlot-0/Name: \"Bobby\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Price: \"16\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Receive Gem\"", output);
-        Assert.Contains("m_kGemsText: \"10 + 16\"", output);
+        Assert.Contains("m_kGemsText: \"200 + 16\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Confirm\"", output);
         Assert.Single(Regex.Matches(output, Regex.Escape("[MessageBox] You received 16 gems for your ship.")));
         Assert.DoesNotContain("AchieveSlot-1", output);

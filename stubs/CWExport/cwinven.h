@@ -36,8 +36,9 @@ int32_t cw_pick_total(void);
 void    cw_pick_clear(void);
 void    cw_pick_snapshot(void);                           /* dungeon start: remember the box */
 void    cw_pick_restore(void);                            /* dungeon end: back to the remembered box */
-/* persistence: own file "cwinven.dat" under persistentDataPath, written on each change and by the save hook of cw_save_all */
+/* persistence: own file "cwinven.dat" under persistentDataPath, written on each change and by cw_save_all */
 void cw_inven_save(void);
 void cw_inven_load(void);
+void cw_inven_read(const char* file);   /* the state from a file of that form (NULL: empty) */
 
 #endif

@@ -66,6 +66,9 @@ void    cw_tutorial_set(int32_t n);            /* kept in player.txt with the re
 int32_t cw_single_mode(void);                  /* CBSetSingleMode's value */
 void    cw_ship_price_income(int32_t n);       /* money others paid for my ship (CBGetTempPrice) */
 void    cw_gift_cash_add(int32_t n);           /* gift cash waiting (CBGetGiftCash) */
+/* an account logged in (server.c): prog = the progress the server keeps for it (tutorial, stars, gold,
+ * cash), NULL if none; another account's state in the folder makes way for this one's */
+void    cw_player_login(int32_t id, const int32_t* prog);
 
 /* ---- ships ---- */
 int32_t cw_hero_ship(void);                    /* handle of the main ship (CBCreateShipManager bmain=1), 0 if none */
@@ -89,6 +92,7 @@ int32_t pl_ship_kind_count(int32_t nShip, int32_t nKind);
 int32_t pl_path(char* out, size_t n, const char* file);
 void    pl_mkdirs(const char* dir);
 void    pl_ships_reset(void);
+void    pl_ships_drop(void);     /* another account logs in: no slots, an empty main ship, its files at CBLoadMyShip */
 void    pl_ships_load(void);     /* ships.txt + slot files */
 void    pl_ships_save(void);
 void    pl_report_death(void);

@@ -263,14 +263,16 @@ void cw_inven_save(void)
     fclose(f);
 }
 
-void cw_inven_load(void)
+void cw_inven_load(void) { cw_inven_read("cwinven.dat"); }
+
+void cw_inven_read(const char* file)
 {
     char line[256];
     FILE* f;
     g_invN = 0; g_invMax = -1; g_invDepth = -1; g_storeOpen = -1;
     memset(g_pick, 0, sizeof(g_pick)); memset(g_store, 0, sizeof(g_store)); memset(g_quick, 0, sizeof(g_quick));
     g_quickSel = 0; g_quickChanged = 1; g_pickSaved = 0;
-    f = cw_state_fopen("cwinven.dat", "r");
+    f = file ? cw_state_fopen(file, "r") : NULL;
     if (!f) return;
     g_loading = 1;
     while (fgets(line, sizeof(line), f)) {

@@ -33,6 +33,8 @@
 #pragma weak cw_pick_add_block
 #pragma weak cw_server_client_id
 #pragma weak cw_server_ship_sold
+#pragma weak cw_server_save
+#pragma weak cw_inven_read
 
 /* ------------------------------------------------------------------ settings from the data */
 static int32_t data_int(const char* key, int32_t def)
@@ -137,6 +139,7 @@ typedef struct {
     int32_t gold, cash, stars, energy, energyInit, tutorial;
     int32_t saveX, saveZ;
     int32_t singleMode, autoAttack, nowState, dontSaveMap, id, globalOption, paused;
+    int32_t account;                  /* the account whose state this is (0: none logged in yet) */
     int32_t dontAddResource;
     int32_t resRate[5];
     int32_t tempPrice, giftCash;
@@ -171,6 +174,7 @@ static void player_write(void)
             g_pl.globalOption);
     fprintf(f, "tempprice %d\ngiftcash %d\n", g_pl.tempPrice, g_pl.giftCash);
     fprintf(f, "world %s\n", g_worldName);
+    fprintf(f, "account %d\n", g_pl.account);
     fprintf(f, "report %d %d\n", g_pl.deaths, g_pl.kills);   /* waits for the next CBGetReport */
     for (int i = 0; i < 256; i++)
         if (g_pl.mined[i]) fprintf(f, "mined %d %d\n", i, g_pl.mined[i]);
@@ -197,6 +201,7 @@ static void player_read(void)
         else if (!strcmp(key, "tempprice")) sscanf(v, "%d", &g_pl.tempPrice);
         else if (!strcmp(key, "giftcash")) sscanf(v, "%d", &g_pl.giftCash);
         else if (!strcmp(key, "report")) sscanf(v, "%d %d", &g_pl.deaths, &g_pl.kills);
+        else if (!strcmp(key, "account")) sscanf(v, "%d", &g_pl.account);
         else if (!strcmp(key, "mined")) {
             int b, n;
             if (sscanf(v, "%d %d", &b, &n) == 2 && b >= 0 && b < 256) g_pl.mined[b] = n;
@@ -207,6 +212,15 @@ static void player_read(void)
         }
     }
     fclose(f);
+}
+
+/* money, stars, the tutorial and a report read are written at once, as the inventory is (not while the
+ * practice range plays on a copy), and the server keeps them for the account */
+static void player_changed(void)
+{
+    if (g_haveBackup) return;
+    player_write();
+    if (cw_server_save) cw_server_save();
 }
 
 void cw_save_all(void)
@@ -226,6 +240,26 @@ static void load_all(void)
     pl_ships_load();
     for (int i = 0; i < g_hookCount; i++)
         if (g_loadHooks[i]) g_loadHooks[i]();
+}
+
+/* an account logs in: the state is kept when it is that account's (or no account's and the server keeps
+ * nothing of this one); otherwise it starts as a new player's, with the progress the server keeps for the
+ * account (prog: tutorial, stars, gold, cash) and its ship and inventory from its files (CBLoadMyShip) */
+void cw_player_login(int32_t id, const int32_t* prog)
+{
+    if (id != g_pl.account && (g_pl.account || prog)) {
+        player_defaults();
+        pl_ships_drop();
+        if (cw_inven_read) cw_inven_read(NULL);
+        if (prog) {
+            g_pl.tutorial = prog[0];
+            g_pl.stars = prog[1];
+            g_pl.gold = prog[2];
+            g_pl.cash = prog[3];
+        }
+    }
+    g_pl.account = id;
+    cw_save_all();
 }
 
 /* ------------------------------------------------------------------ level table */
@@ -250,7 +284,7 @@ int32_t cw_level_get(void)
 }
 
 int32_t cw_stars_get(void) { return g_pl.stars; }
-void cw_stars_set(int32_t n) { g_pl.stars = n < 0 ? 0 : n; }
+void cw_stars_set(int32_t n) { g_pl.stars = n < 0 ? 0 : n; player_changed(); }
 void cw_stars_add(int32_t n) { cw_stars_set(g_pl.stars + n); }
 
 /* ------------------------------------------------------------------ gold and cash */
@@ -260,7 +294,7 @@ int32_t cw_gold_max(void)
 }
 
 int32_t cw_gold_get(void) { return g_pl.gold; }
-void cw_gold_set(int32_t n) { g_pl.gold = n < 0 ? 0 : n; }
+void cw_gold_set(int32_t n) { g_pl.gold = n < 0 ? 0 : n; player_changed(); }
 
 void cw_gold_add(int32_t delta)
 {
@@ -268,23 +302,26 @@ void cw_gold_add(int32_t delta)
     if (delta > 0 && g > cw_gold_max()) g = g_pl.gold > cw_gold_max() ? g_pl.gold : cw_gold_max();
     if (g < 0) g = 0;
     g_pl.gold = (int32_t)g;
+    player_changed();
 }
 
 int32_t cw_gold_use(int32_t n)
 {
     if (n < 0 || n > g_pl.gold) return 0;
     g_pl.gold -= n;
+    player_changed();
     return 1;
 }
 
 int32_t cw_cash_get(void) { return g_pl.cash; }
-void cw_cash_set(int32_t n) { g_pl.cash = n < 0 ? 0 : n; }
+void cw_cash_set(int32_t n) { g_pl.cash = n < 0 ? 0 : n; player_changed(); }
 void cw_cash_add(int32_t delta) { cw_cash_set(g_pl.cash + delta); }
 
 int32_t cw_cash_use(int32_t n)
 {
     if (n < 0 || n > g_pl.cash) return 0;
     g_pl.cash -= n;
+    player_changed();
     return 1;
 }
 
@@ -335,7 +372,7 @@ int32_t cw_energy_use(int32_t n)
 /* ------------------------------------------------------------------ misc */
 int32_t cw_single_mode(void) { return g_pl.singleMode; }
 int32_t cw_tutorial_get(void) { return g_pl.tutorial; }
-void cw_tutorial_set(int32_t n) { g_pl.tutorial = n; }
+void cw_tutorial_set(int32_t n) { g_pl.tutorial = n; player_changed(); }
 void cw_ship_price_income(int32_t n) { if (n > 0) g_pl.tempPrice += n; }
 void cw_gift_cash_add(int32_t n) { if (n > 0) g_pl.giftCash += n; }
 void pl_report_death(void) { g_pl.deaths++; }
@@ -684,6 +721,7 @@ CW_EXPORT int32_t CBGetReport(int32_t* nDieCount, int32_t* nKillCount, int32_t**
     g_pl.deaths = 0;
     g_pl.kills = 0;
     memset(g_pl.mined, 0, sizeof(g_pl.mined));
+    player_changed();
     return 1;
 }
 
@@ -711,4 +749,5 @@ CW_EXPORT void CBUseShipPrice(void)
 {
     g_pl.tempPrice = 0;
     g_pl.giftCash = 0;
+    player_changed();
 }

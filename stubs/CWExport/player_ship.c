@@ -30,6 +30,8 @@
 #pragma weak cw_inven_count
 #pragma weak cw_inven_snapshot
 #pragma weak cw_inven_restore
+#pragma weak cw_inven_read
+#pragma weak cw_inven_save
 #pragma weak cw_server_client_id
 #pragma weak cw_server_upload
 
@@ -354,6 +356,7 @@ static int32_t g_slotCount = 0, g_select = 0;
 static PList g_temp, g_cash;
 static int32_t g_haveTemp = 0, g_haveCash = 0;
 static int32_t g_slotWaits = 0;    /* CBCreateShipSlot: the next game ship loaded into the main ship is saved */
+static int32_t g_filesWait = 0;    /* pl_ships_drop: the account's inventory comes with its files */
 static float g_rentalTime = 0.0f;
 static int32_t g_renting = 0;
 
@@ -407,6 +410,18 @@ void pl_ships_reset(void)
     g_rentalTime = 0.0f;
     g_renting = 0;
     g_regCount = 0;
+}
+
+void pl_ships_drop(void)
+{
+    PShip* h = ship_get(g_hero);
+    pl_ships_reset();
+    if (h) {
+        list_clear(&h->blocks);
+        list_clear(&h->backup);
+        h->hp = 1.0f;
+    }
+    g_filesWait = 1;
 }
 
 void pl_ships_save(void)
@@ -1260,7 +1275,8 @@ CW_EXPORT int32_t CBGameOverShipData(void)
 CW_EXPORT void CBLoadResetShip(void) { hero_load_selected(); }
 CW_EXPORT void CBLoadStartShip(void) { hero_load_selected(); }
 
-/* the player's ship after logging in: the selected slot, else the downloaded MyShipData-<id>.pck */
+/* the player's ship after logging in: the selected slot, else the downloaded MyShipData-<id>.pck (and,
+ * for an account new to this folder, the inventory from <id>_UserInven.pck) */
 CW_EXPORT void CBLoadMyShip(void)
 {
     PShip* h = ship_get(g_hero);
@@ -1272,6 +1288,12 @@ CW_EXPORT void CBLoadMyShip(void)
     char file[64];
     snprintf(file, sizeof(file), "MyShipData-%d.pck", client_id());
     load_named(g_hero, file);
+    snprintf(file, sizeof(file), "%d_UserInven.pck", client_id());
+    if (g_filesWait && cw_inven_read) {
+        cw_inven_read(file);
+        cw_inven_save();
+    }
+    g_filesWait = 0;
 }
 
 /* back to the selected slot's ship (leaving the store, end of a rental) */

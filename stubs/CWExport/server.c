@@ -263,7 +263,12 @@ void cw_server_save(void)
     int32_t i;
     FILE* f;
     SrvAccount* me = srv_me();
-    if (me) me->level = cw_level_get();
+    if (me) {
+        int32_t prog[4] = { cw_tutorial_get(), cw_stars_get(), cw_gold_get(), cw_cash_get() };
+        me->level = cw_level_get();
+        me->saved = 1;
+        memcpy(me->prog, prog, sizeof(prog));
+    }
     f = cw_state_fopen("cwserver.dat", "w");
     if (!f) return;
     fprintf(f, "next %d %d\n", g_nextId, g_soldSeq);
@@ -273,7 +278,8 @@ void cw_server_save(void)
         put_str(f, a->login); fputc(' ', f);
         put_str(f, a->pass); fputc(' ', f);
         put_str(f, a->name); fputc(' ', f);
-        put_str(f, a->sys); fputc('\n', f);
+        put_str(f, a->sys);
+        fprintf(f, " %d %d %d %d %d\n", a->saved, a->prog[0], a->prog[1], a->prog[2], a->prog[3]);
     }
     for (i = 0; i < g_friendN; i++) fprintf(f, "friend %d %d\n", g_friend[i].a, g_friend[i].b);
     for (i = 0; i < g_reqN; i++) fprintf(f, "freq %d %d\n", g_req[i].a, g_req[i].b);
@@ -302,7 +308,8 @@ void cw_server_load(void)
             const char* p = line + n;
             memset(x, 0, sizeof(*x));
             x->id = a; x->win = b; x->fail = c; x->level = d;
-            p = get_str(p, x->login); p = get_str(p, x->pass); p = get_str(p, x->name); get_str(p, x->sys);
+            p = get_str(p, x->login); p = get_str(p, x->pass); p = get_str(p, x->name); p = get_str(p, x->sys);
+            sscanf(p, "%d %d %d %d %d", &x->saved, &x->prog[0], &x->prog[1], &x->prog[2], &x->prog[3]);
             if (a >= g_nextId) g_nextId = a + 1;
         }
         else if (sscanf(line, "friend %d %d", &a, &b) == 2 && g_friendN < PAIR_MAX) { g_friend[g_friendN].a = a; g_friend[g_friendN++].b = b; }
@@ -596,7 +603,10 @@ CW_EXPORT int32_t CBCreateClient(const char* szIP, int32_t nPort, const char* sz
             if (name_free(szName, a->id)) copy_str(a->name, szName);
             srv_changed();
         }
-        if (a) g_me = a->id;
+        if (a) {
+            g_me = a->id;
+            cw_player_login(a->id, a->saved ? a->prog : NULL);
+        }
     }
     return 1;
 }
@@ -636,6 +646,7 @@ CW_EXPORT void CBPclogin(const char* szID, const char* szPass)
         srv_changed();
     }
     g_me = a->id;
+    cw_player_login(a->id, a->saved ? a->prog : NULL);
     g_connected = 1;
     g_loginResult = 1;
 }

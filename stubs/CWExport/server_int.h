@@ -11,6 +11,7 @@ typedef struct {
     int32_t id;                       /* client id, non-zero */
     char login[SRV_STR], pass[SRV_STR], name[SRV_STR], sys[SRV_STR];
     int32_t win, fail, level;
+    int32_t saved, prog[4];           /* 1 once the player's progress was kept: tutorial, stars, gold, cash */
 } SrvAccount;
 
 SrvAccount* srv_acct(int32_t id);             /* NULL if none */
