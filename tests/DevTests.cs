@@ -141,6 +141,15 @@ public class DevTests
         Assert.Contains("mapdata Level_1_1 type=7", Read(dir, "cwedit.txt"));
     }
 
+    // D3: the turrets of a map stay through two Applies and are saved.
+    [Fact]
+    public void MapEditorKeepsTheTurretsThroughApplies()
+    {
+        string dir = Play.NewDataDir();
+        Play.Run("mapedit", "set CWMapSave.m_szName practice\nframes 5\ngui Apply\nframes 2\ngui Apply\nframes 2\ngui Save\nquit\n", dir);
+        Assert.Equal(3, Regex.Matches(Read(dir, "cwedit.txt"), "build practice name=\"Turret01\"").Count);
+    }
+
     // D3: the NPC block lists of a map (MapXml/<map>.txt) come up under the map editor's build list.
     [Fact]
     public void MapEditLoadsTheNpcBlockListsOfItsMap()

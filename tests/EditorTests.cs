@@ -105,6 +105,18 @@ seconds 1
         Assert.DoesNotContain("16 5 16", ship);     // the cancelled block
     }
 
+    // Without saving, the inventory is as the editor found it: the iron blocks and the laser fitted from it
+    // are back in it, the block taken off the ship is not.
+    [Fact]
+    public void CancelGivesTheInventoryBack()
+    {
+        string dir = DataDir("inv 6 2\ninv 15 1\n");
+        Play.Run("game", "set CWGame.m_SuperUser false\n" + Home + Edit + "click CWSelectBox.SelectGItem 6\n" + Touch(16, 4, 16, 2) +
+            Touch(17, 4, 16, 2) + "click CWSelectBox.SelectGItem 15\n" + Touch(15, 4, 16, 2) + "click ShipMainUI.ClickSHAPE_DELETE\n" +
+            Touch(17, 4, 15) + "click CWShipEditor.CancelFuction\nclick CWPopupMenu.OnButton2\nseconds 1\nquit\n", dir);
+        Assert.EndsWith("\ninv 6 2\ninv 15 1\n", File.ReadAllText(Path.Combine(dir, "cwinven.dat")));
+    }
+
     [Fact]
     public void WithoutSuperUserBlocksComeFromTheInventoryAndTheRulesRefuse()
     {

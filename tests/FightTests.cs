@@ -119,6 +119,9 @@ public class FightTests
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[3]);
         Assert.DoesNotContain("GAME OVER", screens[3]);
         Assert.DoesNotContain("HUD_HP/Value: \"0/", screens[3]);
+        // the ship that was lost (the starter ship), not the tutorial's
+        string max = Regex.Match(screens[1], "HUD_HP/Value: \"0/([0-9]+)\"").Groups[1].Value;
+        Assert.Contains("HUD_HP/Value: \"" + max + "/" + max + "\"", screens[3]);
         Assert.DoesNotContain("Exception", output);
     }
 

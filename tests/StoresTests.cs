@@ -83,7 +83,7 @@ public class StoresTests
 
     // J10: the store's premium ship is previewed and bought for its gems and becomes the player's ship
     // (a new saved slot); the player's own ship is photographed and put up for 30 gems, listed in the
-    // store with its picture in Store/, and taken off again.
+    // store with its picture in Store/, bought for its gold price (1,000: a third slot), and taken off again.
     [Fact]
     public void ShipStoreBuysAShipAndListsTheShipThePlayerPutsUp()
     {
@@ -93,6 +93,8 @@ public class StoresTests
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\n" +
             "click ShipMainUI.RegStorePop\nframes 2\nclick CWRegStorePop.RegStoreCapture\nclick CWRegStorePop.RegStoreOK\nshow MESSAGEBOX\n" +
             "click CWMessageBox.OnOk\nseconds 6\nshow HUD_DIAMOND\nclick ShipMainUI.ShowStore\nframes 3\nshow ShipList\n" +
+            "click ShipList/ESlot-3/CWShipSlot.SelectClick\nframes 2\nclick CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\n" +
+            "show HUD_GOLD\nclick ShipMainUI.ShowStore\nframes 3\n" +
             "click ShipList/ESlot-3/CWShipSlot.SelectClick\nframes 2\nclick CWShipStore.DeleteAir\nframes 1\nshow ShipList\nclick CWShipStore.OutStore\nframes 2\n");
         Assert.Contains("STORE/m_kUIPrice: \"300\"", output);
         Assert.Contains("STORE/m_kUIBlockCountInfo: \"13/70\"", output);
@@ -103,6 +105,8 @@ public class StoresTests
         Assert.Contains("MESSAGEBOX/m_kText: \"Would you like to register?\"", output);
         Assert.Contains("HUD_DIAMOND/Value: \"170\"", output);
         Assert.Contains("ShipList/ESlot-3/Title: \"Lv.1\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"0\"", output);
+        Assert.Contains("slot 2 dead 0", File.ReadAllText(Path.Combine(dir, "ships.txt")));
         Assert.Single(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*.png"));
         Assert.Contains("ShipList/ESlot-3/Deleted: \"Deleted\"", output);
         Assert.Empty(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*.pck"));
@@ -163,7 +167,7 @@ public class StoresTests
 
     // J11: a pilot in the world (the server's) shows the price of a copy of the ship (161 gems) and of a
     // rental (2 %, 3 gems); the rented ship flies until its minute runs out in the world, then the player's
-    // own ship is back; a copy is bought then and becomes the player's ship.
+    // own ship is back; the pilot picked again, a copy is bought then and becomes the player's ship.
     [Fact]
     public void AnotherPilotsShipIsRentedForAMinuteThenBought()
     {
@@ -173,7 +177,8 @@ public class StoresTests
         string output = Run(dir, "show HUD_HP\nserver UserJoin 0 Dave 1160 30 1160\nframes 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1002\nframes 3\n" +
             "show UserDlg\nclick CWShipInfo.OnRental\nclick CWPopupMenu.OnButton1\nseconds 1\nshow HUD_HP\nshow m_kGemsText\n" +
             "click CWShipInfo.OnPrice\nclick ShipMainUI.ShowWar\nseconds 30\nshow RestTime\nseconds 32\nshow HUD_HP\n" +
-            "click ShipMainUI.ShowWait\nopen UserDlg\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\nshow m_kGemsText\nshow HUD_HP\n", "alice1");
+            "click ShipMainUI.ShowWait\nopen UserDlg\nclick CWShipInfo.SelectShip 1002\nframes 3\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\n" +
+            "show m_kGemsText\nshow HUD_HP\n", "alice1");
         Assert.Contains("UserDlg/m_kPrice: \"161\"", output);
         Assert.Contains("UserDlg/m_kPriceRental: \"3\"", output);
         Assert.Contains("[CWExport] cash log: item 7 price -3", output);
