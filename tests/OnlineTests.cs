@@ -21,6 +21,14 @@ public class OnlineTests
         return dir;
     }
 
+    // The player's saved ship with a missile fitted for its cannon.
+    static string WithMissile(string dir)
+    {
+        string slot = Path.Combine(dir, "MySlot-0.pck");
+        File.WriteAllText(slot, File.ReadAllText(slot).Replace(" 13 0 1\n", " 17 0 1\n"));
+        return dir;
+    }
+
     static string Run(string dir, string commands) => Play.Run("game", InWorld + commands + "quit\n", dir);
 
     static string Pick(int id) => string.Format(Select, id);
@@ -228,7 +236,7 @@ public class OnlineTests
     [Fact]
     public void DungeonRunWonRegistersTheScorePaysTheRewardsAndUnlocksTheNextLevel()
     {
-        string dir = NewPlayer();
+        string dir = WithMissile(NewPlayer());
         File.AppendAllText(Path.Combine(dir, "cwserver.dat"), "acct 1002 0 0 1 sbob1 sx sBob s\nacct 1003 0 0 1 scarol1 sx sCarol s\n" +
             "dscore 1 1 1002 250\ndscore 1 1 1003 1400\n");
         string boards = "click CWDungeonUI.OnExitDungeon\nseconds 3\nshow DungeonUI\nclick CWScoreBoard.OnDelete\nseconds 3\nshow DungeonUI\n" +
@@ -294,7 +302,7 @@ public class OnlineTests
     [Fact]
     public void MinedQuestBlocksAreCountedAndReadBackForTheGoldQuest()
     {
-        string dir = NewPlayer(), taps = "";
+        string dir = WithMissile(NewPlayer()), taps = "";
         foreach (int y in new[] { 300, 380, 460, 540 })
             taps += "click CWWarGame.OnClickFuction 640," + y + ",0\nseconds 2\n";
         taps += "click CWUIJoystick.OnDragFuction 0.38,0.93\nseconds 4\nclick CWUIJoystick.OnPress false\nseconds 1\n" +

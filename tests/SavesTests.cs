@@ -266,6 +266,8 @@ public class SavesTests
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", first);
         Assert.Contains("[Application.Quit]", first);
         int gems = Number(first, "cash log: item 200000 price ([0-9]+)");
+        string player = Path.Combine(dir, "player.txt");
+        File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^gold .*$", "gold 500"));
 
         string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Report\nclick CWGameReport.OnClose\nseconds 1\nshow\n" +
             "click CWLoadInfo.OnSelect\nclick CWPopupMenu.OnButton1\nclick CWLoadInfo.OnRestore\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton1\n" +
@@ -276,11 +278,11 @@ public class SavesTests
         Assert.Contains("Report/m_kGemText: \"-1\"", next);
         Assert.Matches("Report/Mined/Slot/Count: \"[1-9][0-9]*\"", next);
         Assert.Contains("m_kGemsText: \"" + gems + " - 1\"", next);
-        // the ship died: the slots come up; the dead ship can't fly, gold is short for its restore
+        // the ship died: the slots come up; the dead ship can't fly, gold (500 left) is short for its restore
         Assert.Contains("LoadInfo/m_kHP: \"0/", next);
         Assert.Contains("[MessageBox] DeadMyshipMessage [OK]", next);
         int price = Number(next, "LoadInfo/m_kRepairPrice: \"([0-9,]+)\"");
-        Assert.True(price > 1000);
+        Assert.True(price > 500);
         Assert.Contains("[MessageBox] Not enough money! [OK]", next);
         // in cash (1 gem a 900 gold of the restore) it is whole again, and flies from the stage
         Assert.Contains("cash log: item 5 price -1", next);
