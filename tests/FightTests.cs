@@ -119,6 +119,9 @@ public class FightTests
         Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[3]);
         Assert.DoesNotContain("GAME OVER", screens[3]);
         Assert.DoesNotContain("HUD_HP/Value: \"0/", screens[3]);
+        // the ship that was lost (the starter ship), not the tutorial's
+        string max = Regex.Match(screens[1], "HUD_HP/Value: \"0/([0-9]+)\"").Groups[1].Value;
+        Assert.Contains("HUD_HP/Value: \"" + max + "/" + max + "\"", screens[3]);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -141,7 +144,7 @@ public class FightTests
     [Fact]
     public void AutoMoveIsRefusedWithoutABooster()
     {
-        string output = Again("MySlot-0.pck", "(?m)^[0-9]+ [0-9]+ [0-9]+ 22 .*\n", "",
+        string output = Again("MySlot-0.pck", "(?m)^[0-9]+ [0-9]+ [0-9]+ 21 .*\n", "",
             "click ShipMainUI.ShowWar\nseconds 4\nshow WAR\nclick CWAuto.CWClick\nseconds 2\nshow\n");
         Assert.Contains("MessageLine(Clone): \"cannot find the booster.\"", output);
         MatchCollection dist = Regex.Matches(output, "m_gStageDistLabel: \"([0-9]+)m\"");

@@ -136,6 +136,33 @@ public class SavesTests
     static readonly string Win = "click CWShipTrasnform.OnHeightLow\nseconds 1\nclick CWShipTrasnform.OnHeightRelease\nclick CWWarGame.OnHeightSlider\n" +
         Back(6) + Taps("640,368,0") + Back(5) + Taps("187,419,0") + Taps("1092,419,0") + "seconds 2\n";
 
+    // Gems an ad paid and gold spent on a dungeon key just before a quit (the back key, the quit dialog) are
+    // there at the next start. Progress is the account's: a second ID here starts as a new player, and the
+    // first one on a fresh data folder holding only the server's files gets its own back, its files downloaded.
+    [Fact]
+    public void MoneyIsKeptAtOnceAndProgressBelongsToTheAccount()
+    {
+        string dir = Play.NewDataDir(), fresh = Play.NewDataDir(), start = "click ShipMainUI.GameStart\nseconds 2\nshow\nquit\n";
+        Play.Run("game", Skip + "click AdGems/CWAdmob.ShowRewardedAd_Unity\nclick ShipMainUI.ShowSelectEquip 42\n" +
+            "click CalviVoUI.ChangeType BUY\nclick CalviVoUI.BuyClick\nframes 2\nkey Escape\nclick CWStage.OnAutoHunterOK\n", dir);
+        string next = Play.Run("game", LogIn + start, dir);
+        string other = Play.Run("game", LogIn.Replace("tester", "rookie") + start, dir);
+        Directory.CreateDirectory(Path.Combine(fresh, "fileserver"));
+        foreach (string file in Directory.GetFiles(Path.Combine(dir, "fileserver")).Append(Path.Combine(dir, "cwserver.dat")))
+            File.Copy(file, file.Replace(dir, fresh));
+        string back = Play.Run("game", LogIn + start, fresh);
+        foreach (string output in new[] { next, back })
+        {
+            Assert.Contains("HUD_GOLD/Value: \"800\"", output);
+            Assert.Matches("HUD_DIAMOND/Value: \"[4-6]\"", output);
+            Assert.Contains(Regex.Match(next, "HUD_HP/Value: \"[^\"]+\"").Value, output);
+        }
+        Assert.Contains("WWWW Success MyShipData-1001.pck", back);
+        Assert.Contains("HUD_GOLD/Value: \"1,000\"", other);
+        Assert.Contains("HUD_DIAMOND/Value: \"0\"", other);
+        Assert.Contains("acct 1002 0 0 1 ", File.ReadAllText(Path.Combine(dir, "cwserver.dat")));
+    }
+
     [Fact]
     public void PracticeRangeRunsSixtySecondsRestartsAndGivesTheShipBack()
     {
@@ -215,12 +242,13 @@ public class SavesTests
     {
         string dir = Play.NewDataDir();
         // pages 1 to 7 by clicks (page 5 opens the editor on the tutorial ship, page 7 picks the engine);
-        // then each condition page waits for a block fitted: engine, cannon, picking block, booster, 6 blocks (a colour block)
+        // then each condition page waits for a block fitted: engine, cannon, picking block, booster (the items its pages
+        // pick), 6 blocks (a colour block)
         string output = Play.Run("game", NewPilot + Page + Page + Page + Page + Page + Page + Page +
             "click CWShipManager.SetEditMode\nseconds 1\nshow Tutorial\n" + Touch(16, 4, 16) + "show Tutorial\n" +
             Page + Touch(15, 4, 16) + "show Tutorial\n" +
-            Page + "show Tutorial\nclick CWSelectBox.SelectGItem 21\n" + Touch(17, 4, 16) + "show Tutorial\n" +
-            Page + "click CWSelectBox.SelectGItem 22\n" + Touch(16, 4, 17) + "show Tutorial\n" +
+            Page + "show Tutorial\n" + Touch(17, 4, 16) + "show Tutorial\n" +
+            Page + Touch(16, 4, 17) + "show Tutorial\n" +
             Page + Touch(15, 4, 16, 8) + "show Tutorial\n" +
             Page + Page + "show\nquit\n", dir);
         string[] pages = Regex.Matches(output, "UI Root/Tutorial/Page([0-9]+) ").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
@@ -253,6 +281,8 @@ public class SavesTests
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", first);
         Assert.Contains("[Application.Quit]", first);
         int gems = Number(first, "cash log: item 200000 price ([0-9]+)");
+        string player = Path.Combine(dir, "player.txt");
+        File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^gold .*$", "gold 500"));
 
         string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Report\nclick CWGameReport.OnClose\nseconds 1\nshow\n" +
             "click CWLoadInfo.OnSelect\nclick CWPopupMenu.OnButton1\nclick CWLoadInfo.OnRestore\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton1\n" +
@@ -263,11 +293,11 @@ public class SavesTests
         Assert.Contains("Report/m_kGemText: \"-1\"", next);
         Assert.Matches("Report/Mined/Slot/Count: \"[1-9][0-9]*\"", next);
         Assert.Contains("m_kGemsText: \"" + gems + " - 1\"", next);
-        // the ship died: the slots come up; the dead ship can't fly, gold is short for its restore
+        // the ship died: the slots come up; the dead ship can't fly, gold (500 left) is short for its restore
         Assert.Contains("LoadInfo/m_kHP: \"0/", next);
         Assert.Contains("[MessageBox] DeadMyshipMessage [OK]", next);
         int price = Number(next, "LoadInfo/m_kRepairPrice: \"([0-9,]+)\"");
-        Assert.True(price > 1000);
+        Assert.True(price > 500);
         Assert.Contains("[MessageBox] Not enough money! [OK]", next);
         // in cash (1 gem a 900 gold of the restore) it is whole again, and flies from the stage
         Assert.Contains("cash log: item 5 price -1", next);

@@ -14,9 +14,9 @@ public class StoresTests
     const string Pick = "click CWStoreItemInfo.SelectType{0}\nframes 3\nclick StoreList/ESlot-{1}/CWEquipStoreItem.SelectClick\n";
 
     // A first session: the ID registers, the character is named, the tutorial is skipped.
-    static string NewPlayer(string id = "pilot1", string name = "Captain")
+    static string NewPlayer(string id = "pilot1", string name = "Captain", string dir = null)
     {
-        string dir = Play.NewDataDir();
+        dir = dir ?? Play.NewDataDir();
         Play.Run("game", string.Format(LogIn, id) + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput " + name +
             "\nclick CWGameNameInput.OnSendName\nseconds 3\nclick CWTutorial.SkipFuction\nseconds 2\nquit\n", dir);
         return dir;
@@ -83,7 +83,7 @@ public class StoresTests
 
     // J10: the store's premium ship is previewed and bought for its gems and becomes the player's ship
     // (a new saved slot); the player's own ship is photographed and put up for 30 gems, listed in the
-    // store with its picture in Store/, and taken off again.
+    // store with its picture in Store/, bought for its gold price (1,000: a third slot), and taken off again.
     [Fact]
     public void ShipStoreBuysAShipAndListsTheShipThePlayerPutsUp()
     {
@@ -93,6 +93,8 @@ public class StoresTests
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\n" +
             "click ShipMainUI.RegStorePop\nframes 2\nclick CWRegStorePop.RegStoreCapture\nclick CWRegStorePop.RegStoreOK\nshow MESSAGEBOX\n" +
             "click CWMessageBox.OnOk\nseconds 6\nshow HUD_DIAMOND\nclick ShipMainUI.ShowStore\nframes 3\nshow ShipList\n" +
+            "click ShipList/ESlot-3/CWShipSlot.SelectClick\nframes 2\nclick CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\n" +
+            "show HUD_GOLD\nclick ShipMainUI.ShowStore\nframes 3\n" +
             "click ShipList/ESlot-3/CWShipSlot.SelectClick\nframes 2\nclick CWShipStore.DeleteAir\nframes 1\nshow ShipList\nclick CWShipStore.OutStore\nframes 2\n");
         Assert.Contains("STORE/m_kUIPrice: \"300\"", output);
         Assert.Contains("STORE/m_kUIBlockCountInfo: \"13/70\"", output);
@@ -103,6 +105,8 @@ public class StoresTests
         Assert.Contains("MESSAGEBOX/m_kText: \"Would you like to register?\"", output);
         Assert.Contains("HUD_DIAMOND/Value: \"170\"", output);
         Assert.Contains("ShipList/ESlot-3/Title: \"Lv.1\"", output);
+        Assert.Contains("HUD_GOLD/Value: \"0\"", output);
+        Assert.Contains("slot 2 dead 0", File.ReadAllText(Path.Combine(dir, "ships.txt")));
         Assert.Single(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*.png"));
         Assert.Contains("ShipList/ESlot-3/Deleted: \"Deleted\"", output);
         Assert.Empty(Directory.GetFiles(Path.Combine(dir, "Store"), "User_*.pck"));
@@ -118,7 +122,8 @@ public class StoresTests
         Run(dir, "click ShipMainUI.ShowStore\nframes 2\nclick CWShipStore.OutStore\nframes 2\n", "alice1");
         File.Copy(Path.Combine(dir, "1001_Shipdata.pck"), Path.Combine(dir, "fileserver", "1001_Shipdata.pck"), true);
         string output = Play.Run("game", string.Format(LogIn, "bobby1") + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Bobby\n" +
-            "click CWGameNameInput.OnSendName\nseconds 3\nclick ShipMainUI.ShowCollection\nseconds 1\nshow RANKING\n" +
+            "click CWGameNameInput.OnSendName\nseconds 3\nclick CWTutorial.SkipFuction\nseconds 2\n" +
+            "click ShipMainUI.ShowCollection\nseconds 1\nshow RANKING\n" +
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\nquit\n", dir);
         Assert.Contains("WWWW Success 1001_Shipdata.pck", output);
         Assert.Contains("RANKING/ShipList/ESlot-0/Title: \"Lv.1 [00ffff]Alice\"", output);
@@ -156,13 +161,13 @@ public class StoresTests
     static void PilotShip(string dir, int id)
     {
         string[] blocks = { "16 4 16 1 4 1", "15 4 16 50 4 1", "17 4 16 50 4 1", "16 4 15 50 4 1", "16 4 17 50 4 1", "15 4 15 50 4 1",
-            "17 4 15 50 4 1", "15 4 17 50 4 1", "17 4 17 50 4 1", "16 4 14 18 0 1", "16 5 17 13 0 1", "15 4 14 22 0 1", "16 3 16 21 0 1" };
+            "17 4 15 50 4 1", "15 4 17 50 4 1", "17 4 17 50 4 1", "16 4 14 18 0 1", "16 5 17 13 0 1", "15 4 14 21 0 1", "16 3 16 19 0 1" };
         File.WriteAllText(Path.Combine(dir, "fileserver", id + "_Shipdata.pck"), "CWSHIP 1\nhp 1.0000\n" + string.Join("\n", blocks) + "\n");
     }
 
     // J11: a pilot in the world (the server's) shows the price of a copy of the ship (161 gems) and of a
     // rental (2 %, 3 gems); the rented ship flies until its minute runs out in the world, then the player's
-    // own ship is back; a copy is bought then and becomes the player's ship.
+    // own ship is back; the pilot picked again, a copy is bought then and becomes the player's ship.
     [Fact]
     public void AnotherPilotsShipIsRentedForAMinuteThenBought()
     {
@@ -172,7 +177,8 @@ public class StoresTests
         string output = Run(dir, "show HUD_HP\nserver UserJoin 0 Dave 1160 30 1160\nframes 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1002\nframes 3\n" +
             "show UserDlg\nclick CWShipInfo.OnRental\nclick CWPopupMenu.OnButton1\nseconds 1\nshow HUD_HP\nshow m_kGemsText\n" +
             "click CWShipInfo.OnPrice\nclick ShipMainUI.ShowWar\nseconds 30\nshow RestTime\nseconds 32\nshow HUD_HP\n" +
-            "click ShipMainUI.ShowWait\nopen UserDlg\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\nshow m_kGemsText\nshow HUD_HP\n", "alice1");
+            "click ShipMainUI.ShowWait\nopen UserDlg\nclick CWShipInfo.SelectShip 1002\nframes 3\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\n" +
+            "show m_kGemsText\nshow HUD_HP\n", "alice1");
         Assert.Contains("UserDlg/m_kPrice: \"161\"", output);
         Assert.Contains("UserDlg/m_kPriceRental: \"3\"", output);
         Assert.Contains("[CWExport] cash log: item 7 price -3", output);
@@ -199,16 +205,14 @@ public class StoresTests
         Run(dir, "click ShipMainUI.ShowStore\nframes 3\nclick ShipList/ESlot-2/CWShipSlot.SelectClick\nframes 2\n" +
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\n", "alice1");
         File.Copy(Path.Combine(dir, "1001_Shipdata.pck"), Path.Combine(dir, "fileserver", "1001_Shipdata.pck"), true);
-        Play.Run("game", string.Format(LogIn, "bobby1") + "click ShipMainUI.GameStart\ntype CWGameNameInput.m_kInput Bobby\n" +
-            "click CWGameNameInput.OnSendName\nseconds 3\nopen UserDlg\nclick CWShipInfo.SelectShip 1001\nframes 3\n" +
-            "click CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\nquit\n", dir);
-        Save(dir, "cash", "10");
+        Save(NewPlayer("bobby1", "Bobby", dir), "cash", "200");
+        Run(dir, "open UserDlg\nclick CWShipInfo.SelectShip 1001\nframes 3\nclick CWShipInfo.OnPrice\nclick CWPopupMenu.OnButton1\nseconds 1\n", "bobby1");
         string output = Run(dir, "open UserDlg\nopen BuyUserList\nframes 3\nshow BuyUserList\nclick CWBuyUserSlot.OnAccept\n" +
             "click CWBuyUserSlot.OnAccept\nframes 2\nshow\n", "alice1");
         Assert.Contains("BuyUserList/AchieveSlot-0/Name: \"Bobby\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Price: \"16\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Receive Gem\"", output);
-        Assert.Contains("m_kGemsText: \"10 + 16\"", output);
+        Assert.Contains("m_kGemsText: \"200 + 16\"", output);
         Assert.Contains("BuyUserList/AchieveSlot-0/Accept: \"Confirm\"", output);
         Assert.Single(Regex.Matches(output, Regex.Escape("[MessageBox] You received 16 gems for your ship.")));
         Assert.DoesNotContain("AchieveSlot-1", output);

@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): inventory, item table reads, store
- * catalogue, quick slots, picking box (mined blocks), storage and consumables (helper N3).
+ * catalogue, quick slots, picking box (mined blocks), storage and consumables.
  * The real library is not here; this keeps the player's items in plain arrays, persisted in
  * persistentDataPath/cwinven.dat. Item numbers are GItem numbers (STRUCTCCWGItem.m_nNumber). */
 #include <stdio.h>
@@ -17,8 +17,8 @@
 
 typedef struct { int32_t gitem, count; } Slot;
 
-static Slot g_inv[INV_MAX];
-static int32_t g_invN;
+static Slot g_inv[INV_MAX], g_invSave[INV_MAX];
+static int32_t g_invN, g_invSaveN;
 static int32_t g_invMax = -1, g_invDepth = -1;       /* -1 = not set: data constant or default */
 static Slot g_pick[PICK_MAX + 1];                    /* slots 1..PICK_MAX */
 static Slot g_pickSave[PICK_MAX + 1];
@@ -148,6 +148,15 @@ int32_t cw_inven_remove(int32_t nGItem, int32_t nCount)
     return removed;
 }
 
+void cw_inven_snapshot(void) { memcpy(g_invSave, g_inv, sizeof(g_inv)); g_invSaveN = g_invN; }
+void cw_inven_restore(void)
+{
+    memcpy(g_inv, g_invSave, sizeof(g_inv));
+    g_invN = g_invSaveN;
+    g_quickChanged = 1;
+    changed();
+}
+
 int32_t cw_inven_count(int32_t nGItem)
 {
     int32_t i, n = 0;
@@ -254,14 +263,16 @@ void cw_inven_save(void)
     fclose(f);
 }
 
-void cw_inven_load(void)
+void cw_inven_load(void) { cw_inven_read("cwinven.dat"); }
+
+void cw_inven_read(const char* file)
 {
     char line[256];
     FILE* f;
     g_invN = 0; g_invMax = -1; g_invDepth = -1; g_storeOpen = -1;
     memset(g_pick, 0, sizeof(g_pick)); memset(g_store, 0, sizeof(g_store)); memset(g_quick, 0, sizeof(g_quick));
     g_quickSel = 0; g_quickChanged = 1; g_pickSaved = 0;
-    f = cw_state_fopen("cwinven.dat", "r");
+    f = file ? cw_state_fopen(file, "r") : NULL;
     if (!f) return;
     g_loading = 1;
     while (fgets(line, sizeof(line), f)) {

@@ -1,4 +1,4 @@
-/* Stand-in for the game's native core library (CWExport): the player's side, part 2 (helper N1).
+/* Stand-in for the game's native core library (CWExport): the player's side, part 2.
  * Ship entities and their block lists (§5.6), my ships, the ship store, repair, rental and death (§5.7).
  * No meshes: vertex counts are 0. Ship files (*.pck) are this stand-in's own plain text:
  *     CWSHIP 1
@@ -28,6 +28,10 @@
 #pragma weak cw_inven_remove
 #pragma weak cw_server_kill
 #pragma weak cw_inven_count
+#pragma weak cw_inven_snapshot
+#pragma weak cw_inven_restore
+#pragma weak cw_inven_read
+#pragma weak cw_inven_save
 #pragma weak cw_server_client_id
 #pragma weak cw_server_upload
 
@@ -351,6 +355,8 @@ static PSlot g_slots[MAX_SLOTS];
 static int32_t g_slotCount = 0, g_select = 0;
 static PList g_temp, g_cash;
 static int32_t g_haveTemp = 0, g_haveCash = 0;
+static int32_t g_slotWaits = 0;    /* CBCreateShipSlot: the next game ship loaded into the main ship is saved */
+static int32_t g_filesWait = 0;    /* pl_ships_drop: the account's inventory comes with its files */
 static float g_rentalTime = 0.0f;
 static int32_t g_renting = 0;
 
@@ -404,6 +410,18 @@ void pl_ships_reset(void)
     g_rentalTime = 0.0f;
     g_renting = 0;
     g_regCount = 0;
+}
+
+void pl_ships_drop(void)
+{
+    PShip* h = ship_get(g_hero);
+    pl_ships_reset();
+    if (h) {
+        list_clear(&h->blocks);
+        list_clear(&h->backup);
+        h->hp = 1.0f;
+    }
+    g_filesWait = 1;
 }
 
 void pl_ships_save(void)
@@ -952,6 +970,11 @@ CW_EXPORT int32_t CBShipLoadGamefile(int32_t nEntity, const char* szName)
     list_free(&l);
     s->hp = 1.0f;
     s->updated = 1;
+    if (nEntity == g_hero && g_slotWaits) {
+        g_slotWaits = 0;
+        hero_save();
+        cw_save_all();
+    }
     return 1;
 }
 
@@ -1012,13 +1035,14 @@ CW_EXPORT void CBShipSaveData(void) { CBSaveShip(); }
 
 CW_EXPORT void CBShipLoadData(void) { hero_load_selected(); }
 
-/* the editor keeps the ship it started from */
+/* the editor keeps the ship it started from, and the inventory its blocks come from and go back to */
 CW_EXPORT void CBSaveTempShip(void)
 {
     PShip* h = ship_get(g_hero);
     if (!h) return;
     list_copy(&g_temp, &h->blocks);
     g_haveTemp = 1;
+    if (cw_inven_snapshot) cw_inven_snapshot();
 }
 
 CW_EXPORT void CBRestoreTempShip(void)
@@ -1027,6 +1051,7 @@ CW_EXPORT void CBRestoreTempShip(void)
     if (!h || !g_haveTemp) return;
     list_copy(&h->blocks, &g_temp);
     h->updated = 1;
+    if (cw_inven_restore) cw_inven_restore();
 }
 
 CW_EXPORT void CBSaveCashShip(void)
@@ -1131,10 +1156,12 @@ CW_EXPORT int32_t CBDeleteMyShip(int32_t nSlot)
     return 1;
 }
 
-/* the first slot, holding the main ship (tutorial) */
+/* the first slot, holding the main ship (end of the tutorial); the ship the player is given then (a game
+ * ship loaded into the main ship) is the one the slot keeps */
 CW_EXPORT void CBCreateShipSlot(void)
 {
     PShip* h = ship_get(g_hero);
+    g_slotWaits = 1;
     if (g_slotCount > 0) return;
     g_select = slot_new(h ? &h->blocks : NULL);
     slot_write(g_select);
@@ -1176,7 +1203,7 @@ CW_EXPORT void CBRestoreMyShip(int32_t nSlot)
     g_slots[nSlot].hp = 1.0f;
     PShip* h = ship_get(g_hero);
     if (nSlot == g_select && h) h->hp = 1.0f;
-    slot_write(nSlot);
+    cw_save_all();      /* restored for the next start too (ships.txt keeps the dead flag) */
 }
 
 CW_EXPORT void CBMainShipDie(void);
@@ -1248,7 +1275,8 @@ CW_EXPORT int32_t CBGameOverShipData(void)
 CW_EXPORT void CBLoadResetShip(void) { hero_load_selected(); }
 CW_EXPORT void CBLoadStartShip(void) { hero_load_selected(); }
 
-/* the player's ship after logging in: the selected slot, else the downloaded MyShipData-<id>.pck */
+/* the player's ship after logging in: the selected slot, else the downloaded MyShipData-<id>.pck (and,
+ * for an account new to this folder, the inventory from <id>_UserInven.pck) */
 CW_EXPORT void CBLoadMyShip(void)
 {
     PShip* h = ship_get(g_hero);
@@ -1260,6 +1288,12 @@ CW_EXPORT void CBLoadMyShip(void)
     char file[64];
     snprintf(file, sizeof(file), "MyShipData-%d.pck", client_id());
     load_named(g_hero, file);
+    snprintf(file, sizeof(file), "%d_UserInven.pck", client_id());
+    if (g_filesWait && cw_inven_read) {
+        cw_inven_read(file);
+        cw_inven_save();
+    }
+    g_filesWait = 0;
 }
 
 /* back to the selected slot's ship (leaving the store, end of a rental) */
@@ -1407,7 +1441,8 @@ CW_EXPORT void CBGetShipDataByNumber(int32_t num, STRUCTCCWShipItem* nData)
     nData->m_nUser = 1;
 }
 
-/* the cash price of a store ship (the scripts take the cash); -1 = no such ship */
+/* the cash price of a store ship (the scripts take the cash); a ship players put up costs its gold
+ * price, taken here (0 cash); -1 = no such ship, or not the gold for it */
 CW_EXPORT int32_t CBBuyShip(int32_t nID)
 {
     int32_t n = cw_storeship_count ? cw_storeship_count() : 0;
@@ -1416,6 +1451,9 @@ CW_EXPORT int32_t CBBuyShip(int32_t nID)
         memset(&it, 0, sizeof(it));
         if (cw_storeship_get && cw_storeship_get(i, &it) && it.m_dwId == nID) return it.m_nPrice;
     }
+    for (int32_t i = 0; i < g_regCount; i++)
+        if (cw_entity_get && cw_entity_get("CCWShipItem", g_reg[i].name) == nID)
+            return cw_gold_use(g_reg[i].price) ? 0 : -1;
     return -1;
 }
 

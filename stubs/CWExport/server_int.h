@@ -1,5 +1,5 @@
 /* Stand-in for the game's native core library (CWExport): what server.c and server_rank.c share
- * (helper N3; not for other modules). */
+ * (not for other modules). */
 #ifndef SERVER_INT_H
 #define SERVER_INT_H
 #include <stdio.h>
@@ -11,6 +11,7 @@ typedef struct {
     int32_t id;                       /* client id, non-zero */
     char login[SRV_STR], pass[SRV_STR], name[SRV_STR], sys[SRV_STR];
     int32_t win, fail, level;
+    int32_t saved, prog[4];           /* 1 once the player's progress was kept: tutorial, stars, gold, cash */
 } SrvAccount;
 
 SrvAccount* srv_acct(int32_t id);             /* NULL if none */
