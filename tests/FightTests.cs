@@ -132,7 +132,7 @@ public class FightTests
     {
         string output = Run(Launch + "show\n" + Fly("0.38,0.93", 8) + "seconds 50\nshow\nclick ShipMainUI.GameOver\nseconds 3\nshow LOADSHIP\nshow\n", Saved("stars 150\n"));
         string[] screens = Screens(output);
-        Assert.Contains("\"You are entering Beginner_Area, below your rank.\"", screens[1]);
+        Assert.Contains("\"You are entering the beginners' area, below your rank.\"", screens[1]);
         Assert.Contains("UI Root/HUD_EXP/m_MaxLabel: \"6.Lv\"", screens[2]);
         Assert.Contains("UI Root/GAMEOVER/Title: \"GAME OVER\"", screens[2]);
         Assert.Contains("UI Root/LOADSHIP/LoadInfo ", screens[3]);

@@ -123,7 +123,7 @@ public class OnlineTests
         Assert.Contains("no object Drone0_0", output);
         Assert.Contains("UserObject(Clone)  [Transform, CWClientUser] at (1, 30, 86)", output);
         Assert.Contains("UserObject(Clone)/Ship/m_gDetector(Clone)", output);
-        Assert.Contains("UI Root/HUD_HP/Value: \"195/235\"", output);
+        Assert.Contains("UI Root/HUD_HP/Value: \"175/195\"", output);
         Assert.DoesNotContain("Turrets/1 ", output);
         Assert.Contains("Turrets/4 ", output);
         Assert.Contains("ClientManager/UserDir  [Transform] at (0, 0, 0)\n--- end ---", output);
