@@ -21,7 +21,9 @@ public class CWBaseInven : CyraLio.CWBehaviour
     protected override void Init()
     {
         m_vPos = this.transform.parent.transform.localPosition;
-        ShipMainUI.SetInven(this);
+        // the energy window's own list stays beside ShipMainUI's inventory list, which charging switches
+        if (m_nType != STORETYPE.ENERGYINVEN)
+            ShipMainUI.SetInven(this);
         MakeInven();
         base.Init();
     }

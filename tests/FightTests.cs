@@ -252,7 +252,8 @@ public class FightTests
 
     // J19: two coal blocks bought, the energy spent on an auto flight: back at the stage the energy window
     // lists the coal and charges it back from the blocks, all of them at once (ShipMainUI.AllCharge), the
-    // chosen one's (CalviVoUI.ChangeAll) or a block a press of its add button.
+    // chosen one's (CalviVoUI.ChangeAll) or a block a press of its add button; closed, the inventory
+    // window's list holds no coal.
     [Fact]
     public void EnergyChargesBackFromEnergyBlocks()
     {
@@ -263,7 +264,7 @@ public class FightTests
         const string Add = "click EquipSlot-1/AddButton/CWADDButton.ButtonClick\n";
         foreach (string charge in new[] { "click ShipMainUI.AllCharge\n", "click EquipSlot-1/CWEquipSlot.SlotClick\nclick CalviVoUI.ChangeAll\n", Add + Add })
         {
-            string output = Run(Spend + charge + "seconds 1\nshow HUD_ENERGY\nshow EnergyList\n");
+            string output = Run(Spend + charge + "seconds 1\nshow HUD_ENERGY\nshow EnergyList\nclick ShipMainUI.EnergyInvenClose\nshow MyItemList\n");
             Assert.Contains("EnergyList/EquipSlot-1/Texture", output);
             Assert.DoesNotContain("Count: \"", output.Substring(output.LastIndexOf("> show EnergyList")));
             MatchCollection energy = Regex.Matches(output, "HUD_ENERGY/Value: \"1,([0-9]{3})/1,200\"");
