@@ -107,7 +107,8 @@ public class OnlineTests
 
     // J13: another client's drone appears where the server adds it, flies where it is sent, attacks,
     // passes to the player and dies; the rest the server relays of a player reaches the scene: it
-    // climbs, scans, shoots at the player, a turret's AI event sets its HP, a hit breaks it; its user closes.
+    // climbs, scans, hits the player (90) and shoots at it (20), a turret's AI event sets its HP, a hit
+    // breaks it; its user closes.
     [Fact]
     public void AnotherClientsDroneAndTheRestTheServerRelaysReachTheScene()
     {
@@ -115,7 +116,7 @@ public class OnlineTests
         UploadShips(dir, 1);
         string output = Play.Run("game", Launch + "server UserJoin 0 Dave 1 8 86\nframes 10\nserver DroneAdd 7 0 10 8 80\nframes 2\nshow Drone0_0\n" +
             "server DroneMove 7 30 8 80\nseconds 1\nserver DroneAttack 7 1 8 86\nserver ChangeOwner 7 0\nframes 2\nshow Drone0_0\n" +
-            "server DroneDie 7\nserver UserHeight 1002 30\nserver UserDetecting 1002 5\nserver UserTargetShoot 1002 0 0 1\nseconds 3\n" +
+            "server DroneDie 7\nserver UserHeight 1002 30\nserver UserDetecting 1002 5\nserver UserHit 1002 0 90\nserver UserTargetShoot 1002 0 0 1\nseconds 3\n" +
             "show Drone0_0\nshow UserObject(Clone)\nshow HUD_HP\nserver AIEvent 1 0 1002 5\nserver UserHitTurret 1002 1 10\nseconds 2\n" +
             "show Turrets\nserver DroneUserClose 1002\nframes 2\nshow UserDir\nquit\n", dir);
         Assert.Contains("Drone0_0  [Transform, CWDrone] at (10, 8, 80)", output);
@@ -123,7 +124,7 @@ public class OnlineTests
         Assert.Contains("no object Drone0_0", output);
         Assert.Contains("UserObject(Clone)  [Transform, CWClientUser] at (1, 30, 86)", output);
         Assert.Contains("UserObject(Clone)/Ship/m_gDetector(Clone)", output);
-        Assert.Contains("UI Root/HUD_HP/Value: \"175/195\"", output);
+        Assert.Contains("UI Root/HUD_HP/Value: \"85/195\"", output);
         Assert.DoesNotContain("Turrets/1 ", output);
         Assert.Contains("Turrets/4 ", output);
         Assert.Contains("ClientManager/UserDir  [Transform] at (0, 0, 0)\n--- end ---", output);

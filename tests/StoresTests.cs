@@ -83,7 +83,8 @@ public class StoresTests
 
     // J10: the store's premium ship is previewed and bought for its gems and becomes the player's ship
     // (a new saved slot); the player's own ship is photographed and put up for 30 gems, listed in the
-    // store with its picture in Store/, bought for its gold price (1,000: a third slot), and taken off again.
+    // store with its picture in Store/; after another account has played here, the listing is still
+    // there, bought for its gold price (1,000: a third slot), and taken off again.
     [Fact]
     public void ShipStoreBuysAShipAndListsTheShipThePlayerPutsUp()
     {
@@ -92,7 +93,9 @@ public class StoresTests
         string output = Run(dir, "click ShipMainUI.ShowStore\nframes 3\nclick ShipList/ESlot-2/CWShipSlot.SelectClick\nframes 2\nshow STORE\n" +
             "click CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\nshow\n" +
             "click ShipMainUI.RegStorePop\nframes 2\nclick CWRegStorePop.RegStoreCapture\nclick CWRegStorePop.RegStoreOK\nshow MESSAGEBOX\n" +
-            "click CWMessageBox.OnOk\nseconds 6\nshow HUD_DIAMOND\nclick ShipMainUI.ShowStore\nframes 3\nshow ShipList\n" +
+            "click CWMessageBox.OnOk\nseconds 6\nshow HUD_DIAMOND\n");
+        NewPlayer("rookie1", "Rookie", dir);
+        output += Run(dir, "click ShipMainUI.ShowStore\nframes 3\nshow ShipList\n" +
             "click ShipList/ESlot-3/CWShipSlot.SelectClick\nframes 2\nclick CWShipStore.StartGame\nclick CWPopupMenu.OnButton1\nseconds 1\n" +
             "show HUD_GOLD\nclick ShipMainUI.ShowStore\nframes 3\n" +
             "click ShipList/ESlot-3/CWShipSlot.SelectClick\nframes 2\nclick CWShipStore.DeleteAir\nframes 1\nshow ShipList\nclick CWShipStore.OutStore\nframes 2\n");

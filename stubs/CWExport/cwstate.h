@@ -67,8 +67,9 @@ int32_t cw_single_mode(void);                  /* CBSetSingleMode's value */
 void    cw_ship_price_income(int32_t n);       /* money others paid for my ship (CBGetTempPrice) */
 void    cw_gift_cash_add(int32_t n);           /* gift cash waiting (CBGetGiftCash) */
 /* an account logged in (server.c): prog = the progress the server keeps for it (tutorial, stars, gold,
- * cash), NULL if none; another account's state in the folder makes way for this one's */
-void    cw_player_login(int32_t id, const int32_t* prog);
+ * cash), NULL if none, ships = its ship slots (pl_ships_text), NULL if none; another account's state
+ * in the folder makes way for this one's */
+void    cw_player_login(int32_t id, const int32_t* prog, const char* ships);
 
 /* ---- ships ---- */
 int32_t cw_hero_ship(void);                    /* handle of the main ship (CBCreateShipManager bmain=1), 0 if none */
@@ -95,6 +96,8 @@ void    pl_ships_reset(void);
 void    pl_ships_drop(void);     /* another account logs in: no slots, an empty main ship, its files at CBLoadMyShip */
 void    pl_ships_load(void);     /* ships.txt + slot files */
 void    pl_ships_save(void);
+char*   pl_ships_text(void);     /* the slots as the server keeps them for the account (malloc'd) */
+void    pl_ships_from_text(const char* text);
 void    pl_report_death(void);
 void    pl_report_kill(void);
 #endif

@@ -244,8 +244,8 @@ static void load_all(void)
 
 /* an account logs in: the state is kept when it is that account's (or no account's and the server keeps
  * nothing of this one); otherwise it starts as a new player's, with the progress the server keeps for the
- * account (prog: tutorial, stars, gold, cash) and its ship and inventory from its files (CBLoadMyShip) */
-void cw_player_login(int32_t id, const int32_t* prog)
+ * account (prog: tutorial, stars, gold, cash), its ship slots and its inventory from its files (CBLoadMyShip) */
+void cw_player_login(int32_t id, const int32_t* prog, const char* ships)
 {
     if (id != g_pl.account && (g_pl.account || prog)) {
         player_defaults();
@@ -257,6 +257,7 @@ void cw_player_login(int32_t id, const int32_t* prog)
             g_pl.gold = prog[2];
             g_pl.cash = prog[3];
         }
+        pl_ships_from_text(ships);
     }
     g_pl.account = id;
     cw_save_all();

@@ -260,8 +260,7 @@ int32_t cw_ship_hp(int32_t nShip)
     if (!s) return 0;
     if (s->hp <= 0.0f) return 0;
     float f = s->hp * (float)list_max_hp(&s->blocks);
-    int32_t hp = (int32_t)f;
-    if ((float)hp < f) hp++;
+    int32_t hp = (int32_t)(f + 0.5f);   /* the nearest point: the kept rate's float noise aside */
     return hp > 0 ? hp : 1;
 }
 
@@ -409,7 +408,6 @@ void pl_ships_reset(void)
     list_clear(&g_cash);
     g_rentalTime = 0.0f;
     g_renting = 0;
-    g_regCount = 0;
 }
 
 void pl_ships_drop(void)
@@ -422,6 +420,46 @@ void pl_ships_drop(void)
         h->hp = 1.0f;
     }
     g_filesWait = 1;
+}
+
+/* the slots as the game server keeps them for the account: "select N", then for each slot
+ * "slot DEAD HP" and a line for each of its blocks (malloc'd, NULL if none) */
+char* pl_ships_text(void)
+{
+    char* text = NULL;
+    size_t len = 0;
+    FILE* f = open_memstream(&text, &len);
+    if (!f) return NULL;
+    fprintf(f, "select %d\n", g_select);
+    for (int32_t i = 0; i < g_slotCount; i++) {
+        fprintf(f, "slot %d %.4f\n", g_slots[i].dead, g_slots[i].hp);
+        for (int32_t j = 0; j < g_slots[i].blocks.n; j++) {
+            const PBlock* b = &g_slots[i].blocks.b[j];
+            fprintf(f, "%d %d %d %d %d %d\n", b->x, b->y, b->z, b->gitem, b->color, b->shape);
+        }
+    }
+    fclose(f);
+    return text;
+}
+
+/* the account's slots back from that text (after pl_ships_drop) */
+void pl_ships_from_text(const char* text)
+{
+    if (!text || !*text) return;
+    FILE* f = fmemopen((void*)text, strlen(text), "r");
+    if (!f) return;
+    char line[256];
+    int32_t sel = 0, n = -1, v[6];
+    float hp;
+    while (fgets(line, sizeof(line), f)) {
+        if (sscanf(line, "select %d", &sel) == 1) continue;
+        if (sscanf(line, "slot %d %f", &v[0], &hp) == 2) {
+            if ((n = slot_new(NULL)) >= 0) { g_slots[n].dead = v[0]; g_slots[n].hp = hp; }
+        } else if (n >= 0 && sscanf(line, "%d %d %d %d %d %d", &v[0], &v[1], &v[2], &v[3], &v[4], &v[5]) == 6)
+            list_put(&g_slots[n].blocks, v[0], v[1], v[2], v[3], v[4], v[5]);
+    }
+    fclose(f);
+    g_select = (sel >= 0 && sel < g_slotCount) ? sel : 0;
 }
 
 void pl_ships_save(void)
@@ -467,7 +505,8 @@ void pl_ships_load(void)
         char path[1200];
         if (cash && pl_path(path, sizeof(path), "CashShip.pck")) g_haveCash = file_read(path, &g_cash, NULL);
     }
-    /* the user store list */
+    /* the user store list: the store's, whoever logs in */
+    g_regCount = 0;
     f = cw_state_fopen("Store/userships.txt", "r");
     if (f) {
         char line[256], name[64];
@@ -1281,19 +1320,19 @@ CW_EXPORT void CBLoadMyShip(void)
 {
     PShip* h = ship_get(g_hero);
     if (!h || g_renting) return;
-    if (slot_selected()) {
-        hero_load_selected();
-        return;
-    }
     char file[64];
-    snprintf(file, sizeof(file), "MyShipData-%d.pck", client_id());
-    load_named(g_hero, file);
     snprintf(file, sizeof(file), "%d_UserInven.pck", client_id());
     if (g_filesWait && cw_inven_read) {
         cw_inven_read(file);
         cw_inven_save();
     }
     g_filesWait = 0;
+    if (slot_selected()) {
+        hero_load_selected();
+        return;
+    }
+    snprintf(file, sizeof(file), "MyShipData-%d.pck", client_id());
+    load_named(g_hero, file);
 }
 
 /* back to the selected slot's ship (leaving the store, end of a rental) */

@@ -268,6 +268,8 @@ void cw_server_save(void)
         me->level = cw_level_get();
         me->saved = 1;
         memcpy(me->prog, prog, sizeof(prog));
+        free(me->ships);
+        me->ships = pl_ships_text();
     }
     f = cw_state_fopen("cwserver.dat", "w");
     if (!f) return;
@@ -280,6 +282,10 @@ void cw_server_save(void)
         put_str(f, a->name); fputc(' ', f);
         put_str(f, a->sys);
         fprintf(f, " %d %d %d %d %d\n", a->saved, a->prog[0], a->prog[1], a->prog[2], a->prog[3]);
+        for (const char* p = a->ships; p && *p; p += *p == '\n') {
+            fprintf(f, "ships %d %.*s\n", a->id, (int)strcspn(p, "\n"), p);
+            p += strcspn(p, "\n");
+        }
     }
     for (i = 0; i < g_friendN; i++) fprintf(f, "friend %d %d\n", g_friend[i].a, g_friend[i].b);
     for (i = 0; i < g_reqN; i++) fprintf(f, "freq %d %d\n", g_req[i].a, g_req[i].b);
@@ -295,6 +301,8 @@ void cw_server_load(void)
 {
     char line[512];
     FILE* f;
+    int32_t i;
+    for (i = 0; i < g_acctN; i++) free(g_acct[i].ships);
     g_acctN = 0; g_friendN = 0; g_reqN = 0; g_soldN = 0; g_soldSeq = 0; g_nextId = 1001;
     srv_rank_reset();
     f = cw_state_fopen("cwserver.dat", "r");
@@ -311,6 +319,12 @@ void cw_server_load(void)
             p = get_str(p, x->login); p = get_str(p, x->pass); p = get_str(p, x->name); p = get_str(p, x->sys);
             sscanf(p, "%d %d %d %d %d", &x->saved, &x->prog[0], &x->prog[1], &x->prog[2], &x->prog[3]);
             if (a >= g_nextId) g_nextId = a + 1;
+        }
+        else if (sscanf(line, "ships %d %n", &a, &n) == 1 && srv_acct(a)) {
+            SrvAccount* x = srv_acct(a);
+            size_t had = x->ships ? strlen(x->ships) : 0;
+            char* more = realloc(x->ships, had + strlen(line + n) + 1);
+            if (more) { strcpy(more + had, line + n); x->ships = more; }
         }
         else if (sscanf(line, "friend %d %d", &a, &b) == 2 && g_friendN < PAIR_MAX) { g_friend[g_friendN].a = a; g_friend[g_friendN++].b = b; }
         else if (sscanf(line, "freq %d %d", &a, &b) == 2 && g_reqN < PAIR_MAX) { g_req[g_reqN].a = a; g_req[g_reqN++].b = b; }
@@ -627,7 +641,7 @@ CW_EXPORT int32_t CBCreateClient(const char* szIP, int32_t nPort, const char* sz
         }
         if (a) {
             g_me = a->id;
-            cw_player_login(a->id, a->saved ? a->prog : NULL);
+            cw_player_login(a->id, a->saved ? a->prog : NULL, a->saved ? a->ships : NULL);
         }
     }
     return 1;
@@ -668,7 +682,7 @@ CW_EXPORT void CBPclogin(const char* szID, const char* szPass)
         srv_changed();
     }
     g_me = a->id;
-    cw_player_login(a->id, a->saved ? a->prog : NULL);
+    cw_player_login(a->id, a->saved ? a->prog : NULL, a->saved ? a->ships : NULL);
     g_connected = 1;
     g_loginResult = 1;
 }

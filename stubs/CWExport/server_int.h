@@ -12,6 +12,7 @@ typedef struct {
     char login[SRV_STR], pass[SRV_STR], name[SRV_STR], sys[SRV_STR];
     int32_t win, fail, level;
     int32_t saved, prog[4];           /* 1 once the player's progress was kept: tutorial, stars, gold, cash */
+    char* ships;                      /* its ship slots (pl_ships_text), NULL if none kept */
 } SrvAccount;
 
 SrvAccount* srv_acct(int32_t id);             /* NULL if none */
