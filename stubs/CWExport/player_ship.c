@@ -265,6 +265,24 @@ int32_t cw_ship_hp(int32_t nShip)
 }
 
 /* ------------------------------------------------------------------ ship files */
+/* a block a line, "x y z gitem color shape": the ship files' and the slots the server keeps */
+static void list_print(FILE* f, const PList* l)
+{
+    for (int32_t i = 0; i < l->n; i++) {
+        const PBlock* b = &l->b[i];
+        fprintf(f, "%d %d %d %d %d %d\n", b->x, b->y, b->z, b->gitem, b->color, b->shape);
+    }
+}
+
+/* 1 = the line was a block's, put into the list */
+static int32_t list_scan(PList* l, const char* line)
+{
+    int32_t v[6];
+    if (sscanf(line, "%d %d %d %d %d %d", &v[0], &v[1], &v[2], &v[3], &v[4], &v[5]) != 6) return 0;
+    list_put(l, v[0], v[1], v[2], v[3], v[4], v[5]);
+    return 1;
+}
+
 static int32_t file_write(const char* path, const PList* l, float hp)
 {
     char dir[1200];
@@ -277,10 +295,7 @@ static int32_t file_write(const char* path, const PList* l, float hp)
     FILE* f = fopen(path, "w");
     if (!f) return 0;
     fprintf(f, "CWSHIP 1\nhp %.4f\n", hp);
-    for (int32_t i = 0; i < l->n; i++) {
-        const PBlock* b = &l->b[i];
-        fprintf(f, "%d %d %d %d %d %d\n", b->x, b->y, b->z, b->gitem, b->color, b->shape);
-    }
+    list_print(f, l);
     fclose(f);
     return 1;
 }
@@ -298,10 +313,8 @@ static int32_t file_read(const char* path, PList* l, float* hp)
     list_clear(l);
     float rate = 1.0f;
     while (fgets(line, sizeof(line), f)) {
-        int32_t v[6];
         if (!strncmp(line, "hp ", 3)) sscanf(line + 3, "%f", &rate);
-        else if (sscanf(line, "%d %d %d %d %d %d", &v[0], &v[1], &v[2], &v[3], &v[4], &v[5]) == 6)
-            list_put(l, v[0], v[1], v[2], v[3], v[4], v[5]);
+        else list_scan(l, line);
     }
     fclose(f);
     if (hp) *hp = rate;
@@ -433,10 +446,7 @@ char* pl_ships_text(void)
     fprintf(f, "select %d\n", g_select);
     for (int32_t i = 0; i < g_slotCount; i++) {
         fprintf(f, "slot %d %.4f\n", g_slots[i].dead, g_slots[i].hp);
-        for (int32_t j = 0; j < g_slots[i].blocks.n; j++) {
-            const PBlock* b = &g_slots[i].blocks.b[j];
-            fprintf(f, "%d %d %d %d %d %d\n", b->x, b->y, b->z, b->gitem, b->color, b->shape);
-        }
+        list_print(f, &g_slots[i].blocks);
     }
     fclose(f);
     return text;
@@ -449,14 +459,13 @@ void pl_ships_from_text(const char* text)
     FILE* f = fmemopen((void*)text, strlen(text), "r");
     if (!f) return;
     char line[256];
-    int32_t sel = 0, n = -1, v[6];
+    int32_t sel = 0, n = -1, dead;
     float hp;
     while (fgets(line, sizeof(line), f)) {
         if (sscanf(line, "select %d", &sel) == 1) continue;
-        if (sscanf(line, "slot %d %f", &v[0], &hp) == 2) {
-            if ((n = slot_new(NULL)) >= 0) { g_slots[n].dead = v[0]; g_slots[n].hp = hp; }
-        } else if (n >= 0 && sscanf(line, "%d %d %d %d %d %d", &v[0], &v[1], &v[2], &v[3], &v[4], &v[5]) == 6)
-            list_put(&g_slots[n].blocks, v[0], v[1], v[2], v[3], v[4], v[5]);
+        if (sscanf(line, "slot %d %f", &dead, &hp) == 2) {
+            if ((n = slot_new(NULL)) >= 0) { g_slots[n].dead = dead; g_slots[n].hp = hp; }
+        } else if (n >= 0) list_scan(&g_slots[n].blocks, line);
     }
     fclose(f);
     g_select = (sel >= 0 && sel < g_slotCount) ? sel : 0;

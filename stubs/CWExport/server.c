@@ -282,9 +282,10 @@ void cw_server_save(void)
         put_str(f, a->name); fputc(' ', f);
         put_str(f, a->sys);
         fprintf(f, " %d %d %d %d %d\n", a->saved, a->prog[0], a->prog[1], a->prog[2], a->prog[3]);
-        for (const char* p = a->ships; p && *p; p += *p == '\n') {
-            fprintf(f, "ships %d %.*s\n", a->id, (int)strcspn(p, "\n"), p);
-            p += strcspn(p, "\n");
+        for (const char* p = a->ships; p && *p; ) {
+            size_t k = strcspn(p, "\n");
+            fprintf(f, "ships %d %.*s\n", a->id, (int)k, p);
+            p += k + (p[k] == '\n');
         }
     }
     for (i = 0; i < g_friendN; i++) fprintf(f, "friend %d %d\n", g_friend[i].a, g_friend[i].b);
@@ -310,9 +311,10 @@ void cw_server_load(void)
     g_loading = 1;
     while (fgets(line, sizeof(line), f)) {
         int a = 0, b = 0, c = 0, d = 0, e = 0, g = 0, n = 0;
+        SrvAccount* x;
         if (sscanf(line, "next %d %d", &a, &b) == 2) { g_nextId = a; g_soldSeq = b; }
         else if (sscanf(line, "acct %d %d %d %d %n", &a, &b, &c, &d, &n) == 4 && g_acctN < ACCT_MAX) {
-            SrvAccount* x = &g_acct[g_acctN++];
+            x = &g_acct[g_acctN++];
             const char* p = line + n;
             memset(x, 0, sizeof(*x));
             x->id = a; x->win = b; x->fail = c; x->level = d;
@@ -320,8 +322,7 @@ void cw_server_load(void)
             sscanf(p, "%d %d %d %d %d", &x->saved, &x->prog[0], &x->prog[1], &x->prog[2], &x->prog[3]);
             if (a >= g_nextId) g_nextId = a + 1;
         }
-        else if (sscanf(line, "ships %d %n", &a, &n) == 1 && srv_acct(a)) {
-            SrvAccount* x = srv_acct(a);
+        else if (sscanf(line, "ships %d %n", &a, &n) == 1 && (x = srv_acct(a)) != NULL) {
             size_t had = x->ships ? strlen(x->ships) : 0;
             char* more = realloc(x->ships, had + strlen(line + n) + 1);
             if (more) { strcpy(more + had, line + n); x->ships = more; }
