@@ -48,7 +48,7 @@ public class CWAchieveSlot : MonoBehaviour
 				string strMessage = string.Format(strText, str);
 
 
-				CWGame.MessageText("Questend", Color.yellow, 60.0f, null);
+				CWGame.MessageText(strMessage, Color.yellow, 60.0f, null);
 
 			}
 		}

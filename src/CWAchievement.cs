@@ -515,7 +515,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 		if (num == 19)
 		{
 			m_kSubLabel.text = string.Empty;
-			if (CBGetLevel() >= 11)
+			if (CBGetLevel() >= 13)
 			{
 				m_bCheckflags[num] = true;
 			}

@@ -56,6 +56,7 @@ public class CWCampassCtrl : CWBehaviour {
         m_vTarget.x = x + m_vPos.x;
         m_vTarget.y = y + m_vPos.y;
         m_bMoveflag = true;
+        m_fPreDist = 0.0f;
         m_vDir = m_vTarget - m_vPos;
         m_fDist = Vector2.Distance(m_vTarget, m_vPos);
         m_vDir.Normalize();

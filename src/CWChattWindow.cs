@@ -212,7 +212,7 @@ public class CWChattWindow : CWSingleton< CWChattWindow > {
 		//	유저메시지
 		if( nType == 0 )
 		{
-			string[] kMsg = szMessage.Split( ':' );
+			string[] kMsg = szMessage.Split( new char[] { ':' }, 2 );
 			if( kMsg.Length > 1 )
 			{
 				string szUserMessage = string.Format( "[00ffff]{0}...:[ffffff]{1}", kMsg[0], kMsg[1] );

@@ -547,7 +547,6 @@ public class CWClientManager : CWSingleton<CWClientManager> {
 		int idx = Random.Range (0, 10000) % m_nPort.Length;
 		for (int i = 0; i < m_nPort.Length; i++)
 		{
-			idx = i;
 			if(CBCreateClient(m_szServerIP[idx],m_nPort[idx],m_szSystemName,m_szUserName,nApkVer,SystemInfo.graphicsMemorySize)>0)
 			{
 		        Debug.Log("connecting." + m_szServerIP[idx] + " port =" + m_nPort[idx].ToString());
@@ -556,6 +555,8 @@ public class CWClientManager : CWSingleton<CWClientManager> {
 				m_nNowPort = m_nPort[idx];
 				return true;
 			}
+			idx++;
+			idx %= m_nPort.Length;
 		}
 		Debug.Log(" Connect  "+  m_szSystemName);
 		return false;

@@ -33,7 +33,7 @@ public class CWDungeonRanking : CWBehaviour
     private static extern int CBDungeonMyRankingScore();
     
     /// <summary>
-    /// While a request is pending, later calls only record the ID and send no new request.
+    /// While a request is pending, later calls only record the ID; the pending request's end asks for it.
     /// </summary>
     public      void   Select(int nID)
     {
@@ -101,6 +101,7 @@ public class CWDungeonRanking : CWBehaviour
 
     IEnumerator RunCoroutine()
     {
+        int nAskedID = m_nDungeonID;
         while ( Wait ( ) )
         {
             yield return new WaitForSeconds ( 0.2f );
@@ -110,6 +111,10 @@ public class CWDungeonRanking : CWBehaviour
         CWDungeonInfoUI.GetInstance.CheckInblock ( nMyscore );
 
         m_bflag = false;
+        if ( nAskedID != m_nDungeonID )
+        {
+            Select ( m_nDungeonID );
+        }
         yield return null;
     }
 

@@ -472,7 +472,7 @@ public class CWDungeonUI : CWBehaviour
             m_kTargetText.text = string.Format("{0}/{1}", GameValues.g_nKillEnemy, GameValues.g_nEnemyCount);
         }
         int nTotalScore = GetTotalScore();                
-        m_kTotalRate.text = string.Format("{0} / High {1}", nTotalScore.ToString("#,#", System.Globalization.CultureInfo.InvariantCulture),g_nHighScore.ToString("#,#", System.Globalization.CultureInfo.InvariantCulture));
+        m_kTotalRate.text = string.Format("{0} / High {1}", nTotalScore.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture),g_nHighScore.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture));
         if(m_gTurretmanaer.transform.childCount == 0)
         {
             CWGuidManager.g_bAllKilled = true;

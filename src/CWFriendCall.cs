@@ -18,6 +18,8 @@ public class CWFriendCall : CyraLio.CWBehaviour
             CWGame.MessageText("nofriend");           
             return;
         }
+        if (m_fCooltimeStart != 0.0f && Time.time - m_fCooltimeStart < m_fCooltime)
+            return;
         m_fCooltimeStart = Time.time;
         Vector3 vPos = CWGame.m_ShipManager.gameObject.transform.position;
         Vector3 vDir = CWGame.m_ShipManager.gameObject.transform.forward;

@@ -24,8 +24,8 @@ public class CWHelpBox : CWPopupBehaviour
 			m_gHPObject.SetActive(true);
 			m_kSubRecord.gameObject.SetActive(false);
 	
-			m_kHP1.text = nHp1.ToString("#,#", CultureInfo.InvariantCulture);
-			m_kHP2.text = nHp2.ToString("#,#", CultureInfo.InvariantCulture);
+			m_kHP1.text = nHp1.ToString("#,0", CultureInfo.InvariantCulture);
+			m_kHP2.text = nHp2.ToString("#,0", CultureInfo.InvariantCulture);
 		}
 		else
 		{

@@ -198,10 +198,10 @@ public class CWLoadInfo : CWBehaviour
 	public void UpdateData( CWLoadSlot gSlot )
 	{
 		int nGold = CBGetGold( );
-		m_kGold.text = nGold.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture);
+		m_kGold.text = nGold.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture);
 
 		int nCash =CWGame.GetCash();
-		m_kCash.text = nCash.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture);
+		m_kCash.text = nCash.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture);
 
 		m_nSelect = gSlot;
 		int nSlot = gSlot.m_nSlot;
@@ -237,10 +237,10 @@ public class CWLoadInfo : CWBehaviour
 		}
 
 		m_kTitle.text = string.Format("Slot -{0}",nSlot);
-		m_kBlockCount.text = string.Format("{0}",kData.m_nBlockcount.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture));
+		m_kBlockCount.text = string.Format("{0}",kData.m_nBlockcount.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture));
 		int nCashPrice = CWGame.GetCashPrice( kData.m_nPrice );
-		m_kPrice.text = string.Format("{0}",kData.m_nPrice.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture));
-		m_kPriceCash.text = string.Format("{0}",nCashPrice.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture));
+		m_kPrice.text = string.Format("{0}",kData.m_nPrice.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture));
+		m_kPriceCash.text = string.Format("{0}",nCashPrice.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture));
 
 		//Restore Btn Update
 
@@ -251,8 +251,8 @@ public class CWLoadInfo : CWBehaviour
 
 		CWGame.g_nRepairAddMaxcount = nRCount;
 
-		m_kRepairPrice.text = string.Format("{0}",nRPrice.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture));
-		m_kRepairCash.text = string.Format("{0}",nRCashPrice.ToString("#,#",System.Globalization.CultureInfo.InvariantCulture));
+		m_kRepairPrice.text = string.Format("{0}",nRPrice.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture));
+		m_kRepairCash.text = string.Format("{0}",nRCashPrice.ToString("#,0",System.Globalization.CultureInfo.InvariantCulture));
 
 		m_kGoldBtText.text = string.Format(strText,m_kRepairPrice.text);
 		m_kCashBtText.text = string.Format(strText,m_kRepairCash.text);

@@ -131,7 +131,7 @@ public class CWResourceUI : CWBehaviour
 		
 		if(m_ResType == RESTYPE.HP2)
 		{
-			int nMaxEnergy=CWGame.m_ShipManager.GetHP();
+			int nMaxEnergy=CWGame.m_ShipManager.GetMaxHP();
 			int nEnergy=CWGame.m_ShipManager.GetHP();
 			float fEnergyRate=(float)nEnergy/(float)nMaxEnergy;
 			if(m_Slider!=null)

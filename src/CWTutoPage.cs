@@ -139,7 +139,7 @@ public class CWTutoPage : CWBehaviour {
 
     void EventFuction ()
     {
-        if (m_Type != TYPE.CLICK)
+        if (m_Type != TYPE.CLICK || m_kTimer != null)
             return;
 
         OnClose();

@@ -157,7 +157,7 @@ public class CalviVoText : CWBehaviour
 
 
 		int nPrice = CBMyShipPrice(CWGame.m_ShipManager.m_nShipNumber);
-		m_kPrice.text = nPrice.ToString("#,#", CultureInfo.InvariantCulture);
+		m_kPrice.text = nPrice.ToString("#,0", CultureInfo.InvariantCulture);
 		
 
 		if (bType)
