@@ -21,7 +21,8 @@ public static class Program
             Console.Error.WriteLine("usage: play MODE DATA_DIR [COMMAND_FILE]   (MODE: " + string.Join(", ", Scenes.Modes) + ")");
             return 2;
         }
-        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        // The player's culture: the environment variable CW_CULTURE (e.g. de-DE), else the invariant one.
+        Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo(Environment.GetEnvironmentVariable("CW_CULTURE") ?? "");
         string mode = args[0];
         string dataDir = Path.GetFullPath(args[1]);
         Directory.CreateDirectory(dataDir);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -134,7 +135,7 @@ public class CWRecordPlay : CWBehaviour
 
             m_kList.Add(kData);
         }
-
+        sr.Close();
     }
 
     void Play()
@@ -195,16 +196,16 @@ public class CWRecordPlay : CWBehaviour
         {
             foreach (RECORDDATA kData in m_kList)
             {
-                string szstr = kData.m_fTime.ToString();
+                string szstr = kData.m_fTime.ToString(CultureInfo.InvariantCulture);
                 szstr += ",";
                 int nType = (int)kData.m_nFucType;
                 szstr += nType.ToString();
                 szstr += ",";
-                szstr += kData.m_vParam.x.ToString();
+                szstr += kData.m_vParam.x.ToString(CultureInfo.InvariantCulture);
                 szstr += ",";
-                szstr += kData.m_vParam.y.ToString();
+                szstr += kData.m_vParam.y.ToString(CultureInfo.InvariantCulture);
                 szstr += ",";
-                szstr += kData.m_vParam.z.ToString();
+                szstr += kData.m_vParam.z.ToString(CultureInfo.InvariantCulture);
                 m_sw.WriteLine(szstr);
             }
             m_kList.Clear();

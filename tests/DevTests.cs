@@ -230,5 +230,21 @@ public class DevTests
         Assert.DoesNotContain("CWRecordPlay", output);
         Assert.Contains("FPS :  30 FPS", output);
         Assert.DoesNotContain("UI Root/", output.Substring(output.LastIndexOf("> show")));
+
+        // Under a culture whose decimal separator is a comma, the record is written and played back alike.
+        string culture = System.Environment.GetEnvironmentVariable("CW_CULTURE");
+        try
+        {
+            System.Environment.SetEnvironmentVariable("CW_CULTURE", "de-DE");
+            output = Play.Run("wartest", "frames 30\ngui Record Start\nseconds 0.5\nclick CWShipTrasnform.MoveVector 1 0\nseconds 0.5\n" +
+                "gui Record Stop\nclick CWShipTrasnform.MoveVector 0 0\nseconds 1\nshow Hero\ngui Record Play\nseconds 2\nshow Hero\nquit\n", dir);
+        }
+        finally
+        {
+            System.Environment.SetEnvironmentVariable("CW_CULTURE", culture);
+        }
+        Assert.Matches(@"^0\.5\d*,5,1,0,0\n$", Read(dir, "Recordfile.txt").Replace("\r", ""));
+        hero = Regex.Matches(output, @"\nHero  \[.*\] at (.*)");
+        Assert.NotEqual(hero[0].Groups[1].Value, hero[1].Groups[1].Value);
     }
 }
