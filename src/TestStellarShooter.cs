@@ -24,6 +24,8 @@ public class TestStellarShooter : TestShooter {
 
         vPos.y = fHeight;
         vCenter.y = vPos.y;
+        transform.position = vPos;
+        transform.LookAt(vCenter);
 
         GameValues.g_HeroPos = this.transform.position;
     }

@@ -32,6 +32,10 @@ public class DevTests
         string shoot = Play.Run("shootedit", "frames 30\nshow HeroDir\nquit\n");
         Assert.Contains("HeroDir/Shooter  [Transform, TestStellarShooter]", shoot);
         Assert.DoesNotContain("not found", shoot);
+        // The shooter circles its target at its height.
+        MatchCollection circling = Regex.Matches(Play.Run("shootedit", "frames 30\nshow Shooter\nseconds 3\nshow Shooter\nquit\n"), @"\nHeroDir/Shooter  \[.*\] at \((\d+), 10, (\d+)\)");
+        Assert.Equal(2, circling.Count);
+        Assert.NotEqual(circling[0].Groups[1].Value, circling[1].Groups[1].Value);
         Assert.Contains("map Nowhere not found", Play.Run("shootedit", "set ShootMain.DefaultMapName Nowhere\nframes 5\nquit\n"));
         // A map with a turret near the hero shows the turret.
         string dir = Play.NewDataDir();
