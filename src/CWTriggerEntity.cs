@@ -157,7 +157,7 @@ public class CWTriggerEntity : CWBehaviour {
 	}
 
 	public override void Run() {
-		if ( m_bClosed == true )
+		if ( m_bClosed == false )
 			return;
 
 		if (CheckFuc () == true) {
@@ -169,7 +169,7 @@ public class CWTriggerEntity : CWBehaviour {
         if ( fCheck < m_fWaitTime )
             return;
 
-		if ( fCheck < m_fLifeTime ) {
+		if ( m_fLifeTime > 0f && fCheck > m_fLifeTime ) {
 			EndEvent();
 			return;
 		}
