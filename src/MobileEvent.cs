@@ -144,9 +144,9 @@ public class MobileEvent : MonoBehaviour
         }
         else
         {
-            // bdrag is always false in this branch, so a release is reported only when no long
-            // action fired during the press.
-            if (m_bPressed && (m_bLongflag == false) && (bdrag == false))
+            // bdrag is always false in this branch, so every release is reported; UpFuc ends the
+            // long action when one fired during the press.
+            if (m_bPressed && (bdrag == false))
             {	
                 UpFuc();
             }
