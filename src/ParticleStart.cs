@@ -50,9 +50,9 @@ public class ParticleStart : MonoBehaviour {
 				
 				transform.parent=null;
 
-				item.startSize*=multiplier;
-				item.startSpeed*=multiplier;
-				item.startLifetime*=Mathf.Lerp(multiplier,1f,0.5f);
+				item.startSize/=multiplier;
+				item.startSpeed/=multiplier;
+				item.startLifetime/=Mathf.Lerp(multiplier,1f,0.5f);
 
 				item.Stop();
 			}
