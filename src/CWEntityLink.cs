@@ -73,7 +73,7 @@ public class CWEntityLink : CWBehaviour {
         {            
             return;
         }
-        if (nVertex>66000)
+        if (nVertex>65535)
         {
             return;
         }
@@ -118,19 +118,25 @@ public class CWEntityLink : CWBehaviour {
                 transform.parent = o2.transform;
                 m_bFindParent = true;
                 transform.localPosition = new Vector3(0, 0, 0);
-                transform.localRotation = new Quaternion();
+                transform.localRotation = Quaternion.identity;
             }
         }
         else if (System.Linq.Enumerable.Count<char>(szParent) <= 1)
         {
             GameObject o = GameObject.Find(szUser);
-            transform.parent = o.transform;
+            if (o)
+            {
+                transform.parent = o.transform;
+            }
         }
         else
         {
             Transform tr = null;
             GameObject o1 = GameObject.Find(szUser);
-            tr=CyraLio.CWLib.Search(o1.transform, szParent);
+            if (o1)
+            {
+                tr=CyraLio.CWLib.Search(o1.transform, szParent);
+            }
 
             if (tr != null)
             {
@@ -195,6 +201,10 @@ public class CWEntityLink : CWBehaviour {
             if (szTexture != null)
             {
                 GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture2D>(szTexture);
+                if (shader1 == null)
+                {
+                    shader1 = Shader.Find("Unlit/Transparent Cutout");
+                }
                 if (shader1 != null)
                 {
                     GetComponent<Renderer>().material.shader = shader1;
@@ -312,7 +322,7 @@ public class CWEntityLink : CWBehaviour {
     public string szUser;
     public string szParent;
     public bool m_bEmptyflag = false;    
-    public Shader shader1 = Shader.Find("Unlit/Transparent Cutout");
+    public Shader shader1;
     public bool m_bStopUpdate = false;
     private float m_fyaw;
 }
