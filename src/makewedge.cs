@@ -51,9 +51,9 @@ public class makewedge : MonoBehaviour
                 if (nCount % 4 == 0)
                     szText[count++] += "{";
 
-                int ix = (int)(newv.x);
-                int iy = (int)(newv.y);
-                int iz = (int)(newv.z);
+                int ix = Mathf.RoundToInt(newv.x);
+                int iy = Mathf.RoundToInt(newv.y);
+                int iz = Mathf.RoundToInt(newv.z);
                 szText[count] = szText[count] + "{";
                 szText[count] = szText[count] + ix.ToString();
                 szText[count] = szText[count] + ",";
