@@ -78,7 +78,7 @@ public class CWBlockBuild : CWObject
         }
         for (int i = 0; i < tt.childCount; i++)
         {
-            if (tt.name == "barpos")
+            if (tt.GetChild(i).name == "barpos")
             {
                 continue;
             }

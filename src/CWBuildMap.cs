@@ -53,7 +53,7 @@ public class CWBuildMap : CWBehaviour
         MapLoad();
     }
 
-    void Destroy()
+    void OnDestroy()
     {
         ClearMap();
 

@@ -30,7 +30,7 @@ public class CWCameraWalking : MonoBehaviour {
             return;
         }
 
-        if ( m_gLink [ nSelect ] == null ) {
+        while ( m_gLink [ nSelect ] == null ) {
             nSelect ++;
             if ( nSelect >= m_gLink.Length ) {
                 return;

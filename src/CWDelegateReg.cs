@@ -328,7 +328,7 @@ public class CWDelegateReg : MonoBehaviour
             return;
         }
 
-        if (nMesh > 66000)// 큰 일남 
+        if (nMesh > 65535)// 큰 일남 
         {
             return;
         }

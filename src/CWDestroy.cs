@@ -11,6 +11,10 @@ public class CWDestroy : MonoBehaviour
         //material
         if (GetComponent<Renderer>() != null)
         {
+            if (m_bTexture && GetComponent<Renderer>().material.mainTexture != null)
+            {
+                DestroyImmediate(GetComponent<Renderer>().material.mainTexture, true);
+            }
             if (m_bMaterial)
             {
                 DestroyImmediate(GetComponent<Renderer>().material, true);

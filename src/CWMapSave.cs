@@ -159,7 +159,7 @@ public class CWMapSave : CWBehaviour {
                 BlockObj.nBuildColor = m_kAutoJobColor;
                 BlockObj.nResBlock = m_kAutoJobResBlock;
                 BlockObj.nBonusBlock = m_kAutoJobBonusBlock;
-                BlockObj.nResCount = UnityEngine.Random.Range(m_nAutoJobCount_Min, m_nAutoJobCount_Max);
+                BlockObj.nResCount = UnityEngine.Random.Range(m_nAutoJobCount_Min, m_nAutoJobCount_Max + 1);
             }
         }
 

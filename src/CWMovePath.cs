@@ -167,6 +167,7 @@ public class CWMovePath : MonoBehaviour
             {
                 m_vDir = Vector3.down;
                 m_bGravityflag = true;
+                CyraLio.CWLib.PlaySound(m_StartSound);
                 return;
             }
             else
@@ -217,7 +218,8 @@ public class CWMovePath : MonoBehaviour
 
             if (m_bBlockCheck == true && vPos.y < CyraLio.CWLib.GetHeight(vPos))
             {
-                vPos.y = 0f;
+                vPos.y = CyraLio.CWLib.GetHeight(vPos);
+                m_gActor.transform.position = vPos;
                 return true;
             }
             m_gActor.transform.position = vPos;

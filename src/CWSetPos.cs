@@ -47,7 +47,7 @@ public class CWSetPos : MonoBehaviour {
 		transform.position = m_vStart + m_vDir * m_fDist;
 
 		Vector3 vEuler = transform.eulerAngles;
-		vEuler.y = Mathf.LerpAngle( m_vTargetEuler.y , vEuler.y , Time.deltaTime * m_fRotateSpeed);
+		vEuler.y = Mathf.LerpAngle( vEuler.y , m_vTargetEuler.y , Time.deltaTime * m_fRotateSpeed);
 		transform.eulerAngles = vEuler;
 	}
 	

@@ -275,7 +275,7 @@ public class CWStage : CWBehaviour
 		}
 	
 
-        CWGame.g_gHero.transform.localRotation = new Quaternion(0,0,0,0);
+        CWGame.g_gHero.transform.localRotation = Quaternion.identity;
         if (g_bMoveShow)
         {
             StartCoroutine("MoveStage");

@@ -76,11 +76,11 @@ public class ShootMain : CWBehaviour {
     }
     bool BlockDetect(Vector3 vPos)
     {
-        for (int j = -1 ; j <= -1 ; j++)
+        for (int j = -1 ; j <= 1 ; j++)
         { 
-		    for (int i = -1 ; i <= -1 ; i++)
+		    for (int i = -1 ; i <= 1 ; i++)
 		    {
-		        for (int k = -1; k <= -1; k++)
+		        for (int k = -1; k <= 1; k++)
                 {
                     float fx = vPos.x + 0.5f * k;
                     float fy = vPos.y + 0.5f * i;
