@@ -567,6 +567,10 @@ public class CWWarGame : CWBehaviour
 	IEnumerator UpdateBombBlockCoFuc_Bomb()
 	{
 		int nTest = m_nTestcount;
+		int nCoRadius = m_nCoRadius;
+		Vector3 vCoPos = m_vCoPos;
+		int nCoDamage = m_nCoDamage;
+		Vector3 vCoHitDir = m_vCoHitDir;
 		
 		int nn = 0;
 		int nn2 = 0;
@@ -578,24 +582,24 @@ public class CWWarGame : CWBehaviour
 		Debug.Log("UpdateBombBlockCoFuc start! "+nTest);
 		int nTree=0;
 		int nCoal=0;
-		for(int z=-m_nCoRadius;z<=m_nCoRadius;z++) {
-			for(int y=-m_nCoRadius/2;y<=(m_nCoRadius/2);y++) {
-				for(int x=-m_nCoRadius;x<=m_nCoRadius;x++) {	
+		for(int z=-nCoRadius;z<=nCoRadius;z++) {
+			for(int y=-nCoRadius/2;y<=(nCoRadius/2);y++) {
+				for(int x=-nCoRadius;x<=nCoRadius;x++) {	
 					nn++;						
 
 				
 					int len = (z*z)+(x*x)+(y*y);
-					if(len <= (m_nCoRadius*m_nCoRadius))
+					if(len <= (nCoRadius*nCoRadius))
 					{
 
-						int tx = (int)m_vCoPos.x + x;
-						int ty = (int)m_vCoPos.y + y;
-						int tz = (int)m_vCoPos.z + z;
+						int tx = (int)vCoPos.x + x;
+						int ty = (int)vCoPos.y + y;
+						int tz = (int)vCoPos.z + z;
 
 						int nBlock = CBGetBlock(tx, ty, tz);
 						if (nBlock > 0) {
 							nn2++;
-							if(CBSetBlockDamage(tx, ty, tz, m_nCoDamage) ==1)
+							if(CBSetBlockDamage(tx, ty, tz, nCoDamage) ==1)
 							{
 								nn3++;
 								int nType = 1;
@@ -642,7 +646,7 @@ public class CWWarGame : CWBehaviour
 								int nRes = 0;
 								if(nType>0) nRes = 1;
 
-								GameObject gg = CTBlockbomb.MakeBlockBox(tx, ty, tz, nBlock, nRes, m_vCoHitDir, 8.0f);
+								GameObject gg = CTBlockbomb.MakeBlockBox(tx, ty, tz, nBlock, nRes, vCoHitDir, 8.0f);
 								
 								if(gg!=null) 
 								{
@@ -682,6 +686,10 @@ public class CWWarGame : CWBehaviour
 	IEnumerator UpdateBombBlockCoFuc()
 	{
 		int nTest = m_nTestcount;
+		int nCoRadius = m_nCoRadius;
+		Vector3 vCoPos = m_vCoPos;
+		int nCoDamage = m_nCoDamage;
+		Vector3 vCoHitDir = m_vCoHitDir;
 		
 		int nn = 0;
 		int nn2 = 0;
@@ -693,24 +701,24 @@ public class CWWarGame : CWBehaviour
 		int[] nBlockArray = new int[255];
 		int nTree=0;
 		int nCoal=0;
-		for(int z=-m_nCoRadius;z<=m_nCoRadius;z++) {
-			for(int y=-m_nCoRadius/2;y<=(m_nCoRadius/2);y++) {
-				for(int x=-m_nCoRadius;x<=m_nCoRadius;x++) {	
+		for(int z=-nCoRadius;z<=nCoRadius;z++) {
+			for(int y=-nCoRadius/2;y<=(nCoRadius/2);y++) {
+				for(int x=-nCoRadius;x<=nCoRadius;x++) {	
 					nn++;						
 
 				
 					int len = (z*z)+(x*x)+(y*y);
-					if(len <= (m_nCoRadius*m_nCoRadius))
+					if(len <= (nCoRadius*nCoRadius))
 					{
 
-						int tx = (int)m_vCoPos.x + x;
-						int ty = (int)m_vCoPos.y + y;
-						int tz = (int)m_vCoPos.z + z;
+						int tx = (int)vCoPos.x + x;
+						int ty = (int)vCoPos.y + y;
+						int tz = (int)vCoPos.z + z;
 
 						int nBlock = CBGetBlock(tx, ty, tz);
 						if (nBlock > 0) {
 							nn2++;
-							if(CBSetBlockDamage(tx, ty, tz, m_nCoDamage) ==1)
+							if(CBSetBlockDamage(tx, ty, tz, nCoDamage) ==1)
 							{
 								nn3++;
 								int nType = 1;
@@ -757,7 +765,7 @@ public class CWWarGame : CWBehaviour
 								int nRes = 0;
 								if(nType>0) nRes = 1;
 
-								GameObject gg = CTBlockbomb.MakeBlockBox(tx, ty, tz, nBlock, nRes, m_vCoHitDir, 8.0f);
+								GameObject gg = CTBlockbomb.MakeBlockBox(tx, ty, tz, nBlock, nRes, vCoHitDir, 8.0f);
 								
 								if(gg!=null) 
 								{
