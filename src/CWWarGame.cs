@@ -265,6 +265,7 @@ public class CWWarGame : CWBehaviour
 			return;
 
 		CWUserSlot.m_nUserID = 0;
+		m_nMoveType = 0;
 		OnStopPos();
 	}
 

@@ -154,23 +154,27 @@ public class FightTests
 
     // J4: another player in the world, 87 m away, is picked from the follow button's list (its slot,
     // missing from the tree, calls CWUserSlot.SelectFollow): the button shows the name and the distance,
-    // which shrinks as the hero flies towards them by itself; the button again ends the follow. Followed
-    // again, the hero flies to within 10 m of them; then the return button flies it to its stage.
+    // which shrinks as the hero flies towards them by itself; the button again ends the follow, and the
+    // hero flown by hand past them is not stopped there. Followed again, the hero flies to within 10 m
+    // of them; then the return button flies it to its stage.
     [Fact]
     public void FollowAndReturnFlyTheHero()
     {
         string output = Run("click ShipMainUI.ShowWar\nseconds 4\nserver UserJoin 0 Roberta 60 8 120\nframes 3\nclick CWUserSlot.CWClick\n" +
-            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\nclick CWUserSlot.CWClick\nshow WAR\n" +
+            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\nclick CWUserSlot.CWClick\nshow WAR\n" + Fly("0.05,1", 7) + "show Hero\n" +
             "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 8\nshow Hero\nclick CWWarGame.OnStageClick\nseconds 20\nshow\n");
         string[] screens = Screens(output);
         Assert.Contains("UI Root/WAR/UserSlot/m_kUserName: \"Rober\"", screens[1]);
         int near = int.Parse(Regex.Match(screens[1], "m_kDist: \"([0-9]+)\"").Groups[1].Value);
         Assert.True(near < 75, "distance " + near);
         Assert.DoesNotContain("UserSlot/m_kUserName", screens[2]);
-        Match at = Regex.Match(screens[3], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
+        Match past = Regex.Match(screens[3], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
+        int px = int.Parse(past.Groups[1].Value) - 60, pz = int.Parse(past.Groups[2].Value) - 120;
+        Assert.True(px * px + pz * pz > 400, past.Value);
+        Match at = Regex.Match(screens[4], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
         int dx = int.Parse(at.Groups[1].Value) - 60, dz = int.Parse(at.Groups[2].Value) - 120;
         Assert.True(dx * dx + dz * dz <= 100, at.Value);
-        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[4]);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[5]);
         Assert.DoesNotContain("Exception", output);
     }
 
