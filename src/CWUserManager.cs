@@ -47,7 +47,10 @@ public class CWUserManager : CWSingleton<CWUserManager>
 		if(user != null)
 		{
 			user.m_bCallFriend = true;
-			user.SetEnmey(enemy.m_ShipManager.gameObject, nEnemyID);
+			if(enemy != null)
+			{
+				user.SetEnmey(enemy.m_ShipManager.gameObject, nEnemyID);
+			}
 		}
         
 		CBCallFriend(nID, vPos.x, vPos.z);

@@ -75,16 +75,19 @@ public class OnlineTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J12 refusals: no friend to call yet; a friend is not asked twice.
+    // J12 refusals: no friend to call yet; a friend is not asked twice. Called outside a PvP fight, the
+    // friend's plane still joins.
     [Fact]
     public void FriendCallWithoutFriendsAndASecondRequestAreRefused()
     {
         string output = Run(NewPlayer(), "click CWFriendCall.OnClick\nshow\nserver UserJoin 0 Bob 1160 30 1160\nframes 3\n" +
             Pick(1002) + "click CWShipInfo.OnFrienAsk\nclick CWPopupMenu.OnButton1\nserver AcceptFriend Bob\nseconds 11\n" +
-            "click CWShipInfo.OnFrienAsk\n");
+            "click CWShipInfo.OnFrienAsk\nclick CWFriendCall.OnClick\nframes 2\nshow\n");
         Assert.Contains("MessageLine(Clone): \"nofriend\"", output);
         Assert.Contains("[MessageBox] Already a friend.", output);
         Assert.Equal(1, Count(output, "[MessageBox] Friend request:"));
+        Assert.Contains("MessageLine(Clone): \"A friend's plane joined.\"", output);
+        Assert.DoesNotContain("Exception", output);
     }
 
     // J13: another player joins, flies, stops, shoots, hits, challenges the player and leaves; its ship
