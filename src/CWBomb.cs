@@ -51,6 +51,15 @@ public class CWBomb : CWSingleton<CWBomb> {
     }
 
     public void Shoot() {
+        CWWeapon kWp = GetComponent<CWWeapon>();
+        int nEnergy = CBGetNowEnergy(CWGame.m_ShipManager.m_nShipNumber) - m_nUseEnergy;
+        int nShootEnergy = CBGetUseEnergy(CWGame.m_ShipManager.m_nShipNumber, kWp.m_kWeaponData.m_dwId);
+        nEnergy -= nShootEnergy;
+        if (nEnergy < (int)(nShootEnergy * 2.0f)) {
+            GameValues.g_bNoteoughEnergy = true;
+            CWGame.MessageText("Energy is not enough!");
+            return;
+        }
         float fdist = Time.time - m_fCooltimeStart;
         if (fdist > m_fCooltime) {
             int nUseEnergy = m_nUseEnergy;
@@ -70,6 +79,8 @@ public class CWBomb : CWSingleton<CWBomb> {
             if (kLabel != null) {
                 kLabel.text = "-" + nUseEnergy.ToString();
             }
+        } else {
+            return;
         }
 
         Vector3 vClickPos = GameValues.g_vFocus;
@@ -81,7 +92,6 @@ public class CWBomb : CWSingleton<CWBomb> {
 
         Transform kTagetT = null;
         int nErrorCode = 0;
-        int nEnergy = CBGetNowEnergy(CWGame.m_ShipManager.m_nShipNumber);
         if (CyraLio.CWLib.SelectBlockFromPos(vClickPos, ref vTargetPos) == false) {
             Ray kRay = CWMainCamera.g_Main.ScreenPointToRay(vClickPos);
             vTargetPos = transform.position + kRay.direction * 200.0f;
@@ -92,19 +102,10 @@ public class CWBomb : CWSingleton<CWBomb> {
             vTargetPos.z += 0.5f;
         }
         vShootTagetPos = vTargetPos;
-        CWWeapon kWp = GetComponent<CWWeapon>();
         kWp.m_bBomb = true;
         kWp.m_Dummy = CWGame.m_ShipManager.gameObject;
 
         CBDelInvenItembytype(15);
-
-        int nShootEnergy = CBGetUseEnergy(CWGame.m_ShipManager.m_nShipNumber, kWp.m_kWeaponData.m_dwId);
-        nEnergy -= nShootEnergy;
-        if (nEnergy < (int)(nShootEnergy * 2.0f)) {
-            GameValues.g_bNoteoughEnergy = true;
-            CWGame.MessageText("Energy is not enough!");
-            return;
-        }
 
 
         if (kWp.ShootFuc(true, true, this.gameObject, vShootTagetPos, kTagetT, 0.0f, Vector3.zero, false, Vector3.zero, kCollider, false, HeroBomfuc, false) == true) {

@@ -231,26 +231,29 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J4: a turbo, a bomb and a compass bought in the item store (its consumables tab) show on the WAR
-    // panel; each button uses its item up (the bomb with the next shot); the compass shows its view for
-    // ten seconds.
+    // J4: a turbo, two bombs and a compass bought in the item store (its consumables tab) show on the WAR
+    // panel; each button uses its item up (the bomb with the next shot; a second bomb waits out the
+    // first one's cooldown); the compass shows its view for ten seconds.
     [Fact]
     public void TurboBombAndCompassAreUsedUpFromTheInventory()
     {
         string buy = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n";
-        foreach (int slot in new[] { 0, 2, 3 })
+        foreach (int slot in new[] { 0, 2, 2, 3 })
             buy += $"click StoreList/ESlot-{slot}/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\n";
         string output = Run(buy + "click ShipMainUI.ShowWait\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\n" +
-            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n" +
-            "show UI Root/WAR/Compass\nseconds 9\nshow UI Root/WAR/Compass\n");
+            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n" +
+            "show UI Root/WAR/Compass\nseconds 9\nshow UI Root/WAR/Compass\nclick ShipMainUI.Shoot\nseconds 1\nshow WAR\n");
         string[] screens = Screens(output);
         Assert.Contains("Compass/CompassView  [Transform, Camera, CWCompassPlay", screens[3]);
         Assert.DoesNotContain("CompassView", screens[4]);
-        foreach (string aid in new[] { "Turbo", "Bomb", "Compass" })
+        foreach (string aid in new[] { "Turbo", "Compass" })
         {
             Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"1\"", screens[1]);
             Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"0\"", screens[2]);
         }
+        Assert.Contains("UI Root/WAR/Bomb/m_kCount: \"2\"", screens[1]);
+        Assert.Contains("UI Root/WAR/Bomb/m_kCount: \"1\"", screens[2]);
+        Assert.Contains("UI Root/WAR/Bomb/m_kCount: \"0\"", screens[5]);
         Assert.DoesNotContain("Exception", output);
     }
 
