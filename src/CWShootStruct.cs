@@ -51,7 +51,7 @@ public class CWShootStruct
             float fpitch = m_fPitch / (float)90;
             Vector3 vAdd = new Vector3(0, fpitch, 0);
 
-            if (m_fYaw > 0)
+            if (m_fYaw != 0)
             {
                m_vDir = CyraLio.CWMath.CalYaw(m_fYaw, vForward) + vAdd;
                m_vDir.Normalize();
@@ -418,7 +418,7 @@ public class CWShootStruct
 	}
 	Vector3 CalGravity(float fPasttime)
 	{
-		Vector3 grvity = Vector3.down * (fPasttime * fPasttime * 0.5f);
+		Vector3 grvity = Vector3.down * (fPasttime * Time.deltaTime);
 		return grvity;
 	}
 
