@@ -154,23 +154,27 @@ public class FightTests
 
     // J4: another player in the world, 87 m away, is picked from the follow button's list (its slot,
     // missing from the tree, calls CWUserSlot.SelectFollow): the button shows the name and the distance,
-    // which shrinks as the hero flies towards them by itself; the button again ends the follow. Followed
-    // again, the hero flies to within 10 m of them; then the return button flies it to its stage.
+    // which shrinks as the hero flies towards them by itself; the button again ends the follow, and the
+    // hero flown by hand past them is not stopped there. Followed again, the hero flies to within 10 m
+    // of them; then the return button flies it to its stage.
     [Fact]
     public void FollowAndReturnFlyTheHero()
     {
         string output = Run("click ShipMainUI.ShowWar\nseconds 4\nserver UserJoin 0 Roberta 60 8 120\nframes 3\nclick CWUserSlot.CWClick\n" +
-            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\nclick CWUserSlot.CWClick\nshow WAR\n" +
+            "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 2\nshow WAR\nclick CWUserSlot.CWClick\nshow WAR\n" + Fly("0.05,1", 7) + "show Hero\n" +
             "click CWUserSlot.SelectFollow 1002 Roberta\nseconds 8\nshow Hero\nclick CWWarGame.OnStageClick\nseconds 20\nshow\n");
         string[] screens = Screens(output);
         Assert.Contains("UI Root/WAR/UserSlot/m_kUserName: \"Rober\"", screens[1]);
         int near = int.Parse(Regex.Match(screens[1], "m_kDist: \"([0-9]+)\"").Groups[1].Value);
         Assert.True(near < 75, "distance " + near);
         Assert.DoesNotContain("UserSlot/m_kUserName", screens[2]);
-        Match at = Regex.Match(screens[3], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
+        Match past = Regex.Match(screens[3], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
+        int px = int.Parse(past.Groups[1].Value) - 60, pz = int.Parse(past.Groups[2].Value) - 120;
+        Assert.True(px * px + pz * pz > 400, past.Value);
+        Match at = Regex.Match(screens[4], @"Hero  .* at \(([0-9-]+), [0-9-]+, ([0-9-]+)\)");
         int dx = int.Parse(at.Groups[1].Value) - 60, dz = int.Parse(at.Groups[2].Value) - 120;
         Assert.True(dx * dx + dz * dz <= 100, at.Value);
-        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[4]);
+        Assert.Contains("UI Root/WAIT/m_kInvenInfo", screens[5]);
         Assert.DoesNotContain("Exception", output);
     }
 
@@ -227,26 +231,29 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J4: a turbo, a bomb and a compass bought in the item store (its consumables tab) show on the WAR
-    // panel; each button uses its item up (the bomb with the next shot); the compass shows its view for
-    // ten seconds.
+    // J4: a turbo, two bombs and a compass bought in the item store (its consumables tab) show on the WAR
+    // panel; each button uses its item up (the bomb with the next shot; a second bomb waits out the
+    // first one's cooldown); the compass shows its view for ten seconds.
     [Fact]
     public void TurboBombAndCompassAreUsedUpFromTheInventory()
     {
         string buy = "click ShipMainUI.BlockStore\nframes 3\nclick CWStoreItemInfo.SelectType3\nframes 3\n";
-        foreach (int slot in new[] { 0, 2, 3 })
+        foreach (int slot in new[] { 0, 2, 2, 3 })
             buy += $"click StoreList/ESlot-{slot}/CWEquipStoreItem.SelectClick\nclick CalviVoUI.BuyClick\nseconds 1\n";
         string output = Run(buy + "click ShipMainUI.ShowWait\nseconds 2\nclick ShipMainUI.ShowWar\nseconds 4\nshow WAR\n" +
-            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n" +
-            "show UI Root/WAR/Compass\nseconds 9\nshow UI Root/WAR/Compass\n");
+            "click CWTurbo.Click\nclick CWCompass.Click\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nclick CWBomb.Click\nclick ShipMainUI.Shoot\nseconds 2\nshow WAR\n" +
+            "show UI Root/WAR/Compass\nseconds 9\nshow UI Root/WAR/Compass\nclick ShipMainUI.Shoot\nseconds 1\nshow WAR\n");
         string[] screens = Screens(output);
         Assert.Contains("Compass/CompassView  [Transform, Camera, CWCompassPlay", screens[3]);
         Assert.DoesNotContain("CompassView", screens[4]);
-        foreach (string aid in new[] { "Turbo", "Bomb", "Compass" })
+        foreach (string aid in new[] { "Turbo", "Compass" })
         {
             Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"1\"", screens[1]);
             Assert.Contains($"UI Root/WAR/{aid}/m_kCount: \"0\"", screens[2]);
         }
+        Assert.Contains("UI Root/WAR/Bomb/m_kCount: \"2\"", screens[1]);
+        Assert.Contains("UI Root/WAR/Bomb/m_kCount: \"1\"", screens[2]);
+        Assert.Contains("UI Root/WAR/Bomb/m_kCount: \"0\"", screens[5]);
         Assert.DoesNotContain("Exception", output);
     }
 
