@@ -250,7 +250,7 @@ public class CWMovePath : MonoBehaviour
                 {
                     float fDeg = m_fPitch / 90f;
                     Vector3 vTemp = new Vector3(0f, fDeg, 0f);
-                    if (m_fYaw > 0f)
+                    if (m_fYaw != 0f)
                     {
                         m_vDir = CyraLio.CWMath.CalYaw(m_fYaw, vForward) + vTemp;
                         m_vDir.Normalize();
