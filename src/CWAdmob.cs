@@ -36,6 +36,11 @@ public class AdMobManager : CWSingleton<AdMobManager>
         CWAdmob.g_bResult = true;//완료 
     }
 
+    public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
+    {
+        CWAdmob.g_bClosed = true;
+    }
+
     public void Start()
     {
         string adUnitId = android_interstitial_id;
@@ -43,6 +48,7 @@ public class AdMobManager : CWSingleton<AdMobManager>
         m_rewardBasedVideo = RewardBasedVideoAd.Instance;
 
         m_rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewarded;
+        m_rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
         AdRequest request = new AdRequest.Builder().Build();
 
         m_rewardBasedVideo.LoadAd(request, adUnitId);
@@ -110,6 +116,7 @@ public class CWAdmob : CWBehaviour
     public GameObject m_gButten;
     public static bool g_bShowAD ;//이미 보여지는 중이라면!!
     public static bool g_bResult = false;
+    public static bool g_bClosed = false;
 
 
 	
@@ -141,11 +148,14 @@ public class CWAdmob : CWBehaviour
 
     IEnumerator RunFuction()
     {
-        while (g_bResult == false)
+        while (g_bResult == false && g_bClosed == false)
         {
             yield return new WaitForSeconds(0.3f);
         }
-        AdResult();
+        if (g_bResult)
+            AdResult();
+        else
+            CancelAD();
         yield return null;
     }
     public static void QuitClose()
@@ -180,7 +190,10 @@ public class CWAdmob : CWBehaviour
         if (m_nType == TYPE.REPAIR)
         {
             if (CWSingleton<CWDayCount>.GetInstance.AddData() == false)
+            {
+                CancelAD();
                 return;
+            }
 
             if(m_gButten)
                 m_gButten.SetActive(false);
@@ -196,6 +209,7 @@ public class CWAdmob : CWBehaviour
         {
             Debug.Log("AdMobManager.GetInstance.IsReady() ok1!");
             g_bResult = false;
+            g_bClosed = false;
             StartCoroutine("RunFuction");
             AdMobManager.GetInstance.ShowInterstitialAd();
         }
@@ -207,6 +221,14 @@ public class CWAdmob : CWBehaviour
             if (m_gButten)
                 m_gButten.SetActive(true);
         }
+    }
+    // An ad not watched to the end: back to the stage as before it.
+    void CancelAD()
+    {
+        CWGame.SetNowState(CWGame.NOWSTATE.TYPE_STAGE);
+        g_bShowAD = false;
+        if (m_gButten)
+            m_gButten.SetActive(true);
     }
     public void AdResult()
     {
@@ -286,11 +308,13 @@ public class CWAdmob : CWBehaviour
                 Debug.Log("The ad was skipped before reaching the end.");
                 m_kResult.gameObject.SetActive(true);
                 m_kResult.text = "The ad was skipped before reaching the end.";
+                CancelAD();
                 break;
             case UnityEngine.Advertisements.ShowResult.Failed:
                 m_kResult.gameObject.SetActive(true);
                 Debug.LogError("The ad failed to be shown.");
                 m_kResult.text = "The ad failed to be shown.";
+                CancelAD();
                 break;
         }
     }

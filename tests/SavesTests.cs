@@ -89,6 +89,25 @@ public class SavesTests
         Assert.Equal("1", File.ReadAllLines(Path.Combine(dir, "dddd2"))[1]);
     }
 
+    // An ad skipped, or the fallback ad closed unwatched: nothing paid, and the repair ad's button is back.
+    [Fact]
+    public void AnAdNotWatchedToTheEndPaysNothingAndGivesTheButtonBack()
+    {
+        const string Ad = "click AdRepair/CWAdmob.ShowRewardedAd_Unity\nseconds 1\nshow LoadInfo\n";
+        string output = Play.Run("game", Skip + "click ShipMainUI.ShowLoadShip\nseconds 1\nset Advertisements.Advertisement.HostResult Skipped\n" + Ad +
+            "set Advertisements.Advertisement.HostReady false\nset GoogleMobileAds.Api.RewardBasedVideoAd.HostRewarded false\n" + Ad + "quit\n");
+        string[] shown = output.Split(new[] { "> show LoadInfo" }, System.StringSplitOptions.None);
+        Assert.Equal(3, shown.Length);
+        Assert.Contains("AdRepair/m_kResult: \"The ad was skipped before reaching the end.\"", shown[1]);
+        Assert.Contains("[RewardBasedVideoAd] ad shown", shown[1]);
+        foreach (string screen in new[] { shown[1], shown[2] })
+        {
+            Assert.Contains("LoadInfo/AdRepair/m_gButten", screen);
+            Assert.Contains("LoadInfo/m_kRepairAddCount: \"0/1\"", screen);
+        }
+        Assert.DoesNotContain("cash log: item 200002", output);
+    }
+
     [Fact]
     public void SavesGoUpToTheFileServerAndComeBackAtTheNextStart()
     {

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plug-in's RewardBasedVideoAd: a rewarded video ad that loads at once and, when
-// shown, is watched to the end: it opens, starts, rewards and closes, on the calling thread.
+// shown, is watched to the end: it opens, starts, rewards and closes, on the calling thread (HostRewarded
+// false: it closes unwatched, with no reward).
 using System;
 using UnityEngine;
 
@@ -8,6 +9,7 @@ namespace GoogleMobileAds.Api
     public class RewardBasedVideoAd
     {
         static readonly RewardBasedVideoAd sInstance = new RewardBasedVideoAd();
+        public static bool HostRewarded = true;
 
         bool mLoaded;
         string mAdUnitId;
@@ -48,7 +50,7 @@ namespace GoogleMobileAds.Api
                 OnAdOpening(this, EventArgs.Empty);
             if (OnAdStarted != null)
                 OnAdStarted(this, EventArgs.Empty);
-            if (OnAdRewarded != null)
+            if (HostRewarded && OnAdRewarded != null)
                 OnAdRewarded(this, new Reward { Type = "Reward", Amount = 1.0 });
             if (OnAdClosed != null)
                 OnAdClosed(this, EventArgs.Empty);

@@ -1,5 +1,5 @@
-// Part of the engine's stand-in (UnityEngine.Advertisements, Unity Ads): always ready, and every ad
-// shown counts as watched to the end.
+// Part of the engine's stand-in (UnityEngine.Advertisements, Unity Ads): ready, and every ad shown
+// counts as watched to the end, unless the start sets HostReady or HostResult.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -13,7 +13,10 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool IsReady(string placementId) { return true; }
+        public static bool HostReady = true;
+        public static ShowResult HostResult = ShowResult.Finished;
+
+        public static bool IsReady(string placementId) { return HostReady; }
 
         public static void Show(string placementId) { Show(placementId, null); }
 
@@ -21,7 +24,7 @@ namespace UnityEngine.Advertisements
         {
             Console.Out.WriteLine("[Ads] shown " + placementId);
             if (showOptions != null && showOptions.resultCallback != null)
-                showOptions.resultCallback(ShowResult.Finished);
+                showOptions.resultCallback(HostResult);
         }
     }
 }
