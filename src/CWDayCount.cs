@@ -33,6 +33,7 @@ public class CWDayCount : CWSingleton<CWDayCount>
         }
         else
         {
+            file.ReadLine();
             m_nCount = 0;
         }
         readStr = file.ReadLine();

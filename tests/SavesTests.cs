@@ -302,6 +302,10 @@ public class SavesTests
         int gems = Number(first, "cash log: item 200000 price ([0-9]+)");
         string player = Path.Combine(dir, "player.txt");
         File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^gold .*$", "gold 500"));
+        // the last play was yesterday: the world's data kept on the device stay
+        System.DateTime yesterday = System.DateTime.Today.AddDays(-1);
+        File.WriteAllLines(Path.Combine(dir, "dddd2"), new[] { yesterday.ToString("yyyyMMdd"), "0", yesterday.Ticks.ToString() });
+        File.WriteAllText(Path.Combine(dir, "World", "kept.txt"), "world");
 
         string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Report\nclick CWGameReport.OnClose\nseconds 1\nshow\n" +
             "click CWLoadInfo.OnSelect\nclick CWPopupMenu.OnButton1\nclick CWLoadInfo.OnRestore\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton1\n" +
@@ -311,6 +315,7 @@ public class SavesTests
         Assert.Contains("Report/m_kKillText: \"2 X 0 = +0\"", next);
         Assert.Contains("Report/m_kGemText: \"-1\"", next);
         Assert.Matches("Report/Mined/Slot/Count: \"[1-9][0-9]*\"", next);
+        Assert.True(File.Exists(Path.Combine(dir, "World", "kept.txt")));
         Assert.Contains("m_kGemsText: \"" + gems + " - 1\"", next);
         // the ship died: the slots come up; the dead ship can't fly, gold (500 left) is short for its restore
         Assert.Contains("LoadInfo/m_kHP: \"0/", next);
