@@ -290,6 +290,7 @@ static class Server
     [DllImport("CWExport")] static extern void CWHost_Notice(int type, string text);
     [DllImport("CWExport")] static extern void CWHost_MessageBox(string text);
     [DllImport("CWExport")] static extern void CWHost_SetUserLevel(int id, int level);
+    [DllImport("CWExport")] static extern void CWHost_ReportWait(int calls);
     [DllImport("CWExport")] public static extern void CWHost_DropCallbacks();
 
     public static void Run(string line)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Runtime.InteropServices;
 using System.Collections;
+using System.Collections.Generic;
 using CyraLio;
 
 public class CWGameReport : CWPopupBehaviour
@@ -45,6 +46,7 @@ public class CWGameReport : CWPopupBehaviour
 	};
 
 	private BLOCKTIMEDATA[] m_kBlockItem = new BLOCKTIMEDATA[256];
+	private List<GameObject> m_kSlotList = new List<GameObject>();
 
 	public int m_nWidth = 12;
 	public int m_nHeight = 2;
@@ -58,20 +60,8 @@ public class CWGameReport : CWPopupBehaviour
 	//-----------------------------------------------------------------------------
 	protected override void Init()
 	{
+		m_nGems = 0;
 		StartCoroutine("RunCoroutine");
-		m_kDieCount.text = m_nDieCount.ToString();
-		m_kKillCount.text = m_nKillCount.ToString();
-		m_kKillText.text = string.Format("2 X {0} = +{1}",m_nKillCount, m_nKillCount*2);
-		m_kDieText.text = string.Format("1 X {0} = -{1}", m_nDieCount, m_nDieCount);
-		m_nGems = (m_nKillCount * 2) - m_nDieCount;
-		if (m_nGems > 0)
-		{
-			m_kGemText.text = string.Format("+{0}",m_nGems);
-		}
-		else
-		{
-			m_kGemText.text = string.Format("{0}", m_nGems);
-		}
 
 		base.Init();
 	}
@@ -93,6 +83,12 @@ public class CWGameReport : CWPopupBehaviour
 		Vector3 kPos = m_gSlot.transform.localPosition;
 		float Const_X = 42.0f;
 		float Const_Y = 54.0f;
+		foreach (GameObject gOld in m_kSlotList)
+		{
+			Destroy(gOld);
+		}
+		m_kSlotList.Clear();
+		m_gSlot.SetActive(m_kBlockItem[0].m_nCount > 0);
 		for (int y = 0; y < m_nHeight; ++y)
 		{
 			for (int x = 0; x < m_nWidth; ++x)
@@ -112,6 +108,7 @@ public class CWGameReport : CWPopupBehaviour
 				else
 				{
 					gSlot = Instantiate(m_gSlot) as GameObject;
+					m_kSlotList.Add(gSlot);
 				}
 
 				gSlot.transform.parent = m_gInven.transform;
@@ -167,12 +164,26 @@ public class CWGameReport : CWPopupBehaviour
 			else
 			{
 				bflag = false;
+				m_kDieCount.text = m_nDieCount.ToString();
+				m_kKillCount.text = m_nKillCount.ToString();
+				m_kKillText.text = string.Format("2 X {0} = +{1}",m_nKillCount, m_nKillCount*2);
+				m_kDieText.text = string.Format("1 X {0} = -{1}", m_nDieCount, m_nDieCount);
+				m_nGems = (m_nKillCount * 2) - m_nDieCount;
+				if (m_nGems > 0)
+				{
+					m_kGemText.text = string.Format("+{0}",m_nGems);
+				}
+				else
+				{
+					m_kGemText.text = string.Format("{0}", m_nGems);
+				}
 			}
 
 			yield return new WaitForSeconds(0.5f);
 		}
 
 		int nCount = 0;
+		System.Array.Clear(m_kBlockItem, 0, m_kBlockItem.Length);
 		for (int i = 0; i < 256; i++)
 		{
 			if (m_kBlockArray[i] > 0)

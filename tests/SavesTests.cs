@@ -301,13 +301,15 @@ public class SavesTests
         Assert.Contains("[Application.Quit]", first);
         int gems = Number(first, "cash log: item 200000 price ([0-9]+)");
         string player = Path.Combine(dir, "player.txt");
-        File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^gold .*$", "gold 500"));
+        File.WriteAllText(player, Regex.Replace(File.ReadAllText(player), "(?m)^gold .*$", "gold 500") + "mined 3 4\n");
         // the last play was yesterday: the world's data kept on the device stay
         System.DateTime yesterday = System.DateTime.Today.AddDays(-1);
         File.WriteAllLines(Path.Combine(dir, "dddd2"), new[] { yesterday.ToString("yyyyMMdd"), "0", yesterday.Ticks.ToString() });
         File.WriteAllText(Path.Combine(dir, "World", "kept.txt"), "world");
 
-        string next = Play.Run("game", LogIn + "click ShipMainUI.GameStart\nseconds 2\nshow Report\nclick CWGameReport.OnClose\nseconds 1\nshow\n" +
+        // the report comes from the server a moment late; the popup is opened once more after it is closed
+        string next = Play.Run("game", LogIn + "server ReportWait 1\nclick ShipMainUI.GameStart\nseconds 2\nshow Report\n" +
+            "click CWGameReport.OnClose\nseconds 1\nopen Report\nseconds 2\nshow Report\nclick CWGameReport.OnClose\nseconds 1\nshow\n" +
             "click CWLoadInfo.OnSelect\nclick CWPopupMenu.OnButton1\nclick CWLoadInfo.OnRestore\nclick CWPopupMenu.OnButton1\nclick CWPopupMenu.OnButton1\n" +
             "click CWLoadInfo.OnRestoreCash\nclick CWPopupMenu.OnButton1\nshow LoadInfo\nclick CWLoadInfo.OnSelect\nseconds 1\nshow\nquit\n", dir);
         // the report of the last session: one death, no kill, the stones mined; 2 x kills - deaths gems
@@ -315,6 +317,10 @@ public class SavesTests
         Assert.Contains("Report/m_kKillText: \"2 X 0 = +0\"", next);
         Assert.Contains("Report/m_kGemText: \"-1\"", next);
         Assert.Matches("Report/Mined/Slot/Count: \"[1-9][0-9]*\"", next);
+        Assert.Contains("Report/Mined/Slot(Clone)/Count: \"4\"", next);
+        // opened again: nothing new, no slot of the last report's left over
+        string again = next.Substring(next.LastIndexOf("> show Report"));
+        Assert.DoesNotContain("Mined/Slot", again.Substring(0, again.IndexOf("--- end ---")));
         Assert.True(File.Exists(Path.Combine(dir, "World", "kept.txt")));
         Assert.Contains("m_kGemsText: \"" + gems + " - 1\"", next);
         // the ship died: the slots come up; the dead ship can't fly, gold (500 left) is short for its restore

@@ -65,6 +65,8 @@ CW_EXPORT void CWHost_MessageBox(const char* text);
 CW_EXPORT void CWHost_DropCallbacks(void);
 /* the level of a player's account (shown in lists; decides its rank group with its PvP score) */
 CW_EXPORT void CWHost_SetUserLevel(int32_t id, int32_t level);
+/* the offline report comes late: the next calls of CBGetReport answer 0, not ready (player.c) */
+CW_EXPORT void CWHost_ReportWait(int32_t calls);
 
 /* ---- extra exports for the project's missing scripts (not among the declared entry points):
  * friend list and friend request list by index, answering a request, connected users ---- */

@@ -713,9 +713,14 @@ CW_EXPORT void CBGameOver(int32_t nEntity)
 
 CW_EXPORT void CBMainShipDie(void) { pl_report_death(); }
 
+/* the report comes late (CWHost_ReportWait): so many calls answer 0, not ready yet */
+static int32_t g_reportWait = 0;
+CW_EXPORT void CWHost_ReportWait(int32_t calls) { g_reportWait = calls; }
+
 /* the battle report since the last call: deaths, kills and mined blocks per block type (256) */
 CW_EXPORT int32_t CBGetReport(int32_t* nDieCount, int32_t* nKillCount, int32_t** pkBlockArray)
 {
+    if (g_reportWait > 0) { g_reportWait--; return 0; }
     if (nDieCount) *nDieCount = g_pl.deaths;
     if (nKillCount) *nKillCount = g_pl.kills;
     if (pkBlockArray && *pkBlockArray) memcpy(*pkBlockArray, g_pl.mined, sizeof(g_pl.mined));
