@@ -84,16 +84,16 @@ public class CWMapManager : CWBehaviour
 
 	CWMap CreateMap(int sx, int sz)
 	{
-		GameObject gobj = Instantiate(m_gPrefab);
-		gobj.transform.parent = transform;
-		gobj.transform.localPosition = new Vector3(sx, 0, sz);
-
 		int nMapNum = GetMapNumber(sx, sz);
 
 		if (nMapNum==0)
 		{
 			return null;
 		}
+
+		GameObject gobj = Instantiate(m_gPrefab);
+		gobj.transform.parent = transform;
+		gobj.transform.localPosition = new Vector3(sx, 0, sz);
 
 		string szPrifefix = "Map_" + nMapNum.ToString();
 		CBSetActiveEntityName(nMapNum,szPrifefix);

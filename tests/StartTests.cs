@@ -48,8 +48,10 @@ public class StartTests
     public void StartButtonShowsTheReportAndTheHomeStage()
     {
         string dir = NewPlayer("pilot1", "secret1", "Captain");
-        string output = Play.Run("game", LogIn("pilot1", "secret1") + "show NameInput\nclick ShipMainUI.GameStart\nseconds 2\nshow\nquit\n", dir);
+        string output = Play.Run("game", LogIn("pilot1", "secret1") + "show NameInput\nclick ShipMainUI.GameStart\nseconds 2\nshow\nshow World\nquit\n", dir);
         Assert.Contains("ClientManager/m_kszUserName: \"Captain\"", output);
+        // the ship at the world's corner: of the nine map places around it, the four inside the world have a map
+        Assert.Equal(4, Regex.Matches(output, "World/Map\\(Clone\\)  \\[Transform, CWMap\\]").Count);
         Assert.Contains("UI Root/Report/m_kKillCount: \"0\"", output);
         Assert.Contains("UI Root/WAIT/", output);
         Assert.DoesNotContain("UI Root/NameInput/m_kInput", output);
