@@ -9,7 +9,7 @@ public class CWAutoGameSave : MonoBehaviour {
     private static extern void CBBlockMapSave();
 
     void Start () {
-	
+        StartCoroutine("RunCoroutine");
 	}
 
     private IEnumerator RunCoroutine() {

@@ -556,7 +556,7 @@ public class CWBlockManager : CWBehaviour
 	{
 		foreach (KeyValuePair<Int64, MapObject> kv in mkData)
 		{
-			Vector3 v = kv.Value.m_gObject.transform.position;
+			Vector3 v = kv.Value.m_gObject.transform.localPosition;
 			int mx = (int)(v.x / m_nSelWidth);
 			int mz = (int)(v.z / m_nSelWidth);
 			CBMakeMesh(1, m_nStartX, m_nStartZ, mx, mz);
