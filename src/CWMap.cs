@@ -103,4 +103,16 @@ public class CWMap : CWBehaviour
 
 	}
 
+	// The cells are plain classes: the engine calls no OnDestroy of theirs, so the map frees their block data.
+	void OnDestroy()
+	{
+		foreach (CWMapSell kSell in m_MapSell)
+		{
+			if (kSell != null)
+			{
+				kSell.OnDestroy();
+			}
+		}
+	}
+
 }

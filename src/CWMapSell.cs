@@ -23,7 +23,7 @@ public class CWMapSell
 	[DllImport("CWExport")]
 	static extern void CBDeleteBlockData(int nStartX, int nStartZ, int mx, int mz);
 
-	void OnDestroy()
+	public void OnDestroy()
 	{
 		DeleteBlockSellData();
 	}
