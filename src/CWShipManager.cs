@@ -1138,7 +1138,7 @@ public class CWShipManager : CWObject {
                 cbfuc_OnHitDamage(gOwner);
             }
         } else {
-            CWShipManager ss = gOwner.GetComponent<CWShipManager>();
+            CWShipManager ss = gOwner != null ? gOwner.GetComponent<CWShipManager>() : null;
             if(ss == CWGame.m_ShipManager) {
                 if(CWFriendManager.GetInstance.IsFriend(m_nClientID) == true) {
                     CWGame.MessageText("Friendnoattak", Color.yellow, 60,null);
@@ -1313,13 +1313,13 @@ public class CWShipManager : CWObject {
         if(m_bMainShip == false) {
             base.HitDamage(gOwner, gHitter, vPos, nDamage, nRange);
 
-            CWShipManager ss = gOwner.GetComponent<CWShipManager>();
+            CWShipManager ss = gOwner != null ? gOwner.GetComponent<CWShipManager>() : null;
             if(ss == CWGame.m_ShipManager) {
                 CWWarGame.OnHitFuc();
                 if(m_nClientID > 0) {
                     CWWarGame.UserHit(m_nClientID, nDamage);
                 }
-            } else {
+            } else if(ss != null) {
                 CWClientUser hitter = ss.GetClientUser();
                 if(hitter != null) {
                     if(hitter.m_bCallFriend == true) {

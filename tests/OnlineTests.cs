@@ -132,14 +132,16 @@ public class OnlineTests
     }
 
     // J13: a PvP challenge starts the fight; the player's shots bring the opponent down (a win, a star, a
-    // cash), the next opponent's hits bring the player down (a loss): both reach the PvP record and rank.
+    // cash), a turret shoots the next opponent's ship, whose hits bring the player down (a loss): both
+    // reach the PvP record and rank.
     [Fact]
     public void PvpChallengeStartsAFightWhoseKillAndDeathReachTheRecord()
     {
         string dir = NewPlayer();
-        UploadShips(dir, 1);
+        UploadShips(dir, 2);
         string output = Play.Run("game", Launch + ShootDown(1002) + "show Managers\nshow HUD_EXP\nshow UserDir\n" +
-            "server UserJoin 0 Frank 1 8 86\nframes 3\n" + Pick(1003) + Challenge + "server UserHit 1003 0 100000\nframes 3\nshow Managers\n" +
+            "server UserJoin 0 Frank 1 8 86\nframes 3\n" + Pick(1003) + Challenge + "server UserStop 1003 190 60\nseconds 5\n" +
+            "server AIEvent 1 1 1003 100\nseconds 5\nserver UserHit 1003 0 100000\nframes 3\nshow Managers\n" +
             "open UserDlg\nopen FriendList\nframes 3\nshow FriendList\nquit\n", dir);
         Assert.Contains("[MessageBox] PvP challenge: Challenge this pilot to a fight? [OK] [Cancel]", output);
         Assert.Contains("\"PvP battle with P1002!\"", output);
@@ -150,6 +152,7 @@ public class OnlineTests
         Assert.Contains("FriendList/m_kCount: \"Score 5  Wins 1  Losses 1\"", output);
         Assert.Contains("FriendList/m_kRanking: \"PvP rank 2\"", output);
         Assert.Equal(1, QuestCount(dir, 20));
+        Assert.DoesNotContain("Exception", output);
     }
 
     // J13 refusals: the same player is challenged once; a player of another rank group is not.
