@@ -2420,7 +2420,9 @@ public class CWShipManager : CWObject {
             CBShipData(m_nShipNumber, i, ref x, ref y, ref z,
                                            ref nItemNumber,
                                            ref nColor, ref nShape);
-            CreateBlockData(x, y, z, nItemNumber, nColor, nShape, 0, true, gameObject.layer);
+            if(m_bEditMode == false) {
+                CreateBlockData(x, y, z, nItemNumber, nColor, nShape, 0, true, gameObject.layer);
+            }
         }
 
         CBShipMakeMesh(m_nShipNumber);

@@ -88,6 +88,7 @@ seconds 1
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(16, 5, 16), output);
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(14, 4, 16), output);
         Assert.Contains("m_gChildList/" + CyraLio.CWLib.GetNumber(17, 5, 16), output);
+        Assert.Single(Regex.Matches(output, "m_gChildList/" + CyraLio.CWLib.GetNumber(16, 5, 17) + " "));   // the cannon, once
     }
 
     [Fact]
