@@ -80,9 +80,10 @@ public static partial class Scenes
         GameObject capture = Child(UiRoot, "Capture", true, "SaveTexture");
         ShipStore(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.STORE], CWShipStore.SHIPTYPE.SHIP, CWBaseInven.STORETYPE.SHIP, capture);
         ShipStore(Main.m_gPanelList[(int)ShipMainUI.GAMETYPE.RANKING], CWShipStore.SHIPTYPE.SHIPRANKING, CWBaseInven.STORETYPE.SHIPRANKING, capture);
-        // The store ships' pictures, named as their ship files.
+        // The store ships' pictures, named as their ship files; beside them in the folder, a material.
         foreach (string n in new[] { "Store2.pck", "Store3.pck", "Store30.pck" })
             Resources.HostRegister("Icons/" + n, new Texture2D(64, 64) { name = n });
+        Resources.HostRegister("Icons/IconMaterial", new Material(Shader.Find("Unlit/Texture")) { name = "IconMaterial" });
 
         // Putting the player's own ship up in the store: a picture of it, then the registration.
         var reg = Child(UiRoot, "RegStorePop", false, "CWRegStorePop").GetComponent<CWRegStorePop>();

@@ -248,6 +248,7 @@ public class CWPrefabList : MonoBehaviour
                     j++;
                 }
             }
+            Array.Resize(ref g_PrefabTextures, j);
         }
     }
 }
