@@ -1528,8 +1528,10 @@ public class CWShipManager : CWObject {
             SetMeshColor(nSBDelete.m_nColor, ref kColor);
             CBGetGItemUVData(nSBDelete.m_nGItemNumber, ref uvs);
 
-            combine[i].mesh = tt.GetComponent<MeshFilter>().sharedMesh;
+            combine[i].mesh = tt.GetComponent<MeshFilter>().mesh;
             combine[i].mesh.uv = uvs;
+            combine[i].mesh.colors = kColor;
+            combine[i].transform = tt.localToWorldMatrix;
         }
 
         gMeshObject.GetComponent<MeshFilter>().mesh = new Mesh();
