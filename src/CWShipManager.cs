@@ -1138,7 +1138,7 @@ public class CWShipManager : CWObject {
                 cbfuc_OnHitDamage(gOwner);
             }
         } else {
-            CWShipManager ss = gOwner.GetComponent<CWShipManager>();
+            CWShipManager ss = gOwner != null ? gOwner.GetComponent<CWShipManager>() : null;
             if(ss == CWGame.m_ShipManager) {
                 if(CWFriendManager.GetInstance.IsFriend(m_nClientID) == true) {
                     CWGame.MessageText("Friendnoattak", Color.yellow, 60,null);
@@ -1313,13 +1313,13 @@ public class CWShipManager : CWObject {
         if(m_bMainShip == false) {
             base.HitDamage(gOwner, gHitter, vPos, nDamage, nRange);
 
-            CWShipManager ss = gOwner.GetComponent<CWShipManager>();
+            CWShipManager ss = gOwner != null ? gOwner.GetComponent<CWShipManager>() : null;
             if(ss == CWGame.m_ShipManager) {
                 CWWarGame.OnHitFuc();
                 if(m_nClientID > 0) {
                     CWWarGame.UserHit(m_nClientID, nDamage);
                 }
-            } else {
+            } else if(ss != null) {
                 CWClientUser hitter = ss.GetClientUser();
                 if(hitter != null) {
                     if(hitter.m_bCallFriend == true) {
@@ -1528,8 +1528,10 @@ public class CWShipManager : CWObject {
             SetMeshColor(nSBDelete.m_nColor, ref kColor);
             CBGetGItemUVData(nSBDelete.m_nGItemNumber, ref uvs);
 
-            combine[i].mesh = tt.GetComponent<MeshFilter>().sharedMesh;
+            combine[i].mesh = tt.GetComponent<MeshFilter>().mesh;
             combine[i].mesh.uv = uvs;
+            combine[i].mesh.colors = kColor;
+            combine[i].transform = tt.localToWorldMatrix;
         }
 
         gMeshObject.GetComponent<MeshFilter>().mesh = new Mesh();
@@ -2420,7 +2422,9 @@ public class CWShipManager : CWObject {
             CBShipData(m_nShipNumber, i, ref x, ref y, ref z,
                                            ref nItemNumber,
                                            ref nColor, ref nShape);
-            CreateBlockData(x, y, z, nItemNumber, nColor, nShape, 0, true, gameObject.layer);
+            if(m_bEditMode == false) {
+                CreateBlockData(x, y, z, nItemNumber, nColor, nShape, 0, true, gameObject.layer);
+            }
         }
 
         CBShipMakeMesh(m_nShipNumber);
