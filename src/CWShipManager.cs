@@ -2516,19 +2516,22 @@ public class CWShipManager : CWObject {
     Vector3 m_vCoHitDir = Vector3.zero;
     int m_nCoRadius = 0;
     IEnumerator UpdateBombBlockCoFuc() {
+        int nCoRadius = m_nCoRadius;
+        Vector3 vCoPos = m_vCoPos;
+        int nCoDamage = m_nCoDamage;
         int nCount = 0;
         int[] nBlockArray = new int[255];
-        for(int z = -m_nCoRadius; z <= m_nCoRadius; z++) {
-            for(int y = -m_nCoRadius / 2; y <= m_nCoRadius / 2; y++) {
-                for(int x = -m_nCoRadius; x <= m_nCoRadius; x++) {
+        for(int z = -nCoRadius; z <= nCoRadius; z++) {
+            for(int y = -nCoRadius / 2; y <= nCoRadius / 2; y++) {
+                for(int x = -nCoRadius; x <= nCoRadius; x++) {
                     int len = z * z + x * x + y * y;
-                    if(len <= m_nCoRadius * m_nCoRadius) {
-                        int tx = (int)m_vCoPos.x + x;
-                        int ty = (int)m_vCoPos.y + y;
-                        int tz = (int)m_vCoPos.z + z;
+                    if(len <= nCoRadius * nCoRadius) {
+                        int tx = (int)vCoPos.x + x;
+                        int ty = (int)vCoPos.y + y;
+                        int tz = (int)vCoPos.z + z;
                         int nBlock = CBGetBlock(tx, ty, tz);
                         if(nBlock > 0) {
-                            if(CBSetBlockDamage(tx, ty, tz, m_nCoDamage) == 1) {
+                            if(CBSetBlockDamage(tx, ty, tz, nCoDamage) == 1) {
                                 CBBlockDelete(tx, ty, tz);
                                 nCount++;
                                 if(nCount > 10) {
