@@ -137,6 +137,10 @@ public class CWEnchant : CWBehaviour {
 	}
 
 	public void OnOK() {
+		if(0 == m_nGGemnumber) {
+			CWGame.MessageText("Unable to find Gem");
+			return;
+		}
 		CBDelInvenItem(m_nGGemnumber);
 		CBDelInvenItem(m_nGItemnumber);
 		CBAddEquipInven(CWGame.m_ShipManager.m_nShipNumber, m_kGResulttem.m_nNumber);

@@ -188,13 +188,15 @@ seconds 1
     [Fact]
     public void EnchantTurnsAWeaponAndAGemIntoTheEnchantedWeapon()
     {
-        // A diamond and a cannon in the inventory; the enchanted cannon then upgrades the ship's cannon.
+        // A diamond and a cannon in the inventory; OK with a gem the player lacks changes nothing; the
+        // enchanted cannon then upgrades the ship's cannon.
         string output = Play.Run("game", Home + Edit +
             "click CWSelectBox.SelectGItem 13\nclick CWSelectBox.OnEnchant\nseconds 1\n" +
-            "click CWEnchant.OnGemClick_Emerald\nshow MessageLine(Clone)\nclick CWEnchant.OnGemClick_Dia\nshow Enchant\nclick CWEnchant.OnOK\n" +
+            "click CWEnchant.OnGemClick_Emerald\nclick CWEnchant.OnOK\nshow MessageLine(Clone)\nclick CWEnchant.OnGemClick_Dia\nshow Enchant\nclick CWEnchant.OnOK\n" +
             "click ShipMainUI.ChangeBlock\nclick CWPopupMenu.OnButton2\nseconds 1\nshow UpgradeBox\n" +
             "click CWSelectBox.SelectGItem 13\nclick CWSelectBox.OnEnchant\nseconds 1\nquit\n", DataDir("inv 40 1\ninv 13 1\n"));
         Assert.Contains("\"Unable to find Gem\"", output);
+        Assert.Contains("UI Root/Enchant/m_kCount_D: \"1\"", output);
         Assert.Contains("m_kAttack: \"20\"", output);
         Assert.Contains("m_kAttack2: \"26\"", output);
         Assert.Contains("m_kRecord: \"Blocks upgraded: 1\"", output);
