@@ -284,7 +284,6 @@ public class CalviVoUI : CWPopupBehaviour
 
         //먼저 사거리
         int nRange = weaponinfo.m_nColrange;
-        nRange *= nRange * nRange;
         stringCache = CWLocalization.GetString("range");
         m_kRange.text = string.Format("{0} {1}", stringCache, nRange);
 
@@ -340,7 +339,7 @@ public class CalviVoUI : CWPopupBehaviour
             stringCache = "HaigolDungeon";
         }
 
-        stringCache = CWLocalization.GetString(stringCache);
+        m_kInfoText.text = CWLocalization.GetString(stringCache);
     }
     
     private void Display()
@@ -493,6 +492,7 @@ public class CalviVoUI : CWPopupBehaviour
 			)
             {
                 CWPopupManager.GetInstance.MessageBox("chobodontsell");
+                return;
             }
         }
         int nCount = m_nCount;

@@ -64,7 +64,8 @@ public class StoresTests
     }
 
     // J9 refusals: a weapon above the player's level, gems the player lacks, gold the player lacks, and a
-    // cash-only item bought for gold: nothing is paid and nothing is added.
+    // cash-only item bought for gold: nothing is paid and nothing is added; weapons held are not sold
+    // with sell all by a beginner.
     [Fact]
     public void ItemStoreRefusesLowLevelTooLittleMoneyAndWhatGoldCannotBuy()
     {
@@ -79,6 +80,13 @@ public class StoresTests
         Assert.Contains("HUD_GOLD/Value: \"30\"", output);
         Assert.DoesNotContain("cash log", output);
         Assert.DoesNotContain("MyItemList/ESlot-0/Count: \"", output);
+        // Two missiles held (blast range 2): below level 6 sell all is refused for weapons.
+        File.AppendAllText(Path.Combine(dir, "cwinven.dat"), "inv 17 2\n");
+        output = Run(dir, "click ShipMainUI.BlockStore\nframes 3\nopen MyInven\nframes 3\nclick MyItemList/ESlot-0/CWEquipStoreItem.SelectClick\n" +
+            "show ItemInfo\nclick CalviVoUI.SellAll\nseconds 1\nshow HUD_GOLD\n");
+        Assert.Contains("ItemInfo/WeaponInfo/Range: \"range 2\"", output);
+        Assert.Contains("[MessageBox] chobodontsell", output);
+        Assert.Contains("HUD_GOLD/Value: \"30\"", output.Substring(output.IndexOf("> click CalviVoUI.SellAll")));
     }
 
     // J10: the store's premium ship is previewed and bought for its gems and becomes the player's ship
