@@ -54,19 +54,23 @@ public static partial class Scenes
         Main.m_gWarningMessageShow = Asset("WarningMessageShow", "UILabel", "CWMessageShow");
 
         // the picked blocks carried in flight (ShipMainUI.PickingInvenShow1): the list of slots in its
-        // window, with the sell-all and take-all buttons beside it
+        // window (a slot's button moves its blocks into the inventory), with the sell-all and take-all
+        // buttons beside it
         GameObject pickWindow = Child(UiRoot, "PickWindow", false);
         Main.m_gPickInven = Child(pickWindow, "PickInven", false, "CWPickInven");
         Child(Main.m_gPickInven.transform.parent.gameObject, "SellAll", true);
         Child(Main.m_gPickInven.transform.parent.gameObject, "AddAll", true);
         GameObject pickSlot = Asset("PickSlot", "UIButton", "CWPickSlot");
         var slot = pickSlot.GetComponent<CWPickSlot>();
+        pickSlot.GetComponent<UIButton>().onClick.Add(new EventDelegate(slot, "SlotClick"));
         Child(pickSlot, "Texture", true, "UITexture");
         slot.m_Text = Child(pickSlot, "Label", true, "UILabel").GetComponent<UILabel>();
         slot.m_bkImage = Child(pickSlot, "Back1", false, "UITexture").GetComponent<UITexture>();
         slot.m_bkImage2 = Child(pickSlot, "Back2", false, "UITexture").GetComponent<UITexture>();
         slot.m_bkImage3 = Child(pickSlot, "Back3", false, "UITexture").GetComponent<UITexture>();
         Main.m_gPickInven.GetComponent<CWPickInven>().m_gSlot = pickSlot;
+        // (and on the WAR panel, the mark of how full the picked blocks' box is: CWPickblockMark)
+        Child(war.gameObject, "PickMark", true, "CWPickblockMark");
 
         // the WAR panel's buttons for the flight aids and the consumables (auto move, high auto, turbo,
         // shield, bomb, compass), each showing how many the player has

@@ -43,7 +43,7 @@ public class CWPickSlot : CWBehaviour
 	{
 		int nIndex = CWLib.ConvertInt( m_Text.text );
 		nIndex++;
-		if( nIndex > 1 ){
+		if( nIndex > 0 ){
 			m_Text.text = nIndex.ToString();
 		}
 		else{
@@ -54,7 +54,7 @@ public class CWPickSlot : CWBehaviour
 	{
 		int nIndex = CWLib.ConvertInt( m_Text.text );
 		nIndex --;
-		if( nIndex > 1 ){
+		if( nIndex > 0 ){
 			m_Text.text = nIndex.ToString();
 		}
 		else{
@@ -166,6 +166,7 @@ public class CWPickSlot : CWBehaviour
 			m_bEmpty = true;
 		}
 		else{
+			GetComponent<UIButton>().enabled = true;
 			m_bEmpty = false;
 				
 		}

@@ -46,6 +46,8 @@ public class CWPickblockMark : CWBehaviour {
 				ShipMainUI.MessageShow("box is full", Color.yellow);
 			m_bflag = true;
 		}
+		else
+			m_bflag = false;
 
 		if(nPickingMax > 0)
 		{

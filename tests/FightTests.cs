@@ -89,8 +89,9 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J18: the picked blocks: one slot's click moves them into the inventory; take all moves the rest;
-    // sell all turns them into gold.
+    // J18: the picked blocks: one slot's click moves them into the inventory (also a slot that was empty
+    // when its window opened); take all moves the rest; sell all turns them into gold; the box says each
+    // time that it is full.
     [Fact]
     public void PickedBlocksMoveToTheInventoryOrSellForGold()
     {
@@ -100,7 +101,21 @@ public class FightTests
         Assert.DoesNotMatch("PickSlot\\(Clone\\)/Label: \"[1-9]", taken);
         string sold = Run(back + "show HUD_GOLD\nclick ShipMainUI.SellAllPickingBlock1\nseconds 1\nshow HUD_GOLD\n");
         Assert.Matches("HUD_GOLD/Value: \"1,000\"[\\s\\S]*HUD_GOLD/Value: \"1,0[1-9][0-9]\"", sold);
-        Assert.DoesNotContain("Exception", taken + sold);
+        // The window opened in flight: its empty slot fills as the blocks come in, and its button takes them.
+        string pressed = Run(Launch + Fly("1,0", 2) + "click ShipMainUI.PickingInvenShow1\n" + Taps("779,463,0", 3) +
+            "seconds 20\nclick PickSlot(Clone)/UIButton.OnClick\nclick CWWarGame.OnStageClick\nseconds 2\nshow\n");
+        Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"1/20\"", pressed);
+        // A later flight with the box full and room for one block in the inventory: the box says it is
+        // full; a block taken out and the next shots fill it again: it says so again.
+        string dir = Play.NewDataDir();
+        Run("", dir);
+        File.WriteAllText(Path.Combine(dir, "cwinven.dat"), "cap 1 64\ninv 35 63\n" + string.Concat(Enumerable.Range(1, 6).Select(i => $"pick {i} 35 32\n")));
+        string full = Play.Run("game", "frames 30\ntype CWLogindlg.m_kInput pilot1\ntype CWLogindlg.m_kInput2 secret1\nclick CWLogindlg.SubmitText\n" +
+            "frames 60\nclick ShipMainUI.GameStart\nseconds 2\n" + Launch + Fly("1,0", 2) + "click ShipMainUI.PickingInvenShow1\nframes 2\n" +
+            "click PickSlot(Clone)/UIButton.OnClick\nclick CWWarGame.OnClickFuction 779,463,0\nseconds 1\nclick CWWarGame.OnClickFuction 779,463,0\n" +
+            "seconds 20\nshow Managers\nquit\n", dir);
+        Assert.Equal(2, Regex.Matches(full.Substring(full.LastIndexOf("> show")), "\"box is full\"").Count);
+        Assert.DoesNotContain("Exception", taken + sold + pressed + full);
     }
 
     // J5: parked in the turret's sight, the hero is shot until its HP is gone: it falls and the
