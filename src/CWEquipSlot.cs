@@ -38,8 +38,7 @@ public class CWEquipSlot : CWBehaviour
 
 	public void AddCount()
 	{
-		int cur_count = CWLib.ConvertInt(m_Text.text);
-		cur_count++;
+		int cur_count = ++m_nCount;
 		if (cur_count > 1)
 		{
 			m_Text.text = cur_count.ToString();
@@ -52,8 +51,7 @@ public class CWEquipSlot : CWBehaviour
 	
 	public void DelCount()
 	{
-		int cur_count = CWLib.ConvertInt(m_Text.text);
-		cur_count--;
+		int cur_count = --m_nCount;
 		if (cur_count > 1)
 		{
 			m_Text.text = cur_count.ToString();
@@ -175,6 +173,8 @@ public class CWEquipSlot : CWBehaviour
 		}
 		else
 		{
+			tChild.gameObject.SetActive(true);
+			GetComponent<UIButton>().enabled = true;
 			if (m_gAddButton != null)
 			{
 				m_gAddButton.SetActive(true);
