@@ -120,13 +120,12 @@ public class CWShipInfo : CWSingleton< CWShipInfo >
         if(  m_kConnectList.GetUserGroup( m_nUserID) == CWGame.GetlevelGroup() )
         {
             CWSingleton<CWPopMenuManager>.GetInstance.m_PvpAskSend.Begine(m_nUserID);
+            m_kPvplist.Add( m_nUserID );
         }
         else
         {
             CWGame.MessageBox("The rank level is not the same.", Color.yellow, 0);
         }
-
-        m_kPvplist.Add( m_nUserID );
     }
     public void OnFrienAsk()
     {
