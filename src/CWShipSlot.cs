@@ -116,7 +116,7 @@ public class CWShipSlot : CWBehaviour
 		if(this.m_bDelete) return;
 
         if(g_csSelectSlot != null)
-            g_csSelectSlot.m_kBkSprite.color = m_ogColor;
+            g_csSelectSlot.m_kBkSprite.color = g_csSelectSlot.m_ogColor;
 
         g_csSelectSlot = this;
 

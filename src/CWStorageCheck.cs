@@ -41,7 +41,7 @@ public class CWStorageCheck : CyraLio.CWBehaviour
     {
         int nCnt = CBGetStorageBlockCount();
 
-        if( nCnt > 1 )
+        if( nCnt > 0 )
         {
             m_gMark.SetActive( true );
         }

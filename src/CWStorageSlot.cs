@@ -64,6 +64,7 @@ public class CWStorageSlot : CWBehaviour
 		{
 			m_bSecure=false;
 			m_gKey.SetActive(false);
+			m_Text.gameObject.SetActive(true);
 			// An open slot with no item hides its texture, clears its label and disables its
 			// button.
 			if(!CreateIcon(tChild))

@@ -98,6 +98,7 @@ public class CWWeaponSlot : CWBehaviour {
 		string szName = CWLib.GetEntityName(m_gItem.m_dwId);
 		m_kTexture.mainTexture = Resources.Load<Texture2D>("Icons/" + szName);
 		
+		m_Text.text = string.Empty;
 		if(szName == "Weapon_A-1" || szName == "Weapon_B-1") m_Text.text = "Lv 1";
 		if(szName == "Weapon_A-2" || szName == "Weapon_B-2") m_Text.text = "Lv 2";
 		if(szName == "Weapon_A-3" || szName == "Weapon_B-3") m_Text.text = "Lv 3";
