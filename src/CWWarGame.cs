@@ -388,7 +388,7 @@ public class CWWarGame : CWBehaviour
 
 		int nMeter = (int)fDist;
 		//str목적지 까지의 거리
-		m_gStageDistLabel.text = nMeter.ToString("#,#",CultureInfo.InvariantCulture)+"m";
+		m_gStageDistLabel.text = nMeter.ToString("#,0",CultureInfo.InvariantCulture)+"m";
 		int nPosType = (int)CWMapManager.g_NowGroup;
 		m_kNowPos.text = CWLocalization.GetString( CWGame.GetGroupNameArea(nPosType));
 
