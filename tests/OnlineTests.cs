@@ -129,7 +129,7 @@ public class OnlineTests
         Assert.Contains("UserObject(Clone)/Ship/m_gDetector(Clone)", output);
         Assert.Contains("UI Root/HUD_HP/Value: \"85/195\"", output);
         Assert.DoesNotContain("Turrets/1 ", output);
-        Assert.Contains("Turrets/4 ", output);
+        Assert.Contains("Turrets/2 ", output);
         Assert.Contains("ClientManager/UserDir  [Transform] at (0, 0, 0)\n--- end ---", output);
         Assert.DoesNotContain("Exception", output);
     }
