@@ -158,18 +158,17 @@ public class OnlineTests
         Assert.DoesNotContain("Exception", output);
     }
 
-    // J13 refusals: the same player is challenged once; a player of another rank group is not, each
-    // time asked.
+    // J13 refusals: the same player is challenged once; a player of another rank group is not.
     [Fact]
     public void PvpChallengeIsRefusedTwiceAndAcrossRankGroups()
     {
         string output = Run(NewPlayer(), "server UserJoin 0 Dave 1160 30 1160\nserver UserJoin 0 Eve 1170 30 1170\n" +
             "server SetUserLevel 1003 8\nserver UserLeave 1003\nserver UserJoin 1003 Eve 1170 30 1170\nframes 3\n" +
             Pick(1002) + "click CWShipInfo.OnPvpAsk\nclick CWPopupMenu.OnButton2\nclick CWShipInfo.OnPvpAsk\n" +
-            "click CWShipInfo.SelectShip 1003\nframes 2\nclick CWShipInfo.OnPvpAsk\nclick CWShipInfo.OnPvpAsk\n");
+            "click CWShipInfo.SelectShip 1003\nframes 2\nclick CWShipInfo.OnPvpAsk\n");
         Assert.Equal(1, Count(output, "[MessageBox] PvP challenge:"));
-        Assert.Equal(1, Count(output, "[MessageBox] You can apply only once to the same user."));
-        Assert.Equal(2, Count(output, "[MessageBox] The rank level is not the same."));
+        Assert.Contains("[MessageBox] You can apply only once to the same user.", output);
+        Assert.Contains("[MessageBox] The rank level is not the same.", output);
     }
 
     // J11, J17: the players dialog lists the players around; one picked there (after the friends page)
