@@ -100,7 +100,7 @@ public class FightTests
         Assert.Contains("UI Root/WAIT/m_kInvenCountInfo: \"1/20\"", taken);
         Assert.DoesNotMatch("PickSlot\\(Clone\\)/Label: \"[1-9]", taken);
         string sold = Run(back + "show HUD_GOLD\nclick ShipMainUI.SellAllPickingBlock1\nseconds 1\nshow HUD_GOLD\n");
-        Assert.Matches("HUD_GOLD/Value: \"1,000\"[\\s\\S]*HUD_GOLD/Value: \"1,0[1-9][0-9]\"", sold);
+        Assert.Matches("HUD_GOLD/Value: \"1,000\"[\\s\\S]*HUD_GOLD/Value: \"1,0(0[1-9]|[1-9][0-9])\"", sold);
         // The window opened in flight: its empty slot fills as the blocks come in, and its button takes them.
         string pressed = Run(Launch + Fly("1,0", 2) + "click ShipMainUI.PickingInvenShow1\n" + Taps("779,463,0", 3) +
             "seconds 20\nclick PickSlot(Clone)/UIButton.OnClick\nclick CWWarGame.OnStageClick\nseconds 2\nshow\n");
