@@ -216,13 +216,10 @@ public class CWAdmob : CWBehaviour
         else
         {
             CWGame.MessageBox("Aderror", Color.yellow, 0.0f);
-            CWGame.SetNowState(CWGame.NOWSTATE.TYPE_STAGE);
-            g_bShowAD = false;
-            if (m_gButten)
-                m_gButten.SetActive(true);
+            CancelAD();
         }
     }
-    // An ad not watched to the end: back to the stage as before it.
+    // An ad not shown or not watched to the end: back to the stage as before it.
     void CancelAD()
     {
         CWGame.SetNowState(CWGame.NOWSTATE.TYPE_STAGE);
