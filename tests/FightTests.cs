@@ -53,6 +53,9 @@ public class FightTests
         Assert.DoesNotContain("Exception", output);
     }
 
+    // The same player logging in again at a next session, at the home stage.
+    static readonly string Returning = NewPlayer.Substring(0, NewPlayer.IndexOf("type CWGameNameInput")) + "seconds 2\n";
+
     // The same player's next session, from its saved game changed in one file (pattern -> replacement).
     static string Again(string file, string pattern, string replacement, string commands)
     {
@@ -60,7 +63,7 @@ public class FightTests
         Run("", dir);
         string saved = Path.Combine(dir, file);
         File.WriteAllText(saved, Regex.Replace(File.ReadAllText(saved), pattern, replacement));
-        return Play.Run("game", NewPlayer.Substring(0, NewPlayer.IndexOf("type CWGameNameInput")) + "seconds 2\n" + commands + "quit\n", dir);
+        return Play.Run("game", Returning + commands + "quit\n", dir);
     }
 
     // J3: a saved game with no energy left: the launch is refused and the hero stays at the stage.
@@ -110,8 +113,7 @@ public class FightTests
         string dir = Play.NewDataDir();
         Run("", dir);
         File.WriteAllText(Path.Combine(dir, "cwinven.dat"), "cap 1 64\ninv 35 63\n" + string.Concat(Enumerable.Range(1, 6).Select(i => $"pick {i} 35 32\n")));
-        string full = Play.Run("game", "frames 30\ntype CWLogindlg.m_kInput pilot1\ntype CWLogindlg.m_kInput2 secret1\nclick CWLogindlg.SubmitText\n" +
-            "frames 60\nclick ShipMainUI.GameStart\nseconds 2\n" + Launch + Fly("1,0", 2) + "click ShipMainUI.PickingInvenShow1\nframes 2\n" +
+        string full = Play.Run("game", Returning + Launch + Fly("1,0", 2) + "click ShipMainUI.PickingInvenShow1\nframes 2\n" +
             "click PickSlot(Clone)/UIButton.OnClick\nclick CWWarGame.OnClickFuction 779,463,0\nseconds 1\nclick CWWarGame.OnClickFuction 779,463,0\n" +
             "seconds 20\nshow Managers\nquit\n", dir);
         Assert.Equal(2, Regex.Matches(full.Substring(full.LastIndexOf("> show")), "\"box is full\"").Count);
