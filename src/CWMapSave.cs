@@ -317,7 +317,7 @@ public class CWMapSave : CWBehaviour {
                     GameObject gnew = (GameObject)Instantiate(m_gBuildSample);
                     gnew.transform.parent = m_gBuildDir.transform;
                     gnew.transform.position = new Vector3(fx,fy,fz);
-                    BuildData bd = (BuildData)gnew.GetComponent<BuildData>();
+                    BuildData bd = gnew.GetComponent<BuildData>();
                     bd.m_nStartX = 0;
                     bd.m_nStartZ = 0;
                     bd.m_nSellX = x;
@@ -325,7 +325,7 @@ public class CWMapSave : CWBehaviour {
                     bd.fx = fx;
                     bd.fy = fy;
                     bd.fz = fz;
-                    bd.nID = (int)nID;
+                    bd.nID = nID;
                     bd.nResBlock = (BuildData.RESBLOCK)nResBlock;
                     bd.nResCount = nResCount;
                     bd.nBuildColor = (BuildData.COLORDATA)nColor;
