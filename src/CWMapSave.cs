@@ -89,13 +89,13 @@ public class CWMapSave : CWBehaviour {
             fHigh = m_kMapData.m_nLevel + 3;
         }
 
-        Transform tfLen = m_gTurretDir.transform;
-        for (int i = 0; i < tfLen.childCount; ++i)
+        Transform tfParent = m_gTurretDir.transform;
+        for (int i = 0; i < tfParent.childCount; ++i)
         {
-            Transform tfLen2 = tfLen.GetChild(i);
-            if (tfLen2.gameObject.activeSelf == false)
+            Transform tfChild = tfParent.GetChild(i);
+            if (tfChild.gameObject.activeSelf == false)
                 continue;
-            CWBlockBuild BlockObj = tfLen2.GetComponent<CWBlockBuild>();            
+            CWBlockBuild BlockObj = tfChild.GetComponent<CWBlockBuild>();            
             if (BlockObj != null)
             {
                 if (BlockObj.m_szName == "Pb_batower_part3")
@@ -147,13 +147,13 @@ public class CWMapSave : CWBehaviour {
 
         if (m_nAutoJobCount_Max == 0)
             return;
-        Transform tfLen = m_gBuildDir.transform;
-        for (int i = 0; i < tfLen.childCount; ++i)
+        Transform tfParent = m_gBuildDir.transform;
+        for (int i = 0; i < tfParent.childCount; ++i)
         {
-            Transform tfLen2 = tfLen.GetChild(i);
-            if (tfLen2.gameObject.activeSelf == false)
+            Transform tfChild = tfParent.GetChild(i);
+            if (tfChild.gameObject.activeSelf == false)
                 continue;
-            BuildData BlockObj = tfLen2.GetComponent<BuildData>();
+            BuildData BlockObj = tfChild.GetComponent<BuildData>();
             if (BlockObj != null)
             {
                 BlockObj.nBuildColor = m_kAutoJobColor;
@@ -350,13 +350,13 @@ public class CWMapSave : CWBehaviour {
         m_gTurretDir.transform.position = new Vector3(0.0f, 0.0f, 0.0f);
 
 
-        Transform tfLen = m_gPullParent.transform;
-        for (int i = 0; i < tfLen.childCount; ++i)
+        Transform tfParent = m_gPullParent.transform;
+        for (int i = 0; i < tfParent.childCount; ++i)
         {
-            Transform tfLen2 = tfLen.GetChild(i);
-            if (tfLen2.gameObject.activeSelf == false)
+            Transform tfChild = tfParent.GetChild(i);
+            if (tfChild.gameObject.activeSelf == false)
                 continue;
-            CWBlockBuild BlockObj = tfLen2.GetComponent<CWBlockBuild>();
+            CWBlockBuild BlockObj = tfChild.GetComponent<CWBlockBuild>();
             if (BlockObj != null)
             {
                 DestroyCheck kDesCheck = BlockObj.GetComponent<DestroyCheck>();
@@ -364,7 +364,7 @@ public class CWMapSave : CWBehaviour {
                 GameObject new_BuildBlockPre      //빈 오브젝트 생성(블록 복사)
             = Instantiate(BlockObj.gameObject) as GameObject;
                 new_BuildBlockPre.transform.parent = m_gTurretDir.transform;
-                new_BuildBlockPre.transform.position = tfLen2.position; //위치 이동
+                new_BuildBlockPre.transform.position = tfChild.position; //위치 이동
 
                 new_BuildBlockPre.name = kDesCheck.m_szName;
                 BlockObj.m_szName = new_BuildBlockPre.name;
@@ -402,13 +402,13 @@ public class CWMapSave : CWBehaviour {
             kTurret.StopAllCoroutines();
         }
 
-        Transform tfLen = m_gPullParent.transform;
-        for (int i = 0; i < tfLen.childCount; ++i)
+        Transform tfParent = m_gPullParent.transform;
+        for (int i = 0; i < tfParent.childCount; ++i)
         {
-            Transform tfLen2 = tfLen.GetChild(i);
-            if (tfLen2.gameObject.activeSelf == false)
+            Transform tfChild = tfParent.GetChild(i);
+            if (tfChild.gameObject.activeSelf == false)
                 continue;
-            CWPrefabList.HideObject(tfLen2.gameObject);
+            CWPrefabList.HideObject(tfChild.gameObject);
         }
 
         CBCloseMap();   //턱렛 또는 블록삭제
@@ -418,9 +418,9 @@ public class CWMapSave : CWBehaviour {
 
         for (int i = 0; i < transform.childCount; ++i)
         {
-            Transform tfLen2 = transform.GetChild(i);
-            DestroyImmediate(tfLen2.GetComponent<MeshFilter>().sharedMesh);
-            Destroy(tfLen2.gameObject);
+            Transform tfChild = transform.GetChild(i);
+            DestroyImmediate(tfChild.GetComponent<MeshFilter>().sharedMesh);
+            Destroy(tfChild.gameObject);
         }
     }
 
@@ -578,13 +578,13 @@ public class CWMapSave : CWBehaviour {
             }
         }
         Vector3 vecPos = new Vector3();
-        Transform tfLen = m_gTurretDir.transform;
-        for (int i = 0; i < tfLen.childCount; ++i)
+        Transform tfParent = m_gTurretDir.transform;
+        for (int i = 0; i < tfParent.childCount; ++i)
         {
-            Transform tfLen2 = tfLen.GetChild(i);
-            if (tfLen2.gameObject.activeSelf == false)
+            Transform tfChild = tfParent.GetChild(i);
+            if (tfChild.gameObject.activeSelf == false)
                 continue;
-            CWBlockBuild BlockObj = tfLen2.GetComponent<CWBlockBuild>();
+            CWBlockBuild BlockObj = tfChild.GetComponent<CWBlockBuild>();
             if (BlockObj != null)
             {
                 int nStartX;
@@ -603,7 +603,7 @@ public class CWMapSave : CWBehaviour {
 
 
                 GameObject new_BuildBlockPre      //빈 오브젝트 생성(블록 복사)
-            = tfLen2.gameObject;
+            = tfChild.gameObject;
 
                 szFile = BlockObj.m_szName;
 
@@ -612,14 +612,14 @@ public class CWMapSave : CWBehaviour {
             }
         }
 
-        tfLen = m_gBuildDir.transform;
-        for (int i = 0; i < tfLen.childCount; ++i)
+        tfParent = m_gBuildDir.transform;
+        for (int i = 0; i < tfParent.childCount; ++i)
         {
-            Transform tfLen2 = tfLen.GetChild(i);
+            Transform tfChild = tfParent.GetChild(i);
 
-            if (tfLen2.gameObject.activeSelf == false)
+            if (tfChild.gameObject.activeSelf == false)
                 continue;
-            BuildData BlockObj = tfLen2.GetComponent<BuildData>();
+            BuildData BlockObj = tfChild.GetComponent<BuildData>();
             if (BlockObj != null)
             {
                 int nStartX;
