@@ -71,7 +71,7 @@ public class CWBuildEditMain : CWSingleton<CWBuildEditMain>
 
         if(m_gTurret.activeInHierarchy )
         {
-            CWBlockBuild kComp = m_gTurret.GetComponent<CWBlockBuild>(); ;
+            CWBlockBuild kComp = m_gTurret.GetComponent<CWBlockBuild>();
             if(kComp != null && kComp.m_szName.Length>1)
             {
                 int nx = (int)kComp.transform.position.x;
@@ -93,7 +93,7 @@ public class CWBuildEditMain : CWSingleton<CWBuildEditMain>
         }
         if(m_gBuilding.activeInHierarchy)
         {
-            BuildData kComp = m_gBuilding.GetComponent<BuildData>(); ;
+            BuildData kComp = m_gBuilding.GetComponent<BuildData>();
 
             if(kComp != null && kComp.m_szName.Length>1)
             {

@@ -67,8 +67,8 @@ public class DebugTest : MonoBehaviour
 
 		// m_szFPS is null until the first window closes, so for about half a second the label
 		// shows nothing after "FPS :".
-		string	ttyf	= String.Format("FPS :  {0}", m_FPS.m_szFPS);;
-		GUI.Label (new Rect (800.0f, 100.0f, 300.0f, 80.0f), ttyf);
+		string	szLabel	= String.Format("FPS :  {0}", m_FPS.m_szFPS);
+		GUI.Label (new Rect (800.0f, 100.0f, 300.0f, 80.0f), szLabel);
 
 		// The buttons stack in 80-pixel rows from the top-left corner: test1 sits at y 0 and test8
 		// at y 560.
