@@ -51,8 +51,8 @@ public class MapEdit : CWBehaviour
             int nX = 0;
             int nY = 0;
             int nZ = 0;
-            System.IntPtr pSidePtr = CBGetMapBlockListName(szMapName, j, ref nX, ref nY, ref nZ);
-            string szName = Marshal.PtrToStringAnsi(pSidePtr);
+            System.IntPtr pNamePtr = CBGetMapBlockListName(szMapName, j, ref nX, ref nY, ref nZ);
+            string szName = Marshal.PtrToStringAnsi(pNamePtr);
 
             GameObject gBuild = new GameObject(szName);
             gBuild.transform.parent = m_gBuildList.transform;

@@ -38,10 +38,10 @@ public class SaveTexture : MonoBehaviour
         //encode the image to PNG
         byte[] bytes = m_screenShot.EncodeToPNG();
 
-        Texture2D createkan = new Texture2D(size, size);
-        createkan.LoadImage(bytes);
+        Texture2D texture = new Texture2D(size, size);
+        texture.LoadImage(bytes);
 
-        return createkan;
+        return texture;
     }
 
     public void SaveCapture(string szname)
