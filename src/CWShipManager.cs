@@ -416,7 +416,7 @@ public class CWShipManager : CWObject {
             return;
         }
 
-        int nLen = (int)szName.Length;
+        int nLen = szName.Length;
         if(nLen > 18) {
             nLen = 18;
         }
@@ -569,7 +569,7 @@ public class CWShipManager : CWObject {
                 gFire.transform.localScale = new Vector3(1.0f, t_nCount + 1.0f, 1.0f);
             }
         }
-        CBDelInvenItembytype(9);
+        CBDelInvenItembytype((int)CWNumber.GITEMTYPE.TUBUSTER);
     }
    
     public void EndTurbo()
@@ -596,13 +596,11 @@ public class CWShipManager : CWObject {
     }
 
     public override int GetHP() {
-        int nHP = CBShipHP(m_nShipNumber);
-        return nHP;
+        return CBShipHP(m_nShipNumber);
     }
 
     public override int GetMaxHP() {
-        int nHP = CBShipMaxHP(m_nShipNumber);
-        return nHP;
+        return CBShipMaxHP(m_nShipNumber);
     }
 
     public int Create(string szName, string szTag, bool bMain, int nRealUserflag = 0) {
@@ -690,7 +688,7 @@ public class CWShipManager : CWObject {
 
         float fDist = Vector3.Distance(vClickPos, vShipPos);
         if(fDist > nRange) {
-            float fDis = ((float)fDist / nRange) * m_fDistDamageRate;
+            float fDis = (fDist / nRange) * m_fDistDamageRate;
            
             fHandicap = m_fMiniRangeHandcap + nRange / fDist;
             if(fHandicap > 1.0f) {
@@ -920,7 +918,7 @@ public class CWShipManager : CWObject {
 
         GameObject gTarget = CWFocusUI.GetInstance.m_gTarget;
         if(gTarget == null) {
-            gTarget = CWLib.CheckMeshbyPos(vDestPos, 128, 13);
+            gTarget = CWLib.CheckMeshbyPos(vDestPos, 128, (int)CWLayer.LAYER.COLLIDER);
         }
 
         Vector3 vFoucsPos, vNPos = new Vector3();
@@ -1093,8 +1091,7 @@ public class CWShipManager : CWObject {
     }
 
     public CWClientUser GetClientUser() {
-        CWClientUser kClientUser = gameObject.GetComponentInParent<CWClientUser>();
-        return kClientUser;
+        return gameObject.GetComponentInParent<CWClientUser>();
     }
 
     public override void HitDamage(GameObject gOwner, GameObject gHitter, 
@@ -1520,13 +1517,13 @@ public class CWShipManager : CWObject {
 
         for(int i = 0; i < m_gChildList.transform.childCount; i++) {
             Transform tt = m_gChildList.transform.GetChild(i);
-            SHIPBLOCK nSBDelete = FindBlock(tt.gameObject);
+            SHIPBLOCK sblock = FindBlock(tt.gameObject);
             int nSize = tt.GetComponent<MeshFilter>().sharedMesh.vertexCount;
 
             Vector2[] uvs = new Vector2[nSize];
             Color[] kColor = new Color[nSize];
-            SetMeshColor(nSBDelete.m_nColor, ref kColor);
-            CBGetGItemUVData(nSBDelete.m_nGItemNumber, ref uvs);
+            SetMeshColor(sblock.m_nColor, ref kColor);
+            CBGetGItemUVData(sblock.m_nGItemNumber, ref uvs);
 
             combine[i].mesh = tt.GetComponent<MeshFilter>().mesh;
             combine[i].mesh.uv = uvs;
@@ -1643,8 +1640,7 @@ public class CWShipManager : CWObject {
     }
 
     Vector3 GetPos(int x, int y, int z) {
-        Vector3 vPos = new Vector3(x - 16.0f, y - 4.0f, z - 16.0f) * 0.5f;
-        return vPos;
+        return new Vector3(x - 16.0f, y - 4.0f, z - 16.0f) * 0.5f;
     }
 
     void DelWeapon(int nGItemNumber, CWWeapon cs) {
