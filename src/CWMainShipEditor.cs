@@ -133,7 +133,7 @@ public class CWMainShipEditor : CWBehaviour
 
 		string szName = CWLib.GetEntityName(kGItem.m_dwId);
 		GameObject gItem = null;
-		if(kGItem.m_nType == 9 ||kGItem.m_nType == 8 || kGItem.m_nType == 6)
+		if(kGItem.m_nType == (int)CWNumber.GITEMTYPE.TUBUSTER ||kGItem.m_nType == 8 || kGItem.m_nType == (int)CWNumber.GITEMTYPE.WEAPON)
 		{
            	gItem = CreateGameObject(szName);
 		}

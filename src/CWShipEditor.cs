@@ -144,7 +144,7 @@ public class CWShipEditor : CWBehaviour
 			b = 1;
 		}
 
-		float t = (float)b/fdist;
+		float t = b/fdist;
 
 		if (t < 0.0f)
 		{
@@ -325,8 +325,7 @@ public class CWShipEditor : CWBehaviour
 		m_bCorflag = true;
 		for (int i = 0; i < 3; ++i)
 		{
-			bool returnMethod = CheckTouch(m_vTouchVector);
-			if (returnMethod == true) break;
+			if (CheckTouch(m_vTouchVector) == true) break;
 			yield return null;
 		}
 		m_bCorflag = false;
@@ -399,9 +398,9 @@ public class CWShipEditor : CWBehaviour
 	Vector3 CalPos(int x, int y, int z)
 	{
 		Vector3 g = Vector3.zero;
-		g.x = ((float)x - 16.0f) * 0.5f;
-		g.y = ((float)y - 4.0f) * 0.5f;
-		g.z = ((float)z - 16.0f) * 0.5f;
+		g.x = (x - 16.0f) * 0.5f;
+		g.y = (y - 4.0f) * 0.5f;
+		g.z = (z - 16.0f) * 0.5f;
 
 		return g;
 	}
@@ -573,7 +572,7 @@ public class CWShipEditor : CWBehaviour
 	{
 		CWGame.m_ShipManager.AddData(x, y, z, nGItemNumber, nColor, nShape, bUndo);
 
-		if (CBIsGItemType(nGItemNumber, 6) == 1)
+		if (CBIsGItemType(nGItemNumber, (int)CWNumber.GITEMTYPE.WEAPON) == 1)
 		{
 			CWAchievement.UpdateQuest(CWAchievement.TYPE.EQUIP_WEAPON);
 		}
@@ -581,7 +580,7 @@ public class CWShipEditor : CWBehaviour
 		{
 			CWAchievement.UpdateQuest(CWAchievement.TYPE.EQUIP_SPEEDBLOCK);
 		}
-		else if (CBIsGItemType(nGItemNumber, 3) == 1)
+		else if (CBIsGItemType(nGItemNumber, (int)CWNumber.GITEMTYPE.PICKING) == 1)
 		{
 			CWAchievement.UpdateQuest(CWAchievement.TYPE.EQUIP_PICKING);
 		}
@@ -593,7 +592,7 @@ public class CWShipEditor : CWBehaviour
 		{
 			CWAchievement.UpdateQuest(CWAchievement.TYPE.EQUIP_PICKING);
 		}
-		else if (CBIsGItemType(nGItemNumber, 2) == 1)
+		else if (CBIsGItemType(nGItemNumber, (int)CWNumber.GITEMTYPE.ENGIN) == 1)
 		{
 			CWAchievement.UpdateQuest(CWAchievement.TYPE.EQUIP_ENGINE);
 		}
@@ -697,7 +696,7 @@ public class CWShipEditor : CWBehaviour
 		{
 			bShow = true;
 		}
-		int nface = FindFace(bShow, (int)(kWork.m_nUsefacetype), sblock.m_nShape, nIndex);
+		int nface = FindFace(bShow, kWork.m_nUsefacetype, sblock.m_nShape, nIndex);
 
 
 		if (nface >= 0)
