@@ -91,8 +91,7 @@ public class CWMovePath : MonoBehaviour
         //============================================================================
         private Vector3 CalGravity(float fPasttime)
         {
-            Vector3 vMove = Vector3.down * (fPasttime * fPasttime * 0.5f);
-            return vMove;
+            return Vector3.down * (fPasttime * fPasttime * 0.5f);
         }
 
         //============================================================================

@@ -147,7 +147,7 @@ public class CWShipTrasnform : CyraLio.CWBehaviour
     float fMin =  this.m_fMinHeightDelta;
       float  fFull = fRange - fMin;
 
-      m_fHeightDelta = fMin +(float) (fFull * fvalues);
+      m_fHeightDelta = fMin + (fFull * fvalues);
       if (this.m_fPrevHeightDelta != this.m_fHeightDelta)
       {
           CalHeight();

@@ -48,7 +48,7 @@ public class CWShootStruct
          //pitch값만 있다.
          if (m_fPitch > 0)
          {
-            float fpitch = m_fPitch / (float)90;
+            float fpitch = m_fPitch / 90;
             Vector3 vAdd = new Vector3(0, fpitch, 0);
 
             if (m_fYaw != 0)
@@ -418,8 +418,7 @@ public class CWShootStruct
 	}
 	Vector3 CalGravity(float fPasttime)
 	{
-		Vector3 grvity = Vector3.down * (fPasttime * Time.deltaTime);
-		return grvity;
+		return Vector3.down * (fPasttime * Time.deltaTime);
 	}
 
 	void RotateFuc(Vector3 vdir)

@@ -34,8 +34,7 @@ public class CWSimpleMove : MonoBehaviour {
         }
         if (m_gLook != null)
         {
-            Vector3 vt = m_gLook.transform.position - m_gTargetPosition;
-            m_vDir = vt;
+            m_vDir = m_gLook.transform.position - m_gTargetPosition;
             m_vDir.Normalize();
             m_qt = Quaternion.LookRotation(m_vDir);
         }

@@ -108,9 +108,7 @@ public class CWWeapon : CWBehaviour {
 
 	public float GetRestCoolTime()
 	{
-		float fResttime = m_kWeaponData.m_fCooltime - (Time.time - m_fStarttime);
-
-		return fResttime;
+		return m_kWeaponData.m_fCooltime - (Time.time - m_fStarttime);
 	}
 	
 	bool SubShootFuc(bool bDetectCheck, bool bDataUpdate, GameObject gOwner,float fTargetSpeed, Vector3 vTargetDir, bool bUseDir,Vector3 vDir,BoxCollider bCollider, bool bDontattack, CWBaseShooter.CallBack_Bomb pBombFuc = null, bool bYudo = false)
