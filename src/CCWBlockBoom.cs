@@ -122,7 +122,7 @@ public class CCWBlockBoom : MonoBehaviour {
         return move_dist * m_vForward;
     }
 
-    public void Begin(int nBlock, float fLifetime, float m_fPower, bool bRes, Vector3 vDir)
+    public void Begin(int nBlock, float fLifetime, float fPower, bool bRes, Vector3 vDir)
     {
         if (m_nMoveType > 0)
         {
@@ -162,9 +162,9 @@ public class CCWBlockBoom : MonoBehaviour {
         m_flcAcceleration = m_fAcceleration;
         m_flcGravityspeed = m_fGravityspeed;
 
-        m_flcSpeed *= m_fPower;
-        m_flcAcceleration *= m_fPower;
-        m_flcGravityspeed *= m_fPower;
+        m_flcSpeed *= fPower;
+        m_flcAcceleration *= fPower;
+        m_flcGravityspeed *= fPower;
 
         m_bRes = bRes;
         

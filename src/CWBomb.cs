@@ -126,8 +126,8 @@ public class CWBomb : CWSingleton<CWBomb> {
 
     private bool m_bShoot = false;
     public void Click() {
-        int nTime = CBGetBombCount(CWGame.m_ShipManager.m_nShipNumber);
-        if (nTime == 0) {
+        int nCount = CBGetBombCount(CWGame.m_ShipManager.m_nShipNumber);
+        if (nCount == 0) {
             CWGame.MessageText("Bomb not found!");
             return;
         }

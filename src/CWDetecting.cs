@@ -45,8 +45,8 @@ public class CWDetecting : CWBehaviour {
     }
 
     public void Click() {
-        int nTime = CBGetDefenceCount(CWGame.m_ShipManager.m_nShipNumber);
-        if (nTime == 0) {
+        int nCount = CBGetDefenceCount(CWGame.m_ShipManager.m_nShipNumber);
+        if (nCount == 0) {
             CWGame.MessageText("Defence not found!");
             return;
         }

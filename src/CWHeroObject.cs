@@ -55,11 +55,11 @@ public class CWHeroObject : CWBehaviour
 
         // Each part is searched for separately, and missing parts are skipped, so a model that
         // lacks some of them still works.
-        string[] nameof = {"Body", "Head" ,"LeftArm_pin" ,"LeftThigh_pin" ,"RightThigh_pin"};
+        string[] szParts = {"Body", "Head" ,"LeftArm_pin" ,"LeftThigh_pin" ,"RightThigh_pin"};
 
-        for(int i = 0; i < nameof.Length; i++)
+        for(int i = 0; i < szParts.Length; i++)
         {
-            Transform tff = CWLib.Search(gg.transform, nameof[i]);
+            Transform tff = CWLib.Search(gg.transform, szParts[i]);
             if(tff != null)
                 tff.gameObject.SetActive(false);
         }
@@ -76,7 +76,7 @@ public class CWHeroObject : CWBehaviour
         Transform tt = CWLib.Search(gg.transform, "WeaponCube");
         if(tt != null)
         {
-            var rr = tt.gameObject.AddComponent<HitEvent>();
+            tt.gameObject.AddComponent<HitEvent>();
 
             m_SphereCollider = tt.gameObject.GetComponent<SphereCollider>();
         }

@@ -73,8 +73,8 @@ public class CWRobot : CWShooter
          }
          else
          {
-            int nrr = 0;
-            if (CBGetWeaponListData(m_kWeaponData.m_nSubweapon, ref m_kSubWeaponData, -1, ref nrr) == 0)
+            int nCapacityCount = 0;
+            if (CBGetWeaponListData(m_kWeaponData.m_nSubweapon, ref m_kSubWeaponData, -1, ref nCapacityCount) == 0)
             {
                return;
             }
