@@ -194,7 +194,7 @@ public class CWBlockManager : CWBehaviour
 	}
 	private bool IsView(int mx, int my, int mz)
 	{
-		Int64 id = CWLib.GetNumber((Int32)mx, (Int32)my, (Int32)mz);
+		Int64 id = CWLib.GetNumber(mx, my, mz);
 		if (mkData.ContainsKey(id))
 		{
 			GameObject gg = mkData[id].m_gObject;
@@ -212,7 +212,7 @@ public class CWBlockManager : CWBehaviour
 		if (mx >= m_n32MapSize) { return true; }
 		if (mz >= m_n32MapSize) { return true; }
 
-		Int64 id = CWLib.GetNumber((Int32)mx, (Int32)my, (Int32)mz);
+		Int64 id = CWLib.GetNumber(mx, my, mz);
 		if (mkData.ContainsKey(id))
 		{
 			return true;
@@ -291,7 +291,7 @@ public class CWBlockManager : CWBehaviour
 		if (mx >= m_n32MapSize) { return true; }
 		if (mz >= m_n32MapSize) { return true; }
 
-		Int64 id = CWLib.GetNumber((Int32)mx, (Int32)0, (Int32)mz);
+		Int64 id = CWLib.GetNumber(mx, 0, mz);
 		if (mkData.ContainsKey(id))
 		{
 			mkData[id].m_bIs = true;
@@ -301,7 +301,7 @@ public class CWBlockManager : CWBehaviour
 	}
 	private MapObject GetNewMyObject(int mx, int mz)
 	{
-		Int64 id = CWLib.GetNumber((Int32)mx, (Int32)0, (Int32)mz);
+		Int64 id = CWLib.GetNumber(mx, 0, mz);
 		if (mkData.ContainsKey(id))
 		{
 			return null;
@@ -355,7 +355,7 @@ public class CWBlockManager : CWBehaviour
 	private void UpdateMesh(int nStartX, int nStartZ, int mx, int mz)
 	{
 		GameObject gg;
-		Int64 id = CWLib.GetNumber((Int32)mx, (Int32)0, (Int32)mz);
+		Int64 id = CWLib.GetNumber(mx, 0, mz);
 		if (!mkData.ContainsKey(id)) { return; }
 		gg = mkData[id].m_gObject;
 		Mesh mesh = gg.GetComponent<MeshFilter>().sharedMesh;
@@ -546,8 +546,7 @@ public class CWBlockManager : CWBehaviour
 		Int64 id = CWLib.GetNumber(x, 0, z);
 		if (mkData.ContainsKey(id))
 		{
-			Mesh kk = mkData[id].m_gObject.GetComponent<MeshFilter>().sharedMesh;
-			return kk;
+			return mkData[id].m_gObject.GetComponent<MeshFilter>().sharedMesh;
 		}
 		return null;
 	}

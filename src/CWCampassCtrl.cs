@@ -11,7 +11,7 @@ public class CWCampassCtrl : CWBehaviour {
     private float m_fDist;
     private float m_fPreDist = 0.0f;
     private bool m_bMoveflag = false;
-    private Vector2 m_vTarget = (Vector2)Vector3.zero;
+    private Vector2 m_vTarget = Vector3.zero;
     public UILabel m_kPosText;       // 현재맵 위치
 
     [DllImport("CWExport")]

@@ -38,8 +38,8 @@ public class CWMapManager : CWBehaviour
 		int tx = (int)CWGame.g_gHero.transform.position.x;
 		int tz = (int)CWGame.g_gHero.transform.position.z;
 		
-		x = (int)tx / MAPSIZE * MAPSIZE;
-		z = (int)tz / MAPSIZE * MAPSIZE;
+		x = tx / MAPSIZE * MAPSIZE;
+		z = tz / MAPSIZE * MAPSIZE;
 	}
 
 	CWMap GetMap(int x, int z)
