@@ -535,30 +535,30 @@ public class CWWarGame : CWBehaviour
 
 	public static string BlockTypeName(int nType)
 	{
-		if(nType==2) return BLOCKITEM.STONE.ToString();
-		if(nType==3) return BLOCKITEM.GRASS.ToString();
-		if(nType==4) return BLOCKITEM.SAND.ToString();
-		if(nType==5) return BLOCKITEM.DIRT.ToString();
-		if(nType==6) return BLOCKITEM.SNOW.ToString();
-		if(nType==7) return BLOCKITEM.GOLD.ToString();
-		if(nType==8) return BLOCKITEM.TREE.ToString();
-		if(nType==9) return BLOCKITEM.SHIPMAIN.ToString();
-		if(nType==10) return BLOCKITEM.SHIPSTONE1.ToString();
-		if(nType==11) return BLOCKITEM.SHIPSTONE2.ToString();
-		if(nType==12) return BLOCKITEM.SHIPIRON1.ToString();
-		if(nType==13) return BLOCKITEM.SHIPIRON2.ToString();
-		if(nType==14) return BLOCKITEM.SHIPIRON3.ToString();
-		if(nType==15) return BLOCKITEM.SHIPIRON4.ToString();
-		if(nType==16) return BLOCKITEM.SHIPIRON5.ToString();
-		if(nType==17) return BLOCKITEM.SHIPIRON6.ToString();
-		if(nType==18) return BLOCKITEM.SHIPIRON7.ToString();
-		if(nType==19) return BLOCKITEM.SHIPIRON8.ToString();
-		if(nType==20) return BLOCKITEM.DIAMOND.ToString();
-		if(nType==21) return BLOCKITEM.URANIUM.ToString();
-		if(nType==22) return BLOCKITEM.COAL.ToString();
-		if(nType==24) return BLOCKITEM.RUBY.ToString();
-		if(nType==25) return BLOCKITEM.EMERALD.ToString();
-		if(nType==26) return BLOCKITEM.COLOR.ToString();
+		if(nType==(int)BLOCKITEM.STONE) return BLOCKITEM.STONE.ToString();
+		if(nType==(int)BLOCKITEM.GRASS) return BLOCKITEM.GRASS.ToString();
+		if(nType==(int)BLOCKITEM.SAND) return BLOCKITEM.SAND.ToString();
+		if(nType==(int)BLOCKITEM.DIRT) return BLOCKITEM.DIRT.ToString();
+		if(nType==(int)BLOCKITEM.SNOW) return BLOCKITEM.SNOW.ToString();
+		if(nType==(int)BLOCKITEM.GOLD) return BLOCKITEM.GOLD.ToString();
+		if(nType==(int)BLOCKITEM.TREE) return BLOCKITEM.TREE.ToString();
+		if(nType==(int)BLOCKITEM.SHIPMAIN) return BLOCKITEM.SHIPMAIN.ToString();
+		if(nType==(int)BLOCKITEM.SHIPSTONE1) return BLOCKITEM.SHIPSTONE1.ToString();
+		if(nType==(int)BLOCKITEM.SHIPSTONE2) return BLOCKITEM.SHIPSTONE2.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON1) return BLOCKITEM.SHIPIRON1.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON2) return BLOCKITEM.SHIPIRON2.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON3) return BLOCKITEM.SHIPIRON3.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON4) return BLOCKITEM.SHIPIRON4.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON5) return BLOCKITEM.SHIPIRON5.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON6) return BLOCKITEM.SHIPIRON6.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON7) return BLOCKITEM.SHIPIRON7.ToString();
+		if(nType==(int)BLOCKITEM.SHIPIRON8) return BLOCKITEM.SHIPIRON8.ToString();
+		if(nType==(int)BLOCKITEM.DIAMOND) return BLOCKITEM.DIAMOND.ToString();
+		if(nType==(int)BLOCKITEM.URANIUM) return BLOCKITEM.URANIUM.ToString();
+		if(nType==(int)BLOCKITEM.COAL) return BLOCKITEM.COAL.ToString();
+		if(nType==(int)BLOCKITEM.RUBY) return BLOCKITEM.RUBY.ToString();
+		if(nType==(int)BLOCKITEM.EMERALD) return BLOCKITEM.EMERALD.ToString();
+		if(nType==(int)BLOCKITEM.COLOR) return BLOCKITEM.COLOR.ToString();
 		
 		return " ";
 	}
@@ -1022,7 +1022,7 @@ public class CWWarGame : CWBehaviour
 		int rx = 0;
 		int rz = 0;
 		CBGetWorldMapStart(ref rx, ref rz);
-		GameValues.g_vStage = new Vector3((float)rx, 32f, (float)rz);
+		GameValues.g_vStage = new Vector3(rx, 32f, rz);
 		float fx = (int)GameValues.g_vStage.x;
 		float fz = (int)GameValues.g_vStage.z;
 		CWGame.m_ShipManager.SetPostion(new Vector3(fx, 32f, fz));
@@ -1348,7 +1348,7 @@ if(!CWTutoMap.g_bFlag && !GameValues.g_bGamePause)
 		GameValues.g_bAutoMove = false;
        
 
-		if((CWClientManager)CWSingleton<CWClientManager>.GetInstance!=null)
+		if(CWSingleton<CWClientManager>.GetInstance!=null)
 		{
 			if( ! GameValues.g_bDungeonmap)
 			{
