@@ -468,13 +468,13 @@ public class CWBlockBuild : CWObject
                 return;
             }
             float ww = 4f;
-            int n10cnt = m_nStarCnt % 10;
-            int n1cnt = m_nStarCnt / 10;
+            int nStarcnt = m_nStarCnt % 10;
+            int nBigStarcnt = m_nStarCnt / 10;
 
-            int cnt = n10cnt + n1cnt ;
+            int cnt = nStarcnt + nBigStarcnt ;
             float zero = (cnt - 1) / 2.0f;
             float gab = -zero * ww;
-            for (int i = 0; i < n10cnt; i++)
+            for (int i = 0; i < nStarcnt; i++)
             {
                 GameObject ggg = CWPrefabList.GetGameObject("BuildStar3D");
                 if (ggg == null)
@@ -486,7 +486,7 @@ public class CWBlockBuild : CWObject
                 gab += ww;
                 m_lStar.Add(ggg);
             }
-            for (int i = 0; i < n1cnt; i++)
+            for (int i = 0; i < nBigStarcnt; i++)
             {
                 GameObject ggg = CWPrefabList.GetGameObject("BuildBigStar3D");
                 if (ggg == null)
@@ -816,16 +816,16 @@ public class CWBlockBuild : CWObject
         }
         // Turret이 공유 상태인지..
        
-        float nHPP = (float)CWBlockBuild.CBGetAIHP(m_nAINumber);
-        nHPP = nHPP / 100f;
-        if (nHPP == 0f)
+        float fHPRate = CWBlockBuild.CBGetAIHP(m_nAINumber);
+        fHPRate = fHPRate / 100f;
+        if (fHPRate == 0f)
         {
             CWTurretManager.DeleteTurret(gameObject.name);
             return true;
         }
-        if (nHPP > 0f)
+        if (fHPRate > 0f)
         {
-            m_nNowHP = (int)((float)m_nMaxHP * nHPP);
+            m_nNowHP = (int)(m_nMaxHP * fHPRate);
 
             // 체력 설정.
             if (m_csProgressBar == null)
@@ -834,7 +834,7 @@ public class CWBlockBuild : CWObject
             }
             if (m_csProgressBar != null)
             {
-                m_csProgressBar.m_fRate = nHPP;
+                m_csProgressBar.m_fRate = fHPRate;
                 if (m_csProgressBar.m_fRate == 0f)
                 {
                     Debug.Log("로딩버그");
@@ -990,11 +990,11 @@ public class CWBuildBoom
                     csBlock.Begin(m_nBlocks[i], 3f, fPower, false, Vector3.zero);
                 }
             }
-            int g = (int)(m_Array[i].m_vPos.x + vPos.x);
-            int h = (int)(m_Array[i].m_vPos.y + vPos.y);
-            int k = (int)(m_Array[i].m_vPos.z + vPos.z);
+            int x = (int)(m_Array[i].m_vPos.x + vPos.x);
+            int y = (int)(m_Array[i].m_vPos.y + vPos.y);
+            int z = (int)(m_Array[i].m_vPos.z + vPos.z);
 
-            CBBlockDelete(g, h, k);
+            CBBlockDelete(x, y, z);
 
             
         }
