@@ -169,7 +169,7 @@ public class CWEntityLink : CWBehaviour {
         }
 
         m_nType = CBStartEntity(m_nCWEntity);
-        if (m_nType==0)
+        if (m_nType==(int)ENITYTYPE.UNITYTYPE_NONE)
         {            
             return false;
         }
@@ -193,7 +193,7 @@ public class CWEntityLink : CWBehaviour {
             string szTexture;
             szTexture = Marshal.PtrToStringAnsi(v);
                         
-            if (m_nType==1)
+            if (m_nType==(int)ENITYTYPE.UNITYTYPE_TEXTUREANI)
             {
                 _material = GetComponent<Renderer>().material;
             }
@@ -213,7 +213,7 @@ public class CWEntityLink : CWBehaviour {
             
         }
 
-        if (m_nType == 7)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_HELPER)
         {
             return true;
         }
@@ -245,7 +245,7 @@ public class CWEntityLink : CWBehaviour {
         }
 
         // for camera
-        if (m_nType == 4)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_CAMERA)
         {
             CBPositionEntity(m_nCWEntity, ref m_vPos);
             transform.position = m_vPos;
@@ -257,13 +257,13 @@ public class CWEntityLink : CWBehaviour {
         
         FindParent();
 
-        if (m_nType == 7)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_HELPER)
         {
             return;
         }
 
         // Locate        
-        if (m_nType==2)
+        if (m_nType==(int)ENITYTYPE.UNITYTYPE_HERO)
         {            
             CBPositionEntity(m_nCWEntity, ref m_vPos);
             transform.position = m_vPos;
@@ -275,7 +275,7 @@ public class CWEntityLink : CWBehaviour {
         }
 
         //  Player
-        if (m_nType == 3)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_USER)
         {            
             CBPositionEntity(m_nCWEntity, ref m_vPos);
             transform.position = m_vPos;
@@ -286,7 +286,7 @@ public class CWEntityLink : CWBehaviour {
             return;
         }
 
-        if (m_nType == 5)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_BLOCKENTITY)
         {
             CBPositionEntity(m_nCWEntity, ref m_vPos);
             transform.position = new Vector3(m_vPos.x, m_vPos.y, m_vPos.z);
@@ -294,7 +294,7 @@ public class CWEntityLink : CWBehaviour {
         }
 
         // Drop Item 
-        if (m_nType == 6)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_DROPITEM)
         {
             CBPositionEntity(m_nCWEntity, ref m_vPos);
             transform.position = new Vector3(m_vPos.x, m_vPos.y, m_vPos.z);
@@ -310,7 +310,7 @@ public class CWEntityLink : CWBehaviour {
         }
 
         // UV Animation
-        if (m_nType == 1)
+        if (m_nType == (int)ENITYTYPE.UNITYTYPE_TEXTUREANI)
         {
             CBUpdateUV(m_nCWEntity, ref _texOffset);
             _material.SetTextureOffset("_MainTex", _texOffset);
