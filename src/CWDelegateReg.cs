@@ -320,15 +320,15 @@ public class CWDelegateReg : MonoBehaviour
         Vector3[] vertices;
         Vector2[] newUVs;
         int[] triangles;
-        int nMesh = GetCWVertexCount(nEntity);
-        int v = GetCWIndexCount(nEntity);
+        int nVertexCount = GetCWVertexCount(nEntity);
+        int nIndexCount = GetCWIndexCount(nEntity);
 
-        if (nMesh == 0)
+        if (nVertexCount == 0)
         {
             return;
         }
 
-        if (nMesh > 65535)// 큰 일남 
+        if (nVertexCount > 65535)// 큰 일남 
         {
             return;
         }
@@ -350,9 +350,9 @@ public class CWDelegateReg : MonoBehaviour
             return;
         }
 
-        vertices = new Vector3[nMesh];
-        newUVs = new Vector2[nMesh];
-        triangles = new int[v];
+        vertices = new Vector3[nVertexCount];
+        newUVs = new Vector2[nVertexCount];
+        triangles = new int[nIndexCount];
 
         GetCWVertexBuffer(nEntity, ref vertices);
         GetCWIndexBuffer(nEntity, ref triangles);

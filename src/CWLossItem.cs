@@ -7,11 +7,11 @@ public class CWLossItem : MonoBehaviour
 
     public void Begin(int nID)
     {
-        string stringCache = CyraLio.CWLib.GetEntityName(nID);
+        string szName = CyraLio.CWLib.GetEntityName(nID);
 
-        m_kItem.mainTexture = CWPrefabList.GetPrefabTexture(stringCache);
+        m_kItem.mainTexture = CWPrefabList.GetPrefabTexture(szName);
 
-        m_kName.text = stringCache;
+        m_kName.text = szName;
     }
 
     public void OnDelete()

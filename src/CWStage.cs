@@ -135,10 +135,10 @@ public class CWStage : CWBehaviour
         m_gShipCamera.SetActive(false);
 
         // 이펙트 캠이 다시 처음으로 돌아간다.
-        CWDummyCamera cWDummyCamera = base.GetComponent<CWDummyCamera>();
-        if (cWDummyCamera != null)
+        CWDummyCamera kDummyCamera = base.GetComponent<CWDummyCamera>();
+        if (kDummyCamera != null)
         {
-            cWDummyCamera.Init();
+            kDummyCamera.Init();
         }
         m_gWaitUI.SetActive(true);
         GameValues.g_vStage = GameValues.g_vCenterStage;
@@ -213,11 +213,11 @@ public class CWStage : CWBehaviour
 
 	private void okfuction_MyShipprice()
 	{
-		int num = CBGetTempPrice();
-		CWGame.UpdateCash(num);
+		int nPrice = CBGetTempPrice();
+		CWGame.UpdateCash(nPrice);
 		CBUseShipPrice();
 		string szMessage = CWLocalization.GetString("GetMyshipPrice");
-		string text = string.Format("[ffff00][$ {0}] :[ffffff] {1}", num, szMessage);
+		string text = string.Format("[ffff00][$ {0}] :[ffffff] {1}", nPrice, szMessage);
         CWGame.MessageText(text, Color.white, 60f);
 
         CWPopupManager popupManager = CWSingleton<CWPopupManager>.GetInstance;
@@ -226,11 +226,11 @@ public class CWStage : CWBehaviour
 
 	private void okfuction_Giftcash()
 	{
-		int num = CBGetGiftCash();
-        CWGame.UpdateCash(num);
+		int nCash = CBGetGiftCash();
+        CWGame.UpdateCash(nCash);
 		CBUseShipPrice();
 		string szMessage = CWLocalization.GetString("GetGiftcash");
-		string text = string.Format("[ffff00][$ {0}] :[ffffff] {1}", num, szMessage);
+		string text = string.Format("[ffff00][$ {0}] :[ffffff] {1}", nCash, szMessage);
         CWGame.MessageText(text, Color.white, 60f);
         CWPopupManager popupManager = CWSingleton<CWPopupManager>.GetInstance;
 		popupManager.MessageBox("GetGiftcash", null);
@@ -315,7 +315,7 @@ public class CWStage : CWBehaviour
 			CWSingleton<CWBgmManager>.GetInstance.PlayStage();
 			CWSingleton<CWAchievement>.GetInstance.QuestShow();
 		}
-        if ((bool)CWSingleton<CWPvpManager>.GetInstance)
+        if (CWSingleton<CWPvpManager>.GetInstance)
         {
             CWSingleton<CWPvpManager>.GetInstance.Close();
         }
