@@ -86,7 +86,7 @@ public class CWStageInfo : CWSingleton<CWStageInfo>
             eAreaCode = CWGame.USERGROUP.BEGINNER;
         }
 
-        // ¹«¼Ó
+        // 무속
         foreach ( Vector3 vcStart in m_vStagePosHasu )
         {
             fLen = Vector3.Distance( vcStart, vPos );
@@ -98,7 +98,7 @@ public class CWStageInfo : CWSingleton<CWStageInfo>
             }
         }
 
-        // ÁßÀÎ
+        // 중인
         foreach ( Vector3 vcStart in m_vStagePosJoongsu )
         {
             fLen = Vector3.Distance( vcStart, vPos );
@@ -110,7 +110,7 @@ public class CWStageInfo : CWSingleton<CWStageInfo>
             }
         }
 
-        // °í¼ö
+        // 고수
         foreach ( Vector3 vcStart in m_vStagePosGosu )
         {
             fLen = Vector3.Distance( vcStart, vPos );
@@ -122,7 +122,7 @@ public class CWStageInfo : CWSingleton<CWStageInfo>
             }
         }
 
-        // ÃÊ°í¼ö
+        // 초고수
         foreach ( Vector3 vcStart in m_vStagePosChogosu )
         {
             fLen = Vector3.Distance( vcStart, vPos );
