@@ -54,11 +54,11 @@ public class CWMap : CWBehaviour
 			{
 				int nx = x * MAPSELLSIZE;
 				int nz = z * MAPSELLSIZE;
-				int nChange = z * 8 + x;
+				int nSell = z * 8 + x;
 				Vector3 vPos = new Vector3(nx + transform.position.x, 0, nz + transform.position.z);
 				Vector3 vLocalPos = new Vector3(nx, 0, nz);
-				m_MapSell[nChange] = new CWMapSell();
-				m_MapSell[nChange].Create(this, vPos, vLocalPos, m_nMapStarX, m_nMapStarZ, x, z);
+				m_MapSell[nSell] = new CWMapSell();
+				m_MapSell[nSell].Create(this, vPos, vLocalPos, m_nMapStarX, m_nMapStarZ, x, z);
 			}
 		}
 
