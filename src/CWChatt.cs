@@ -35,7 +35,7 @@ public class CWChatt : MonoBehaviour
             string szName = szUserName.Length > 4 ? szUserName.Substring(0, 4) : szUserName;
             string szNewStr = string.Format("{0}:{1}" , szName , szText);
 			CBChatt(szNewStr, (int)BCType.ADMIN_CHANEL);
-            m_kInput.value = string.Empty; ;
+            m_kInput.value = string.Empty;
             m_kInput.isSelected = false;
         }
         else Debug.Log("OnSendChatt FAIL");

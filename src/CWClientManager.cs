@@ -289,8 +289,6 @@ public class CWClientManager : CWSingleton<CWClientManager> {
 		m_szNowIP = szGameServer;
 		m_nNowPort = m_nGamePort;
 
-		int nApkVer = m_nVersionAPK;
-
 		int idx = Random.Range (0, 10000) % m_nPort.Length;
 		for (int i = 0; i < m_nPort.Length; i++)
 		{
@@ -420,8 +418,8 @@ public class CWClientManager : CWSingleton<CWClientManager> {
 			}
 		}
         {
-            System.IntPtr szname = CBGetCharName();
-            string strName = Marshal.PtrToStringAnsi(szname);
+            System.IntPtr ptrName = CBGetCharName();
+            string strName = Marshal.PtrToStringAnsi(ptrName);
             if (strName != null)
             {
                 m_szUserName = strName;
@@ -719,8 +717,6 @@ public class CWClientManager : CWSingleton<CWClientManager> {
 		
 		float fMyDir = CWGame.m_ShipManager.transform.eulerAngles.y;
 		float fTargetDir = CyraLio.CWMath.CalRadian_Yaw(vDir);
-
-		int nY = (int)CWGame.m_ShipManager.transform.position.y;
 
 		CBClientMove(CWGame.m_ShipManager.m_nClientID,(int)fTargetDir,(int)fMyDir,(int)fSpeed);
 

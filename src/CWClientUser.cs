@@ -94,15 +94,14 @@ public class CWClientUser : CyraLio.CWBehaviour
 	}
 
 	void OnDestroy() {
-		int nID = m_nID;
-		CBDelUserShip(nID);
+		CBDelUserShip(m_nID);
 	}
 
     IEnumerator MoveCoroutine()
     {
         
-        float fVal1 = 32;
-        float fVal2 = 10;
+        float fRange = 32;
+        float fBaseWait = 10;
         float ff = UnityEngine.Random.Range(0f, 500f);
         ff /= 100;
         yield return new WaitForSeconds(ff);
@@ -113,11 +112,11 @@ public class CWClientUser : CyraLio.CWBehaviour
             int nx = (int)(transform.position.x);
             int nz = (int)(transform.position.z);
 
-            float rx = nx + UnityEngine.Random.Range(-fVal1, fVal1);
-            float rz = nz + UnityEngine.Random.Range(-fVal1, fVal1);
+            float rx = nx + UnityEngine.Random.Range(-fRange, fRange);
+            float rz = nz + UnityEngine.Random.Range(-fRange, fRange);
             float fd = UnityEngine.Random.Range(0, 500);
             fd /= 100;
-            float fTime = fVal2 + fd;
+            float fTime = fBaseWait + fd;
             Vector3 vv1 = new Vector3(rx, m_vStart.y, rz);
             Vector3 vv2 = m_vStart;
             float fDist = Vector3.Distance(vv1, vv2);
@@ -128,7 +127,6 @@ public class CWClientUser : CyraLio.CWBehaviour
             }
             if (m_fNowSpeed == 0)
             {
-                var y = transform.position.y;
                 var angley = transform.eulerAngles.y;
                 SetMovePos(rx, rz, (int)angley, (int)m_fSpeed);
             }
@@ -213,7 +211,7 @@ public class CWClientUser : CyraLio.CWBehaviour
         }
         m_fNowSpeed = 0;
         m_fPreDist = 0;
-        m_nType = (CWClientUser.USERTYPE)nType; ;
+        m_nType = (CWClientUser.USERTYPE)nType;
         if (m_nType == CWClientUser.USERTYPE.COLLECTUSER)
         {
             m_vStart = this.transform.position;
@@ -474,7 +472,7 @@ public class CWClientUser : CyraLio.CWBehaviour
         m_fDist = 0;
         m_nVersion = -1;
         int nType = 0;
-        if ((int)m_nType == 0)
+        if (m_nType == CWClientUser.USERTYPE.ONLINEUSER)
         { // 플레이어 일때만
             nType = 1;
         }

@@ -25,7 +25,7 @@ public class CWUserManager : CWSingleton<CWUserManager>
 	public GameObject	m_gUserDir;
 	public GameObject	m_gUserObject;
 
-	CWDrone				m_gMyDrone = null;
+	CWDrone				m_kMyDrone = null;
 	Dictionary <int, CWDrone> m_mkDrone = new Dictionary<int, CWDrone>();
 	public Dictionary <int, CWClientUser> m_mkUser = new Dictionary<int, CWClientUser>();
     
@@ -364,14 +364,14 @@ public class CWUserManager : CWSingleton<CWUserManager>
 			return;
 		}
         
-		if(m_gMyDrone == null)
+		if(m_kMyDrone == null)
 		{
 			return;
 		}
         
-		m_gMyDrone.m_nClientID = nID;		
-		m_mkDrone.Add(nID, m_gMyDrone);		
-		m_gMyDrone = null;
+		m_kMyDrone.m_nClientID = nID;		
+		m_mkDrone.Add(nID, m_kMyDrone);		
+		m_kMyDrone = null;
 	}
     
 	IEnumerator GetDroneIDCoroutine()
@@ -391,8 +391,8 @@ public class CWUserManager : CWSingleton<CWUserManager>
     
 	public void RegDroneData(float x, float y, float z, int nEntityID, CWDrone kDrone)
 	{
-		m_gMyDrone = kDrone;
-		m_gMyDrone.SetAI(true);
+		m_kMyDrone = kDrone;
+		m_kMyDrone.SetAI(true);
 		CBDronDonnect(x, y, z, 0.0f, nEntityID);
 		StartCoroutine("GetDroneIDCoroutine");
 	}
