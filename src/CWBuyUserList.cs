@@ -46,14 +46,14 @@ public class CWBuyUserList : CWBehaviour
         gg.transform.localPosition = vPos;
         gg.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
-        CWBuyUserSlot skin = gg.GetComponent<CWBuyUserSlot>();
-        if (skin != null)
+        CWBuyUserSlot kSlot = gg.GetComponent<CWBuyUserSlot>();
+        if (kSlot != null)
         {
-            skin.m_kRankinglist = this;
-            skin.m_nSlot = num;
-            if (m_kSelect == null) m_kSelect = skin;
+            kSlot.m_kRankinglist = this;
+            kSlot.m_nSlot = num;
+            if (m_kSelect == null) m_kSelect = kSlot;
         }
-        return skin;
+        return kSlot;
     }
 
     void Clear()
@@ -62,8 +62,8 @@ public class CWBuyUserList : CWBehaviour
         for (int i = 0; i < nCount; i++)
         {
             Transform child = transform.GetChild(i);
-            CWBuyUserSlot skin = child.GetComponent<CWBuyUserSlot>();
-            if (skin != null) Destroy(child.gameObject);
+            CWBuyUserSlot kSlot = child.GetComponent<CWBuyUserSlot>();
+            if (kSlot != null) Destroy(child.gameObject);
         }
     }
 
@@ -73,20 +73,20 @@ public class CWBuyUserList : CWBehaviour
 
         int nCount = CBGetBuyUserList_Count();
         {
-            int j = 0;
+            int nWin = 0;
 
             for(int i = 0; i < nCount; i++)
             {
-                int nMOD = i * m_Height;
-                Vector3 vPos = new Vector3(0, -(float)nMOD, 0);
-                 CWBuyUserSlot skin = MakeSlot(vPos, i);
+                int nYpos = i * m_Height;
+                Vector3 vPos = new Vector3(0, -(float)nYpos, 0);
+                 CWBuyUserSlot kSlot = MakeSlot(vPos, i);
             }
-            j = CBGetPVPWin();
+            nWin = CBGetPVPWin();
 
             int nLost = CBGetPVPFail();
 
 			string szText = CWLocalization.GetString("MyScoreList");
-			m_kCount.text = string.Format(szText , CBRankingScore() , j , nLost );
+			m_kCount.text = string.Format(szText , CBRankingScore() , nWin , nLost );
 
 
 			int nRanking = CBMyPvpRanking();

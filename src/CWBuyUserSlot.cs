@@ -40,8 +40,7 @@ public class CWBuyUserSlot : MonoBehaviour
     string GetName(int num)
     {
         System.IntPtr ptr_str = CBGetBuyUsername(num);
-        string szName = Marshal.PtrToStringAnsi(ptr_str);
-        return szName;
+        return Marshal.PtrToStringAnsi(ptr_str);
     }
 
 	public void NormalView()
@@ -91,12 +90,12 @@ public class CWBuyUserSlot : MonoBehaviour
 
     void Start()
     {
-        int nUseTime = 0;
+        int nRental = 0;
         int nAccept = 0;
 
            m_kTitle.text = GetName(m_nSlot);
 
-        if (CBGetBuyUserList(m_nSlot, ref m_nBuyID, ref m_nUserID, ref m_nPrice, ref nUseTime, ref nAccept) == 0)
+        if (CBGetBuyUserList(m_nSlot, ref m_nBuyID, ref m_nUserID, ref m_nPrice, ref nRental, ref nAccept) == 0)
         {
             Debug.Log("Fail!");
             return;
@@ -119,7 +118,7 @@ public class CWBuyUserSlot : MonoBehaviour
 			m_kAcceptText.text = CWLocalization.GetString("Confirm");
 		}
 
-		if (nUseTime == 1) m_kType.text = CWLocalization.GetString("Rental");
+		if (nRental == 1) m_kType.text = CWLocalization.GetString("Rental");
 		else m_kType.text = CWLocalization.GetString("구매");
 
      

@@ -80,7 +80,7 @@ public class CWFriendList : CyraLio.CWBehaviour
         Clear();
 
         int nCount = CBGetFriendList_Count();
-        int nRankNum = 0;
+        int nWinCnt = 0;
         for (int i = 0; i < nCount; i++)
         {
             float fYpos = (float)i *m_Height;
@@ -91,10 +91,10 @@ public class CWFriendList : CyraLio.CWBehaviour
                 kSlot.OnClick();
             }
         }
-        nRankNum = CBGetPVPWin();
+        nWinCnt = CBGetPVPWin();
         int nFailCnt = CBGetPVPFail();
         string szString = CWLocalization.GetString("MyScoreList");
-        m_kCount.text = string.Format(szString, CBRankingScore() ,nRankNum,nFailCnt);
+        m_kCount.text = string.Format(szString, CBRankingScore() ,nWinCnt,nFailCnt);
 
         int nRanking = CBMyPvpRanking();
         szString = CWLocalization.GetString("Rankingstring");

@@ -47,8 +47,7 @@ public class CWRankinglist : MonoBehaviour {
 						rank = score;
 					}
 					m_FieldData[i].m_kScore.text = score.ToString("#,#", CultureInfo.InvariantCulture);
-					IntPtr szText = CBGetScoreListbyName(i);
-					string szName = Marshal.PtrToStringAnsi(szText);
+					string szName = Marshal.PtrToStringAnsi(CBGetScoreListbyName(i));
 					m_FieldData[i].m_kName.text = szName;
 					m_FieldData[i].m_kName.gameObject.SetActive(true);
 					m_FieldData[i].m_kRank.gameObject.SetActive(true);
