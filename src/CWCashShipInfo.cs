@@ -43,8 +43,8 @@ public class CWCashShipInfo : CWBehaviour
 
         int x = 0, z = 0;
         CBGetWorldMapStart(ref x, ref z);
-        Vector3 gPos = new Vector3((float)x , 30f , (float)z);
-        CWGame.m_ShipManager.SetPostion(gPos);
+        Vector3 vPos = new Vector3(x , 30f , z);
+        CWGame.m_ShipManager.SetPostion(vPos);
         ShipMainUI.GoStage();
     }
 

@@ -176,14 +176,14 @@ public class CWShipInfo : CWSingleton< CWShipInfo >
     }
     void okfuctionRental( )
     {
-        int nMaxCount = (int)(m_nPrice * m_fRentalRate);
+        int nRentalPrice = (int)(m_nPrice * m_fRentalRate);
 
-        if (nMaxCount == 0)
+        if (nRentalPrice == 0)
         {
-            nMaxCount = 1;
+            nRentalPrice = 1;
         }
 
-        if ( nMaxCount > CWGame.GetCash() )
+        if ( nRentalPrice > CWGame.GetCash() )
         {
             string szText = "Cash is not enough!";
             CWSingleton<CWPopupManager>.GetInstance.MessageBoxOK( szText, "BuyGems?", "BuyGems", null, BuyGemsfuction, null );
@@ -191,7 +191,7 @@ public class CWShipInfo : CWSingleton< CWShipInfo >
             return;
         }
 
-        CWGame.BuyCashLog( 7 , -nMaxCount );
+        CWGame.BuyCashLog( 7 , -nRentalPrice );
         
         CBSaveShip( );
 
@@ -205,7 +205,7 @@ public class CWShipInfo : CWSingleton< CWShipInfo >
 
         CWGame.MessageText( "purchase", Color.yellow, 60 );
      
-       CBSendShipPriceToOwner(  nMaxCount/10, m_nUserID,1 );
+       CBSendShipPriceToOwner(  nRentalPrice/10, m_nUserID,1 );
 
         for( int i=0; i< m_gCloseObject.Length; ++i )
         {
@@ -324,14 +324,14 @@ public class CWShipInfo : CWSingleton< CWShipInfo >
         m_nPrice = m_kShipManager.GetShipPrice_cash();
         m_kPrice.text = m_nPrice.ToString("#,#", CultureInfo.InvariantCulture);
 
-        int nMaxCount = (int)(m_nPrice * m_fRentalRate);
+        int nRentalPrice = (int)(m_nPrice * m_fRentalRate);
 
-        if (nMaxCount == 0)
+        if (nRentalPrice == 0)
         {
-            nMaxCount = 1;
+            nRentalPrice = 1;
         }
         
-        m_kPriceRental.text = nMaxCount.ToString("#,#", CultureInfo.InvariantCulture);
+        m_kPriceRental.text = nRentalPrice.ToString("#,#", CultureInfo.InvariantCulture);
 
         yield return null;
     }

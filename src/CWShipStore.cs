@@ -483,9 +483,6 @@ public class CWShipStore : CyraLio.CWBehaviour
 
         m_vPos = CWGame.m_ShipManager.transform.position;
 
-        Vector3  vp1 = m_vPos;
-        vp1.y = -5;
-
         if( GameValues.g_bGiveAirflag )
         {
             m_kBuyShipText.text = CWLocalization.GetString("NocashShip");
