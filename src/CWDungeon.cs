@@ -357,8 +357,7 @@ public class CWDungeon : CyraLio.CWBehaviour
         m_nMapID = nID;
         CBCreateMap ( m_nMapID, 0, 0 );
 
-        GameObject gg = m_gWater;
-        gg.transform.position = Vector3.zero;
+        m_gWater.transform.position = Vector3.zero;
         
         const int nCount = 8;
         m_gArray = new GameObject[nCount, nCount];

@@ -67,8 +67,7 @@ public class CWDungeonRanking : CWBehaviour
         m_kMyScore.text = nMyscore.ToString ( );
         for ( int i = 0; i < m_kTexts.Length; i ++ )
         {
-            System.IntPtr kntr = CBDungeonRankingName ( i );
-            string szName = Marshal.PtrToStringAnsi ( kntr );
+            string szName = Marshal.PtrToStringAnsi ( CBDungeonRankingName ( i ) );
             int nScore = CBDungeonRankingScore ( i );
             if ( i == 0 )
             {

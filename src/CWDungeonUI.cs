@@ -399,9 +399,8 @@ public class CWDungeonUI : CWBehaviour
 
     int GetTotalScore()
     {
-        int nScoreScore = g_nGameScore;
         m_nKillScore = GameValues.g_nAllKillEnemy * 100;
-        m_nResScore = nScoreScore;
+        m_nResScore = g_nGameScore;
         return m_nResScore +m_nKillScore;
     }
 
@@ -424,8 +423,8 @@ public class CWDungeonUI : CWBehaviour
         
         m_nResTime = (int)fTimer;
 
-        int nH = (int)(fTimer / 60f);
-        int nM = (int)(fTimer - nH * 60);
+        int nMin = (int)(fTimer / 60f);
+        int nSec = (int)(fTimer - nMin * 60);
         if(fTimer < 30.0f)
         {
             m_kTimerText.color = Color.red;
@@ -434,13 +433,13 @@ public class CWDungeonUI : CWBehaviour
         {
             m_kTimerText.color = Color.white;
         }
-        if (nH == 0)
+        if (nMin == 0)
         {
-            m_kTimerText.text = string.Format("{0}", nM);
+            m_kTimerText.text = string.Format("{0}", nSec);
         }
         else
         {
-            m_kTimerText.text = string.Format("{0}:{1}", nH, nM);
+            m_kTimerText.text = string.Format("{0}:{1}", nMin, nSec);
         }     
          
         if(GameValues.g_bNoteoughEnergy == true)
@@ -457,7 +456,6 @@ public class CWDungeonUI : CWBehaviour
                 CBDontAddResource(0);
                 GameValues.g_bGamePause = true;
                 CWAICtrl.g_bAIStop = true;
-                float fAllKillscore = (float)GameValues.g_nKillEnemy * 50.0f;
                 string szString = CWLocalization.GetString("KillScore");
                 string sz = string.Format(szString, m_nKillScore);
                 ShipMainUI.MessageShow(sz, Color.yellow);
