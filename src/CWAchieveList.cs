@@ -48,7 +48,7 @@ public class CWAchieveList : CWBehaviour
 		go.transform.localPosition = vPos;
 		go.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
-		CWAchieveSlot kslot = go.GetComponent<CWAchieveSlot>() as CWAchieveSlot;
+		CWAchieveSlot kslot = go.GetComponent<CWAchieveSlot>();
 
 		if (kslot != null)
 		{
@@ -71,7 +71,7 @@ public class CWAchieveList : CWBehaviour
 		{
 			Transform child = transform.GetChild(i);
 			
-			CWAchieveSlot slot = child.GetComponent<CWAchieveSlot>() as CWAchieveSlot;
+			CWAchieveSlot slot = child.GetComponent<CWAchieveSlot>();
 			
 			if (slot != null)
 			{
@@ -122,7 +122,7 @@ public class CWAchieveList : CWBehaviour
 		{
 			int nY = i * m_Height;
 
-			Vector3 vPos = new Vector3(0, (float)-nY, 0);
+			Vector3 vPos = new Vector3(0, -nY, 0);
 
 			if (i == nQuest)
 			{
@@ -146,15 +146,15 @@ public class CWAchieveList : CWBehaviour
 		int nValue = (nQuest + 1);
 		m_kCount.text = string.Format("{0}/{1}", nValue, nMax);
 
-		float as1 = 0.0422f * (float)nQuest;
+		float fScroll = 0.0422f * nQuest;
 
-		if (as1 >= 1)
+		if (fScroll >= 1)
 		{
-			as1 = (float)1;
+			fScroll = 1;
 		}
 
 		
-		m_kScrollbar.value = as1;
+		m_kScrollbar.value = fScroll;
 
 		m_fRate = m_kScrollbar.value;
 

@@ -167,23 +167,23 @@ public class CWAchievement : CWSingleton<CWAchievement>
 
 	public void QuestGuid()
 	{
-		if (m_nSelect == 0
-			|| m_nSelect == 2
-			|| m_nSelect == 9
-			|| m_nSelect == 10
-			|| m_nSelect == 12
-            || m_nSelect == 16
-            || m_nSelect == 15
-            || m_nSelect == 19
-            || m_nSelect == 20)
+		if (m_nSelect == (int)TYPE.LEVEL_2UP
+			|| m_nSelect == (int)TYPE.GET_GOLD
+			|| m_nSelect == (int)TYPE.LEVEL_6UP
+			|| m_nSelect == (int)TYPE.FIND_REDBLOCK
+			|| m_nSelect == (int)TYPE.FIND_BLUEBLOCK
+            || m_nSelect == (int)TYPE.DESTROY_USER
+            || m_nSelect == (int)TYPE.LEVEL_8UP
+            || m_nSelect == (int)TYPE.LEVEL_13UP
+            || m_nSelect == (int)TYPE.DESTROY_USER_5)
         {
 			CWGuidManager.g_bGO_WORLD = true;
 		}
-		if (m_nSelect == 6)
+		if (m_nSelect == (int)TYPE.EQUIP_WEAPON)
 		{
 			CWGuidManager.g_bNeedOpenEdit = true;
 		}
-        if (m_nSelect == 2)
+        if (m_nSelect == (int)TYPE.GET_GOLD)
         {
             CWGuidManager.g_bGo_Goldmine = true;
         }
@@ -216,7 +216,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 		{
 			return;
 		}
-		if (m_nSelect == 7)
+		if (m_nSelect == (int)TYPE.EQUIP_PICKING)
 		{
 			CWGuidManager.g_bEquipPicking = true;
 		}
@@ -362,32 +362,32 @@ public class CWAchievement : CWSingleton<CWAchievement>
 	{
 		int nQuest = m_nSelect;
 
-		if (10 == nQuest)
+		if ((int)TYPE.FIND_REDBLOCK == nQuest)
 		{
 			int nAddMaxCount = 20;
 			SetQuestData(nQuest, nAddMaxCount);
 		}
-		else if (12 == nQuest)
+		else if ((int)TYPE.FIND_BLUEBLOCK == nQuest)
 		{
 			int nAddMaxCount = 20;
 			SetQuestData(nQuest, nAddMaxCount);
 		}
-        else if (2 == nQuest)
+        else if ((int)TYPE.GET_GOLD == nQuest)
         {
             int nAddMaxCount = 5;
             SetQuestData(nQuest, nAddMaxCount);
         }
-        else if (8 == nQuest)
+        else if ((int)TYPE.DESTROY_TREETURRET == nQuest)
         {
             int nAddMaxCount = 5;
             SetQuestData(nQuest, nAddMaxCount);
         }
-        else if (17 == nQuest)
+        else if ((int)TYPE.DESTROY_DAEGONG == nQuest)
         {
             int nAddMaxCount = 2;
             SetQuestData(nQuest, nAddMaxCount);
         }
-        else if (20 == nQuest)
+        else if ((int)TYPE.DESTROY_USER_5 == nQuest)
         {
             int nAddMaxCount = 5;
             SetQuestData(nQuest, nAddMaxCount);
@@ -399,8 +399,8 @@ public class CWAchievement : CWSingleton<CWAchievement>
 
 	public void TweenPlay()
 	{
-		TweenScale kscale = m_gQuestButton.GetComponent<TweenScale>() as TweenScale;
-		TweenPosition pposition = m_gQuestButton.GetComponent<TweenPosition>() as TweenPosition;
+		TweenScale kscale = m_gQuestButton.GetComponent<TweenScale>();
+		TweenPosition pposition = m_gQuestButton.GetComponent<TweenPosition>();
 
 
 		kscale.ResetToBeginning();
@@ -446,7 +446,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 		m_nSelect = CWQuestEndTask();
 		CBQuestSetSelect(m_nSelect);
 
-		if (m_nSelect == 2)
+		if (m_nSelect == (int)TYPE.GET_GOLD)
 		{
 			CWGuidManager.g_bGo_Goldmine = true;
 		}
@@ -488,7 +488,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 		//추가 될 블럭들 검사
 		SubCheckAddBlock();
 
-		if (num == 0)
+		if (num == (int)TYPE.LEVEL_2UP)
 		{
 			m_kSubLabel.text = string.Empty;
 			if (CBGetLevel() >= 2)
@@ -496,7 +496,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 				m_bCheckflags[num] = true;
 			}
 		}
-		if (num == 9)
+		if (num == (int)TYPE.LEVEL_6UP)
 		{
 			m_kSubLabel.text = string.Empty;
 			if (CBGetLevel() >= 6)
@@ -504,7 +504,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 				m_bCheckflags[num] = true;
 			}
 		}
-		if (num == 15)
+		if (num == (int)TYPE.LEVEL_8UP)
 		{
 			m_kSubLabel.text = string.Empty;
 			if (CBGetLevel() >= 8)
@@ -512,7 +512,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 				m_bCheckflags[num] = true;
 			}
 		}
-		if (num == 19)
+		if (num == (int)TYPE.LEVEL_13UP)
 		{
 			m_kSubLabel.text = string.Empty;
 			if (CBGetLevel() >= 13)
@@ -520,7 +520,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 				m_bCheckflags[num] = true;
 			}
 		}
-		if (num == 4)
+		if (num == (int)TYPE.EQUIP_ENGINE)
 		{
 			if (1 == CBIsFullEngine())
 			{
@@ -528,7 +528,7 @@ public class CWAchievement : CWSingleton<CWAchievement>
 			}
 		}
 		//중복장착아이템 검사를 위해 디테일부분 넘겨줌
-		if (num == 6)
+		if (num == (int)TYPE.EQUIP_WEAPON)
 		{
 			int nlockedCount = CBGetEquipgNumberCount(13);
 			if (nlockedCount >= 2)
@@ -536,14 +536,14 @@ public class CWAchievement : CWSingleton<CWAchievement>
 				m_bCheckflags[num] = true;
 			}
 		}
-		if (num == 7)
+		if (num == (int)TYPE.EQUIP_PICKING)
 		{
 			if (1 == CBIsFullPickingInven())
 			{
 				m_bCheckflags[num] = true;
 			}
 		}
-		if (num == 5)
+		if (num == (int)TYPE.EQUIP_SPEEDBLOCK)
 		{
 			if (1 == CBIsFullSpeedBlock())
 			{
