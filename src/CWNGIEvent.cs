@@ -26,8 +26,8 @@ public class CWNGIEvent
 		if(Input.GetTouch(0).phase==TouchPhase.Began ||
 			Input.GetTouch(1).phase==TouchPhase.Began)
 		{
-			Vector3 vPos1 = (Vector2)Input.GetTouch(0).position;
-			Vector3 vPos2 = (Vector2)Input.GetTouch(1).position;
+			Vector3 vPos1 = Input.GetTouch(0).position;
+			Vector3 vPos2 = Input.GetTouch(1).position;
 			
 			float dist=Vector3.Distance(vPos1,vPos2);
 			m_fTouchDist=dist;
@@ -35,8 +35,8 @@ public class CWNGIEvent
 		else if(Input.GetTouch(0).phase==TouchPhase.Moved ||
 			Input.GetTouch(1).phase==TouchPhase.Moved)
 		{
-			Vector3 vPos1 = (Vector2)Input.GetTouch(0).position;
-			Vector3 vPos2 = (Vector2)Input.GetTouch(1).position;
+			Vector3 vPos1 = Input.GetTouch(0).position;
+			Vector3 vPos2 = Input.GetTouch(1).position;
 			
 			float dist=Vector3.Distance(vPos1,vPos2);
 

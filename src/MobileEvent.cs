@@ -52,8 +52,8 @@ public class MobileEvent : MonoBehaviour
     void DragRun()
     {
         CWCamera.CameraPitch(-m_vRet.y * sensitivityPitch * Time.deltaTime);
-        float pitch = m_vRet.x * sensitivityYaw * Time.deltaTime;
-        CBCameraDeltaYaw(pitch);
+        float yaw = m_vRet.x * sensitivityYaw * Time.deltaTime;
+        CBCameraDeltaYaw(yaw);
     }
 
     void ProssFuc()

@@ -106,8 +106,8 @@ public class PcEvent : MonoBehaviour
     void DragRun()
     {
         CWCamera.CameraPitch(-m_vRet.y * sensitivityPitch * Time.deltaTime);
-        float pitch = m_vRet.x * sensitivityYaw * Time.deltaTime;
-        CBCameraDeltaYaw(pitch);
+        float yaw = m_vRet.x * sensitivityYaw * Time.deltaTime;
+        CBCameraDeltaYaw(yaw);
     }
 
     //key check
@@ -190,7 +190,7 @@ public class PcEvent : MonoBehaviour
 
     void Run()
     {
-        SetHeroSpeed((float)m_fMoveSpeed);
+        SetHeroSpeed(m_fMoveSpeed);
         Vector3 mousePos = Input.mousePosition;
 
         m_vRet = mousePos - m_vPrevPos;
