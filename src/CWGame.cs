@@ -687,8 +687,7 @@ public class CWGame : MonoBehaviour {
 
 	public static void SetNowState(NOWSTATE nSate)
 	{
-		int nStates = (int)nSate;
-		CBNowState(nStates);
+		CBNowState((int)nSate);
 	}
 
 	public static GameObject GetModelObject()
@@ -948,7 +947,7 @@ public class CWGame : MonoBehaviour {
 		CheckWorldDir("World");
 		
 		if (Application.platform == RuntimePlatform.Android) {
-			GameObject gGameData = (GameObject) Instantiate( m_gGPGPrb );
+			Instantiate( m_gGPGPrb );
 			Debug.Log ("Load GPG");
 		}
 		// The app mode enum value is passed as its int.

@@ -60,7 +60,7 @@ public class CWLobby : CWBehaviour
 	{
 		m_fTotaltime += Time.deltaTime;
 		++m_TotalCnt;
-		GameValues.g_fGameDeltaTime = m_fTotaltime / (float)m_TotalCnt;
+		GameValues.g_fGameDeltaTime = m_fTotaltime / m_TotalCnt;
 	}
 	//---------------------------------------------------------------                                    
 	public override void Run()

@@ -47,7 +47,7 @@ public class CWLogindlg : CWBehaviour
                 CWSingleton<CWPopupManager>.GetInstance.MessageBoxOK("ConnectFailTitle", "ConnectFail", "reconnectbtt", "closegamebtt", new CWPopupMenu.delegateFuc(reconnetfuc), new CWPopupMenu.delegateFuc(CloseGame));
                 break;
             }
-            nRet = (int)CBResultPclogin();
+            nRet = CBResultPclogin();
             if (nRet == 1)
             {
                 GameValues.g_szUserName = m_kInput.value;
