@@ -53,8 +53,7 @@ public class CWPrefabList : MonoBehaviour
 
     public static Texture2D GetPrefabBlockTexture(int num)
     {
-        Texture2D kTex = g_PrefabBlockTextures[num];
-        return kTex;
+        return g_PrefabBlockTextures[num];
     }
 
     public static Texture2D GetPrefabTexture(string szName)
@@ -106,8 +105,7 @@ public class CWPrefabList : MonoBehaviour
 		{
 			return null;
 		}
-		GameData[] instGameData = m_kThis.m_gInstGameData;
-		foreach (GameData gameData in instGameData)
+		foreach (GameData gameData in m_kThis.m_gInstGameData)
 		{
 			if(gameData.m_gGameObject == null)
 			{
@@ -150,10 +148,10 @@ public class CWPrefabList : MonoBehaviour
 		int num = 0;
 		while (num < m_gParent.transform.childCount)
 		{
-			Transform transform = m_gParent.transform.GetChild(num);
-			if (transform != null)
+			Transform tChild = m_gParent.transform.GetChild(num);
+			if (tChild != null)
 			{
-				transform.gameObject.SetActive(false);
+				tChild.gameObject.SetActive(false);
 			}
 			num++;
 		}
@@ -169,20 +167,19 @@ public class CWPrefabList : MonoBehaviour
 		{
 			m_gParent = m_gDir;
 		}
-		GameData[] instGameData = m_gInstGameData;
-		foreach (GameData gameData in instGameData)
+		foreach (GameData gameData in m_gInstGameData)
 		{
 			if(gameData.m_gGameObject == null)
 			{
 				continue;
 			}
 
-			CWInstManager cWInstManager = new CWInstManager();
-			cWInstManager.Create(gameData, m_gParent);
+			CWInstManager kInstManager = new CWInstManager();
+			kInstManager.Create(gameData, m_gParent);
 			string key = gameData.m_gGameObject.name.ToUpper();
 			if (!m_gInsData.ContainsKey(key))
 			{
-				m_gInsData.Add(key, cWInstManager);
+				m_gInsData.Add(key, kInstManager);
 			}
 		}
 	}
@@ -220,18 +217,18 @@ public class CWPrefabList : MonoBehaviour
     void Start()
     {
         Create();
-        foreach (GameObject gameData in g_PrefabList)
+        foreach (GameObject gPrefab in g_PrefabList)
         {
-            if (gameData == null)
+            if (gPrefab == null)
             {
                 continue;
             }
-            string key = gameData.name.ToUpper();
+            string key = gPrefab.name.ToUpper();
             if (m_kData.ContainsKey(key))
             {
                 continue;
             }
-            m_kData.Add(key, gameData);
+            m_kData.Add(key, gPrefab);
         }
 
         object[] objs = Resources.LoadAll("Icons");
