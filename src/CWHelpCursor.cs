@@ -32,8 +32,7 @@ public class CWHelpCursor : MonoBehaviour
         m_gCursor.SetActive(true);
         Vector3 vPoint = kTurret.transform.position;
         vPoint.y += 5.0f;
-        Vector3 vDes = WorldToUI(vPoint);
-        m_gCursor.transform.localPosition = vDes;
+        m_gCursor.transform.localPosition = WorldToUI(vPoint);
     }
 
     public IEnumerator RunCoroutine()

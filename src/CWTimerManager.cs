@@ -49,8 +49,8 @@ public class CWTimerValues
     }
     public int Result()
     {
-        float nNow = Time.time;
-        if (nNow - m_fStartTime < m_fWaitTime)
+        float fNow = Time.time;
+        if (fNow - m_fStartTime < m_fWaitTime)
         {
             return m_nValues;
         }
@@ -272,8 +272,7 @@ public class TimerLoofValue
 
         if (r < m_Array[num].m_fDelay)
         {
-            float rr = (r * Mathf.PI) / m_Array[num].m_fDelay;
-            return Mathf.Sin(rr);
+            return Mathf.Sin((r * Mathf.PI) / m_Array[num].m_fDelay);
         }
 
         m_Array[num].m_nNowCount++;

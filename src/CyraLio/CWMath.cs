@@ -53,10 +53,7 @@ namespace CyraLio {
 		/// </summary>
 		public static float VectorDistSQ(Vector3 v1, Vector3 v2)
 		{
-			float fDist = 0f;
-			fDist = (v1.x - v2.x) * (v1.x - v2.x) + (v1.z - v2.z) * (v1.z - v2.z);
-
-			return fDist;
+			return (v1.x - v2.x) * (v1.x - v2.x) + (v1.z - v2.z) * (v1.z - v2.z);
 		}
 
 		/// <summary>
