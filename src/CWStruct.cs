@@ -1,6 +1,6 @@
 /*
  * Records of the native tables, filled by the CWExport functions through ref (and CBSetMapData by
- * value). The layout is the native one (stubs/CWExport/cwexport.h): same fields, same order,
+ * value). The layout is the native one: same fields, same order,
  * 4-byte int and float only. Name fields (m_nTitle, m_nFilename ...) are entity ids, resolved with
  * CWLib.GetEntityName.
  */

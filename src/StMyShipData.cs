@@ -1,6 +1,5 @@
 /*
- * Saved-ship slot record, filled by the native CBGetMyShipData; layout as in
- * stubs/CWExport/cwexport.h.
+ * Saved-ship slot record, filled by the native CBGetMyShipData in the native layout.
  */
 using System.Runtime.InteropServices;
 
