@@ -259,7 +259,7 @@ public class CWLoadInfo : CWBehaviour
 
 		m_kRepairAddCount.text = string.Format("{0}/{1}",CWGame.g_nRepairAddcount,nRCount);
 
-		int nMaxhp = (int)((float)kData.m_nMaxhp * kData.m_fHpRate);
+		int nMaxhp = (int)(kData.m_nMaxhp * kData.m_fHpRate);
 		m_kHP.text = string.Format("{0}/{1}",nMaxhp,kData.m_nMaxhp);
 	}
 

@@ -39,7 +39,7 @@ public class CWMakeInven : CWBehaviour
 						tr.localPosition = new Vector3(vPos.x + (SlotSizeX + gap) * k,
 						vPos.y - (SlotSizeY + gap) * i, 0);
 						CWSlot cwS = go.GetComponent<CWSlot>();
-						if ((bool)cwS)
+						if (cwS)
 						{
 							cwS.SlotNumber = nCount;
 						}

@@ -85,8 +85,8 @@ public class CWStorageInven : CWBehaviour
         {
             for (int j = 0; j < m_nCol; j++)
             {
-                int x = (int)(j * m_Width);
-                int y = (int)(i * m_Height);
+                int x = j * m_Width;
+                int y = i * m_Height;
                 // y is negated so that rows go downward. With 64 spacing, row 1, column 2 sits at
                 // (128, -64) and is slot 9.
                 Vector3 vPos = new Vector3(x, 0 - y, 0f);

@@ -98,7 +98,7 @@ public class CWStoreItemInfo : CWBehaviour
         // Copies this panel's mode into the static CalviVoUI.m_nType. A buy panel shows the info UI
         // and opens on the weapons tab, and other modes hide it.
         if (cs != null)
-            CalviVoUI.m_nType = (CalviVoUI.STORETYPE)m_nType;
+            CalviVoUI.m_nType = m_nType;
         if (m_nType == CalviVoUI.STORETYPE.BUY)
         {
             m_gInfoUI.SetActive(true);

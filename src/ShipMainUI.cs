@@ -421,7 +421,7 @@ public class ShipMainUI : MonoBehaviour
     {
         GameObject g = (GameObject)Instantiate(m_kThis.m_DamageShow.gameObject);
         g.SetActive(true);
-        g.transform.parent = (Transform)m_kThis.m_DamageShow.transform.parent;
+        g.transform.parent = m_kThis.m_DamageShow.transform.parent;
 
         g.transform.localPosition = Vector3.zero;
 
