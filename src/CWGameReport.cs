@@ -118,11 +118,11 @@ public class CWGameReport : CWPopupBehaviour
 				Transform kTexture = gSlot.transform.Find("Texture");
 				if (kTexture != null)
 				{
-					UITexture uuuTex = kTexture.GetComponent<UITexture>();
-					if (uuuTex != null)
+					UITexture uiTex = kTexture.GetComponent<UITexture>();
+					if (uiTex != null)
 					{
 						string sztemp = GetTexture(m_kBlockItem[nPos].m_nBlock);
-						uuuTex.mainTexture = CWPrefabList.GetPrefabTexture(sztemp);
+						uiTex.mainTexture = CWPrefabList.GetPrefabTexture(sztemp);
 					}
 				}
 

@@ -35,12 +35,12 @@ public class CWPickblockMark : CWBehaviour {
 	
 	void RunFuction()
 	{
-		int nPickingMax = CBGetNowPickBlock();
-		int nPickingMaxMax = CBGetMaxPickBlock();
-		float fValue = (float)nPickingMax / (float)nPickingMaxMax;
+		int nPickingCount = CBGetNowPickBlock();
+		int nPickingMax = CBGetMaxPickBlock();
+		float fValue = (float)nPickingCount / (float)nPickingMax;
 		if(m_Slider != null)
 			m_Slider.value = fValue;
-		if(nPickingMax == nPickingMaxMax)
+		if(nPickingCount == nPickingMax)
 		{
 			if(m_bflag == false)
 				ShipMainUI.MessageShow("box is full", Color.yellow);
@@ -49,7 +49,7 @@ public class CWPickblockMark : CWBehaviour {
 		else
 			m_bflag = false;
 
-		if(nPickingMax > 0)
+		if(nPickingCount > 0)
 		{
 			m_gMark.SetActive(true);
 			if(CBGetPickingBlockState()==2)

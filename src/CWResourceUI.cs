@@ -120,24 +120,24 @@ public class CWResourceUI : CWBehaviour
 		
 		if(m_ResType == RESTYPE.HP)
 		{
-			int nEnergy=CWGame.m_ShipManager.GetHP();
-			int nMaxEnergy=CWGame.m_ShipManager.GetMaxHP();
-			float fEnergyRate=(float)nEnergy/(float)nMaxEnergy;
+			int nHP=CWGame.m_ShipManager.GetHP();
+			int nMaxHP=CWGame.m_ShipManager.GetMaxHP();
+			float fHPRate=(float)nHP/(float)nMaxHP;
 			if(m_Slider!=null)
-				m_Slider.value=fEnergyRate;
-			m_AniText.SetNumber(nEnergy, m_fDelayTime);
-			m_AniText.m_nMax=nMaxEnergy;
+				m_Slider.value=fHPRate;
+			m_AniText.SetNumber(nHP, m_fDelayTime);
+			m_AniText.m_nMax=nMaxHP;
 		}
 		
 		if(m_ResType == RESTYPE.HP2)
 		{
-			int nMaxEnergy=CWGame.m_ShipManager.GetMaxHP();
-			int nEnergy=CWGame.m_ShipManager.GetHP();
-			float fEnergyRate=(float)nEnergy/(float)nMaxEnergy;
+			int nMaxHP=CWGame.m_ShipManager.GetMaxHP();
+			int nHP=CWGame.m_ShipManager.GetHP();
+			float fHPRate=(float)nHP/(float)nMaxHP;
 			if(m_Slider!=null)
-				m_Slider.value=fEnergyRate;
-			m_AniText.SetNumber(nEnergy, m_fDelayTime);
-			m_AniText.m_nMax=nMaxEnergy;
+				m_Slider.value=fHPRate;
+			m_AniText.SetNumber(nHP, m_fDelayTime);
+			m_AniText.m_nMax=nMaxHP;
 		}
 
 
