@@ -1454,7 +1454,7 @@ public class ShipMainUI : MonoBehaviour
         InvenUpdate();
         CWAchievement.UpdateQuest(CWAchievement.TYPE.UPGRADE_BLOCK);
 
-        CWSelectBox.SelectShape(0);
+        CWSelectBox.SelectShape((int)CWMainShipEditor.SHAPEORDER._DELETEBOX);
         CBSaveShip();
     }
 
@@ -1476,7 +1476,7 @@ public class ShipMainUI : MonoBehaviour
 
         InvenUpdate();
 
-        CWSelectBox.SelectShape(0);
+        CWSelectBox.SelectShape((int)CWMainShipEditor.SHAPEORDER._DELETEBOX);
         CBSaveShip();
     }
 
@@ -1495,72 +1495,72 @@ public class ShipMainUI : MonoBehaviour
 
     public void ClickSHAPE_DELETE()
     {
-        CWSelectBox.SelectShape(0);
+        CWSelectBox.SelectShape((int)CWMainShipEditor.SHAPEORDER._DELETEBOX);
     }
 
     public void ClickSHAPE_BOX()
     {
-        CWSelectBox.SelectShape(1);
+        CWSelectBox.SelectShape((int)CWMainShipEditor.SHAPEORDER._BOX);
         m_gShapeMenu.SetActive(false);
     }
 
     public void ClickSHAPE_WEDGE()
     {
-        CWSelectBox.SelectShape(2);
+        CWSelectBox.SelectShape((int)CWMainShipEditor.SHAPEORDER._WEDGE);
         m_gShapeMenu.SetActive(false);
     }
 
     public void ClickSHAPE_WEDGE2()
     {
-        CWSelectBox.SelectShape(8);
+        CWSelectBox.SelectShape((int)CWMainShipEditor.SHAPEORDER._WEDGE2);
         m_gShapeMenu.SetActive(false);
     }
 
     public void ClickColor_White()
     {
-        CWSelectBox.SelectColor(0);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._WHITE);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_Red()
     {
-        CWSelectBox.SelectColor(1);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._RED);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_Blue()
     {
-        CWSelectBox.SelectColor(2);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._BLUE);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_Green()
     {
-        CWSelectBox.SelectColor(3);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._GREEN);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_Grey()
     {
-        CWSelectBox.SelectColor(4);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._GRAY);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_Yellow()
     {
-        CWSelectBox.SelectColor(5);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._YELLOW);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_Cyan()
     {
-        CWSelectBox.SelectColor(6);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._CYAN);
         m_gColorMenu.SetActive(false);
     }
 
     public void ClickColor_DarkGray()
     {
-        CWSelectBox.SelectColor(7);
+        CWSelectBox.SelectColor((int)CWMainShipEditor.COLORORDER._DARKGRAY);
         m_gColorMenu.SetActive(false);
     }
 
