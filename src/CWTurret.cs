@@ -4,11 +4,11 @@ using CyraLio;
 
 public class CWTurret : CWBehaviour
 {
-    public string TurretName; // ÀÌ¸§À¸·Î ÀúÀå
+    public string TurretName; // 이름으로 저장
     public int m_nLevel = 1;
     public bool m_bBackDir = false;
 
-    public bool m_bNoCheckAttack = false;   // °ø°ÝÃÊ±âÈ­
+    public bool m_bNoCheckAttack = false;   // 공격초기화
     public bool m_bUseRotateflag = false;
     public GameObject m_ShootDummy;
     public string m_szDummy;
