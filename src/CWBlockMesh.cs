@@ -83,7 +83,7 @@ public class CWBlockMesh : CWBehaviour
 			return false;
 		}
 
-		Vector3[] vertices = new Vector3[vertexCount];;
+		Vector3[] vertices = new Vector3[vertexCount];
 		Vector2[] uv = new Vector2[vertexCount];
 		Color [] color = new Color[vertexCount];
 		int[] indices = new int[indexCount];

@@ -15,7 +15,7 @@ public class CWCashLoadButton : CWBehaviour {
         }
         else
         {
-            GetComponent<UIButton>().isEnabled = true; ;
+            GetComponent<UIButton>().isEnabled = true;
         }
         
         base.Init();

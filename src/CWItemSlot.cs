@@ -46,7 +46,7 @@ public class CWItemSlot : CyraLio.CWBehaviour
   {
 
       CBGetStoreDataByNumber(CWStoreItemInfo.g_nType, m_nSlot, ref m_kGItem);
-      string str = m_kGItem.m_nPrice.ToString("#,#", CultureInfo.InvariantCulture); ;
+      string str = m_kGItem.m_nPrice.ToString("#,#", CultureInfo.InvariantCulture);
       
       string strPre = CWLib.GetEntityName(m_kGItem.m_nTitle);
       

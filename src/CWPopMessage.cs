@@ -41,7 +41,7 @@ public class CWPopMessage : MonoBehaviour {
 		GameObject gPrefab=(GameObject)Instantiate(m_kPrefabInfo);
 		gPrefab.transform.parent=tParent;
 		gPrefab.transform.localScale=Vector3.one;
-		gPrefab.transform.localPosition=Vector3.zero;;
+		gPrefab.transform.localPosition=Vector3.zero;
 
 		m_klistObjInfo.Add(strmessage,gPrefab);
 
